@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sfs2X.Entities.Data;
-using Normal;
 
 /// <summary>
 /// Table record with twelve reward slots. Each slot is an item id, item type, float probability and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sfs2X.Entities.Data;
-using Normal;
 
 /// <summary>
 /// Purchase count record.

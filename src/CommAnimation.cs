@@ -107,7 +107,7 @@ public class CommAnimation : MonoBehaviour {
 			"Battle/Skill/Prefabs/Skill_fenghuang",
 			new Vector3(0,50,0),
 			TileAnimation.Dpstype.skill2,
-			Vector3.zero, 3.0f, 20 ,1));
+			Vector3.zero, 3.0f, 20 ,1, 0f));
 		if (obj.IsAttack) {
 			ControlFight.mTileAni.mDeath_bai_A.gameObject.SetActive(false);
 		} else {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.IO;
 using UnityEngine;
 using Sfs2X.Entities.Data;
-using Datalocas_Tools;
 using LitJson;
 
 
@@ -460,12 +459,12 @@ public class ControlFight : BaseUI
             }
 
             LackOfFoodUI mLackOfFoodUI = (LackOfFoodUI)OpenPage(Tags.lackOfFoodUI, true);
-            mLackOfFoodUI.Initialize(LackOfFoodUI.QuickType.Buy);
+            mLackOfFoodUI.Initialize(1);
         }
         else if (bothError == 8)
         {
             LackOfFoodUI mLackOfFoodUI = (LackOfFoodUI)OpenPage(Tags.lackOfFoodUI, true);
-            mLackOfFoodUI.Initialize(LackOfFoodUI.QuickType.ShiqiBuy);
+            mLackOfFoodUI.Initialize(4);
         }
         else if (bothError == 10)
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SmartFoxClientAPI;
 using Sfs2X.Entities.Data;
 
 /**

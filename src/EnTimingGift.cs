@@ -1,4 +1,3 @@
-using Normal;
 using Sfs2X.Entities.Data;
 using UnityEngine;
 

@@ -1008,7 +1008,7 @@ public class EventPage : BaseUI
                         UISprite card_icon = childCardTrans.Find("icon").GetComponent<UISprite>();
                         card_icon.spriteName = csvData.portrait;
                         UISprite fivenLlements = childCardTrans.Find("five_element").GetComponent<UISprite>();
-                        BaseUI.SetHeroFiveElementIcon(csvData, fivenLlements, 1);
+                        SetHeroFiveElementIcon(csvData, fivenLlements, 1);
                         Transform starTrans = childCardTrans.Find("stars");
                         // The star and star-back children are optional on this card prefab, so
                         // they are null-checked.
@@ -1609,7 +1609,7 @@ public class EventPage : BaseUI
             child.gameObject.SetActive(true);
             CsvData csvData = (CsvData)GlobalData.csvTable[item_id.ToString()];
             child.transform.Find("portrait").GetComponent<UISprite>().spriteName = csvData.portrait;
-            BaseUI.SetHeroFiveElementIcon(csvData, child.transform.Find("five_element").GetComponent<UISprite>(), 1);
+            SetHeroFiveElementIcon(csvData, child.transform.Find("five_element").GetComponent<UISprite>(), 1);
             SetHeroStarLevel(csvData.grade, child.transform.Find("stars"));
             child.Find("frame").GetComponent<UISprite>().spriteName = "card_frame_" + csvData.grade;
             child.Find("star_back").GetComponent<UISprite>().spriteName = "battle_7_" + csvData.grade;
@@ -2172,7 +2172,7 @@ public class EventPage : BaseUI
                     UISprite card_icon = childCardTrans.Find("icon").GetComponent<UISprite>();
                     card_icon.spriteName = csvData.portrait;
                     UISprite fivenLlements = childCardTrans.Find("five_element").GetComponent<UISprite>();
-                    BaseUI.SetHeroFiveElementIcon(csvData, fivenLlements, 1);
+                    SetHeroFiveElementIcon(csvData, fivenLlements, 1);
                     Transform starTrans = childCardTrans.Find("stars");
                     if (starTrans != null)
                     {

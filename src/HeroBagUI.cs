@@ -1135,7 +1135,7 @@ public class HeroBagUI : BaseUI
 		if(dt.ContainsKey("wheat_count"))
 		{
 			int wheat_count = dt.GetInt("wheat_count");
-			string effect = item.effect;
+			string effect = item.effect.ToString();
 			// Items of property types 14 and 15 show a fixed message instead of the effect text.
 			if(item.property_type == 14)
 			{
@@ -1151,7 +1151,7 @@ public class HeroBagUI : BaseUI
 		if(dt.ContainsKey("gold_count"))
 		{
 			int gold_count = dt.GetInt("gold_count");
-			string effect = item.effect;
+			string effect = item.effect.ToString();
 			UIToast.Create(string.Format(Helper.GetLocalizationValue("hero_bag_4"), effect));
 			GlobalData.userInfo.gold_count = gold_count;
 		}
@@ -1159,7 +1159,7 @@ public class HeroBagUI : BaseUI
 		if(dt.ContainsKey("silver_count"))
 		{
 			int silver_count = dt.GetInt("silver_count");
-			string effect = item.effect;
+			string effect = item.effect.ToString();
 			UIToast.Create(string.Format(Helper.GetLocalizationValue("hero_bag_1"), effect));
 			GlobalData.userInfo.silver_count = silver_count;
 		}
@@ -1167,7 +1167,7 @@ public class HeroBagUI : BaseUI
 		if(dt.ContainsKey("shiqi_count"))
 		{
 			int shiqi_count = dt.GetInt("shiqi_count");
-			string effect = item.effect;
+			string effect = item.effect.ToString();
 			if(item.property_type == 15)
 			{
 				UIToast.Create(Helper.GetLocalizationValue("hero_bag_10"));
@@ -1190,7 +1190,7 @@ public class HeroBagUI : BaseUI
 			
 			ReceiveItem ui = (ReceiveItem)BaseUI.OpenPage(Tags.receiveItemUI, false);
 			ui.gameObject.SetActive(true);
-			ui.Initialize(nh.hero.id, 0);
+			ui.Initialize(nh.hero.id, 0, null);
 		}
 		
 		if(dt.ContainsKey("usejncount"))
@@ -1219,7 +1219,7 @@ public class HeroBagUI : BaseUI
 			
 			ReceiveItem ui = (ReceiveItem)BaseUI.OpenPage(Tags.receiveItemUI, false);
 			ui.gameObject.SetActive(true);
-			ui.Initialize(ue.equipment.id, 2);
+			ui.Initialize(ue.equipment.id, 2, null);
 		}
 		
 		if(dt.ContainsKey("newfrag"))
@@ -1241,7 +1241,7 @@ public class HeroBagUI : BaseUI
 			
 			ReceiveItem ui = (ReceiveItem)BaseUI.OpenPage(Tags.receiveItemUI, false);
 			ui.gameObject.SetActive(true);
-			ui.Initialize(nb.item.id, 1);
+			ui.Initialize(nb.item.id, 1, null);
 		}
 		
 		Initialize();

@@ -193,7 +193,7 @@ public class NewGuideMain:MonoBehaviour
     public static void UpLv()
     {
         Debug.Log( "UpLv:" + GlobalData.userInfo.level );
-        if ( Instance.Complete_tutorial == 8 && ControlFight.mControlFight.mType == ControlFight.FightType.pveFight )
+        if ( Instance.Complete_tutorial == 8 && ControlFight.mControlFight.mType == ControlFight.BattleType.Pve )
         {
             PveItemUI instancePveItemUI = (PveItemUI)BaseUI.cachedtagUITable[Tags.pveItemUI];
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using System;

@@ -126,7 +126,7 @@ public class PveItemUI : BaseUI
                 }
                 else
                 {
-                    PveMainPage.SetHeadState(mPvePlot, Card_uigrid, mHead[i].gameObject, i);
+                    PveMainPage.SetHeadState(mPvePlot, Card_uigrid, mHead[i].gameObject, i, false);
                 }
             }
             else
@@ -394,7 +394,7 @@ public class PveItemUI : BaseUI
         if (GlobalData.userInfo.wheat_count < data.cost_wheat_count)
         {
             LackOfFoodUI loaddUI = (LackOfFoodUI)OpenPage(Tags.lackOfFoodUI, true);
-            loaddUI.Initialize(LackOfFoodUI.TYPE.PVE);
+            loaddUI.Initialize(1);
         }
         else
         {
@@ -814,7 +814,7 @@ public class PveItemUI : BaseUI
                 UIManager.Instance.userinfoUI.UpdateWheat();
             }
             LackOfFoodUI loaddUI = (LackOfFoodUI)OpenPage(Tags.lackOfFoodUI, true);
-            loaddUI.Initialize(LackOfFoodUI.TYPE.PVE);
+            loaddUI.Initialize(1);
         }
     }
 

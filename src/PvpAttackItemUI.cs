@@ -463,7 +463,7 @@ public class PvpAttackItemUI : BaseUI {
         // page opens with mode 4.
         if (GlobalData.userInfo.shiqi_count < mPvp.shiqi_count)
         {
-            LackOfFoodUI LackOfFoodUI = OpenPage(Tags.lackOfFoodUI) as LackOfFoodUI;
+            LackOfFoodUI LackOfFoodUI = OpenPage(Tags.lackOfFoodUI, true) as LackOfFoodUI;
             LackOfFoodUI.Initialize(4,false);
             return;
         }
@@ -520,6 +520,6 @@ public class PvpAttackItemUI : BaseUI {
     protected void OnClickExchange(GameObject sender)
     {
         CloseCurrentPage(false, Config.IsDestroy);
-        OpenPage(Tags.pvpExchangeItemUI);
+        OpenPage(Tags.pvpExchangeItemUI, true);
     }
 }

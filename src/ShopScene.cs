@@ -1,5 +1,3 @@
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using Sfs2X.Entities.Data;
 using System.Collections;
 using System.Collections.Generic;

@@ -210,11 +210,11 @@ public class SkillAnimation : SkillPath  {
         //3减去偏移
         float time = Animation.GetPlayTime() / (combo * 1.0f);
 
-        // Damage for any type other than commeon or skill2 stays 0, so no hit point change or
+        // Damage for any type other than skill1 or skill2 stays 0, so no hit point change or
         // number is shown for it.
         int attack = 0; int defend = 0;
         //4判断是否是单双伤害
-        if (type == TileAnimation.Dpstype.commeon)
+        if (type == TileAnimation.Dpstype.skill1)
         {
             if (Isbool)//先攻打
             {
@@ -444,7 +444,7 @@ public class SkillAnimation : SkillPath  {
 
         int attack = 0; int defend = 0;
         //4判断是否是单双伤害
-        if (type == TileAnimation.Dpstype.commeon)
+        if (type == TileAnimation.Dpstype.skill1)
         {
             if (Isbool)//先攻打
             {

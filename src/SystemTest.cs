@@ -2,7 +2,6 @@ using UnityEngine;
 using Sfs2X;
 using Sfs2X.Entities;
 using Sfs2X.Requests;
-using SmartFoxClientAPI;
 using Sfs2X.Entities.Data;
 
 /// <summary>

@@ -76,7 +76,7 @@ public class SzRobFragsUI : BaseUI
 	
 	protected void OnClickBack (GameObject sender)
 	{
-		CloseCurrentPage (isDestroy: Config.IsDestroy);
+		CloseCurrentPage (true, Config.IsDestroy);
 		BaseUI.OpenPreviousPage ();
 		MainPageUI mInstance = BaseUI.cachedtagUITable [Tags.mainPage] as MainPageUI;
 		mInstance.Initialize (false);

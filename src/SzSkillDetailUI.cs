@@ -1,4 +1,3 @@
-using Helpers;
 using UnityEngine;
 using Sfs2X.Entities.Data;
 
@@ -33,6 +32,6 @@ public class SzSkillDetailUI : BaseUI
 
 	private void OnReturnAction (GameObject sender)
 	{
-		CloseCurrentPage (isDestroy: Config.IsDestroy);
+		CloseCurrentPage (true, Config.IsDestroy);
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using Helpers;
 using UnityEngine;
 using Sfs2X.Entities.Data;
 
@@ -212,7 +211,7 @@ public class SzSkillUI : BaseUI
 
 	public void OnReturnAction (GameObject sender)
 	{
-		CloseCurrentPage (isDestroy: Config.IsDestroy);
+		CloseCurrentPage (true, Config.IsDestroy);
 		BaseUI.OpenPreviousPage ();
 		
 		MainPageUI mInstance =  BaseUI.cachedtagUITable [Tags.mainPage] as MainPageUI;

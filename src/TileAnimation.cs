@@ -535,7 +535,7 @@ public class TileAnimation : CommAnimation
         }
 
         // In these battle types the defender's level label is hidden.
-        if (ControlFight.mControlFight.mType == ControlFight.BattleType.PVE ||
+        if (ControlFight.mControlFight.mType == ControlFight.BattleType.Pve ||
             ControlFight.mControlFight.mType == ControlFight.BattleType.WgPve ||
             ControlFight.mControlFight.mType == ControlFight.BattleType.Ycls)
         {

@@ -1206,7 +1206,7 @@ public class UIMsgPage : BaseUI
 
 	private void OnReturnAction(GameObject sender)
 	{
-		BaseUI.CloseCurrentPage();
+		BaseUI.CloseCurrentPage(true);
 		// The main page is reopened so its new-message dots reflect the flags cleared here.
 		if(BaseUI.GetLastPageTag() == Tags.mainPage)
 		{

@@ -22,6 +22,15 @@ public class UserHero : BaseEntity
 
 	public CsvData hero;
 
+	// Kinds of card: the hero itself or a pet, beast or fairy.
+	public enum USER_HERO_TYPE
+	{
+		HERO = 0,
+		PET = 1,
+		BEAST = 2,
+		FAIRY = 4,
+	}
+
     //镶嵌技能加攻修正系数
     public float setskill_plus_ap_factor;
     //镶嵌技能加防修正系数

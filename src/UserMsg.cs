@@ -1,4 +1,3 @@
-using SimpleJSON;
 
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities;

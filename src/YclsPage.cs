@@ -528,7 +528,7 @@ public class YclsPage : BaseUI
     public void HuanZhen(GameObject obj)
     {
         CloseCurrentPage(false, Config.IsDestroy);
-        HeroAdjustLineUpUI add = (HeroAdjustLineUpUI)OpenPage(Tags.adjustLineUpUI);
+        HeroAdjustLineUpUI add = (HeroAdjustLineUpUI)OpenPage(Tags.adjustLineUpUI, true);
         add.Initialize(1);
     }
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Sfs2X;
 using Sfs2X.Entities;
 using Sfs2X.Requests;
-using SmartFoxClientAPI;
 //远程布阵
 
 public class zhenRongUI : BaseUI

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// The game's scenes in their plainest working form: which objects, components, tags, inspector references and array
+/// lengths the code needs. Art and the parts the code finds by name are made as blank placeholders by the engine.
+/// </summary>
+public static class Scenes
+{
+	// Page tag -> its BaseUI class. Each page hangs under the main camera, inactive, tagged and named with its tag.
+	static readonly string[] Pages = {
+		"mainPage:MainPageUI", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
+		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI",
+		"pvpAttackItemUI:PvpAttackItemUI", "pvpPlunderItemUI:PvpAttackItemUI", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
+		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
+		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
+		"factionPage:FactionPageUI", "factionMemberPage:FactionMemberPageUI", "factionTotemPage:FactionTotemPageUI", "factionconversion:FactionExchangeUI",
+		"factionchat:ChatWindow", "faction_fight_h:Faction_fight_h", "faction_fight_g:Faction_fight_g", "heroBagFuLingPage:HeroBagFuLingPageUI",
+		"szSkillUI:SzSkillUI", "szInfoUI:InfoUI", "robFragsPage:SzRobFragsUI", "receiveItemUI:ReceiveItem", "playerInfoPage:PlayerInfoPage",
+		"intensifyByItemUI:IntensifyByItemUI", "heroBagLineUpUI:HeroBagLineUpUI", "adjustLineUpUI:HeroAdjustLineUpUI", "heroBagEquipUI:HeroBagEquipUI",
+		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
+		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
+		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+	};
+
+	// Class.field=length for the array fields that the code indexes (the inspector's array sizes).
+	static readonly string[] ArrayLengths = {
+		"BaseUI.labels=6", "BaseUI.sprites=2", "BaseUI.buttons=4",
+		"AddReplaceHero.buttons=13", "BaseEquipUI.labels=5", "BuyInputScene.buttons=4", "BuyInputScene.labels=4", "ChatWindow.buttons=5",
+		"DhirePage.m_AniList=4", "EventPage.m_AniList=4", "FactionMemberPageUI.labels=9", "FactionMemberPageUI.buttons=29", "FactionPageUI.labels=12",
+		"FactionPageUI.buttons=22", "FactionTotemPageUI.buttons=3", "GiftPage.buttons=6", "HeroBagEquipUI.labels=12", "HeroBagEquipUI.buttons=13",
+		"HeroBagIntensifyEquipUI.labels=14", "HeroBagIntensifyEquipUI.buttons=12", "HeroBagIntensifyUI.labels=14", "HeroBagIntensifyUI.buttons=12",
+		"HeroBagUI.buttons=9", "HeroLineUpUI.labels=18", "HeroLineUpUI.buttons=8", "InheriteUI.texes=2", "IntensifyByItemUI.buttons=4",
+		"MissionPage.buttons=11", "PlayerInfoPage.labels=27", "SkillUI.buttons=1", "SzSkillUI.switchSzSkillResults=3", "UIMsgPage.spoilHeros=4",
+		"UIMsgPage.buttons=8", "MainPageUI.noBuildSz=5", "MainPageUI.buildingMaterials_normal=5", "MainPageUI.buildingMaterials_disable=5",
+		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=4",
+		"PveMainPage.m_Card=5", "HeroAdjustLineUpUI.buttons=3", "HeroAdjustLineUpUI.heroTransforms=5", "HeroAdjustLineUpUI.lineUpTransforms=5",
+	};
+
+	public static void Register()
+	{
+		Engine.Scenes["Login"] = Login;
+		Engine.Scenes["Main"] = Main;
+	}
+
+	static void Login()
+	{
+		Add<SmallUI>("SmallUI");
+		Add<NetworkManager>("NetworkManager");
+		CreateCharacter create = Add<CreateCharacter>("CreateCharacter");
+		create.gameObject.SetActive(false);
+		LoginRegisterController login = Add<LoginRegisterController>("Login");
+		login.mCreateCharacter = create.gameObject;
+	}
+
+	static void Main()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		GameObject root = new GameObject("UI Root");
+		root.tag = Tags.mainUIPanel;
+		root.transform.parent = camera.transform;
+		root.AddComponent<UIPanel>();
+		Add<SmallUI>("SmallUI");
+		Add<NetworkManager>("NetworkManager");
+		UIManager manager = Add<UIManager>("UIManager");
+		manager.userinfoUI = Page<UserInfoUI>(root, "UserInfoUI", true);
+		manager.functionsUI = Page<BottomFunctionsUI>(root, "BottomFunctionsUI", true);
+		manager.PvpFunctionsUI = Page<PvpUinfoFunctionsUI>(root, "PvpUinfoFunctionsUI", false);
+		foreach (string entry in Pages)
+		{
+			string[] kv = entry.Split(':');
+			GameObject go = new GameObject(kv[0]);
+			go.SetActive(false);
+			go.tag = kv[0];
+			go.transform.parent = root.transform;
+			Sized(go.AddComponent(Type.GetType(kv[1])));
+		}
+		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		Sized(manager);
+		Page<ControlFight>(root, "ControlFight", true);
+		Add<ChatMain>("ChatMain");
+		Add<ChatFactionMain>("ChatFactionMain");
+		Add<SystemFactionMain>("SystemFactionMain");
+		GameObject guide = new GameObject("NewGuideMain");
+		guide.SetActive(false);
+		guide.AddComponent<NewGuideMain>();
+		guide.AddComponent<PveGuide>();
+		guide.AddComponent<HireGuide>();
+		guide.AddComponent<HeroAddGuide>();
+		guide.AddComponent<EquipAddGuide>();
+		guide.AddComponent<HeroUpgradeGuide>();
+		guide.AddComponent<BuildingGuide>();
+		guide.AddComponent<PlunderGuide>();
+		guide.AddComponent<InheriteGuide>();
+		guide.AddComponent<DbattleGuide>();
+		guide.SetActive(true);
+		GameObject controller = new GameObject("GameController");
+		controller.tag = Tags.gameController;
+		controller.AddComponent<GameController>();
+	}
+
+	static T Add<T>(string name) where T : Component
+	{
+		return new GameObject(name).AddComponent<T>();
+	}
+
+	static T Page<T>(GameObject root, string name, bool active) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.parent = root.transform;
+		T c = go.AddComponent<T>();
+		Sized(c);
+		go.SetActive(active);
+		return c;
+	}
+
+	// Gives the component's still-null array fields their lengths from ArrayLengths (the nearest class first), then the
+	// engine fills the empty slots with blank placeholders.
+	static Component Sized(Component c)
+	{
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (string entry in ArrayLengths)
+			{
+				if (!entry.StartsWith(t.Name + "."))
+				{
+					continue;
+				}
+				string[] kv = entry.Substring(t.Name.Length + 1).Split('=');
+				FieldInfo f = t.GetField(kv[0]);
+				if (f.GetValue(c) == null)
+				{
+					Array a = Array.CreateInstance(f.FieldType.GetElementType(), int.Parse(kv[1]));
+					if (!typeof(Component).IsAssignableFrom(a.GetType().GetElementType()) && a.GetType().GetElementType() != typeof(GameObject))
+					{
+						for (int i = 0; i < a.Length; i++)
+						{
+							a.SetValue(Resources.Load(kv[0] + i, a.GetType().GetElementType()), i);
+						}
+					}
+					f.SetValue(c, a);
+				}
+			}
+		}
+		Engine.Fill(c);
+		return c;
+	}
+}
