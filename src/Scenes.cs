@@ -37,6 +37,18 @@ public static class Scenes
 		"UIMsgPage.buttons=8", "MainPageUI.noBuildSz=5", "MainPageUI.buildingMaterials_normal=5", "MainPageUI.buildingMaterials_disable=5",
 		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=4",
 		"PveMainPage.m_Card=5", "HeroAdjustLineUpUI.buttons=3", "HeroAdjustLineUpUI.heroTransforms=5", "HeroAdjustLineUpUI.lineUpTransforms=5",
+		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=2", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
+		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=2", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
+		"ArrayCompare.uigrid=2", "ArrayCompare.mIcon=2", "ArrayCompare.mBtn=2", "ArrayCompare.mBack=2", "ArrayCompare.mAttackLabel=3",
+		"ArrayCompare.mDefendLabel=3", "ArrayCompare.mDraggablePanel=2", "ControlFight.mAtkLabel=3", "ControlFight.mDefLabel=3",
+		"ControlFight.mAtkSprite=1", "ControlFight.mDefSprite=1", "ControlFight.mAtkTexture=2", "ControlFight.mDefTexture=2", "ControlFight.m_label=3",
+		"UpdateHeroInfo.HeroUIList=5", "BoundUI.mStars=5", "VictoryStyle.FrameList=3", "VictoryStyle.ContentList=8", "RestrainUI.mSprite=5",
+		"PvpAttackItemUI.OnDown=3", "PvpAttackItemUI.OnDownfont=3", "PvpAttackItemUI.OnUp=3", "PvpAttackItemUI.OnUpfont=3", "PvpAttackItemUI.TabGame=3",
+		"ShopScene.OnDown=3", "ShopScene.OnDownfont=3", "ShopScene.OnUp=3", "ShopScene.OnUpfont=3", "ShopScene.uigrid=3", "ShopScene.mUIScrollView=3",
+		"ShopScene.TabGame=3", "PveItemUI.uigrid=3", "PveItemUI.m_sprite=3", "PveItemUI.mGameObj=3", "PveItemUI.mTexture=3", "PveItemUI.mDraggablePanel=3",
+		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
+		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
+		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
 	};
 
 	public static void Register()
@@ -98,9 +110,24 @@ public static class Scenes
 		guide.AddComponent<InheriteGuide>();
 		guide.AddComponent<DbattleGuide>();
 		guide.SetActive(true);
+		SizeAll(camera);
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
+	static void SizeAll(GameObject root)
+	{
+		for (int n = -1; n != root.GetComponentsInChildren<MonoBehaviour>(true).Length; )
+		{
+			MonoBehaviour[] all = root.GetComponentsInChildren<MonoBehaviour>(true);
+			n = all.Length;
+			foreach (MonoBehaviour c in all)
+			{
+				Sized(c);
+			}
+		}
 	}
 
 	static T Add<T>(string name) where T : Component
@@ -119,28 +146,28 @@ public static class Scenes
 		return c;
 	}
 
-	// Gives the component's still-null array fields their lengths from ArrayLengths (the nearest class first), then the
-	// engine fills the empty slots with blank placeholders.
+	// Gives the component's empty public array fields their lengths from ArrayLengths (the nearest class first; an array
+	// not listed stays empty, as the inspector leaves it), then the engine fills the empty slots with blank placeholders.
 	static Component Sized(Component c)
 	{
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 		{
-			foreach (string entry in ArrayLengths)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 			{
-				if (!entry.StartsWith(t.Name + "."))
+				if (f.FieldType.IsArray && (f.GetValue(c) == null || ((Array)f.GetValue(c)).Length == 0))
 				{
-					continue;
-				}
-				string[] kv = entry.Substring(t.Name.Length + 1).Split('=');
-				FieldInfo f = t.GetField(kv[0]);
-				if (f.GetValue(c) == null)
-				{
-					Array a = Array.CreateInstance(f.FieldType.GetElementType(), int.Parse(kv[1]));
-					if (!typeof(Component).IsAssignableFrom(a.GetType().GetElementType()) && a.GetType().GetElementType() != typeof(GameObject))
+					string entry = null;
+					for (Type k = c.GetType(); entry == null && k != t.BaseType; k = k.BaseType)
+					{
+						entry = Array.Find(ArrayLengths, e => e.StartsWith(k.Name + "." + f.Name + "="));
+					}
+					Type element = f.FieldType.GetElementType();
+					Array a = Array.CreateInstance(element, entry == null ? 0 : int.Parse(entry.Split('=')[1]));
+					if (typeof(UnityEngine.Object).IsAssignableFrom(element) && !typeof(Component).IsAssignableFrom(element) && element != typeof(GameObject))
 					{
 						for (int i = 0; i < a.Length; i++)
 						{
-							a.SetValue(Resources.Load(kv[0] + i, a.GetType().GetElementType()), i);
+							a.SetValue(Resources.Load(f.Name + i, element), i);
 						}
 					}
 					f.SetValue(c, a);

@@ -32,7 +32,7 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
-	// Only an active object whose collider is on (a disabled button has its collider off) takes touches.
+	// Only an active object whose collider is on takes touches (a button set off counts as a collider off).
 	private static bool CanTouch(GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy)
@@ -45,7 +45,7 @@ public class UICamera : MonoBehaviour
 			return false;
 		}
 		UIButton button = NGUITools.Find<UIButton>(go);
-		return button == null || button.isEnabled;
+		return button == null || button.TakesTouches;
 	}
 }
 
@@ -193,6 +193,11 @@ public class UIButton : MonoBehaviour
 				col.enabled = value;
 			}
 		}
+	}
+
+	internal bool TakesTouches
+	{
+		get { return mIsEnabled; }
 	}
 
 	// Customised: a new button object named name whose click calls callback.

@@ -266,6 +266,7 @@ namespace UnityEngine
 			}
 			return Engine.PlaceholderAsset(path, systemTypeInstance);
 		}
+		// The assets registered under the folder; none registered gives one blank placeholder.
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			List<T> list = new List<T>();
@@ -276,6 +277,10 @@ namespace UnityEngine
 				{
 					list.Add((T)kv.Value);
 				}
+			}
+			if (list.Count == 0)
+			{
+				list.Add((T)Engine.PlaceholderAsset(path, typeof(T)));
 			}
 			return list.ToArray();
 		}

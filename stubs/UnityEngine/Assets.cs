@@ -85,6 +85,8 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
+		/// <summary>Trigger or state name -> clip, as Animator.Clips (scene data fills this).</summary>
+		public Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
 	}
 
 	public class AssetBundle : Object

@@ -47,18 +47,32 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Animator: keeps its parameters and state; a state's clip events fire on the frame clock, sent to the object.</summary>
+	/// <summary>Animator: keeps its parameters and state; a state's clip (from Clips, else its controller's Clips) fires its events on the frame clock, sent to the object.</summary>
 	public class Animator : Behaviour
 	{
 		/// <summary>What plays which clip (scene data fills this): a trigger or state name, "Param=value" for SetInteger, "" for the entry state played on enable.</summary>
 		public Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
-		public RuntimeAnimatorController runtimeAnimatorController;
+		private RuntimeAnimatorController controller;
 		private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		private string state = string.Empty;
 
 		/// <summary>The name of the trigger or state last entered (stand-in only).</summary>
 		public string CurrentState { get { return state; } }
 		public int layerCount { get { return 1; } }
+
+		// A new controller starts at its entry state.
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get { return controller; }
+			set
+			{
+				controller = value;
+				if (enabledState)
+				{
+					Enter(string.Empty);
+				}
+			}
+		}
 
 		// Enabling (or activating) the Animator starts its entry state again: the clip under "".
 		internal override void EnabledChanged(bool on)
@@ -85,7 +99,11 @@ namespace UnityEngine
 		{
 			AnimationClip clip;
 			state = name;
-			if (!Clips.TryGetValue(name, out clip) || clip == null || !enabledState)
+			if ((!Clips.TryGetValue(name, out clip) || clip == null) && controller != null)
+			{
+				controller.Clips.TryGetValue(name, out clip);
+			}
+			if (clip == null || !enabledState)
 			{
 				return;
 			}

@@ -27,6 +27,7 @@ namespace UnityEngine
 		private static long timerSeq;
 		internal static bool inFixed;
 		private static bool inStep;
+		private static bool loading;
 		private static string pendingSyncLoad;
 
 		private class Timer
@@ -118,7 +119,7 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
-				if (b.started && Runs(b) && FindMethod(b.GetType(), message, false) != null)
+				if (b.started && FindMethod(b.GetType(), message, 0) != null && Runs(b))
 				{
 					Call(b, message, null, false);
 				}
@@ -178,7 +179,20 @@ namespace UnityEngine
 			}
 			Application.loadedLevelName = sceneName;
 			Time.timeSinceLevelLoad = 0f;
-			builder();
+			// As a scene is read whole before its objects wake: Awake/OnEnable run once the builder is done.
+			loading = true;
+			try
+			{
+				builder();
+			}
+			finally
+			{
+				loading = false;
+			}
+			foreach (GameObject go in roots.ToArray())
+			{
+				Refresh(go);
+			}
 		}
 
 		internal static void LoadLevelLater(string sceneName, AsyncOperation op)
@@ -222,7 +236,7 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.components)
 				{
-					if (!c.destroyed && type.IsInstanceOfType(c) && c.IsEnabled)
+					if (!c.destroyed && type.IsInstanceOfType(c))
 					{
 						list.Add(c);
 						if (first)
@@ -389,13 +403,15 @@ namespace UnityEngine
 			return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface);
 		}
 
-		/// <summary>Fills the game component's still-null serialized GameObject/Component fields with blank placeholder children.</summary>
+		/// <summary>Fills the game component's still-null serialized GameObject/Component fields (and the null slots of such arrays)
+		/// with blank placeholder children. Runs by itself just before the component's Awake; callable earlier.</summary>
 		public static void Fill(Component c)
 		{
-			if (c.fillDepth > 2 || c.GetType().Assembly == typeof(GameObject).Assembly)
+			if (c.GetType().Assembly == typeof(GameObject).Assembly)
 			{
 				return;
 			}
+			bool deep = c.fillDepth > 2;
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
 				if (!IsSerialized(f) || f.DeclaringType.Assembly == typeof(GameObject).Assembly)
@@ -405,13 +421,22 @@ namespace UnityEngine
 				Type ft = f.FieldType;
 				if (Fillable(ft))
 				{
+					if (deep)
+					{
+						continue;
+					}
 					object v = f.GetValue(c);
 					if (v == null || (v is Object && (Object)v == null))
 					{
 						f.SetValue(c, MakeFill(c, f.Name, ft));
 					}
 				}
-				else if (ft.IsArray && Fillable(ft.GetElementType()))
+				else if (ft.IsArray && f.GetValue(c) == null)
+				{
+					// Serialized arrays are never null: one the scene does not size is empty.
+					f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				}
+				else if (ft.IsArray && Fillable(ft.GetElementType()) && !deep)
 				{
 					Array a = (Array)f.GetValue(c);
 					if (a != null)
@@ -491,7 +516,7 @@ namespace UnityEngine
 
 		internal static void UpdateState(Component c)
 		{
-			if (c.destroyed || c.gameObjectRef == null)
+			if (loading || c.destroyed || c.gameObjectRef == null)
 			{
 				return;
 			}
@@ -672,7 +697,8 @@ namespace UnityEngine
 
 		private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-		internal static MethodInfo FindMethod(Type type, string name, bool withArg)
+		// mode 0: no parameter only (Unity's messages, Invoke); 1: no parameter, else one; 2: one parameter, else none.
+		internal static MethodInfo FindMethod(Type type, string name, int mode)
 		{
 			Dictionary<string, MethodInfo> byName;
 			if (!methodCache.TryGetValue(type, out byName))
@@ -680,15 +706,16 @@ namespace UnityEngine
 				byName = new Dictionary<string, MethodInfo>();
 				methodCache[type] = byName;
 			}
-			string key = withArg ? name + "/1" : name;
+			string key = name + "/" + mode;
 			MethodInfo found;
 			if (byName.TryGetValue(key, out found))
 			{
 				return found;
 			}
+			int want = mode == 2 ? 1 : 0;
 			for (Type t = type; t != null && found == null; t = t.BaseType)
 			{
-				MethodInfo first = null;
+				MethodInfo other = null;
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != name || m.IsGenericMethodDefinition)
@@ -696,19 +723,19 @@ namespace UnityEngine
 						continue;
 					}
 					int n = m.GetParameters().Length;
-					if (n == (withArg ? 1 : 0))
+					if (n == want)
 					{
 						found = m;
 						break;
 					}
-					if (n <= 1 && first == null)
+					if (mode != 0 && n == 1 - want && other == null)
 					{
-						first = m;
+						other = m;
 					}
 				}
 				if (found == null)
 				{
-					found = first;
+					found = other;
 				}
 			}
 			byName[key] = found;
@@ -718,7 +745,7 @@ namespace UnityEngine
 		/// <summary>Calls a message on the behaviour (any access level); an IEnumerator result is run as a coroutine. False when it has no such method.</summary>
 		internal static bool Call(MonoBehaviour b, string name, object arg, bool withArg)
 		{
-			MethodInfo m = FindMethod(b.GetType(), name, withArg && arg != null);
+			MethodInfo m = FindMethod(b.GetType(), name, !withArg ? 0 : arg == null ? 1 : 2);
 			if (m == null)
 			{
 				return false;
@@ -747,7 +774,7 @@ namespace UnityEngine
 			{
 				Debug.LogException(ex.InnerException ?? ex);
 			}
-			catch (ArgumentException ex)
+			catch (Exception ex)
 			{
 				Debug.LogException(ex);
 			}
