@@ -27,7 +27,7 @@ public static class Scenes
 
 	// Class.field=length for the array fields that the code indexes (the inspector's array sizes).
 	static readonly string[] ArrayLengths = {
-		"BaseUI.labels=6", "BaseUI.sprites=2", "BaseUI.buttons=4",
+		"BaseUI.labels=6", "BaseUI.sprites=2", "BaseUI.buttons=4", "MainPageUI.buttons=23",
 		"AddReplaceHero.buttons=13", "BaseEquipUI.labels=5", "BuyInputScene.buttons=4", "BuyInputScene.labels=4", "ChatWindow.buttons=5",
 		"DhirePage.m_AniList=4", "EventPage.m_AniList=4", "FactionMemberPageUI.labels=9", "FactionMemberPageUI.buttons=29", "FactionPageUI.labels=12",
 		"FactionPageUI.buttons=22", "FactionTotemPageUI.buttons=3", "GiftPage.buttons=6", "HeroBagEquipUI.labels=12", "HeroBagEquipUI.buttons=13",
@@ -79,7 +79,7 @@ public static class Scenes
 		Add<SmallUI>("SmallUI");
 		Add<NetworkManager>("NetworkManager");
 		UIManager manager = Add<UIManager>("UIManager");
-		manager.userinfoUI = Page<UserInfoUI>(root, "UserInfoUI", true);
+		manager.userinfoUI = Page<UserInfoUI>(root, "UserInfoUI", false);
 		manager.functionsUI = Page<BottomFunctionsUI>(root, "BottomFunctionsUI", true);
 		manager.PvpFunctionsUI = Page<PvpUinfoFunctionsUI>(root, "PvpUinfoFunctionsUI", false);
 		foreach (string entry in Pages)

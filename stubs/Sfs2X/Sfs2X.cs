@@ -86,14 +86,18 @@ namespace Sfs2X
 
 		public void ProcessEvents()
 		{
-			BaseEvent[] pending;
-			lock (events)
+			// One event at a time: a listener that throws leaves the later events queued for the next call.
+			for (int n = events.Count; n > 0; n--)
 			{
-				pending = events.ToArray();
-				events.Clear();
-			}
-			foreach (BaseEvent evt in pending)
-			{
+				BaseEvent evt;
+				lock (events)
+				{
+					if (events.Count == 0)
+					{
+						break;
+					}
+					evt = events.Dequeue();
+				}
 				List<EventListenerDelegate> list;
 				if (listeners.TryGetValue(evt.Type, out list))
 				{
