@@ -9,9 +9,10 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-	// Page tag -> its BaseUI class. Each page hangs under the main camera, inactive, tagged and named with its tag.
+	// Page tag -> its BaseUI class[:U with the user-info bar][F with the bottom bar][P with the PvP bar]. Each page hangs
+	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
-		"mainPage:MainPageUI", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
+		"mainPage:MainPageUI:UF", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
 		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI",
 		"pvpAttackItemUI:PvpAttackItemUI", "pvpPlunderItemUI:PvpAttackItemUI", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
@@ -89,7 +90,11 @@ public static class Scenes
 			go.SetActive(false);
 			go.tag = kv[0];
 			go.transform.parent = root.transform;
-			Sized(go.AddComponent(Type.GetType(kv[1])));
+			BaseUI page = (BaseUI)Sized(go.AddComponent(Type.GetType(kv[1])));
+			string bars = kv.Length > 2 ? kv[2] : string.Empty;
+			page.hasUserInfo = bars.Contains("U");
+			page.hasFunctions = bars.Contains("F");
+			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		Sized(manager);

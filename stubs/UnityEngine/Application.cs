@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public static float time;
 		public static float deltaTime;
-		public static float fixedDeltaTime = 1f / 30f;
 		public static float realtimeSinceStartup;
 		public static float timeSinceLevelLoad;
 		public static int frameCount;

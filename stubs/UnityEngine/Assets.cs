@@ -91,14 +91,14 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		/// <summary>Assets held by a stand-in bundle, by name; a missing name gives null.</summary>
+		/// <summary>Assets held by a stand-in bundle, by name; a missing one is a blank placeholder of the type asked.</summary>
 		public Dictionary<string, Object> Assets = new Dictionary<string, Object>();
 
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type)
 		{
 			Object o;
-			return Assets.TryGetValue(name, out o) && type.IsInstanceOfType(o) ? o : null;
+			return Assets.TryGetValue(name, out o) && type.IsInstanceOfType(o) ? o : Engine.PlaceholderAsset(this.name + "/" + name, type);
 		}
 		public AssetBundleRequest LoadAsync(string name, Type type)
 		{
@@ -107,7 +107,6 @@ namespace UnityEngine
 			r.Finish();
 			return r;
 		}
-		public void Unload(bool unloadAllLoadedObjects) { Assets.Clear(); }
 	}
 
 	/// <summary>file:// (and jar:file://…!/assets = streamingAssetsPath) read the file; http(s) to 127.0.0.1/localhost is fetched; any other host fails at once.</summary>
@@ -117,7 +116,6 @@ namespace UnityEngine
 
 		private byte[] mBytes = new byte[0];
 		private AssetBundle mBundle;
-		private Texture2D mTexture;
 
 		public string url { get; private set; }
 		public bool isDone { get; private set; }
@@ -126,8 +124,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return mBytes; } }
 		public string text { get { return Decode(mBytes); } }
 
-		public WWW(string url) { Fetch(url, null); }
-
+		public WWW(string url) { Fetch(url); }
 
 		public AssetBundle assetBundle
 		{
@@ -138,18 +135,6 @@ namespace UnityEngine
 					mBundle = new AssetBundle { name = url };
 				}
 				return mBundle;
-			}
-		}
-
-		public Texture2D texture
-		{
-			get
-			{
-				if (mTexture == null)
-				{
-					mTexture = new Texture2D(2, 2) { name = url };
-				}
-				return mTexture;
 			}
 		}
 
@@ -191,7 +176,7 @@ namespace UnityEngine
 			return sb.ToString();
 		}
 
-		private void Fetch(string address, byte[] postData)
+		private void Fetch(string address)
 		{
 			url = address;
 			isDone = true;
@@ -221,9 +206,7 @@ namespace UnityEngine
 					error = "Cannot resolve destination host";
 					return;
 				}
-				HttpResponseMessage response = postData == null
-					? http.GetAsync(uri).GetAwaiter().GetResult()
-					: http.PostAsync(uri, new ByteArrayContent(postData)).GetAwaiter().GetResult();
+				HttpResponseMessage response = http.GetAsync(uri).GetAwaiter().GetResult();
 				mBytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
 				if (!response.IsSuccessStatusCode)
 				{

@@ -78,7 +78,6 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.realtimeSinceStartup += FrameTime;
-			Time.fixedDeltaTime = FrameTime;
 
 			if (pendingLoads.Count > 0)
 			{

@@ -146,7 +146,6 @@ namespace UnityEngine
 			Engine.Refresh(this);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type type)
 		{
@@ -280,7 +279,6 @@ namespace UnityEngine
 			set { if (gameObjectRef != null) { gameObjectRef.name = value; } }
 		}
 		public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
-		public bool CompareTag(string t) { return gameObjectRef.tag == t; }
 
 		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
 		public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
@@ -323,7 +321,6 @@ namespace UnityEngine
 			}
 		}
 		internal void SetEnabledRaw(bool value) { mEnabled = value; }
-		public bool isActiveAndEnabled { get { return mEnabled && gameObjectRef != null && gameObjectRef.activeInHierarchy; } }
 		internal override bool IsEnabled { get { return mEnabled; } }
 	}
 
@@ -545,7 +542,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
 
