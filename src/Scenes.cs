@@ -38,18 +38,23 @@ public static class Scenes
 		"UIMsgPage.buttons=8", "MainPageUI.noBuildSz=5", "MainPageUI.buildingMaterials_normal=5", "MainPageUI.buildingMaterials_disable=5",
 		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=4",
 		"PveMainPage.m_Card=5", "HeroAdjustLineUpUI.buttons=3", "HeroAdjustLineUpUI.heroTransforms=5", "HeroAdjustLineUpUI.lineUpTransforms=5",
-		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=2", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
-		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=2", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
-		"ArrayCompare.uigrid=2", "ArrayCompare.mIcon=2", "ArrayCompare.mBtn=2", "ArrayCompare.mBack=2", "ArrayCompare.mAttackLabel=3",
+		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=3", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
+		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=3", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
+		"ArrayCompare.uigrid=2", "ArrayCompare.mIcon=2", "ArrayCompare.mBtn=3", "ArrayCompare.mBack=2", "ArrayCompare.mAttackLabel=3",
 		"ArrayCompare.mDefendLabel=3", "ArrayCompare.mDraggablePanel=2", "ControlFight.mAtkLabel=3", "ControlFight.mDefLabel=3",
 		"ControlFight.mAtkSprite=1", "ControlFight.mDefSprite=1", "ControlFight.mAtkTexture=2", "ControlFight.mDefTexture=2", "ControlFight.m_label=3",
 		"UpdateHeroInfo.HeroUIList=5", "BoundUI.mStars=5", "VictoryStyle.FrameList=3", "VictoryStyle.ContentList=8", "RestrainUI.mSprite=5",
 		"PvpAttackItemUI.OnDown=3", "PvpAttackItemUI.OnDownfont=3", "PvpAttackItemUI.OnUp=3", "PvpAttackItemUI.OnUpfont=3", "PvpAttackItemUI.TabGame=3",
 		"ShopScene.OnDown=3", "ShopScene.OnDownfont=3", "ShopScene.OnUp=3", "ShopScene.OnUpfont=3", "ShopScene.uigrid=3", "ShopScene.mUIScrollView=3",
-		"ShopScene.TabGame=3", "PveItemUI.uigrid=3", "PveItemUI.m_sprite=3", "PveItemUI.mGameObj=3", "PveItemUI.mTexture=3", "PveItemUI.mDraggablePanel=3",
+		"ShopScene.TabGame=3", "PveItemUI.uigrid=5", "PveItemUI.m_sprite=5", "PveItemUI.mGameObj=5", "PveItemUI.mTexture=3", "PveItemUI.mDraggablePanel=5",
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"BoundUI.HeroNum=2",
+		"HeroUI.mStar=5",
+		"ControlFight.mUIAtlas=1",
+		"ControlFight.mUIAtlasGray=1",
+		"ControlFight.mUIFont=2",
 	};
 
 	public static void Register()
@@ -98,7 +103,7 @@ public static class Scenes
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		Sized(manager);
-		Page<ControlFight>(root, "ControlFight", true);
+		ControlFight fight = Page<ControlFight>(root, "ControlFight", false);
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
 		Add<SystemFactionMain>("SystemFactionMain");
@@ -116,9 +121,95 @@ public static class Scenes
 		guide.AddComponent<DbattleGuide>();
 		guide.SetActive(true);
 		SizeAll(camera);
+		Pve(root.transform.Find(Tags.pveUI).GetComponent<PveMainPage>(), fight);
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The campaign map's three chapter slides (the map centres on them) and the battle screen: the parts its code reaches
+	// through the inspector with the clips whose events move the battle on; the result panels start hidden (they wake
+	// only when a battle ends).
+	static void Pve(PveMainPage map, ControlFight fight)
+	{
+		map.mUIScrollView = Child(map.gameObject, "ScrollView").AddComponent<UIScrollView>();
+		GameObject slides = Child(map.mUIScrollView.gameObject, "Grid");
+		map.mUIGrid = slides.AddComponent<UIGrid>();
+		map.mUICenterOnChild = slides.AddComponent<UICenterOnChild>();
+		for (int i = 0; i < 3; i++)
+		{
+			Child(slides, i.ToString());
+		}
+		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();
+		Sized(tile);
+		tile.mAttackUI.IsAttack = true;
+		AttackAnimation attack = tile.mAttackAnimation;
+		attack.mAnimator = attack.gameObject.AddComponent<Animator>();
+		foreach (string state in new string[] { "Attack", "Defend", "Draw" })
+		{
+			attack.mAnimator.Clips[state] = Clip("AttackHpEnd", 0.8f, "Attack4End", 1.2f);
+		}
+		VictoryStyle style = fight.mVictoryNew.mVictoryStyle;
+		style.mAnimator = style.gameObject.AddComponent<Animator>();
+		style.mAnimator.Clips["Type=1"] = Clip("PlaySound", 0.1f, "AniPlayEnd1", 1f);
+		Victory_Fanpai flip = fight.mVictoryNew.mVictory_Fanpai;
+		flip.mVvictory_shuffle.m_Ani = flip.mVvictory_shuffle.gameObject.AddComponent<Animator>();
+		flip.mVvictory_shuffle.m_Ani.Clips["zhandouslidz"] = Clip("GameShow", 0.2f, 0, "GameShow", 0.3f, 1, "GameShow", 0.4f, 2, "GameShow", 0.5f, 3, "Type1AniEnd1", 1f);
+		for (int i = 0; i < flip.m_Pai.Length; i++)
+		{
+			Ani_Fanpai card = flip.m_Pai[i];
+			card.mPanel = card.gameObject.AddComponent<UIPanel>();
+			card.mBg = Child(card.gameObject, "bg").AddComponent<UISprite>();
+			card.mFanpai2 = Child(card.gameObject, "fanpai2").AddComponent<Fanpai2>();
+			card.mFanpai2.m_Ani2 = card.mFanpai2.gameObject.AddComponent<Animator>();
+			card.mFanpai2.m_Ani2.Clips["yihuodedz"] = Clip("Type1AniEnd2", 0.6f);
+			UIEventListener.Get(card.gameObject).onClick = flip.OnCard;
+		}
+		// The result panels' buttons carry their choice in their names (ControlFight.OnEnd, ArrayCompare.OnEnd): replay,
+		// go on and compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's
+		// two tabs and its close.
+		Names(fight.mVictoryNew.m_Btn, "0", "1", "2");
+		Names(fight.mMissionFailNew.m_btn, "0", "3", "2");
+		Names(fight.mWakeOfDeath.m_Btn, "0", "1");
+		Names(fight.mArrayCompare.mBtn, "0", "1", "2");
+		foreach (Component panel in new Component[] { fight.mVictoryNew, fight.mMissionFailNew, fight.mWakeOfDeath, fight.mArrayCompare, flip })
+		{
+			panel.gameObject.SetActive(false);
+		}
+		SizeAll(fight.gameObject);
+		fight.gameObject.SetActive(true);
+	}
+
+	static void Names(UnityEngine.Object[] items, params string[] names)
+	{
+		for (int i = 0; i < items.Length; i++)
+		{
+			items[i].name = names[i];
+		}
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// A clip's events: method name, time in seconds and, where the receiver takes one, an int parameter.
+	static AnimationClip Clip(params object[] events)
+	{
+		AnimationClip clip = new AnimationClip();
+		for (int i = 0; i < events.Length; i += 2)
+		{
+			AnimationEvent e = new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] };
+			if (i + 2 < events.Length && events[i + 2] is int)
+			{
+				e.intParameter = (int)events[i + 2];
+				i++;
+			}
+			clip.AddEvent(e);
+		}
+		return clip;
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.

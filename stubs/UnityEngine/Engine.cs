@@ -754,6 +754,12 @@ namespace UnityEngine
 			if (ps.Length == 1)
 			{
 				object v = arg;
+				AnimationEvent evt = v as AnimationEvent;
+				if (evt != null && (ps[0].ParameterType == typeof(int) || ps[0].ParameterType == typeof(float)))
+				{
+					// An animation event hands a receiver its parameter of the receiver's type.
+					v = ps[0].ParameterType == typeof(int) ? (object)evt.intParameter : evt.floatParameter;
+				}
 				if (v == null && ps[0].ParameterType.IsValueType)
 				{
 					v = Activator.CreateInstance(ps[0].ParameterType);

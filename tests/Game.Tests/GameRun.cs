@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -18,9 +19,26 @@ public class GameRun : IDisposable
 	{
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
-			if (t.TypeInitializer != null && !t.IsGenericTypeDefinition)
+			if (t.IsGenericTypeDefinition)
 			{
-				t.TypeInitializer.Invoke(null, null);
+				continue;
+			}
+			// Statics without an initializer (ResUpdate.IsInit, the pages' Instance) start cleared too.
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly)
+				{
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			}
+			if (t.TypeInitializer != null)
+			{
+				// Reflection no longer re-runs a type initializer that has run: call its body.
+				DynamicMethod init = new DynamicMethod("init", null, Type.EmptyTypes, t.Module, true);
+				ILGenerator il = init.GetILGenerator();
+				il.Emit(OpCodes.Call, t.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				((Action)init.CreateDelegate(typeof(Action)))();
 			}
 		}
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

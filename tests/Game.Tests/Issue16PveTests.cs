@@ -1,0 +1,116 @@
+using GameServer;
+using Sfs2X.Entities.Data;
+using UnityEngine;
+using Xunit;
+
+// Issue 16: the campaign map and a chapter's stages, a stage fight (rounds, skip, victory with the card flip, defeat
+// with the revive, level-up, leaving), buying attempts, the stage wheel, lack of wheat or morale.
+public class Issue16PveTests
+{
+	const string Root = "Main Camera/UI Root/";
+
+	// One hero of the player's against two; the attacker wins both rounds, taking 40 silver and a card on the way.
+	const string Win = @"{""sync_error"":0,""Result"":1,""newUserLv"":6,
+		""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],
+		""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1},{""id"":2,""hero_id"":4,""level"":1}],
+		""a_potency"":[500],""d_potency"":[300,200],
+		""BattleList"":[
+			{""type"":0,""attack_potency"":500,""defend_potency"":300,""attack_hit_dps"":-50,""defend_hit_dps"":-300,""silver_count"":40},
+			{""type"":1,""attack_potency"":450,""defend_potency"":200,""attack_hit_dps"":-20,""defend_hit_dps"":-200,""item_id"":2,""item_type"":0}],
+		""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":300,""silver_count"":12340,""exp"":150,""vip_lv"":0},
+		""Rewards_List"":[],
+		""PveReward_List"":[{""bonus"":1,""type"":1},{""bonus"":2,""type"":1},{""bonus"":1,""type"":0},{""bonus"":2,""type"":0}]}";
+
+	// The sample player (progress: chapter 1, section 2) on the map, then on section 2's stages.
+	static GameRun OpenSection(int sectionIndex, int maxSection = 2)
+	{
+		GameRun run = new GameRun();
+		run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("max_pve_section_id", maxSection);
+		run.LogIn();
+		Assert.True(run.Host.Click(Root + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_4"));
+		run.Host.RunUntil(() => false, 10);
+		UICamera.Click(Map.m_Card[sectionIndex].gameObject);
+		run.Host.RunUntil(() => false, 20);
+		return run;
+	}
+
+	static PveMainPage Map
+	{
+		get { return GameObject.Find(Root + "pveUI").GetComponent<PveMainPage>(); }
+	}
+
+	static bool Shown(Transform t, string path)
+	{
+		return t.Find(path).gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void MapShowsSectionsOpenUpToProgressAndStagePageShowsTheirCards()
+	{
+		using (GameRun run = OpenSection(0, 1))
+		{
+			Transform open = Map.m_Card[0], locked = Map.m_Card[1];
+			Assert.True(Shown(open, "Nor") && !Shown(open, "Gray") && open.GetComponent<BoxCollider>().enabled);
+			Assert.True(Shown(locked, "Gray") && !Shown(locked, "Nor") && !locked.GetComponent<BoxCollider>().enabled);
+			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
+			string card = Root + "pveItemUI/uigrid0/1/";
+			Assert.Equal("pve_item_name_1_2", GameRun.Text(card + "title/Label_2"));
+			Assert.Equal(Helper.GetLocalizationValue("challenge_count") + ":3", GameRun.Text(card + "time/Label_1"));
+			Assert.Equal("200", GameRun.Text(card + "award/award_1/Label"));
+			Assert.True(GameObject.Find(card + "Button_fight").GetComponent<UIButton>().isEnabled);
+			PveItemUI stages = GameObject.Find(Root + "pveItemUI").GetComponent<PveItemUI>();
+			Assert.True(Shown(stages.mHead[1], "Gray"));
+		}
+	}
+
+	[Fact]
+	public void StageFightPlaysToVictoryFlipsACardAndLeavingAppliesRewards()
+	{
+		using (GameRun run = OpenSection(1))
+		{
+			run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
+			run.Host.Server.Replies["hasnewmsg"].PutInt("silvercount", 12340);
+			Assert.True(run.Host.Click(Root + "pveItemUI/uigrid1/0/Button_fight"));
+			ControlFight fight = ControlFight.mControlFight;
+			VictoryNew victory = fight.mVictoryNew;
+			Assert.True(run.Host.RunUntil(() => fight.mIndex == 1, 600), "the first round did not end");
+			Assert.Equal(1, ControlFight.mTileAni.mDefendIndex);
+			Assert.Equal("450", ControlFight.mTileAni.mAttackUI.Hp.text);
+			Assert.Equal("0", ControlFight.mTileAni.mDefendUI.Hp.text);
+			Assert.Equal("hero_name_4", ControlFight.mTileAni.mDefendUI.mList[0].hero.name_key);
+			Assert.True(run.Host.RunUntil(() => victory.gameObject.activeSelf && victory.m_Label[0].text == "340", 600), "no victory");
+			Assert.Equal("30", victory.m_Label[1].text);
+			Assert.Equal(150, GlobalData.userInfo.exp);
+			Assert.Equal(12340, GlobalData.userInfo.silver_count);
+			Assert.Equal(58, GlobalData.userInfo.wheat_count);
+
+			// The free card, then a paid one.
+			UICamera.Click(victory.m_Btn[1].gameObject);
+			Victory_Fanpai flip = victory.mVictory_Fanpai;
+			Assert.True(run.Host.RunUntil(() => flip.mIndex == 1 && flip.mbtn[0].gameObject.activeSelf, 300), "the free card was not turned");
+			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
+				""bonus_drop"":{""id"":900,""num"":1,""object_id"":2,""object_type"":1},
+				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":280,""silver_count"":12340,""exp"":150,""vip_lv"":0}}");
+			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("Tip_box_pve_callcard"), 20), SmallUI.Instance.messageLabel.text);
+			UICamera.Click(SmallUI.Instance.sureButton);
+			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.gold_count == 280, 100));
+			Assert.Contains(GlobalData.userBagList, b => b.id == 900);
+
+			// Leaving: the server's totals, the level-up and back to the stages with one attempt fewer.
+			UICamera.Click(flip.mbtn[0].gameObject);
+			UICamera.Click(victory.m_Btn[1].gameObject);
+			run.Host.RunUntil(() => false, 20);
+			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
+			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf);
+			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
+			Assert.Equal(6, GlobalData.userInfo.level);
+			Assert.True(UIManager.Instance.levelUpPage.gameObject.activeSelf);
+			Assert.Equal("Lv6", GameRun.Text(Root + "levelUp/box/lv/Label_1"));
+			Assert.Equal(80, GlobalData.userInfo.wheat_count);
+			Assert.Equal(12340, GlobalData.userInfo.silver_count);
+			Assert.Equal(Helper.GetLocalizationValue("challenge_count") + ":2", GameRun.Text(Root + "pveItemUI/uigrid1/0/time/Label_1"));
+			Assert.Equal(2, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
+		}
+	}
+}
