@@ -578,11 +578,10 @@ public class ControlFight : BaseUI
             InitRound();
 
             UserInfo mUserInfo = null;
-            // Reads userinfo from mData, the answer of the first fight. mData is only set to the
-            // revive answer below this point.
-            if (mData.ContainsKey("userinfo"))
+            // The revive's own answer carries the totals after its cost.
+            if (dt.ContainsKey("userinfo"))
             {
-                ISFSObject mSFSObject = mData.GetSFSObject("userinfo");
+                ISFSObject mSFSObject = dt.GetSFSObject("userinfo");
                 mUserInfo = null;
                 if (mSFSObject != null)
                 {

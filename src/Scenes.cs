@@ -143,6 +143,8 @@ public static class Scenes
 		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();
 		Sized(tile);
 		tile.mAttackUI.IsAttack = true;
+		tile.mCamera.SetActive(false);
+		fight.mbtn.transform.parent = tile.mCamera.transform;
 		AttackAnimation attack = tile.mAttackAnimation;
 		attack.mAnimator = attack.gameObject.AddComponent<Animator>();
 		foreach (string state in new string[] { "Attack", "Defend", "Draw" })

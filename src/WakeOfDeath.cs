@@ -88,7 +88,7 @@ public class WakeOfDeath : BaseUI
 			level=GlobalData.viplevelList[ vipLevel+"_1"] as VipLevel;
 		}
 
-		return level.max_free_recruit_count- user.free_revive_count;
+		return level.max_free_revive_count- user.free_revive_count;
 
 	}
 }

@@ -113,4 +113,90 @@ public class Issue16PveTests
 			Assert.Equal(2, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
 		}
 	}
+
+	// The player's hero falls to the first of two defenders.
+	const string Loss = @"{""sync_error"":0,""Result"":2,
+		""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],
+		""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1},{""id"":2,""hero_id"":4,""level"":1}],
+		""a_potency"":[100],""d_potency"":[300,200],
+		""BattleList"":[{""type"":0,""attack_potency"":100,""defend_potency"":300,""attack_hit_dps"":-100,""defend_hit_dps"":-120,""silver_count"":15}],
+		""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":300,""silver_count"":12000,""exp"":120,""vip_lv"":0}}";
+
+	static ControlFight Lose(GameRun run)
+	{
+		run.Host.Server.Replies["Battle"] = Server.FromJson(Loss);
+		Assert.True(run.Host.Click(Root + "pveItemUI/uigrid1/0/Button_fight"));
+		ControlFight fight = ControlFight.mControlFight;
+		Assert.True(run.Host.RunUntil(() => fight.mbtn.isEnabled && ControlFight.mTileAni.mCamera.activeSelf, 60));
+		// Skip: straight to the result, the revive offer of a first Pve defeat.
+		UICamera.Click(fight.mbtn.gameObject);
+		run.Host.RunUntil(() => false, 5);
+		Assert.True(fight.mWakeOfDeath.gameObject.activeSelf);
+		Assert.Equal("315", fight.mWakeOfDeath.m_Label[0].text);
+		return fight;
+	}
+
+	[Fact]
+	public void SkippedDefeatGivenUpShowsFailureComparisonAndReturnsToStages()
+	{
+		using (GameRun run = OpenSection(1))
+		{
+			ControlFight fight = Lose(run);
+			// A VIP 0 player has no free revive: the revive shows its gold cost.
+			Assert.True(fight.mWakeOfDeath.Obj[0].activeSelf);
+			Assert.False(fight.mWakeOfDeath.Obj[1].activeSelf);
+			Assert.Equal("10" + Helper.GetLocalizationValue("rebirth"), fight.mWakeOfDeath.m_Label[2].text);
+
+			UICamera.Click(fight.mWakeOfDeath.m_Btn[0].gameObject);
+			MissionFailNew fail = fight.mMissionFailNew;
+			Assert.True(fail.gameObject.activeSelf);
+			Assert.Equal("30", GameRun.Text(Root + "ControlFight/mMissionFailNew/TypeObj0/exp/ExpLabel"));
+			Assert.Equal("315", GameRun.Text(Root + "ControlFight/mMissionFailNew/TypeObj0/silver/silverLabel"));
+			Assert.Equal(150, GlobalData.userInfo.exp);
+			Assert.Equal(58, GlobalData.userInfo.wheat_count);
+
+			UICamera.Click(fail.m_btn[2]);
+			Assert.True(fight.mArrayCompare.gameObject.activeSelf && fight.mArrayCompare.mIcon[1].activeSelf);
+			Transform rows = fight.mArrayCompare.uigrid[0];
+			Assert.Equal(2, rows.childCount);
+			Assert.Equal(Helper.GetLocalizationValue("hero_name_1"), rows.Find("0/attack/info/Label_name").GetComponent<UILabel>().text);
+			UICamera.Click(fight.mArrayCompare.mBtn[2].gameObject);
+			Assert.True(fail.gameObject.activeSelf && !fight.mArrayCompare.gameObject.activeSelf);
+
+			UICamera.Click(fail.m_btn[1]);
+			run.Host.RunUntil(() => false, 5);
+			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
+			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf && !fail.gameObject.activeSelf);
+			Assert.Equal(1, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
+		}
+	}
+
+	[Fact]
+	public void DefeatRevivedForGoldFightsOnFromTheFallenDefenderToVictory()
+	{
+		using (GameRun run = OpenSection(1))
+		{
+			ControlFight fight = Lose(run);
+			run.Host.Server.Replies["Battle"] = Server.FromJson(@"{""sync_error"":0,""Result"":1,""DefendIndex"":0,""defend_potency_end"":180,
+				""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1},{""id"":2,""hero_id"":4,""level"":1}],
+				""BattleList"":[
+					{""type"":0,""attack_potency"":500,""defend_potency"":180,""attack_hit_dps"":-10,""defend_hit_dps"":-180},
+					{""type"":0,""attack_potency"":490,""defend_potency"":200,""attack_hit_dps"":-10,""defend_hit_dps"":-200}],
+				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":290,""silver_count"":12000,""exp"":120,""vip_lv"":0}}");
+			UICamera.Click(fight.mWakeOfDeath.m_Btn[1].gameObject);
+			run.Host.RunUntil(() => !fight.mWakeOfDeath.gameObject.activeSelf, 10);
+			ISFSObject sent = run.Host.Server.Requests.FindLast(r => r.Command == Comands.Battle).Params;
+			Assert.Equal(1, sent.GetInt("resurrection_type"));
+			Assert.Equal("1_2_1", sent.GetUtfString("pve_uid"));
+			Assert.False(fight.mWakeOfDeath.gameObject.activeSelf);
+			// The revive's own reply gives the gold left after paying for it.
+			Assert.Equal(290, GlobalData.userInfo.gold_count);
+			Assert.Equal(1, GlobalData.userInfo.free_revive_count);
+			Assert.Equal(180, fight.mDefendList[0].fc);
+			Assert.Equal("hero_name_3", fight.mDefendList[0].hero.name_key);
+			VictoryNew victory = fight.mVictoryNew;
+			Assert.True(run.Host.RunUntil(() => victory.gameObject.activeSelf && victory.m_Label[1].text == "30", 900), "no victory after the revive");
+			Assert.Equal(3, fight.mIndex);
+		}
+	}
 }
