@@ -140,6 +140,10 @@ public static class Scenes
 		{
 			Child(slides, i.ToString());
 		}
+		// The wheel's meeting page: add as friend ("1") and close, wired in the inspector to its handlers.
+		MeetOtherPlayers meet = map.transform.parent.Find(Tags.meetOtherPlayers).GetComponent<MeetOtherPlayers>();
+		Wire(Child(meet.gameObject, "1"), meet, "OnAdd");
+		Wire(Child(meet.gameObject, "0"), meet, "OnClose");
 		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();
 		Sized(tile);
 		tile.mAttackUI.IsAttack = true;
@@ -180,6 +184,12 @@ public static class Scenes
 		}
 		SizeAll(fight.gameObject);
 		fight.gameObject.SetActive(true);
+	}
+
+	// An inspector click handler: the button's click calls the target's method with the button.
+	static void Wire(GameObject button, MonoBehaviour target, string method)
+	{
+		UIEventListener.Get(button).onClick = go => target.SendMessage(method, go);
 	}
 
 	static void Names(UnityEngine.Object[] items, params string[] names)

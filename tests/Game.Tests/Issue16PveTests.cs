@@ -22,11 +22,19 @@ public class Issue16PveTests
 		""PveReward_List"":[{""bonus"":1,""type"":1},{""bonus"":2,""type"":1},{""bonus"":1,""type"":0},{""bonus"":2,""type"":0}]}";
 
 	// The sample player (progress: chapter 1, section 2) on the map, then on section 2's stages.
-	static GameRun OpenSection(int sectionIndex, int maxSection = 2)
+	static GameRun OpenSection(int sectionIndex, int maxSection = 2, System.Action<ISFSObject> load = null, System.Action loggedIn = null)
 	{
 		GameRun run = new GameRun();
 		run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("max_pve_section_id", maxSection);
+		if (load != null)
+		{
+			load(run.Host.Server.Replies["load"]);
+		}
 		run.LogIn();
+		if (loggedIn != null)
+		{
+			loggedIn();
+		}
 		Assert.True(run.Host.Click(Root + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_4"));
 		run.Host.RunUntil(() => false, 10);
 		UICamera.Click(Map.m_Card[sectionIndex].gameObject);
@@ -197,6 +205,62 @@ public class Issue16PveTests
 			VictoryNew victory = fight.mVictoryNew;
 			Assert.True(run.Host.RunUntil(() => victory.gameObject.activeSelf && victory.m_Label[1].text == "30", 900), "no victory after the revive");
 			Assert.Equal(3, fight.mIndex);
+		}
+	}
+
+	const string Stage = Root + "pveItemUI/uigrid1/0/";
+
+	[Fact]
+	public void NoAttemptsLeftOffersToBuyMore()
+	{
+		using (GameRun run = OpenSection(1, 2, load => load.GetSFSArray("userpve").GetSFSObject(2).PutInt("remain_attack_count", 0)))
+		{
+			string count = Helper.GetLocalizationValue("challenge_count") + ":";
+			foreach (int error in new int[] { 2, 0 })
+			{
+				run.Host.Server.Replies["buy_pve_num"] = Server.FromJson(@"{""sync_error"":" + error
+					+ @",""userinfo"":{""wheat_count"":1,""shiqi_count"":1,""gold_count"":290,""silver_count"":12000,""level"":5}}");
+				Assert.True(run.Host.Click(Stage + "Button_fight"));
+				Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_14"), SmallUI.Instance.messageLabel.text);
+				UICamera.Click(SmallUI.Instance.sureButton);
+				run.Host.RunUntil(() => false, 5);
+				Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == "buy_pve_num").Params.GetUtfString("pve_uid"));
+				if (error == 2)
+				{
+					// Not enough gold: the attempts stay as they were.
+					Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_13"), SmallUI.Instance.messageLabel.text);
+					Assert.Equal(count + "0", GameRun.Text(Stage + "time/Label_1"));
+				}
+			}
+			// Bought: five more, the server's gold; wheat and morale kept.
+			Assert.Equal(count + "5", GameRun.Text(Stage + "time/Label_1"));
+			Assert.Equal(290, GlobalData.userInfo.gold_count);
+			Assert.Equal(60, GlobalData.userInfo.wheat_count);
+			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+		}
+	}
+
+	[Fact]
+	public void StageWheelSpinsMeetsAnotherPlayerAndAddsThemAsFriend()
+	{
+		using (GameRun run = OpenSection(1, 2, null, () => GlobalData.PveTable.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).show_id = 0))
+		{
+			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":0,""result"":0,""resultValue"":0,""newUserLv"":5,
+				""fuser"":{""id"":7,""user_name"":""Rival"",""level"":9,""attack_top"":12},""fusercottage"":[]}");
+			run.Host.Server.Replies[Comands.addfriend] = Server.FromJson(@"{""sync_error"":0}");
+			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			Assert.True(run.Host.RunUntil(() => BaseUI.GetLastPageTag() == Tags.meetOtherPlayers, 300), "the wheel did not stop on a meeting");
+			Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == Comands.Turnplate).Params.GetUtfString("pve_uid"));
+			Assert.Equal(58, GlobalData.userInfo.wheat_count);
+			Assert.Equal(150, GlobalData.userInfo.exp);
+			Assert.Equal("Rival", GameRun.Text(Root + "meetOtherPlayers/Name"));
+			Assert.Equal("12", GameRun.Text(Root + "meetOtherPlayers/Ranking"));
+
+			Assert.True(run.Host.Click(Root + "meetOtherPlayers/1"));
+			run.Host.RunUntil(() => false, 5);
+			Assert.Equal(7, run.Host.Server.Requests.FindLast(r => r.Command == Comands.addfriend).Params.GetInt("uid"));
+			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
+			Assert.Equal(Helper.GetLocalizationValue("complete_count") + ":1/3", GameRun.Text(Stage + "time/Label_1"));
 		}
 	}
 }
