@@ -263,4 +263,64 @@ public class Issue16PveTests
 			Assert.Equal(Helper.GetLocalizationValue("complete_count") + ":1/3", GameRun.Text(Stage + "time/Label_1"));
 		}
 	}
+
+	[Fact]
+	public void NotEnoughWheatOpensQuickBuyThenUseOfTheItem()
+	{
+		using (GameRun run = OpenSection(1, 2, load =>
+		{
+			load.GetSFSObject("userinfo").PutInt("wheat_count", 1);
+			load.GetSFSArray("userbag").GetSFSObject(0).PutInt("num", 0);
+		}))
+		{
+			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
+			LackOfFoodUI lack = GameObject.Find(Root + "lackOfFoodUI").GetComponent<LackOfFoodUI>();
+			string item = Root + "lackOfFoodUI/food/scrollview/uigrid/0/";
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("lack_of_wheat_titile"), Helper.GetLocalizationValue("Wheat")), lack.labels[0].text);
+			Assert.Equal("0", GameRun.Text(item + "num"));
+			Assert.Equal(Helper.GetLocalizationValue("buy"), lack.btn_name.text);
+
+			run.Host.Server.Replies[Comands.buyitem] = Server.FromJson(@"{""sync_error"":0,
+				""userbag"":{""id"":401,""user_id"":1,""item_id"":1,""num"":1,""state"":1}}");
+			UICamera.Click(lack.mBtn[0]);
+			run.Host.RunUntil(() => false, 5);
+			Assert.Equal(1, run.Host.Server.Requests.FindLast(r => r.Command == Comands.buyitem).Params.GetInt("item_id"));
+			Assert.Equal("1", GameRun.Text(item + "num"));
+			Assert.Equal(Helper.GetLocalizationValue("use"), lack.btn_name.text);
+
+			run.Host.Server.Replies[Comands.useItem] = Server.FromJson(@"{""sync_error"":0,""wheat_count"":101}");
+			UICamera.Click(lack.mBtn[0]);
+			run.Host.RunUntil(() => false, 5);
+			Assert.Equal(101, GlobalData.userInfo.wheat_count);
+			Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 401).num);
+			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
+		}
+	}
+
+	// What the battle handler answers to the server's refusals: no attempts left, not enough wheat, not enough morale.
+	[Theory]
+	[InlineData(5, "Tip_box_message_14")]
+	[InlineData(6, "lackOfFoodUI")]
+	[InlineData(8, "Tip_box_message_40")]
+	public void RefusedFightAnswersTheReason(int error, string shown)
+	{
+		using (GameRun run = OpenSection(1))
+		{
+			run.Host.Server.Replies[Comands.Battle] = Server.FromJson(@"{""sync_error"":" + error + @",""wheat_count"":0}");
+			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			run.Host.RunUntil(() => false, 5);
+			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
+			if (error == 6)
+			{
+				Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
+				Assert.Equal(0, GlobalData.userInfo.wheat_count);
+			}
+			else
+			{
+				Assert.Equal(Helper.GetLocalizationValue(shown), SmallUI.Instance.messageLabel.text);
+				Assert.True(SmallUI.Instance.tipBox.activeSelf);
+			}
+		}
+	}
 }
