@@ -183,6 +183,14 @@ public static class Scenes
 			panel.gameObject.SetActive(false);
 		}
 		SizeAll(fight.gameObject);
+		// Each side's row of portraits.
+		foreach (BoundUI side in new BoundUI[] { tile.mAttackUI, tile.mDefendUI })
+		{
+			for (int i = 0; i < side.HeroUIList.Length; i++)
+			{
+				side.HeroUIList[i].transform.localPosition = new Vector3(100 * i, 0, 0);
+			}
+		}
 		fight.gameObject.SetActive(true);
 	}
 

@@ -268,13 +268,12 @@ public class SkillPath : MonoBehaviour
                 }
                 Debug.Log(strDatad.Length);
                 List<int> listrs = new List<int>();
-                // Only the first Length-1 entries are read, so the token after the last comma is
-                // skipped; a non-numeric token makes int.Parse throw and ends the coroutine before
-                // any hero is revived.
-                for (int i = 0; i < strDatad.Length - 1; i++)
+                // Every id is read, with or without a trailing comma; a non-numeric token makes
+                // int.Parse throw and ends the coroutine before any hero is revived.
+                for (int i = 0; i < strDatad.Length; i++)
                 {
                     Debug.Log(strDatad[i]);
-                    if (int.Parse(strDatad[i]) != 0)
+                    if (strDatad[i] != string.Empty && int.Parse(strDatad[i]) != 0)
                     {
 
                         listrs.Add(int.Parse(strDatad[i]));
@@ -302,12 +301,12 @@ public class SkillPath : MonoBehaviour
                 }
                 Debug.Log(strData.Length);
                 List<int> listr = new List<int>();
-                // Same parsing as skill 14: the last comma-separated token is dropped, zero ids
-                // are filtered out, and a non-numeric token makes int.Parse throw.
-                for (int i = 0; i < strData.Length - 1; i++)
+                // Same parsing as skill 14: zero ids are filtered out, and a non-numeric token
+                // makes int.Parse throw.
+                for (int i = 0; i < strData.Length; i++)
                 {
                     Debug.Log(strData[i]);
-                    if (int.Parse(strData[i]) != 0)
+                    if (strData[i] != string.Empty && int.Parse(strData[i]) != 0)
                     {
 
                         listr.Add(int.Parse(strData[i]));

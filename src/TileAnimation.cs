@@ -619,9 +619,7 @@ public class TileAnimation : CommAnimation
                     HeroData s = List[i];
                     s.fc = 100;
                     List.Remove(s);
-                    // The list changes during the inner loop, and later positions shift. The
-                    // defend side plays the rebirth effect at the old index i rather than the new
-                    // insert position.
+                    // The list changes during the inner loop, and later positions shift.
                     List.Insert(AttackHeroIndex + 1, s);
 
                     if (ISbool)
@@ -635,9 +633,9 @@ public class TileAnimation : CommAnimation
                     }
                     else
                     {
-                        if (i < mDefendUI.HeroUIList.Length)
+                        if (AttackHeroIndex + 1 < mDefendUI.HeroUIList.Length)
                         {
-                            StartCoroutine(mSkillAni.RebirthSkill(mDefendUI.HeroUIList[i].gameObject, false));
+                            StartCoroutine(mSkillAni.RebirthSkill(mDefendUI.HeroUIList[AttackHeroIndex + 1].gameObject, false));
                         }
                         mDefendIndex--;
                         mRDefendIndex--;

@@ -323,4 +323,42 @@ public class Issue16PveTests
 			}
 		}
 	}
+
+	[Fact]
+	public void DefenderReviveSkillBringsBackItsFallenHeroAtItsNewPlace()
+	{
+		using (GameRun run = OpenSection(1))
+		{
+			// Round 3: the last defender's skill revives the second (id 2), who comes next, after it.
+			run.Host.Server.Replies[Comands.Battle] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
+				""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],
+				""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1},{""id"":2,""hero_id"":4,""level"":1},{""id"":3,""hero_id"":5,""level"":1}],
+				""a_potency"":[900],""d_potency"":[300,200,200],
+				""BattleList"":[
+					{""type"":0,""attack_potency"":900,""defend_potency"":300,""attack_hit_dps"":-50,""defend_hit_dps"":-300},
+					{""type"":0,""attack_potency"":850,""defend_potency"":200,""attack_hit_dps"":-50,""defend_hit_dps"":-200},
+					{""type"":0,""attack_potency"":800,""defend_potency"":200,""defend_skillid1"":66,""defend_reviveId"":""2"",""attack_hit_dps"":-50,""defend_hit_dps"":-200},
+					{""type"":0,""attack_potency"":750,""defend_potency"":100,""attack_hit_dps"":-50,""defend_hit_dps"":-100}]}");
+			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			ControlFight fight = ControlFight.mControlFight;
+			BoundUI defend = ControlFight.mTileAni.mDefendUI;
+			Transform effect = null;
+			System.Func<bool> revived = () =>
+			{
+				foreach (Transform t in defend.HeadBg.transform)
+				{
+					effect = t.name.StartsWith("Skill_fuhuo") ? t : effect;
+				}
+				return effect != null;
+			};
+			Assert.True(run.Host.RunUntil(revived, 900), "no revive");
+			Assert.Equal(2, defend.mList[1].id);
+			Assert.Equal(defend.HeroUIList[1].transform.localPosition, effect.localPosition);
+			Assert.Equal("portrait_4", defend.HeroUIList[1].mSprite.spriteName);
+			Assert.True(run.Host.RunUntil(() => fight.mIndex == 4, 900));
+			Assert.Equal(Helper.GetLocalizationValue("hero_name_4"), defend.HeroName.text);
+			Assert.True(run.Host.RunUntil(() => fight.mVictoryNew.gameObject.activeSelf, 300));
+			Assert.Equal("0", defend.HeroNum[0].text);
+		}
+	}
 }
