@@ -28,6 +28,7 @@ public class LoginRegisterController : NetOnLogin
 	{
 		Instance = this;
 		SystemConfig.LoadSysCfg();
+		InitSdk.Instance.InitData(GameObject.Find(XMCallbackMessage.GAME_OBJECT_NAME));
 		mName.value = PlayerPrefs.GetString("user_name", string.Empty);
 		mPwd.value = PlayerPrefs.GetString("user_pwd", string.Empty);
 	}

@@ -62,7 +62,18 @@ public static class Scenes
 	{
 		Add<SmallUI>("SmallUI");
 		Add<NetworkManager>("NetworkManager");
-		CreateCharacter create = Add<CreateCharacter>("CreateCharacter");
+		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
+		CreateCharacter create = (CreateCharacter)Sized(Add<CreateCharacter>("CreateCharacter"));
+		// The hero buttons are named by their index (OnClickHero parses the name).
+		for (int i = 0; i < create.mBtn.Length; i++)
+		{
+			create.mBtn[i].gameObject.name = i.ToString();
+			OnClick(create.mBtn[i].gameObject, create, "OnClickHero");
+		}
+		OnClick(create.ShaiZi.gameObject, create, "RandomName");
+		GameObject submit = new GameObject("submit");
+		submit.transform.parent = create.transform;
+		OnClick(submit, create, "SubmitPlayerData");
 		create.gameObject.SetActive(false);
 		LoginRegisterController login = Add<LoginRegisterController>("Login");
 		login.mCreateCharacter = create.gameObject;
@@ -133,6 +144,12 @@ public static class Scenes
 				Sized(c);
 			}
 		}
+	}
+
+	// A button that calls the target's method with itself, as the inspector's button messages do.
+	static void OnClick(GameObject button, MonoBehaviour target, string method)
+	{
+		UIEventListener.Get(button).onClick = go => target.SendMessage(method, go);
 	}
 
 	static T Add<T>(string name) where T : Component

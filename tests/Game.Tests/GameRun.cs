@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -18,9 +19,26 @@ public class GameRun : IDisposable
 	{
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
-			if (t.TypeInitializer != null && !t.IsGenericTypeDefinition)
+			if (t.IsGenericTypeDefinition)
 			{
-				t.TypeInitializer.Invoke(null, null);
+				continue;
+			}
+			// A static set to its default value (ResUpdate.IsInit = false) has no line in the type initializer: clear it first.
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly)
+				{
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			}
+			if (t.TypeInitializer != null)
+			{
+				// Through its entry point: reflection runs a type initializer only once per process.
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				unsafe
+				{
+					((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
+				}
 			}
 		}
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
