@@ -71,9 +71,7 @@ public static class Scenes
 			OnClick(create.mBtn[i].gameObject, create, "OnClickHero");
 		}
 		OnClick(create.ShaiZi.gameObject, create, "RandomName");
-		GameObject submit = new GameObject("submit");
-		submit.transform.parent = create.transform;
-		OnClick(submit, create, "SubmitPlayerData");
+		Button(create, "submit", "SubmitPlayerData");
 		create.gameObject.SetActive(false);
 		LoginRegisterController login = Add<LoginRegisterController>("Login");
 		login.mCreateCharacter = create.gameObject;
@@ -108,6 +106,16 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		Button(manager.userinfoUI, "system", "OnSystem");
+		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
+		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
+		option.mUIToggleMusic.name = "1";
+		option.mUIToggleEffect.name = "2";
+		OnClick(option.mUIToggleMusic.gameObject, option, "OnClickTab");
+		OnClick(option.mUIToggleEffect.gameObject, option, "OnClickTab");
+		Button(option, "close", "OnClose");
+		Button(option, "logout", "OnLogout");
+		Button(option, "announcement", "OnAnnouncement");
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
 		Add<ChatMain>("ChatMain");
@@ -150,6 +158,14 @@ public static class Scenes
 	static void OnClick(GameObject button, MonoBehaviour target, string method)
 	{
 		UIEventListener.Get(button).onClick = go => target.SendMessage(method, go);
+	}
+
+	// A child button of the target that calls its method.
+	static void Button(MonoBehaviour target, string name, string method)
+	{
+		GameObject button = new GameObject(name);
+		button.transform.parent = target.transform;
+		OnClick(button, target, method);
 	}
 
 	static T Add<T>(string name) where T : Component

@@ -15,7 +15,8 @@ public class GameRun : IDisposable
 {
 	public readonly GameHost Host;
 
-	public GameRun()
+	// dir: the run folder (PlayerPrefs, stored tables); a new one when null. The same folder again is a restart.
+	public GameRun(string dir = null)
 	{
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
@@ -41,7 +42,7 @@ public class GameRun : IDisposable
 				}
 			}
 		}
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(dir);
 		Host.LoadLogin();
 	}

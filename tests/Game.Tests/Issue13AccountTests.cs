@@ -100,4 +100,51 @@ public class Issue13AccountTests
 			Assert.True(LoginRegisterController.Instance.mCreateCharacter.activeSelf);
 		}
 	}
+
+	const string Ui = "Main Camera/UI Root/";
+
+	static SystemOption OpenSettings(GameRun run)
+	{
+		Assert.True(run.Host.Click(Ui + "UserInfoUI/system"));
+		SystemOption option = GameObject.Find(Ui + Tags.system_option).GetComponent<SystemOption>();
+		Assert.True(option.gameObject.activeInHierarchy);
+		run.Host.RunUntil(() => false, 2);
+		return option;
+	}
+
+	[Fact]
+	public void SettingsKeepSwitchesAcrossRestartShowAnnouncementsAndLogOut()
+	{
+		string dir;
+		using (GameRun run = new GameRun().LogIn())
+		{
+			dir = Application.persistentDataPath;
+			SystemOption option = OpenSettings(run);
+			Assert.True(option.mUIToggleMusic.value && option.mUIToggleEffect.value);
+			run.Host.Click(Ui + Tags.system_option + "/1");
+			run.Host.Click(Ui + Tags.system_option + "/2");
+			Assert.Equal(0, StstemAudio.GetMusicSwitch());
+			Assert.Equal(0, StstemAudio.GetSoundEffectSwitch());
+		}
+		using (GameRun run = new GameRun(dir).LogIn())
+		{
+			SystemOption option = OpenSettings(run);
+			Assert.False(option.mUIToggleMusic.value);
+			Assert.False(option.mUIToggleEffect.value);
+
+			run.Host.Click(Ui + Tags.system_option + "/announcement");
+			Assert.False(option.gameObject.activeSelf);
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+			Assert.True(GameObject.Find(Ui + Tags.mainPage).GetComponent<MainPageUI>().mGame_Announcement.gameObject.activeSelf);
+
+			OpenSettings(run);
+			run.Host.Click(Ui + Tags.system_option + "/logout");
+			Assert.Equal("Log out and return to the login screen?", Tip());
+			UICamera.Click(SmallUI.Instance.sureButton);
+			Assert.True(run.Host.RunUntil(() => Application.loadedLevelName == NetworkManager.LOGIN_SCENE && GlobalData.curServer != null, 600));
+			Assert.Null(Object.FindObjectOfType(typeof(GameController)));
+			Assert.Equal("player", LoginRegisterController.Instance.mName.value);
+			Assert.True(run.Host.LogIn("player", "player"));
+		}
+	}
 }
