@@ -1,5 +1,6 @@
 using System.Linq;
 using GameServer;
+using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
@@ -145,6 +146,68 @@ public class Issue13AccountTests
 			Assert.Null(Object.FindObjectOfType(typeof(GameController)));
 			Assert.Equal("player", LoginRegisterController.Instance.mName.value);
 			Assert.True(run.Host.LogIn("player", "player"));
+		}
+	}
+
+	// The sample player (level 5: wheat up to 75 every 300 s, morale up to 30 every 600 s) with the given user info.
+	static GameRun LogInWith(string userinfo, string resetReply = "{\"sync_error\":0,\"isu\":0,\"isb\":0}")
+	{
+		GameRun run = new GameRun();
+		ISFSObject load = run.Host.Server.Replies[Comands.load];
+		ISFSObject given = Server.FromJson(userinfo);
+		foreach (string key in given.GetKeys())
+		{
+			load.GetSFSObject("userinfo").PutClass(key, given.GetClass(key));
+		}
+		ISFSArray cottages = load.GetSFSArray("usercottage");
+		for (int i = 0; i < cottages.Size(); i++)
+		{
+			cottages.GetSFSObject(i).PutInt("res_1_total_num", 40);
+		}
+		run.Host.Server.Replies[Comands.resetValue] = Server.FromJson(resetReply);
+		run.LogIn();
+		// One second of game time a frame.
+		Time.timeScale = 30f;
+		return run;
+	}
+
+	[Fact]
+	public void WheatAndMoraleRiseByTheLevelIntervalUpToTheCap()
+	{
+		using (GameRun run = LogInWith("{\"wheat_count\":73,\"shiqi_count\":29}"))
+		{
+			UserInfo u = GlobalData.userInfo;
+			Assert.True(run.Host.RunUntil(() => u.wheat_count == 74, 400));
+			Assert.Equal(29, u.shiqi_count);
+			Assert.Equal("74", GameRun.Text(Ui + "UserInfoUI/wheat/Label_1"));
+			Assert.True(run.Host.RunUntil(() => u.wheat_count == 75 && u.shiqi_count == 30, 700));
+			run.Host.RunUntil(() => false, 700);
+			Assert.Equal(75, u.wheat_count);
+			Assert.Equal(30, u.shiqi_count);
+			Assert.Equal("30", GameRun.Text(Ui + "UserInfoUI/shiqi/Label_1"));
+		}
+	}
+
+	[Theory]
+	[InlineData("{\"sync_error\":0,\"isu\":1,\"isb\":1}", true, true)]
+	[InlineData("{\"sync_error\":0,\"isu\":0,\"isb\":1}", false, true)]
+	[InlineData("{\"sync_error\":2,\"isu\":1,\"isb\":1}", false, false)]
+	public void DailyResetRefillsAndZeroesWhatTheReplySays(string reply, bool user, bool buildings)
+	{
+		using (GameRun run = LogInWith("{\"wheat_count\":10,\"shiqi_count\":2,\"last_plus_time\":0,\"d_hire_count\":3,\"liveness_count\":5,\"free_recruit_is_get\":1}", reply))
+		{
+			UserInfo u = GlobalData.userInfo;
+			Assert.True(run.Host.RunUntil(() => run.Host.Server.Requests.Exists(r => r.Command == Comands.resetValue), 60));
+			run.Host.RunUntil(() => false, 3);
+			Assert.True(u.last_plus_time >= Helper.GetNowadayZeroDate());
+			Assert.Equal(user ? 75 : 10, u.wheat_count);
+			Assert.Equal(user ? 30 : 2, u.shiqi_count);
+			Assert.Equal(user ? 0 : 3, u.d_hire_count);
+			Assert.Equal(user ? 0 : 5, u.liveness_count);
+			Assert.Equal(user ? 0 : 1, u.free_recruit_is_get);
+			Assert.Equal(user ? "75" : "10", GameRun.Text(Ui + "UserInfoUI/wheat/Label_1"));
+			Assert.All(GlobalData.UserCottageList, c => Assert.Equal(buildings ? 0 : 40, c.res_1_total_num));
+			Assert.Single(run.Host.Server.Requests.FindAll(r => r.Command == Comands.resetValue));
 		}
 	}
 }
