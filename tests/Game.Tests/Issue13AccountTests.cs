@@ -210,4 +210,23 @@ public class Issue13AccountTests
 			Assert.Single(run.Host.Server.Requests.FindAll(r => r.Command == Comands.resetValue));
 		}
 	}
+
+	// The daily reset gets the server's error (no reply data): the game logs it, saves it and sends it.
+	[Theory]
+	[InlineData("{\"sync_error\":0}", false)]
+	[InlineData("{\"sync_error\":2}", true)]
+	public void CrashLogSavesAndSendsAnErrorAndDeletesTheFileOnSuccess(string reply, bool kept)
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Host.Server.Replies.Remove(Comands.resetValue);
+			run.Host.Server.Replies[Comands.crashlog] = Server.FromJson(reply);
+			run.LogIn();
+			Assert.True(run.Host.RunUntil(() => run.Host.Server.Requests.Exists(r => r.Command == Comands.crashlog), 100));
+			run.Host.RunUntil(() => false, 3);
+			ReceivedRequest sent = run.Host.Server.Requests.Find(r => r.Command == Comands.crashlog);
+			Assert.StartsWith("服务器异常", sent.Params.GetUtfString("error_log"));
+			Assert.Equal(kept, ResUpdate.Load(CrashlLog.strLogFileName).StartsWith("服务器异常"));
+		}
+	}
 }
