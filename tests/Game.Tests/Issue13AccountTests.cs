@@ -1,6 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
 using GameServer;
 using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
 using UnityEngine;
 using Xunit;
 
@@ -143,7 +146,7 @@ public class Issue13AccountTests
 			Assert.Equal("Log out and return to the login screen?", Tip());
 			UICamera.Click(SmallUI.Instance.sureButton);
 			Assert.True(run.Host.RunUntil(() => Application.loadedLevelName == NetworkManager.LOGIN_SCENE && GlobalData.curServer != null, 600));
-			Assert.Null(Object.FindObjectOfType(typeof(GameController)));
+			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(GameController)));
 			Assert.Equal("player", LoginRegisterController.Instance.mName.value);
 			Assert.True(run.Host.LogIn("player", "player"));
 		}
@@ -227,6 +230,45 @@ public class Issue13AccountTests
 			ReceivedRequest sent = run.Host.Server.Requests.Find(r => r.Command == Comands.crashlog);
 			Assert.StartsWith("服务器异常", sent.Params.GetUtfString("error_log"));
 			Assert.Equal(kept, ResUpdate.Load(CrashlLog.strLogFileName).StartsWith("服务器异常"));
+		}
+	}
+
+	// A run whose sysconfig turns the XM SDK on.
+	static GameRun WithSdk()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, "sysconfig.ini"), "URL=127.0.0.1\nChannelID=0\nIsSdk=True\nSDKName=\n");
+		SdkStandIn.Reset();
+		return new GameRun(dir);
+	}
+
+	[Fact]
+	public void SdkSignInFailureLeavesThePlayerAtLoginWithItsTip()
+	{
+		using (GameRun run = WithSdk())
+		{
+			Assert.True(run.Host.RunUntil(() => SdkStandIn.Calls.Exists(c => c.Api == "answer.OnLoginFailed"), 3000));
+			run.Host.RunUntil(() => false, 5);
+			Assert.Contains(SdkStandIn.Calls, c => c.Api.EndsWith(".setUserListener"));
+			UIToast toast = (UIToast)UnityEngine.Object.FindObjectOfType(typeof(UIToast));
+			Assert.Equal("Error", toast.msgLabel.text);
+			Assert.Equal(NetworkManager.LOGIN_SCENE, Application.loadedLevelName);
+			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Request is LoginRequest l && l.UserName == Config.fanwesdkName);
+		}
+	}
+
+	// The SDK's exit answers: its own exit screen confirmed (log out, quit) or none (quit).
+	[Theory]
+	[InlineData(XMConstants.CALLBACKTYPE_OnGameExit, true)]
+	[InlineData(XMConstants.CALLBACKTYPE_OnNo3rd, false)]
+	public void SdkExitQuitsTheGame(string callbackType, bool logsOut)
+	{
+		using (GameRun run = WithSdk().LogIn())
+		{
+			SdkStandIn.SendMessageToGame(SdkStandIn.GameObjectName, SdkStandIn.CallbackMethod, "{\"callbackType\":\"" + callbackType + "\",\"data\":{}}");
+			Assert.True(Engine.QuitRequested);
+			Assert.Equal(logsOut, run.Host.Server.Requests.Exists(r => r.Command == "LogoutRequest"));
 		}
 	}
 }
