@@ -73,12 +73,15 @@ public class Issue13AccountTests
 			run.Host.Click("CreateCharacter/2");
 			run.Host.RunUntil(() => false, 5);
 			Assert.Equal("Lu Bu", GameRun.Text("CreateCharacter/mLable0"));
+			run.Host.Server.Replies[Comands.rename] = Server.FromJson("{\"sync_error\":0,\"name\":\"Brave\"}");
+			run.Host.Click("CreateCharacter/ShaiZi");
+			Assert.True(run.Host.RunUntil(() => GameObject.Find("CreateCharacter/mName").GetComponent<UIInput>().value == "Brave", 60));
 			run.Host.Server.Replies[Comands.choose] = Server.FromJson("{\"sync_error\":0}");
 			run.Host.Click("CreateCharacter/submit");
 			Assert.True(run.Host.RunUntil(() => BaseUI.GetLastPageTag() == Tags.mainPage, 3000));
 			ReceivedRequest choose = run.Host.Server.Requests.Single(r => r.Command == Comands.choose);
 			Assert.Equal(2, choose.Params.GetInt("hero_id"));
-			Assert.Equal("Bold", choose.Params.GetUtfString("name"));
+			Assert.Equal("Brave", choose.Params.GetUtfString("name"));
 			Assert.Equal("Tester", GlobalData.userInfo.user_name);
 		}
 	}
@@ -125,9 +128,12 @@ public class Issue13AccountTests
 			dir = Application.persistentDataPath;
 			SystemOption option = OpenSettings(run);
 			Assert.True(option.mUIToggleMusic.value && option.mUIToggleEffect.value);
+			AudioSource music = GameObject.Find("StstemAudio").GetComponent<AudioSource>();
+			Assert.True(music.isPlaying);
 			run.Host.Click(Ui + Tags.system_option + "/1");
 			run.Host.Click(Ui + Tags.system_option + "/2");
 			Assert.Equal(0, StstemAudio.GetMusicSwitch());
+			Assert.False(music.isPlaying);
 			Assert.Equal(0, StstemAudio.GetSoundEffectSwitch());
 		}
 		using (GameRun run = new GameRun(dir).LogIn())
