@@ -54,5 +54,4 @@ namespace UnityEngine
 	{
 		public Object asset { get; internal set; }
 	}
-
 }

@@ -37,6 +37,7 @@ namespace UnityEngine
 			public float due;
 			public float repeat;
 			public long seq;
+			public int frame;
 			public AnimationEvent evt;
 			public bool cancelled;
 		}
@@ -911,12 +912,12 @@ namespace UnityEngine
 
 		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
 		{
-			timers.Add(new Timer { owner = owner, method = method, due = Time.time + time, repeat = repeat, seq = timerSeq++ });
+			timers.Add(new Timer { owner = owner, method = method, due = Time.time + time, repeat = repeat, seq = timerSeq++, frame = Time.frameCount });
 		}
 
 		internal static void AddClipEvent(Component owner, AnimationEvent e, float delay)
 		{
-			timers.Add(new Timer { owner = owner, evt = e, due = Time.time + delay, repeat = -1f, seq = timerSeq++ });
+			timers.Add(new Timer { owner = owner, evt = e, due = Time.time + delay, repeat = -1f, seq = timerSeq++, frame = Time.frameCount });
 		}
 
 		internal static void CancelClipEvents(Component owner)
@@ -956,7 +957,8 @@ namespace UnityEngine
 		private static void RunTimers()
 		{
 			timers.RemoveAll(t => t.cancelled);
-			List<Timer> due = timers.FindAll(t => t.due <= Time.time + 0.0001f);
+			// A timer set during this frame fires in a later frame at the earliest.
+			List<Timer> due = timers.FindAll(t => t.due <= Time.time + 0.0001f && t.frame < Time.frameCount);
 			due.Sort((a, b) => a.due != b.due ? a.due.CompareTo(b.due) : a.seq.CompareTo(b.seq));
 			foreach (Timer t in due)
 			{

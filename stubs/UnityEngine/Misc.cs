@@ -39,5 +39,4 @@ namespace UnityEngine
 		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
-
 }

@@ -267,8 +267,8 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		private static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public int value;
+		// Unity's built-in layers, then the game's own layer 8 (named after its number, as UILayer asks for it).
+		private static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "2dGUI(8)" };
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
 	}
