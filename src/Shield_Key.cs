@@ -74,7 +74,7 @@ public class Shield_Key : MonoBehaviour
         for (int i = 0; i < text.Length; i++)
         {
             if (!firstCharCheck[text[i]])
-                while (i < text.Length - 1 && firstCharCheck[text[++i]]) ;
+                while (i < text.Length - 1 && !firstCharCheck[text[++i]]) ;
             for (int j = 1; j <= Mathf.Min(maxLength, text.Length - i); j++)
             {
                 if (!allCharCheck[text[i + j - 1]])
@@ -95,7 +95,7 @@ public class Shield_Key : MonoBehaviour
         for (int i = 0; i < text.Length; i++)
         {
             if (!firstCharCheck[text[i]])
-                while (i < text.Length - 1 && firstCharCheck[text[++i]]) ;
+                while (i < text.Length - 1 && !firstCharCheck[text[++i]]) ;
             // Each match is masked with an equal number of "*" in the copy, replacing every
             // occurrence, while the scan keeps reading the original text.
             for (int j = 1; j <= Mathf.Min(maxLength, text.Length - i); j++)
