@@ -158,4 +158,37 @@ public class HelperTests
 			Assert.False(Helper.isfull());
 		}
 	}
+	[Fact]
+	public void LevelGiftsReachedAndNotTakenAreCountedAndSignInIsForToday()
+	{
+		GlobalData.time_diff = 0;
+		GlobalData.userInfo = new UserInfo { level = 10 };
+		GlobalData.userGiftList.Clear();
+		GlobalData.userGiftList.Add(new UserGift { type = 1, is_get = 0, gift = new Gift { condition = 5 } });
+		GlobalData.userGiftList.Add(new UserGift { type = 1, is_get = 0, gift = new Gift { condition = 10 } });
+		GlobalData.userGiftList.Add(new UserGift { type = 1, is_get = 1, gift = new Gift { condition = 5 } });
+		GlobalData.userGiftList.Add(new UserGift { type = 1, is_get = 0, gift = new Gift { condition = 11 } });
+		GlobalData.userGiftList.Add(new UserGift { type = 2, is_get = 0, gift = new Gift { condition = 1 } });
+		Assert.Equal(2, Helper.IsLevelGif());
+		Assert.False(Helper.IsSignInGif());
+		GlobalData.userInfo.last_sign_in_time = Helper.GetNowadayZeroDate() - 1;
+		Assert.False(Helper.IsSignInGif());
+		GlobalData.userInfo.last_sign_in_time = Helper.GetNowadayZeroDate() + 1;
+		Assert.True(Helper.IsSignInGif());
+	}
+
+	[Fact]
+	public void CottageStoreAndProtectRiseWithItsSkillsAndProtectIsCappedAtAll()
+	{
+		GlobalData.CottageSkillList.Clear();
+		GlobalData.CottageSkillList["2"] = new CottageSkill { id = 2, type = 2, parm1 = 0.2f, parm2 = 0.5f };
+		GlobalData.CottageSkillList["3"] = new CottageSkill { id = 3, type = 3, parm1 = 0.3f };
+		Building b = new Building { max_store_res_num = 1000, protect_factor = 0.5f, produce_resource_1_num = 10 };
+		Assert.Equal(1000, Helper.GetCottageprotect(new[] { 0, 0 }, 1, b) * 2);
+		Assert.Equal(1200, Helper.GetCottageResStoreNum(new[] { 2 }, 1, b));
+		Assert.Equal(1500, Helper.GetCottageResStoreNum(new[] { 2 }, 2, b));
+		Assert.Equal(960, Helper.GetCottageprotect(new[] { 2, 3 }, 1, b));
+		Assert.Equal(1f, Helper.GetCottageFinalProtectFactor(new[] { 3, 3 }, b));
+		Assert.Equal(10, Helper.GetCottageResProduceRate(new[] { 2, 3 }, 1, b));
+	}
 }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using Xunit;
 
@@ -31,5 +32,30 @@ public class RecordTests
 		CsvData hero = new CsvData(row);
 		Assert.Equal(5, hero.id);
 		Assert.Equal("hero_wolf", hero.name_key);
+	}
+	[Fact]
+	public void ReplyListIsRebuiltFromArrayOrObjectKeyedByIdAndLinkedToTables()
+	{
+		GlobalData.csvTable.Clear();
+		GlobalData.csvTable["3"] = new CsvData { id = 3 };
+		ISFSObject hero = new SFSObject();
+		hero.PutInt("id", 1);
+		hero.PutInt("hero_id", 3);
+		ISFSArray arr = new SFSArray();
+		arr.AddSFSObject(hero);
+		ISFSObject byId = new SFSObject();
+		byId.PutSFSObject("1", hero);
+		byId.PutSFSObject("2", new SFSObject());
+		ISFSObject dt = new SFSObject();
+		dt.PutSFSArray("userhero", arr);
+		dt.PutSFSObject("byid", byId);
+		List<UserHero> list = new List<UserHero> { new UserHero() };
+		Helper.UpdateList<UserHero>(dt, "userhero", list);
+		Assert.Single(list);
+		Assert.Same(GlobalData.csvTable["3"], list[0].hero);
+		Helper.UpdateList<UserHero>(dt, "absent", list);
+		Assert.Single(list);
+		Helper.UpdateList<UserHero>(dt, "byid", list);
+		Assert.Equal(new[] { 1, 0 }, list.ConvertAll(h => h.id));
 	}
 }
