@@ -38,9 +38,9 @@ public class TableTests
 		Assert.Equal(new[] { 1, 2 }, new[] { sl.grade, sl.level });
 		EquipStarLevel esl = (EquipStarLevel)GlobalData.equipStarLevelList[1 + "_" + 2];
 		Assert.Equal(new[] { 1, 2 }, new[] { esl.star_level, esl.level });
-		VipLevel real = (VipLevel)GlobalData.viplevelList[1 + "_1"];
-		VipLevel trial = (VipLevel)GlobalData.viplevelList[0 + "_0"];
-		Assert.Equal(new[] { 1, 1, 0, 0 }, new[] { real.level, real.type, trial.level, trial.type });
+		VipLevel real = (VipLevel)GlobalData.viplevelList[2 + "_1"];
+		VipLevel trial = (VipLevel)GlobalData.viplevelList[1 + "_0"];
+		Assert.Equal(new[] { 2, 1, 1, 0 }, new[] { real.level, real.type, trial.level, trial.type });
 		Envoy envoy = (Envoy)GlobalData.EnvoyList[1 + "_" + 2];
 		Assert.Equal(new[] { 1, 2 }, new[] { envoy.envoy_type, envoy.envoy_lv });
 		Totem totem = (Totem)GlobalData.totemList[1 + "_" + 2];
