@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -16,16 +17,40 @@ public class GameRun : IDisposable
 
 	public GameRun()
 	{
+		// Static fields back to their defaults (those without an initializer too), then the initializers run again.
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
-			if (t.TypeInitializer != null && !t.IsGenericTypeDefinition)
+			if (t.IsGenericTypeDefinition)
 			{
-				t.TypeInitializer.Invoke(null, null);
+				continue;
+			}
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly)
+				{
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			}
+			if (t.TypeInitializer != null)
+			{
+				RunAgain(t.TypeInitializer);
 			}
 		}
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(dir);
 		Host.LoadLogin();
+	}
+
+	// Reflection's Invoke only makes sure a type initializer ran once (.NET): its body is called directly to run it again.
+	static void RunAgain(ConstructorInfo typeInitializer)
+	{
+		DynamicMethod run = new DynamicMethod("RunAgain", typeof(void), Type.EmptyTypes, typeof(GameRun).Module, true);
+		ILGenerator il = run.GetILGenerator();
+		il.Emit(OpCodes.Ldc_I8, (long)typeInitializer.MethodHandle.GetFunctionPointer());
+		il.Emit(OpCodes.Conv_I);
+		il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+		il.Emit(OpCodes.Ret);
+		((Action)run.CreateDelegate(typeof(Action)))();
 	}
 
 	// The sample player logs in and reaches the main page.
