@@ -102,6 +102,8 @@ public static class Scenes
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
 		Add<SystemFactionMain>("SystemFactionMain");
+		// The XM SDK answers (pay, sign-in) by a message to this object.
+		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
 		GameObject guide = new GameObject("NewGuideMain");
 		guide.SetActive(false);
 		guide.AddComponent<NewGuideMain>();
