@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -18,13 +18,13 @@ public class GameRun : IDisposable
 	// dir: the run folder (PlayerPrefs, stored tables); a new one when null. The same folder again is a restart.
 	public GameRun(string dir = null)
 	{
+		// Static fields back to their defaults (those without an initializer too), then the initializers run again.
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
 			if (t.IsGenericTypeDefinition)
 			{
 				continue;
 			}
-			// A static set to its default value (ResUpdate.IsInit = false) has no line in the type initializer: clear it first.
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				if (!f.IsLiteral && !f.IsInitOnly)
@@ -34,17 +34,24 @@ public class GameRun : IDisposable
 			}
 			if (t.TypeInitializer != null)
 			{
-				// Through its entry point: reflection runs a type initializer only once per process.
-				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-				unsafe
-				{
-					((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
-				}
+				RunAgain(t.TypeInitializer);
 			}
 		}
 		dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(dir);
 		Host.LoadLogin();
+	}
+
+	// Reflection's Invoke only makes sure a type initializer ran once (.NET): its body is called directly to run it again.
+	static void RunAgain(ConstructorInfo typeInitializer)
+	{
+		DynamicMethod run = new DynamicMethod("RunAgain", typeof(void), Type.EmptyTypes, typeof(GameRun).Module, true);
+		ILGenerator il = run.GetILGenerator();
+		il.Emit(OpCodes.Ldc_I8, (long)typeInitializer.MethodHandle.GetFunctionPointer());
+		il.Emit(OpCodes.Conv_I);
+		il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+		il.Emit(OpCodes.Ret);
+		((Action)run.CreateDelegate(typeof(Action)))();
 	}
 
 	// The sample player logs in and reaches the main page.
