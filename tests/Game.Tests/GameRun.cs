@@ -15,15 +15,16 @@ public class GameRun : IDisposable
 {
 	public readonly GameHost Host;
 
-	public GameRun()
+	// dir: the run folder (PlayerPrefs, stored tables); a new one when null. The same folder again is a restart.
+	public GameRun(string dir = null)
 	{
+		// Static fields back to their defaults (those without an initializer too), then the initializers run again.
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
 			if (t.IsGenericTypeDefinition)
 			{
 				continue;
 			}
-			// Statics without an initializer (ResUpdate.IsInit, the pages' Instance) start cleared too.
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
 				if (!f.IsLiteral && !f.IsInitOnly)
@@ -33,17 +34,24 @@ public class GameRun : IDisposable
 			}
 			if (t.TypeInitializer != null)
 			{
-				// Reflection no longer re-runs a type initializer that has run: call its body.
-				DynamicMethod init = new DynamicMethod("init", null, Type.EmptyTypes, t.Module, true);
-				ILGenerator il = init.GetILGenerator();
-				il.Emit(OpCodes.Call, t.TypeInitializer);
-				il.Emit(OpCodes.Ret);
-				((Action)init.CreateDelegate(typeof(Action)))();
+				RunAgain(t.TypeInitializer);
 			}
 		}
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(dir);
 		Host.LoadLogin();
+	}
+
+	// Reflection's Invoke only makes sure a type initializer ran once (.NET): its body is called directly to run it again.
+	static void RunAgain(ConstructorInfo typeInitializer)
+	{
+		DynamicMethod run = new DynamicMethod("RunAgain", typeof(void), Type.EmptyTypes, typeof(GameRun).Module, true);
+		ILGenerator il = run.GetILGenerator();
+		il.Emit(OpCodes.Ldc_I8, (long)typeInitializer.MethodHandle.GetFunctionPointer());
+		il.Emit(OpCodes.Conv_I);
+		il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+		il.Emit(OpCodes.Ret);
+		((Action)run.CreateDelegate(typeof(Action)))();
 	}
 
 	// The sample player logs in and reaches the main page.
