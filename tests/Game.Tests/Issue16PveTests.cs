@@ -96,6 +96,14 @@ public class Issue16PveTests
 			UICamera.Click(victory.m_Btn[1].gameObject);
 			Victory_Fanpai flip = victory.mVictory_Fanpai;
 			Assert.True(run.Host.RunUntil(() => flip.mIndex == 1 && flip.mbtn[0].gameObject.activeSelf, 300), "the free card was not turned");
+			// Not enough gold: a tip, the cover lifted, nothing given.
+			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":10}");
+			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
+			UICamera.Click(SmallUI.Instance.sureButton);
+			run.Host.RunUntil(() => false, 5);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
+			Assert.False(flip.mBack.activeSelf);
+			Assert.Equal(300, GlobalData.userInfo.gold_count);
 			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
 				""bonus_drop"":{""id"":900,""num"":1,""object_id"":2,""object_type"":1},
 				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":280,""silver_count"":12340,""exp"":150,""vip_lv"":0}}");
@@ -359,6 +367,37 @@ public class Issue16PveTests
 			Assert.Equal(Helper.GetLocalizationValue("hero_name_4"), defend.HeroName.text);
 			Assert.True(run.Host.RunUntil(() => fight.mVictoryNew.gameObject.activeSelf, 300));
 			Assert.Equal("0", defend.HeroNum[0].text);
+		}
+	}
+
+	// The wheel's refusals: the server's progress is out of step (reload offered), the stage is already complete, not
+	// enough wheat.
+	[Theory]
+	[InlineData(4)]
+	[InlineData(5)]
+	[InlineData(6)]
+	public void RefusedWheelAnswersTheReason(int error)
+	{
+		using (GameRun run = OpenSection(1, 2, null, () => GlobalData.PveTable.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).show_id = 0))
+		{
+			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":" + error + @",""newUserLv"":5,""wheat_count"":0}");
+			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			run.Host.RunUntil(() => false, 5);
+			if (error == 4)
+			{
+				Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_60"), SmallUI.Instance.messageLabel.text);
+			}
+			else if (error == 5)
+			{
+				Assert.Equal(Helper.GetLocalizationValue("complete_count") + ":3/3", GameRun.Text(Stage + "time/Label_1"));
+				Assert.False(GameObject.Find(Stage + "Button_fight").GetComponent<UIButton>().isEnabled);
+			}
+			else
+			{
+				Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
+				Assert.Equal(0, GlobalData.userInfo.wheat_count);
+			}
+			Assert.NotEqual(Tags.TurnPlateUI, BaseUI.GetLastPageTag());
 		}
 	}
 }
