@@ -1,3 +1,4 @@
+using System;
 using GameServer;
 using Sfs2X.Entities.Data;
 using UnityEngine;
@@ -22,7 +23,7 @@ public class Issue16PveTests
 		""PveReward_List"":[{""bonus"":1,""type"":1},{""bonus"":2,""type"":1},{""bonus"":1,""type"":0},{""bonus"":2,""type"":0}]}";
 
 	// The sample player (progress: chapter 1, section 2) on the map, then on section 2's stages.
-	static GameRun OpenSection(int sectionIndex, int maxSection = 2, System.Action<ISFSObject> load = null, System.Action loggedIn = null)
+	static GameRun OpenSection(int sectionIndex, int maxSection = 2, Action<ISFSObject> load = null, Action loggedIn = null)
 	{
 		GameRun run = new GameRun();
 		run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("max_pve_section_id", maxSection);
@@ -36,15 +37,20 @@ public class Issue16PveTests
 			loggedIn();
 		}
 		Assert.True(run.Host.Click(Root + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_4"));
-		run.Host.RunUntil(() => false, 10);
+		Engine.Step(10);
 		UICamera.Click(Map.m_Card[sectionIndex].gameObject);
-		run.Host.RunUntil(() => false, 20);
+		Engine.Step(20);
 		return run;
 	}
 
 	static PveMainPage Map
 	{
 		get { return GameObject.Find(Root + "pveUI").GetComponent<PveMainPage>(); }
+	}
+
+	static string L(string key)
+	{
+		return Helper.GetLocalizationValue(key);
 	}
 
 	static bool Shown(Transform t, string path)
@@ -62,8 +68,8 @@ public class Issue16PveTests
 			Assert.True(Shown(locked, "Gray") && !Shown(locked, "Nor") && !locked.GetComponent<BoxCollider>().enabled);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
 			string card = Root + "pveItemUI/uigrid0/1/";
-			Assert.Equal("pve_item_name_1_2", GameRun.Text(card + "title/Label_2"));
-			Assert.Equal(Helper.GetLocalizationValue("challenge_count") + ":3", GameRun.Text(card + "time/Label_1"));
+			Assert.Equal(L("pve_item_name_1_2"), GameRun.Text(card + "title/Label_2"));
+			Assert.Equal(L("challenge_count") + ":3", GameRun.Text(card + "time/Label_1"));
 			Assert.Equal("200", GameRun.Text(card + "award/award_1/Label"));
 			Assert.True(GameObject.Find(card + "Button_fight").GetComponent<UIButton>().isEnabled);
 			PveItemUI stages = GameObject.Find(Root + "pveItemUI").GetComponent<PveItemUI>();
@@ -100,15 +106,15 @@ public class Issue16PveTests
 			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":10}");
 			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
 			UICamera.Click(SmallUI.Instance.sureButton);
-			run.Host.RunUntil(() => false, 5);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
+			Engine.Step(5);
+			Assert.Equal(L("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
 			Assert.False(flip.mBack.activeSelf);
 			Assert.Equal(300, GlobalData.userInfo.gold_count);
 			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
 				""bonus_drop"":{""id"":900,""num"":1,""object_id"":2,""object_type"":1},
 				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":280,""silver_count"":12340,""exp"":150,""vip_lv"":0}}");
 			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
-			Assert.Equal(string.Format(Helper.GetLocalizationValue("Tip_box_pve_callcard"), 20), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(string.Format(L("Tip_box_pve_callcard"), 20), SmallUI.Instance.messageLabel.text);
 			UICamera.Click(SmallUI.Instance.sureButton);
 			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.gold_count == 280, 100));
 			Assert.Contains(GlobalData.userBagList, b => b.id == 900);
@@ -116,7 +122,7 @@ public class Issue16PveTests
 			// Leaving: the server's totals, the level-up and back to the stages with one attempt fewer.
 			UICamera.Click(flip.mbtn[0].gameObject);
 			UICamera.Click(victory.m_Btn[1].gameObject);
-			run.Host.RunUntil(() => false, 20);
+			Engine.Step(20);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
 			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf);
 			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
@@ -125,7 +131,7 @@ public class Issue16PveTests
 			Assert.Equal("Lv6", GameRun.Text(Root + "levelUp/box/lv/Label_1"));
 			Assert.Equal(80, GlobalData.userInfo.wheat_count);
 			Assert.Equal(12340, GlobalData.userInfo.silver_count);
-			Assert.Equal(Helper.GetLocalizationValue("challenge_count") + ":2", GameRun.Text(Root + "pveItemUI/uigrid1/0/time/Label_1"));
+			Assert.Equal(L("challenge_count") + ":2", GameRun.Text(Root + "pveItemUI/uigrid1/0/time/Label_1"));
 			Assert.Equal(2, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
 		}
 	}
@@ -146,7 +152,7 @@ public class Issue16PveTests
 		Assert.True(run.Host.RunUntil(() => fight.mbtn.isEnabled && ControlFight.mTileAni.mCamera.activeSelf, 60));
 		// Skip: straight to the result, the revive offer of a first Pve defeat.
 		UICamera.Click(fight.mbtn.gameObject);
-		run.Host.RunUntil(() => false, 5);
+		Engine.Step(5);
 		Assert.True(fight.mWakeOfDeath.gameObject.activeSelf);
 		Assert.Equal("315", fight.mWakeOfDeath.m_Label[0].text);
 		return fight;
@@ -161,7 +167,7 @@ public class Issue16PveTests
 			// A VIP 0 player has no free revive: the revive shows its gold cost.
 			Assert.True(fight.mWakeOfDeath.Obj[0].activeSelf);
 			Assert.False(fight.mWakeOfDeath.Obj[1].activeSelf);
-			Assert.Equal("10" + Helper.GetLocalizationValue("rebirth"), fight.mWakeOfDeath.m_Label[2].text);
+			Assert.Equal("10" + L("rebirth"), fight.mWakeOfDeath.m_Label[2].text);
 
 			UICamera.Click(fight.mWakeOfDeath.m_Btn[0].gameObject);
 			MissionFailNew fail = fight.mMissionFailNew;
@@ -175,12 +181,12 @@ public class Issue16PveTests
 			Assert.True(fight.mArrayCompare.gameObject.activeSelf && fight.mArrayCompare.mIcon[1].activeSelf);
 			Transform rows = fight.mArrayCompare.uigrid[0];
 			Assert.Equal(2, rows.childCount);
-			Assert.Equal(Helper.GetLocalizationValue("hero_name_1"), rows.Find("0/attack/info/Label_name").GetComponent<UILabel>().text);
+			Assert.Equal(L("hero_name_1"), rows.Find("0/attack/info/Label_name").GetComponent<UILabel>().text);
 			UICamera.Click(fight.mArrayCompare.mBtn[2].gameObject);
 			Assert.True(fail.gameObject.activeSelf && !fight.mArrayCompare.gameObject.activeSelf);
 
 			UICamera.Click(fail.m_btn[1]);
-			run.Host.RunUntil(() => false, 5);
+			Engine.Step(5);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
 			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf && !fail.gameObject.activeSelf);
 			Assert.Equal(1, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
@@ -223,20 +229,20 @@ public class Issue16PveTests
 	{
 		using (GameRun run = OpenSection(1, 2, load => load.GetSFSArray("userpve").GetSFSObject(2).PutInt("remain_attack_count", 0)))
 		{
-			string count = Helper.GetLocalizationValue("challenge_count") + ":";
+			string count = L("challenge_count") + ":";
 			foreach (int error in new int[] { 2, 0 })
 			{
 				run.Host.Server.Replies["buy_pve_num"] = Server.FromJson(@"{""sync_error"":" + error
 					+ @",""userinfo"":{""wheat_count"":1,""shiqi_count"":1,""gold_count"":290,""silver_count"":12000,""level"":5}}");
 				Assert.True(run.Host.Click(Stage + "Button_fight"));
-				Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_14"), SmallUI.Instance.messageLabel.text);
+				Assert.Equal(L("Tip_box_message_14"), SmallUI.Instance.messageLabel.text);
 				UICamera.Click(SmallUI.Instance.sureButton);
-				run.Host.RunUntil(() => false, 5);
+				Engine.Step(5);
 				Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == "buy_pve_num").Params.GetUtfString("pve_uid"));
 				if (error == 2)
 				{
 					// Not enough gold: the attempts stay as they were.
-					Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_13"), SmallUI.Instance.messageLabel.text);
+					Assert.Equal(L("Tip_box_message_13"), SmallUI.Instance.messageLabel.text);
 					Assert.Equal(count + "0", GameRun.Text(Stage + "time/Label_1"));
 				}
 			}
@@ -265,10 +271,10 @@ public class Issue16PveTests
 			Assert.Equal("12", GameRun.Text(Root + "meetOtherPlayers/Ranking"));
 
 			Assert.True(run.Host.Click(Root + "meetOtherPlayers/1"));
-			run.Host.RunUntil(() => false, 5);
+			Engine.Step(5);
 			Assert.Equal(7, run.Host.Server.Requests.FindLast(r => r.Command == Comands.addfriend).Params.GetInt("uid"));
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.Equal(Helper.GetLocalizationValue("complete_count") + ":1/3", GameRun.Text(Stage + "time/Label_1"));
+			Assert.Equal(L("complete_count") + ":1/3", GameRun.Text(Stage + "time/Label_1"));
 		}
 	}
 
@@ -285,21 +291,21 @@ public class Issue16PveTests
 			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
 			LackOfFoodUI lack = GameObject.Find(Root + "lackOfFoodUI").GetComponent<LackOfFoodUI>();
 			string item = Root + "lackOfFoodUI/food/scrollview/uigrid/0/";
-			Assert.Equal(string.Format(Helper.GetLocalizationValue("lack_of_wheat_titile"), Helper.GetLocalizationValue("Wheat")), lack.labels[0].text);
+			Assert.Equal(string.Format(L("lack_of_wheat_titile"), L("Wheat")), lack.labels[0].text);
 			Assert.Equal("0", GameRun.Text(item + "num"));
-			Assert.Equal(Helper.GetLocalizationValue("buy"), lack.btn_name.text);
+			Assert.Equal(L("buy"), lack.btn_name.text);
 
 			run.Host.Server.Replies[Comands.buyitem] = Server.FromJson(@"{""sync_error"":0,
 				""userbag"":{""id"":401,""user_id"":1,""item_id"":1,""num"":1,""state"":1}}");
 			UICamera.Click(lack.mBtn[0]);
-			run.Host.RunUntil(() => false, 5);
+			Engine.Step(5);
 			Assert.Equal(1, run.Host.Server.Requests.FindLast(r => r.Command == Comands.buyitem).Params.GetInt("item_id"));
 			Assert.Equal("1", GameRun.Text(item + "num"));
-			Assert.Equal(Helper.GetLocalizationValue("use"), lack.btn_name.text);
+			Assert.Equal(L("use"), lack.btn_name.text);
 
 			run.Host.Server.Replies[Comands.useItem] = Server.FromJson(@"{""sync_error"":0,""wheat_count"":101}");
 			UICamera.Click(lack.mBtn[0]);
-			run.Host.RunUntil(() => false, 5);
+			Engine.Step(5);
 			Assert.Equal(101, GlobalData.userInfo.wheat_count);
 			Assert.Equal(0, GlobalData.userBagList.Find(b => b.id == 401).num);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
@@ -317,7 +323,7 @@ public class Issue16PveTests
 		{
 			run.Host.Server.Replies[Comands.Battle] = Server.FromJson(@"{""sync_error"":" + error + @",""wheat_count"":0}");
 			Assert.True(run.Host.Click(Stage + "Button_fight"));
-			run.Host.RunUntil(() => false, 5);
+			Engine.Step(5);
 			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
 			if (error == 6)
 			{
@@ -326,7 +332,7 @@ public class Issue16PveTests
 			}
 			else
 			{
-				Assert.Equal(Helper.GetLocalizationValue(shown), SmallUI.Instance.messageLabel.text);
+				Assert.Equal(L(shown), SmallUI.Instance.messageLabel.text);
 				Assert.True(SmallUI.Instance.tipBox.activeSelf);
 			}
 		}
@@ -351,7 +357,7 @@ public class Issue16PveTests
 			ControlFight fight = ControlFight.mControlFight;
 			BoundUI defend = ControlFight.mTileAni.mDefendUI;
 			Transform effect = null;
-			System.Func<bool> revived = () =>
+			Func<bool> revived = () =>
 			{
 				foreach (Transform t in defend.HeadBg.transform)
 				{
@@ -364,7 +370,7 @@ public class Issue16PveTests
 			Assert.Equal(defend.HeroUIList[1].transform.localPosition, effect.localPosition);
 			Assert.Equal("portrait_4", defend.HeroUIList[1].mSprite.spriteName);
 			Assert.True(run.Host.RunUntil(() => fight.mIndex == 4, 900));
-			Assert.Equal(Helper.GetLocalizationValue("hero_name_4"), defend.HeroName.text);
+			Assert.Equal(L("hero_name_4"), defend.HeroName.text);
 			Assert.True(run.Host.RunUntil(() => fight.mVictoryNew.gameObject.activeSelf, 300));
 			Assert.Equal("0", defend.HeroNum[0].text);
 		}
@@ -382,14 +388,14 @@ public class Issue16PveTests
 		{
 			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":" + error + @",""newUserLv"":5,""wheat_count"":0}");
 			Assert.True(run.Host.Click(Stage + "Button_fight"));
-			run.Host.RunUntil(() => false, 5);
+			Engine.Step(5);
 			if (error == 4)
 			{
-				Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_60"), SmallUI.Instance.messageLabel.text);
+				Assert.Equal(L("Tip_box_message_60"), SmallUI.Instance.messageLabel.text);
 			}
 			else if (error == 5)
 			{
-				Assert.Equal(Helper.GetLocalizationValue("complete_count") + ":3/3", GameRun.Text(Stage + "time/Label_1"));
+				Assert.Equal(L("complete_count") + ":3/3", GameRun.Text(Stage + "time/Label_1"));
 				Assert.False(GameObject.Find(Stage + "Button_fight").GetComponent<UIButton>().isEnabled);
 			}
 			else
