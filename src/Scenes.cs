@@ -13,8 +13,8 @@ public static class Scenes
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
 		"mainPage:MainPageUI:UF", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
-		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI",
-		"pvpAttackItemUI:PvpAttackItemUI", "pvpPlunderItemUI:PvpAttackItemUI", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
+		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:P",
+		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
 		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
 		"factionPage:FactionPageUI", "factionMemberPage:FactionMemberPageUI", "factionTotemPage:FactionTotemPageUI", "factionconversion:FactionExchangeUI",
@@ -50,6 +50,7 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"PvpAttackItemUI.mBtnTab=3",
 	};
 
 	public static void Register()
@@ -97,6 +98,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		Pvp(root);
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
 		Add<ChatMain>("ChatMain");
@@ -133,6 +135,34 @@ public static class Scenes
 				Sized(c);
 			}
 		}
+	}
+
+	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name).
+	static void Pvp(GameObject root)
+	{
+		PvpUI pvp = root.transform.Find(Tags.pvpUI).GetComponent<PvpUI>();
+		OnClick(Child(pvp.transform, "attack"), pvp, "OnClickAttack");
+		OnClick(Child(pvp.transform, "Top/jiefujipin"), pvp, "OnClickPlunder");
+		OnClick(Child(pvp.transform, "top"), pvp, "OnClickTop");
+		foreach (string tag in new string[] { Tags.pvpAttackItemUI, Tags.pvpPlunderItemUI })
+		{
+			PvpAttackItemUI list = root.transform.Find(tag).GetComponent<PvpAttackItemUI>();
+			for (int i = 0; i < list.mBtnTab.Length; i++)
+			{
+				list.mBtnTab[i].gameObject.name = i.ToString();
+			}
+		}
+	}
+
+	static GameObject Child(Transform parent, string path)
+	{
+		return parent.Find(path).gameObject;
+	}
+
+	// A button that calls the target's method with itself, as the inspector's button messages do.
+	static void OnClick(GameObject button, MonoBehaviour target, string method)
+	{
+		UIEventListener.Get(button).onClick = go => target.SendMessage(method, go);
 	}
 
 	static T Add<T>(string name) where T : Component

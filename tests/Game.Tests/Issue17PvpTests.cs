@@ -1,0 +1,92 @@
+using System.Linq;
+using Sfs2X.Entities.Data;
+using UnityEngine;
+using Xunit;
+
+// Issue 17: PvP, plunder, the leaderboard and exchange, the expedition, another player's line-up.
+public class Issue17PvpTests
+{
+	const string Root = "Main Camera/UI Root/";
+	const string Opponents = "{\"sync_error\":0,\"time\":3,\"exploits\":40,\"attack_top\":15,\"silver_count\":900,\"plunder_top\":7,"
+		+ "\"plunder_silver\":250,\"item_list\":[{\"id\":9,\"user_name\":\"Rival\",\"level\":6,\"attack_top\":14,\"attack_count\":0,\"silver_count\":500},"
+		+ "{\"id\":8,\"user_name\":\"Foe\",\"level\":4,\"attack_top\":12,\"attack_count\":5,\"silver_count\":300}],"
+		+ "\"hero_list\":[{\"id\":901,\"user_id\":9,\"hero_id\":1,\"level\":3}]}";
+
+	static void Reply(GameRun run, string cmd, string json)
+	{
+		run.Host.Server.Replies[cmd] = GameServer.Server.FromJson(json);
+	}
+
+	static void Click(GameRun run, string path)
+	{
+		Assert.True(run.Host.Click(Root + path), path);
+		Engine.Step(3);
+	}
+
+	static ISFSObject LastRequest(GameRun run, string cmd)
+	{
+		return run.Host.Server.Requests.Last(r => r.Command == cmd).Params;
+	}
+
+	static GameRun OpenPvpMenu()
+	{
+		GameRun run = new GameRun().LogIn();
+		Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_3");
+		Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
+		return run;
+	}
+
+	[Fact]
+	public void PvpMenuListsOpponentsRefreshesAfterCooldownAndAttacks()
+	{
+		using (GameRun run = OpenPvpMenu())
+		{
+			Assert.StartsWith(GlobalData.userInfo.shiqi_count + "/", GameRun.Text(Root + "PvpUinfoFunctionsUI/shuxing/food/Label"));
+			Reply(run, "load_attack_top", Opponents);
+			Click(run, "pvpUI/attack");
+			Assert.Equal(Tags.pvpAttackItemUI, BaseUI.GetLastPageTag());
+			Assert.Equal(1, LastRequest(run, "load_attack_top").GetInt("refresh"));
+			PvpAttackItemUI page = GameObject.Find(Root + "pvpAttackItemUI").GetComponent<PvpAttackItemUI>();
+			Assert.Equal("15", page.ranking.text);
+			Assert.Equal("40", page.user_attack_top.text);
+			Assert.Equal(15, GlobalData.userInfo.attack_top);
+			Assert.Equal("500", page.mLabel_3.text);
+			// Sorted by rank: Foe (12) first; Foe has been attacked the maximum 5 times.
+			Assert.Equal("Foe", GameRun.Text(Root + "pvpAttackItemUI/uigrid/0/title/name"));
+			Assert.Equal("Rival", GameRun.Text(Root + "pvpAttackItemUI/uigrid/1/title/name"));
+			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid/0/Button").GetComponent<UIButton>().isEnabled);
+			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid/2").activeSelf);
+			// The refresh cooldown counts down, then the button comes back.
+			Assert.Equal("3", page.mRefreshLabel.text);
+			Assert.False(page.mRefresh.isEnabled);
+			Assert.True(run.Host.RunUntil(() => page.mRefresh.isEnabled, 400));
+			Assert.Equal(Helper.GetLocalizationValue("refresh"), page.mRefreshLabel.text);
+			int sent = run.Host.Server.Requests.Count(r => r.Command == "load_attack_top");
+			Click(run, "pvpAttackItemUI/mRefresh");
+			Assert.Equal(sent + 1, run.Host.Server.Requests.Count(r => r.Command == "load_attack_top"));
+
+			// Attack Rival: the battle request names the opponent.
+			Click(run, "pvpAttackItemUI/uigrid/1/Button");
+			ISFSObject battle = LastRequest(run, Comands.Battle);
+			Assert.Equal((int)ControlFight.BattleType.Pvp, battle.GetInt("attack_type"));
+			Assert.Equal(9, battle.GetInt("enemy_uid"));
+		}
+	}
+
+	[Fact]
+	public void AttackWithoutMoraleOpensLackOfFood()
+	{
+		using (GameRun run = OpenPvpMenu())
+		{
+			Reply(run, "load_attack_top", Opponents);
+			Click(run, "pvpUI/attack");
+			GlobalData.userInfo.shiqi_count = 1;
+			// A morale item (property type 4) to offer.
+			GlobalData.ItemList["60"] = new Item { id = 60, property_type = 4, effect = 10, icon = "item_60" };
+			Click(run, "pvpAttackItemUI/uigrid/1/Button");
+			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
+			Assert.Equal("+10", GameRun.Text(Root + "lackOfFoodUI/food/scrollview/uigrid/0/icons/info/Label"));
+			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+		}
+	}
+}
