@@ -89,4 +89,51 @@ public class Issue17PvpTests
 			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
 		}
 	}
+
+	[Fact]
+	public void PlunderOpensOnlyFromItsLevel()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			Pvp plunder = (Pvp)GlobalData.PvpList["2"];
+			plunder.require_player_level = GlobalData.userInfo.level + 1;
+			Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_3");
+			Assert.True(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Gay").activeSelf);
+			Assert.False(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Nor").activeSelf);
+			Click(run, "pvpUI/Top/jiefujipin");
+			Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
+			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Object.FindObjectOfType<UIToast>().msgLabel.text);
+
+			plunder.require_player_level = GlobalData.userInfo.level;
+			Reply(run, "load_attack_top", Opponents);
+			Click(run, "pvpUI/Top/jiefujipin");
+			Assert.Equal(Tags.pvpPlunderItemUI, BaseUI.GetLastPageTag());
+			ISFSObject sent = LastRequest(run, "load_attack_top");
+			Assert.Equal((int)ControlFight.BattleType.JfPvp, sent.GetInt("type"));
+			Assert.False(sent.ContainsKey("refresh"));
+			PvpAttackItemUI page = GameObject.Find(Root + "pvpPlunderItemUI").GetComponent<PvpAttackItemUI>();
+			Assert.Equal("900", page.user_attack_top.text);
+			Assert.Equal("250", page.ranking.text);
+			Assert.Equal(250, GlobalData.userInfo.plunder_silver);
+			Assert.Equal(7, GlobalData.userInfo.plunder_top);
+			// Rows by plunder rank; the notice is the silver band's reward text.
+			Assert.Equal(((PvpReward)GlobalData.pvpRewardList.Find(p => p.type == 3)).reward_str, GameRun.Text(Root + "pvpPlunderItemUI/uigrid/0/notice"));
+		}
+	}
+
+	[Fact]
+	public void OpponentListErrorsShowLevelToastOrTipBox()
+	{
+		using (GameRun run = OpenPvpMenu())
+		{
+			Reply(run, "load_attack_top", "{\"sync_error\":2}");
+			Click(run, "pvpUI/attack");
+			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Object.FindObjectOfType<UIToast>().msgLabel.text);
+			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
+			Reply(run, "load_attack_top", "{\"sync_error\":3}");
+			Click(run, "pvpAttackItemUI/mRefresh");
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_27"), SmallUI.Instance.messageLabel.text);
+			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
+		}
+	}
 }
