@@ -136,4 +136,72 @@ public class Issue17PvpTests
 			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
 		}
 	}
+
+	static PvpAttackItemUI OpenOpponentList(GameRun run)
+	{
+		Reply(run, "load_attack_top", Opponents);
+		Click(run, "pvpUI/attack");
+		return GameObject.Find(Root + "pvpAttackItemUI").GetComponent<PvpAttackItemUI>();
+	}
+
+	[Fact]
+	public void LeaderboardTabShowsTopPlayersAndOwnRank()
+	{
+		using (GameRun run = OpenPvpMenu())
+		{
+			OpenOpponentList(run);
+			Reply(run, "load_top", "{\"sync_error\":0,\"attack_top\":12,\"item_list\":[{\"user_name\":\"Ace\",\"exploits\":99},"
+				+ "{\"user_name\":\"Duke\",\"exploits\":80},{\"user_name\":\"Earl\",\"exploits\":70},{\"user_name\":\"Tester\",\"exploits\":40}]}");
+			Click(run, "pvpAttackItemUI/2");
+			Assert.Equal(0, LastRequest(run, "load_top").GetInt("type"));
+			string rank = "pvpAttackItemUI/mPvpRank/";
+			Assert.Equal("500", GameRun.Text(Root + rank + "hint"));
+			Assert.Equal("12", GameRun.Text(Root + rank + "user_num"));
+			Assert.Equal(12, GlobalData.userInfo.attack_top);
+			Assert.Equal("Ace", GameRun.Text(Root + rank + "uigrid/0/name"));
+			Assert.Equal("99", GameRun.Text(Root + rank + "uigrid/0/count"));
+			Assert.True(GameObject.Find(Root + rank + "uigrid/0/rank_icon").activeSelf);
+			Assert.Equal("4", GameRun.Text(Root + rank + "uigrid/3/rank"));
+			Assert.False(GameObject.Find(Root + rank + "uigrid/4").activeSelf);
+			Assert.True(GameObject.Find(Root + "pvpAttackItemUI/TabGame2").activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ExchangeTabListsRedeemsAndClaimsRankReward()
+	{
+		using (GameRun run = OpenPvpMenu())
+		{
+			// An exploits item (5 at most, 20 each) and a rank reward for the top 20.
+			GlobalData.ItemList["61"] = new Item { id = 61, exploits_num = 20, max_exploits_num = 5, icon = "item_61" };
+			GlobalData.ItemList["62"] = new Item { id = 62, exploits_num = 1, exploits_rank = 20, icon = "item_62" };
+			OpenOpponentList(run);
+			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"exploits\":40,\"item_list\":[{\"item_id\":61,\"type\":0,\"num\":2}]}");
+			Click(run, "pvpAttackItemUI/1");
+			Assert.Equal(1, LastRequest(run, "exchange_item_list").GetInt("type"));
+			string rows = "pvpAttackItemUI/mPvpExchangeItemUI/uigrid/";
+			Assert.Equal("40", GameRun.Text(Root + "pvpAttackItemUI/mPvpExchangeItemUI/label_count"));
+			// Sorted by cost: the rank reward (claimable at rank 15), then the item with 3 of 5 left.
+			Assert.True(GameObject.Find(Root + rows + "0/Button/Nor").activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("gongchengbazhai_convert_2"), GameRun.Text(Root + rows + "0/Condition_2"));
+			Assert.Equal("3/5", GameRun.Text(Root + rows + "1/Condition_2"));
+
+			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"exploits\":20,\"type\":0,\"item_list\":[{\"item_id\":61,\"type\":0,\"num\":3}],"
+				+ "\"item_data\":{\"id\":777,\"item_id\":61,\"num\":1}}");
+			Click(run, rows + "1/Button");
+			ISFSObject redeem = LastRequest(run, "exchange_item_list");
+			Assert.Equal(61, redeem.GetInt("id"));
+			Assert.Equal(1, redeem.GetInt("type"));
+			Assert.Equal(20, GlobalData.userInfo.exploits);
+			Assert.Equal("2/5", GameRun.Text(Root + rows + "1/Condition_2"));
+			Assert.Contains(GlobalData.userBagList, b => b.id == 777);
+			Assert.Equal(Helper.GetLocalizationValue("ycls_privilege_succee"), Object.FindObjectOfType<UIToast>().msgLabel.text);
+
+			// The claim is refused by the server: its tip box.
+			Reply(run, "exchange_item_list", "{\"sync_error\":4}");
+			Click(run, rows + "0/Button");
+			Assert.Equal(0, LastRequest(run, "exchange_item_list").GetInt("type"));
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_4"), SmallUI.Instance.messageLabel.text);
+		}
+	}
 }
