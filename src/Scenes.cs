@@ -51,6 +51,9 @@ public static class Scenes
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
 		"PvpAttackItemUI.mBtnTab=3",
+		"YclsPage.mInfo=8",
+		"YclsPage.mInfo3=8",
+		"YclsRankPage.YclsRankBtn=3",
 	};
 
 	public static void Register()
@@ -137,9 +140,31 @@ public static class Scenes
 		}
 	}
 
-	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name).
+	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name); the expedition
+	// page inside the events page.
 	static void Pvp(GameObject root)
 	{
+		GameObject go = new GameObject("ycls");
+		go.transform.parent = root.transform.Find(Tags.eventPage + "/Centre");
+		YclsPage ycls = (YclsPage)Sized(go.AddComponent<YclsPage>());
+		OnClick(Child(ycls.transform, "1/g"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "1/f"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "rank"), ycls, "LookRank");
+		OnClick(Child(ycls.mTab[4], "close"), ycls, "OnClosePrivilege");
+		foreach (Transform stage in ycls.mHeroList)
+		{
+			OnClick(Child(stage, "button"), ycls, "OnChallenge");
+		}
+		for (int i = 1; i <= 3; i++)
+		{
+			OnClick(Child(ycls.mTab[2], "boxs/" + i + "/buttons"), ycls, "ClickBuyStar");
+		}
+		Sized(ycls.mYclsRank);
+		for (int i = 0; i < ycls.mYclsRank.YclsRankBtn.Length; i++)
+		{
+			ycls.mYclsRank.YclsRankBtn[i].gameObject.name = i.ToString();
+			OnClick(ycls.mYclsRank.YclsRankBtn[i].gameObject, ycls, "OnClickBtn");
+		}
 		PvpUI pvp = root.transform.Find(Tags.pvpUI).GetComponent<PvpUI>();
 		OnClick(Child(pvp.transform, "attack"), pvp, "OnClickAttack");
 		OnClick(Child(pvp.transform, "Top/jiefujipin"), pvp, "OnClickPlunder");

@@ -23,6 +23,13 @@ public class Issue17PvpTests
 		Engine.Step(3);
 	}
 
+	// The newest toast's text.
+	static string Toast()
+	{
+		UIToast[] toasts = Camera.main.GetComponentsInChildren<UIToast>();
+		return toasts[toasts.Length - 1].msgLabel.text;
+	}
+
 	static ISFSObject LastRequest(GameRun run, string cmd)
 	{
 		return run.Host.Server.Requests.Last(r => r.Command == cmd).Params;
@@ -102,7 +109,7 @@ public class Issue17PvpTests
 			Assert.False(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Nor").activeSelf);
 			Click(run, "pvpUI/Top/jiefujipin");
 			Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
-			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Object.FindObjectOfType<UIToast>().msgLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Toast());
 
 			plunder.require_player_level = GlobalData.userInfo.level;
 			Reply(run, "load_attack_top", Opponents);
@@ -128,7 +135,7 @@ public class Issue17PvpTests
 		{
 			Reply(run, "load_attack_top", "{\"sync_error\":2}");
 			Click(run, "pvpUI/attack");
-			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Object.FindObjectOfType<UIToast>().msgLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Toast());
 			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
 			Reply(run, "load_attack_top", "{\"sync_error\":3}");
 			Click(run, "pvpAttackItemUI/mRefresh");
@@ -195,13 +202,131 @@ public class Issue17PvpTests
 			Assert.Equal(20, GlobalData.userInfo.exploits);
 			Assert.Equal("2/5", GameRun.Text(Root + rows + "1/Condition_2"));
 			Assert.Contains(GlobalData.userBagList, b => b.id == 777);
-			Assert.Equal(Helper.GetLocalizationValue("ycls_privilege_succee"), Object.FindObjectOfType<UIToast>().msgLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("ycls_privilege_succee"), Toast());
 
 			// The claim is refused by the server: its tip box.
 			Reply(run, "exchange_item_list", "{\"sync_error\":4}");
 			Click(run, rows + "0/Button");
 			Assert.Equal(0, LastRequest(run, "exchange_item_list").GetInt("type"));
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_4"), SmallUI.Instance.messageLabel.text);
+		}
+	}
+
+	const string Ycls = "eventPage/Centre/ycls/";
+
+	// The events page, then its expedition entry; the Ycls reply has the player at 5 stars, no mode chosen yet.
+	static YclsPage OpenExpedition(GameRun run)
+	{
+		ISFSObject reply = GameServer.Server.FromJson("{\"sync_error\":0,\"rank\":4,\"time\":120,\"ycls\":{\"ycls_type\":3,\"ycls_star\":5}}");
+		ISFSObject user = run.Host.Server.Replies["load"].GetSFSObject("userinfo");
+		user.PutInt("ycls_attack_count", 1);
+		reply.PutSFSObject("userinfo", user);
+		run.Host.Server.Replies[Comands.Ycls] = reply;
+		Click(run, "mainPage/buttons15");
+		Click(run, "eventPage/Centre/boxs/activity/scrollview/UIGrid/ycls");
+		return GameObject.Find(Root + Ycls).GetComponent<YclsPage>();
+	}
+
+	[Fact]
+	public void ExpeditionChoosesAttackBuysPrivilegeAndChallenges()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			YclsPage page = OpenExpedition(run);
+			Assert.Equal("5/99", page.mStar.text);
+			Assert.Equal("1/2", page.mNum.text);
+			Assert.Equal("4", page.mRank.text);
+			Assert.Equal(Helper.TimeToString(120), page.mTime.text);
+			Assert.True(page.mTab[0].gameObject.activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("ycls_kstz"), GameRun.Text(Root + Ycls + "1/g/normal/Label/numb"));
+
+			// Attack mode at stage 2, whose privilege offer is 1, 2 and 3.
+			Reply(run, Comands.YclsBuff, "{\"sync_error\":0,\"ycls\":{\"ycls_type\":0,\"ycls_attack_id\":2,\"ycls_attack_max_id\":1,\"ycls_star\":5,"
+				+ "\"battle_num\":3,\"ycls_privilege_2\":0.1,\"ycls_current_privilege_0\":1,\"ycls_current_privilege_1\":2,\"ycls_current_privilege_2\":3}}");
+			Click(run, Ycls + "1/g");
+			Assert.Equal(0, LastRequest(run, Comands.YclsBuff).GetInt("type"));
+			Assert.True(page.mTab[1].gameObject.activeSelf);
+			Assert.Equal("3", GameRun.Text(Root + Ycls + "mHeroList0/star/numb"));
+			Assert.Equal("1", GameRun.Text(Root + Ycls + "mHeroList2/star/numb"));
+			Assert.Equal("3vs3", GameRun.Text(Root + Ycls + "mHeroList2/vs"));
+			Assert.Equal("10%", page.mInfo[2].text);
+			Assert.True(page.mTab[2].gameObject.activeSelf);
+			Assert.True(GameObject.Find(Root + Ycls + "mTab2/boxs/3/buttons/disable").activeSelf);
+
+			// The other mode is refused; a privilege above the stars only toasts.
+			Click(run, Ycls + "1/f");
+			Assert.Equal("当前正处于攻击关卡中。", Toast());
+			Click(run, Ycls + "mTab2/boxs/3/buttons");
+			Assert.Equal(Helper.GetLocalizationValue("ycls_privilege_failure"), Toast());
+			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == "exchange_item_list");
+
+			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"user_star\":2,\"effect_type\":1,\"effect\":0.05}");
+			Click(run, Ycls + "mTab2/boxs/1/buttons");
+			ISFSObject buy = LastRequest(run, "exchange_item_list");
+			Assert.Equal(1, buy.GetInt("id"));
+			Assert.Equal(4, buy.GetInt("type"));
+			Assert.Equal(2, GlobalData.ycls.ycls_star);
+			Assert.Equal("2/99", page.mStar.text);
+			Assert.Equal("5%", page.mInfo[1].text);
+			Assert.False(page.mTab[2].gameObject.activeSelf);
+
+			// The stage's easiest battle goes to YclsBattle.
+			Click(run, Ycls + "mHeroList2/button");
+			ISFSObject battle = LastRequest(run, Comands.YclsBattle);
+			Assert.Equal(0, battle.GetInt("type"));
+			Assert.Equal(0, battle.GetInt("difficulty"));
+		}
+	}
+
+	[Fact]
+	public void ExpeditionErrorsShowTheirTipBoxes()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			YclsPage page = OpenExpedition(run);
+			Reply(run, Comands.YclsBuff, "{\"sync_error\":15}");
+			Click(run, Ycls + "1/g");
+			Assert.Equal(Helper.GetLocalizationValue("ycls_cs_bz"), SmallUI.Instance.messageLabel.text);
+			Assert.False(page.mTab[1].gameObject.activeSelf);
+
+			Reply(run, Comands.YclsBuff, "{\"sync_error\":0,\"ycls\":{\"ycls_type\":1,\"ycls_defense_id\":2,\"ycls_star\":5,\"ycls_current_privilege_0\":1,"
+				+ "\"ycls_current_privilege_1\":2,\"ycls_current_privilege_2\":3}}");
+			Click(run, Ycls + "1/f");
+			Assert.True(page.mTab[2].gameObject.activeSelf);
+			Reply(run, "exchange_item_list", "{\"sync_error\":6}");
+			Click(run, Ycls + "mTab2/boxs/1/buttons");
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_6"), SmallUI.Instance.messageLabel.text);
+			Assert.False(page.mTab[2].gameObject.activeSelf);
+			Assert.Equal(5, GlobalData.ycls.ycls_star);
+		}
+	}
+
+	[Fact]
+	public void ExpeditionRankShowsDivisionAndOwnRank()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			YclsPage page = OpenExpedition(run);
+			Reply(run, Comands.YclsRank, "{\"sync_error\":0,\"division\":0,\"UserList\":[{\"user_name\":\"Ace\",\"ycls_rank\":1,\"ycls_sum_star\":30,\"ycls_rank_id_0\":50},"
+				+ "{\"user_name\":\"Tester\",\"ycls_rank\":2,\"ycls_sum_star\":20,\"ycls_rank_id_0\":40}]}");
+			Click(run, Ycls + "rank");
+			Assert.Equal(0, LastRequest(run, Comands.YclsRank).GetInt("division"));
+			Assert.True(page.mTab[3].gameObject.activeSelf);
+			string rank = Ycls + "mYclsRank/";
+			Assert.True(page.mYclsRank.mMyRank.gameObject.activeSelf);
+			Assert.Equal("2", page.mYclsRank.mRank.text);
+			Assert.Equal("Ace", GameRun.Text(Root + rank + "uigrid/0/name"));
+			Assert.Equal("50", GameRun.Text(Root + rank + "uigrid/0/item_num"));
+			Assert.False(GameObject.Find(Root + rank + "uigrid/2").activeSelf);
+			Assert.True(page.mYclsRank.Btn1[0].gameObject.activeSelf);
+
+			// Another division, where the player is not ranked.
+			Reply(run, Comands.YclsRank, "{\"sync_error\":0,\"division\":1,\"UserList\":[{\"user_name\":\"Ace\",\"ycls_rank\":1,\"ycls_rank_id_1\":70}]}");
+			Click(run, rank + "1");
+			Assert.Equal(1, LastRequest(run, Comands.YclsRank).GetInt("division"));
+			Assert.True(page.mYclsRank.mNoRank.gameObject.activeSelf);
+			Assert.Equal("70", GameRun.Text(Root + rank + "uigrid/0/item_num"));
+			Assert.True(page.mYclsRank.Btn2[0].gameObject.activeSelf);
 		}
 	}
 }
