@@ -24,6 +24,7 @@ public static class Scenes
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
 		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+		"zhenRongUI:zhenRongUI",
 	};
 
 	// Class.field=length for the array fields that the code indexes (the inspector's array sizes).
@@ -140,10 +141,12 @@ public static class Scenes
 		}
 	}
 
-	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name); the expedition
-	// page inside the events page.
+	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name); another player's
+	// line-up; the expedition page inside the events page.
 	static void Pvp(GameObject root)
 	{
+		zhenRongUI lineUp = root.transform.Find("zhenRongUI").GetComponent<zhenRongUI>();
+		OnClick(Child(lineUp.transform, "close"), lineUp, "OnClose");
 		GameObject go = new GameObject("ycls");
 		go.transform.parent = root.transform.Find(Tags.eventPage + "/Centre");
 		YclsPage ycls = (YclsPage)Sized(go.AddComponent<YclsPage>());
