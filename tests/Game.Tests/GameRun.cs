@@ -1,8 +1,7 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -16,70 +15,43 @@ public class GameRun : IDisposable
 {
 	public readonly GameHost Host;
 
-	// The game's statics as a new process has them (a type initializer does not run twice on .NET, so they are kept
-	// once and put back before each run; collections and arrays get their first contents back).
-	static readonly List<KeyValuePair<FieldInfo, object>> FirstStatics = new List<KeyValuePair<FieldInfo, object>>();
-
-	public GameRun()
+	// dir: the run folder (PlayerPrefs, stored tables); a new one when null. The same folder again is a restart.
+	public GameRun(string dir = null)
 	{
-		if (FirstStatics.Count == 0)
+		// Static fields back to their defaults (those without an initializer too), then the initializers run again.
+		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
-			foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
+			if (t.IsGenericTypeDefinition)
 			{
-				foreach (FieldInfo f in t.IsGenericTypeDefinition ? new FieldInfo[0] : t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				continue;
+			}
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly)
 				{
-					if (!f.IsLiteral)
-					{
-						object v = f.GetValue(null);
-						if (v is IDictionary)
-						{
-							ArrayList entries = new ArrayList();
-							foreach (DictionaryEntry e in (IDictionary)v)
-							{
-								entries.Add(e);
-							}
-							v = entries;
-						}
-						else if (v is IList && !(v is Array && ((Array)v).Rank > 1))
-						{
-							v = new ArrayList((IList)v);
-						}
-						FirstStatics.Add(new KeyValuePair<FieldInfo, object>(f, v));
-					}
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 				}
+			}
+			if (t.TypeInitializer != null)
+			{
+				RunAgain(t.TypeInitializer);
 			}
 		}
-		foreach (KeyValuePair<FieldInfo, object> kv in FirstStatics)
-		{
-			object now = kv.Key.GetValue(null);
-			if (kv.Value is ArrayList && now is Array)
-			{
-				((ArrayList)kv.Value).CopyTo((Array)now);
-			}
-			else if (kv.Value is ArrayList && now is IList)
-			{
-				((IList)now).Clear();
-				foreach (object o in (ArrayList)kv.Value)
-				{
-					((IList)now).Add(o);
-				}
-			}
-			else if (kv.Value is ArrayList && now is IDictionary)
-			{
-				((IDictionary)now).Clear();
-				foreach (DictionaryEntry e in (ArrayList)kv.Value)
-				{
-					((IDictionary)now).Add(e.Key, e.Value);
-				}
-			}
-			else if (!kv.Key.IsInitOnly)
-			{
-				kv.Key.SetValue(null, kv.Value);
-			}
-		}
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(dir);
 		Host.LoadLogin();
+	}
+
+	// Reflection's Invoke only makes sure a type initializer ran once (.NET): its body is called directly to run it again.
+	static void RunAgain(ConstructorInfo typeInitializer)
+	{
+		DynamicMethod run = new DynamicMethod("RunAgain", typeof(void), Type.EmptyTypes, typeof(GameRun).Module, true);
+		ILGenerator il = run.GetILGenerator();
+		il.Emit(OpCodes.Ldc_I8, (long)typeInitializer.MethodHandle.GetFunctionPointer());
+		il.Emit(OpCodes.Conv_I);
+		il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+		il.Emit(OpCodes.Ret);
+		((Action)run.CreateDelegate(typeof(Action)))();
 	}
 
 	// The sample player logs in and reaches the main page.
