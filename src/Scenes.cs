@@ -13,7 +13,7 @@ public static class Scenes
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
 		"mainPage:MainPageUI:UF", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
-		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:P",
+		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:FP",
 		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
 		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",

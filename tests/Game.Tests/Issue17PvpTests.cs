@@ -48,6 +48,8 @@ public class Issue17PvpTests
 	{
 		using (GameRun run = OpenPvpMenu())
 		{
+			// The menu keeps the bottom bar and shows the PvP bar with the morale.
+			Assert.True(UIManager.Instance.functionsUI.gameObject.activeSelf);
 			Assert.StartsWith(GlobalData.userInfo.shiqi_count + "/", GameRun.Text(Root + "PvpUinfoFunctionsUI/shuxing/food/Label"));
 			Reply(run, "load_attack_top", Opponents);
 			Click(run, "pvpUI/attack");
@@ -72,11 +74,14 @@ public class Issue17PvpTests
 			Click(run, "pvpAttackItemUI/mRefresh");
 			Assert.Equal(sent + 1, run.Host.Server.Requests.Count(r => r.Command == "load_attack_top"));
 
-			// Attack Rival: the battle request names the opponent.
+			// Attack Rival: the battle request names the opponent; here the server refuses it (11) with its tip.
+			Reply(run, Comands.Battle, "{\"sync_error\":11}");
 			Click(run, "pvpAttackItemUI/uigrid/1/Button");
 			ISFSObject battle = LastRequest(run, Comands.Battle);
 			Assert.Equal((int)ControlFight.BattleType.Pvp, battle.GetInt("attack_type"));
 			Assert.Equal(9, battle.GetInt("enemy_uid"));
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_pvp_a3"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Tags.pvpAttackItemUI, BaseUI.GetLastPageTag());
 		}
 	}
 
@@ -171,6 +176,9 @@ public class Issue17PvpTests
 			Assert.Equal("4", GameRun.Text(Root + rank + "uigrid/3/rank"));
 			Assert.False(GameObject.Find(Root + rank + "uigrid/4").activeSelf);
 			Assert.True(GameObject.Find(Root + "pvpAttackItemUI/TabGame2").activeSelf);
+			Click(run, "pvpAttackItemUI/mbtnBack");
+			Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
+			Assert.Equal("12", GameRun.Text(Root + "pvpUI/attack_top"));
 		}
 	}
 
