@@ -13,8 +13,8 @@ public static class Scenes
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
 		"mainPage:MainPageUI:UF", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
-		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI",
-		"pvpAttackItemUI:PvpAttackItemUI", "pvpPlunderItemUI:PvpAttackItemUI", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
+		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:FP",
+		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
 		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
 		"factionPage:FactionPageUI", "factionMemberPage:FactionMemberPageUI", "factionTotemPage:FactionTotemPageUI", "factionconversion:FactionExchangeUI",
@@ -24,6 +24,7 @@ public static class Scenes
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
 		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+		"zhenRongUI:zhenRongUI",
 	};
 
 	// Class.field=length for the array fields that the code indexes (the inspector's array sizes).
@@ -50,6 +51,10 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"PvpAttackItemUI.mBtnTab=3",
+		"YclsPage.mInfo=8",
+		"YclsPage.mInfo3=8",
+		"YclsRankPage.YclsRankBtn=3",
 		"BoundUI.HeroNum=2",
 		"HeroUI.mStar=5",
 		"ControlFight.mUIAtlas=1",
@@ -111,6 +116,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		Pvp(root);
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
@@ -153,18 +159,18 @@ public static class Scenes
 	// only when a battle ends).
 	static void Pve(PveMainPage map, ControlFight fight)
 	{
-		map.mUIScrollView = Child(map.gameObject, "ScrollView").AddComponent<UIScrollView>();
-		GameObject slides = Child(map.mUIScrollView.gameObject, "Grid");
+		map.mUIScrollView = NewChild(map.gameObject, "ScrollView").AddComponent<UIScrollView>();
+		GameObject slides = NewChild(map.mUIScrollView.gameObject, "Grid");
 		map.mUIGrid = slides.AddComponent<UIGrid>();
 		map.mUICenterOnChild = slides.AddComponent<UICenterOnChild>();
 		for (int i = 0; i < 3; i++)
 		{
-			Child(slides, i.ToString());
+			NewChild(slides, i.ToString());
 		}
 		// The wheel's meeting page: add as friend ("1") and close, wired in the inspector to its handlers.
 		MeetOtherPlayers meet = map.transform.parent.Find(Tags.meetOtherPlayers).GetComponent<MeetOtherPlayers>();
-		Wire(Child(meet.gameObject, "1"), meet, "OnAdd");
-		Wire(Child(meet.gameObject, "0"), meet, "OnClose");
+		Button(meet, "1", "OnAdd");
+		Button(meet, "0", "OnClose");
 		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();
 		Sized(tile);
 		tile.mAttackUI.IsAttack = true;
@@ -186,8 +192,8 @@ public static class Scenes
 		{
 			Ani_Fanpai card = flip.m_Pai[i];
 			card.mPanel = card.gameObject.AddComponent<UIPanel>();
-			card.mBg = Child(card.gameObject, "bg").AddComponent<UISprite>();
-			card.mFanpai2 = Child(card.gameObject, "fanpai2").AddComponent<Fanpai2>();
+			card.mBg = NewChild(card.gameObject, "bg").AddComponent<UISprite>();
+			card.mFanpai2 = NewChild(card.gameObject, "fanpai2").AddComponent<Fanpai2>();
 			card.mFanpai2.m_Ani2 = card.mFanpai2.gameObject.AddComponent<Animator>();
 			card.mFanpai2.m_Ani2.Clips["yihuodedz"] = Clip("Type1AniEnd2", 0.6f);
 			UIEventListener.Get(card.gameObject).onClick = flip.OnCard;
@@ -215,12 +221,6 @@ public static class Scenes
 		fight.gameObject.SetActive(true);
 	}
 
-	// An inspector click handler: the button's click calls the target's method with the button.
-	static void Wire(GameObject button, MonoBehaviour target, string method)
-	{
-		UIEventListener.Get(button).onClick = go => target.SendMessage(method, go);
-	}
-
 	static void Names(UnityEngine.Object[] items, params string[] names)
 	{
 		for (int i = 0; i < items.Length; i++)
@@ -229,7 +229,7 @@ public static class Scenes
 		}
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	static GameObject NewChild(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
@@ -265,6 +265,52 @@ public static class Scenes
 				Sized(c);
 			}
 		}
+	}
+
+	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name); another player's
+	// line-up; the expedition page inside the events page.
+	static void Pvp(GameObject root)
+	{
+		zhenRongUI lineUp = root.transform.Find("zhenRongUI").GetComponent<zhenRongUI>();
+		OnClick(Child(lineUp.transform, "close"), lineUp, "OnClose");
+		GameObject go = new GameObject("ycls");
+		go.transform.parent = root.transform.Find(Tags.eventPage + "/Centre");
+		YclsPage ycls = (YclsPage)Sized(go.AddComponent<YclsPage>());
+		OnClick(Child(ycls.transform, "1/g"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "1/f"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "rank"), ycls, "LookRank");
+		OnClick(Child(ycls.mTab[4], "close"), ycls, "OnClosePrivilege");
+		foreach (Transform stage in ycls.mHeroList)
+		{
+			OnClick(Child(stage, "button"), ycls, "OnChallenge");
+		}
+		for (int i = 1; i <= 3; i++)
+		{
+			OnClick(Child(ycls.mTab[2], "boxs/" + i + "/buttons"), ycls, "ClickBuyStar");
+		}
+		Sized(ycls.mYclsRank);
+		for (int i = 0; i < ycls.mYclsRank.YclsRankBtn.Length; i++)
+		{
+			ycls.mYclsRank.YclsRankBtn[i].gameObject.name = i.ToString();
+			OnClick(ycls.mYclsRank.YclsRankBtn[i].gameObject, ycls, "OnClickBtn");
+		}
+		PvpUI pvp = root.transform.Find(Tags.pvpUI).GetComponent<PvpUI>();
+		OnClick(Child(pvp.transform, "attack"), pvp, "OnClickAttack");
+		OnClick(Child(pvp.transform, "Top/jiefujipin"), pvp, "OnClickPlunder");
+		OnClick(Child(pvp.transform, "top"), pvp, "OnClickTop");
+		foreach (string tag in new string[] { Tags.pvpAttackItemUI, Tags.pvpPlunderItemUI })
+		{
+			PvpAttackItemUI list = root.transform.Find(tag).GetComponent<PvpAttackItemUI>();
+			for (int i = 0; i < list.mBtnTab.Length; i++)
+			{
+				list.mBtnTab[i].gameObject.name = i.ToString();
+			}
+		}
+	}
+
+	static GameObject Child(Transform parent, string path)
+	{
+		return parent.Find(path).gameObject;
 	}
 
 	// A button that calls the target's method with itself, as the inspector's button messages do.
