@@ -12,7 +12,7 @@ public static class Scenes
 	// Page tag -> its BaseUI class[:U with the user-info bar][F with the bottom bar][P with the PvP bar]. Each page hangs
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
-		"mainPage:MainPageUI:UF", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
+		"mainPage:MainPageUI:UF", "pveUI:PveMainPage:UF", "pveItemUI:PveItemUI:UF", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
 		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:FP",
 		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
@@ -167,8 +167,9 @@ public static class Scenes
 		{
 			NewChild(slides, i.ToString());
 		}
-		// The wheel's meeting page: add as friend ("1") and close, wired in the inspector to its handlers.
+		// The stages' back button; the wheel's meeting page: add as friend ("1") and close.
 		MeetOtherPlayers meet = map.transform.parent.Find(Tags.meetOtherPlayers).GetComponent<MeetOtherPlayers>();
+		Button(map.transform.parent.Find(Tags.pveItemUI).GetComponent<PveItemUI>(), "back", "OnClickBack");
 		Button(meet, "1", "OnAdd");
 		Button(meet, "0", "OnClose");
 		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();

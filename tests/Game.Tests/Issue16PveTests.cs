@@ -74,6 +74,10 @@ public class Issue16PveTests
 			Assert.True(GameObject.Find(card + "Button_fight").GetComponent<UIButton>().isEnabled);
 			PveItemUI stages = GameObject.Find(Root + "pveItemUI").GetComponent<PveItemUI>();
 			Assert.True(Shown(stages.mHead[1], "Gray"));
+			Assert.True(UIManager.Instance.userinfoUI.gameObject.activeSelf && UIManager.Instance.functionsUI.gameObject.activeSelf);
+			// The stage page opens as a function page: its back button leads to the main page.
+			Assert.True(run.Host.Click(Root + "pveItemUI/back"));
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
 
