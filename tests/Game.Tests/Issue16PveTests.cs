@@ -10,7 +10,7 @@ public class Issue16PveTests
 {
 	const string Root = "Main Camera/UI Root/";
 
-	// One hero of the player's against two; the attacker wins both rounds, taking 40 silver and a card on the way.
+	// One hero against two: the attacker wins both rounds, taking 40 silver and a card.
 	const string Win = @"{""sync_error"":0,""Result"":1,""newUserLv"":6,
 		""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],
 		""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1},{""id"":2,""hero_id"":4,""level"":1}],
@@ -22,7 +22,7 @@ public class Issue16PveTests
 		""Rewards_List"":[],
 		""PveReward_List"":[{""bonus"":1,""type"":1},{""bonus"":2,""type"":1},{""bonus"":1,""type"":0},{""bonus"":2,""type"":0}]}";
 
-	// The sample player (progress: chapter 1, section 2) on the map, then on section 2's stages.
+	// The sample player on the map, then on a section's stages.
 	static GameRun OpenSection(int sectionIndex, int maxSection = 2, Action<ISFSObject> load = null, Action loggedIn = null)
 	{
 		GameRun run = new GameRun();
@@ -133,6 +133,8 @@ public class Issue16PveTests
 			Assert.Equal(6, GlobalData.userInfo.level);
 			Assert.True(UIManager.Instance.levelUpPage.gameObject.activeSelf);
 			Assert.Equal("Lv6", GameRun.Text(Root + "levelUp/box/lv/Label_1"));
+			Assert.True(run.Host.Click(Root + "levelUp/Background_black"));
+			Assert.False(UIManager.Instance.levelUpPage.gameObject.activeSelf);
 			Assert.Equal(80, GlobalData.userInfo.wheat_count);
 			Assert.Equal(12340, GlobalData.userInfo.silver_count);
 			Assert.Equal(L("challenge_count") + ":2", GameRun.Text(Root + "pveItemUI/uigrid1/0/time/Label_1"));
