@@ -97,6 +97,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		SocialPages(root.transform);
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
 		Add<ChatMain>("ChatMain");
@@ -121,6 +122,22 @@ public static class Scenes
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The friends page's lists hang in scroll views.
+	static void SocialPages(Transform root)
+	{
+		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
+		InScrollViewOf(friends.friendsItemParent, friends.friendsParent);
+		InScrollViewOf(friends.findfriendsItemParent, friends.friendsearchParent);
+	}
+
+	static void InScrollViewOf(Transform grid, Transform region)
+	{
+		GameObject view = new GameObject(grid.name + "View");
+		view.transform.parent = region;
+		view.AddComponent<UIScrollView>();
+		grid.parent = view.transform;
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
