@@ -143,4 +143,106 @@ public class Issue18SocialTests
 			Assert.Equal("0/20", page.friendsParent.Find("Button_searchfriend/Label_renshunumber").GetComponent<UILabel>().text);
 		}
 	}
+
+	const string Mails = "{'sync_error':0,'usermsg':["
+		+ "{'id':1,'type':0,'msg_key':'uimsg_1','parm_1':'Foe','opp_user_name':'Foe','opp_user_level':8,'battle_result':0,'is_put_bag':0,'silver_num':100},"
+		+ "{'id':2,'type':2,'msg_key':'uimsg_5','parm_1':'x','is_put_bag':0,'gold_num':10},"
+		+ "{'id':3,'type':1,'msg_key':'uimsg_8','parm_1':'Ally','parm_2':'7','opp_user_name':'Ally','opp_user_level':9,'is_put_bag':0}]}";
+
+	static UIMsgPage OpenMailbox(GameRun run)
+	{
+		run.Host.Server.Replies["getusermsg"] = Json(Mails);
+		UICamera.Click(GameObject.Find(Root + Tags.mainPage).GetComponent<MainPageUI>().buttons[13]);
+		Engine.Step(5);
+		Assert.Equal(Tags.uiMsgPage, BaseUI.GetLastPageTag());
+		return GameObject.Find(Root + Tags.uiMsgPage).GetComponent<UIMsgPage>();
+	}
+
+	static void LevelStoreFull(bool full)
+	{
+		((Level)GlobalData.LevelList[GlobalData.userInfo.level.ToString()]).max_item_count = full ? GlobalData.userBagList.Count : 999;
+	}
+
+	[Fact]
+	public void MailboxClaimsABattlesSpoilsUnlessTheBagIsFull()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			UIMsgPage page = OpenMailbox(run);
+			Transform row = page.battleLogItemParent.Find("1");
+			Assert.True(row.gameObject.activeSelf);
+			Assert.Equal("Foe", row.Find("title/name").GetComponent<UILabel>().text);
+			UICamera.Click(row.Find("succeed/Button").gameObject);
+			Assert.True(page.spoilsPage.activeSelf);
+			Assert.Equal("100", page.spoilsPage.transform.Find("box/silver/Label").GetComponent<UILabel>().text);
+			LevelStoreFull(true);
+			int sent = run.Host.Server.Requests.Count;
+			UICamera.Click(page.buttons[4]);
+			Assert.Equal(sent, run.Host.Server.Requests.Count);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
+			LevelStoreFull(false);
+			run.Host.Server.Replies["putintobag"] = Json("{'sync_error':0,'silver_count':12100,'gold_count':300,'exploits':4,'additems':[{'id':900,'item_id':1,'num':2}]}");
+			UICamera.Click(page.buttons[4]);
+			Engine.Step(5);
+			Assert.Equal("1", Sent(run, Comands.putintobag, "um_id"));
+			Assert.False(page.spoilsPage.activeSelf);
+			Assert.Equal((12100, 4), (GlobalData.userInfo.silver_count, GlobalData.userInfo.exploits));
+			Assert.NotNull(Helper.GetUserBagById(900));
+			Assert.Equal(1, Helper.GetUserMsgById(1).is_put_bag);
+		}
+	}
+
+	[Fact]
+	public void MailboxClaimsOneSystemMessageThenAllBattles()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			UIMsgPage page = OpenMailbox(run);
+			UICamera.Click(page.buttons[2]);
+			Transform row = page.systemLogItemParent.Find("2");
+			Assert.True(page.systemPage.activeSelf && row.gameObject.activeSelf);
+			run.Host.Server.Replies["putintobag"] = Json("{'sync_error':0,'silver_count':12000,'gold_count':310,'exploits':0}");
+			UICamera.Click(row.Find("Button_jujue").gameObject);
+			Engine.Step(5);
+			Assert.Equal("2", Sent(run, Comands.putintobag, "um_id"));
+			Assert.Equal(310, GlobalData.userInfo.gold_count);
+			Assert.Contains(Helper.GetLocalizationValue("message_attack_6"), Toasts());
+			Assert.Equal(Helper.GetLocalizationValue("mission_page_12"), row.Find("Button_jujue/Label_tianjiahaoyou").GetComponent<UILabel>().text);
+			int heroes = GlobalData.UserHeroList.Count;
+			run.Host.Server.Replies["processing"] = Json("{'sync_error':0,'type':0,'putintobags':[1],'silver_count':12100,'gold_count':310,'exploits':0,"
+				+ "'addheros':[{'id':500,'hero_id':1,'level':1}]}");
+			UICamera.Click(page.buttons[6]);
+			Engine.Step(5);
+			Assert.Equal("0", Sent(run, Comands.processing, "type"));
+			Assert.Equal(heroes + 1, GlobalData.UserHeroList.Count);
+			Assert.Equal((12100, 1), (GlobalData.userInfo.silver_count, Helper.GetUserMsgById(1).is_put_bag));
+		}
+	}
+
+	[Fact]
+	public void MailboxAnswersAFriendRequest()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			UIMsgPage page = OpenMailbox(run);
+			UICamera.Click(page.buttons[1]);
+			Transform row = page.friendLogItemParent.Find("3");
+			Assert.Equal("Ally", row.Find("name/Label_name1").GetComponent<UILabel>().text);
+			GameObject accept = row.Find("buttons/Button_jieshou").gameObject;
+			Assert.True(accept.activeSelf);
+			// The other side's friend list is full: the request stays open.
+			run.Host.Server.Replies["feedbackfriend"] = Json("{'sync_error':4,'um_id':3}");
+			UICamera.Click(accept);
+			Engine.Step(5);
+			Assert.Contains(Helper.GetLocalizationValue("friend_ermsg_4"), Toasts());
+			Assert.True(accept.activeSelf);
+			run.Host.Server.Replies["feedbackfriend"] = Json("{'sync_error':0,'um_id':3}");
+			UICamera.Click(accept);
+			Engine.Step(5);
+			Assert.Equal(("7", "1"), (Sent(run, Comands.feedbackfriend, "uid"), Sent(run, Comands.feedbackfriend, "agree")));
+			Assert.Contains(Helper.GetLocalizationValue("friend_msg_1"), Toasts());
+			Assert.False(accept.activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("friend_ermsg_13"), row.Find("buttons/label").GetComponent<UILabel>().text);
+		}
+	}
 }
