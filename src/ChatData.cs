@@ -16,7 +16,7 @@ public enum MsgType
 /// Base of a chat channel: keeps the last max messages and draws each as one row (a MultiLabel
 /// layer) under mParent, newest at the bottom. Subclasses set the layout values and call
 /// InitAllObj. Messages reach a channel through AddMsg; AddChat routes a list by Chat.type
-/// (NetworkManager.InputChatData is meant to call it).
+/// (NetworkManager.InputChatData calls it).
 /// </summary>
 public class ChatData : MonoBehaviour
 {
@@ -60,6 +60,19 @@ public class ChatData : MonoBehaviour
 			AddObj(ChatList[i]);
 		}
 		index = ChatList.Count;
+	}
+
+	/// <summary>
+	/// The channel draws into parent from now on; the rows already drawn move there.
+	/// </summary>
+	public void ShowIn(Transform parent)
+	{
+		mParent = parent;
+		foreach (GameObject obj in ListObj)
+		{
+			obj.transform.parent = parent;
+		}
+		Reposition();
 	}
 
 	/// <summary>
@@ -142,18 +155,29 @@ public class ChatData : MonoBehaviour
 	{
 		int fontSize = (int)UITextPool.TYPETTF.eTTF_SM_SIZE;
 		string content = string.Empty;
-		// System lines have no speaker.
+		// System lines have no speaker; a speaker's name is a link to their profile (userdata: their id).
 		if (mType != MsgType.eGangSystem && !string.IsNullOrEmpty(chat.user_name))
 		{
-			content += MultiLabel.ToXmlText(System.Security.SecurityElement.Escape(chat.user_name) + ":", "255,204,0", fontSize);
+			content += MultiLabel.ToXmlLinkBtn("255,204,0", chat.user_id.ToString(), 0, System.Security.SecurityElement.Escape(chat.user_name) + ":", fontSize);
 		}
 		content += MultiLabel.ToXmlText(System.Security.SecurityElement.Escape(chat.msg ?? string.Empty), "255,255,255", fontSize);
-		UILayer layer = MultiLabel.Create(MultiLabel.ToXml(content), line, LineSpacing, null, null);
+		UILayer layer = MultiLabel.Create(MultiLabel.ToXml(content), line, LineSpacing, null, OnNameAction);
 		layer.transform.parent = mParent;
 		layer.transform.localScale = Vector3.one;
 		layer.transform.localPosition = new Vector3(0f, nextY, 0f);
 		nextY -= RowHeight(layer);
 		ListObj.Add(layer.gameObject);
+	}
+
+	// A speaker's name clicked: the chat window that shows this channel opens their profile.
+	private void OnNameAction()
+	{
+		MultiLabel.ItemInfo info = UIButton.current.Data as MultiLabel.ItemInfo;
+		ChatWindow window = NGUITools.FindInParents<ChatWindow>(mParent.gameObject);
+		if (info != null && window != null)
+		{
+			window.LookPlayer(int.Parse(info.userData));
+		}
 	}
 
 	private float RowHeight(UILayer layer)

@@ -9,6 +9,8 @@ public class ChatWindow : BaseUI
 {
 	public UIInput mInput;
 	public GameObject[] mPages = new GameObject[3];
+	// Another player's profile, opened from a speaker's name.
+	public LookPlayerInfo mLookPlayerInfo;
 	private int curTab;
 
 	protected override void OnEnable()
@@ -23,20 +25,27 @@ public class ChatWindow : BaseUI
 		// The channels live outside this page; they draw into its pages from now on.
 		if (ChatMain.Instance != null)
 		{
-			ChatMain.Instance.mParent = mPages[0].transform;
+			ChatMain.Instance.ShowIn(mPages[0].transform);
 			ChatMain.Instance.Initialize();
 		}
 		if (ChatFactionMain.Instance != null)
 		{
-			ChatFactionMain.Instance.mParent = mPages[1].transform;
+			ChatFactionMain.Instance.ShowIn(mPages[1].transform);
 			ChatFactionMain.Instance.Initialize();
 		}
 		if (SystemFactionMain.Instance != null)
 		{
-			SystemFactionMain.Instance.mParent = mPages[2].transform;
+			SystemFactionMain.Instance.ShowIn(mPages[2].transform);
 			SystemFactionMain.Instance.Initialize();
 		}
-		ShowTab(0);
+		// The guild page's chat opens on the guild channel.
+		ShowTab(gameObject.tag == Tags.factionchat ? 1 : 0);
+	}
+
+	public void LookPlayer(int id)
+	{
+		mLookPlayerInfo.gameObject.SetActive(true);
+		mLookPlayerInfo.Initialize(id);
 	}
 
 	private void ShowTab(int tab)
@@ -92,7 +101,14 @@ public class ChatWindow : BaseUI
 
 	private void OnCloseAction(GameObject sender)
 	{
-		// Opened without being added to the page stack, so it is only hidden.
-		gameObject.SetActive(false);
+		// The guild page's chat is on the page stack and leaves it; the main page's is only hidden.
+		if (GetLastPageTag() == gameObject.tag)
+		{
+			CloseCurrentPage(true);
+		}
+		else
+		{
+			gameObject.SetActive(false);
+		}
 	}
 }

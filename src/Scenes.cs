@@ -124,12 +124,21 @@ public static class Scenes
 		controller.AddComponent<GameController>();
 	}
 
-	// The friends page's lists hang in scroll views.
+	// The friends page's lists hang in scroll views; each chat window holds a hidden profile popup.
 	static void SocialPages(Transform root)
 	{
 		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
 		InScrollViewOf(friends.friendsItemParent, friends.friendsParent);
 		InScrollViewOf(friends.findfriendsItemParent, friends.friendsearchParent);
+		// Each chat window's profile popup starts hidden; its buttons call its handlers as the prefab's button messages do.
+		foreach (string tag in new[] { Tags.chatwindow, Tags.factionchat })
+		{
+			LookPlayerInfo look = (LookPlayerInfo)Sized(root.Find(tag).GetComponent<ChatWindow>().mLookPlayerInfo);
+			look.gameObject.SetActive(false);
+			UIEventListener.Get(look.mBtn[0]).onClick = look.OnFaction;
+			UIEventListener.Get(look.mBtn[1]).onClick = look.OnFriend;
+			UIEventListener.Get(look.transform.Find("Close").gameObject).onClick = look.OnClose;
+		}
 	}
 
 	static void InScrollViewOf(Transform grid, Transform region)

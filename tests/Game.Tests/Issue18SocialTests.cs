@@ -245,4 +245,105 @@ public class Issue18SocialTests
 			Assert.Equal(Helper.GetLocalizationValue("friend_ermsg_13"), row.Find("buttons/label").GetComponent<UILabel>().text);
 		}
 	}
+
+	static string[] Rows(GameObject page)
+	{
+		return page.GetComponentsInChildren<UILayer>(true).Select(r => string.Concat(r.GetComponentsInChildren<UILabel>(true).Select(l => l.text.Replace("[u]", "").Replace("[/u]", "")))).ToArray();
+	}
+
+	static ChatWindow OpenChat(GameRun run)
+	{
+		UICamera.Click(GameObject.Find(Root + Tags.mainPage).GetComponent<MainPageUI>().buttons[17]);
+		Engine.Step(2);
+		return GameObject.Find(Root + Tags.chatwindow).GetComponent<ChatWindow>();
+	}
+
+	[Fact]
+	public void ChatShowsTheLoadedMessagesAndAMessageSentAndAnswered()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			ChatWindow chat = OpenChat(run);
+			Assert.True(chat.gameObject.activeSelf && chat.mPages[0].activeSelf);
+			Assert.Equal(new[] { "Friend:Hello" }, Rows(chat.mPages[0]));
+			run.Host.Server.Replies["chatmsg"] = Json("{'sync_error':0,'msglist':[{'id':2,'index':2,'type':1,'user_id':1,'user_name':'Tester','msg':'Hi all'},"
+				+ "{'id':3,'index':4,'type':2,'user_id':7,'user_name':'Ally','msg':'Guild hi'},{'id':4,'index':3,'type':3,'msg':'Ally joined'}]}");
+			chat.mInput.value = "Hi all";
+			UICamera.Click(chat.buttons[1]);
+			Engine.Step(3);
+			ISFSObject sent = run.Host.Server.Requests.Last(r => r.Command == Comands.chatmsg).Params;
+			Assert.Equal(("Hi all", 1, 1), (sent.GetUtfString("msg"), sent.GetInt("type"), sent.GetInt("index")));
+			Assert.Equal("", chat.mInput.value);
+			Assert.Equal(new[] { "Friend:Hello", "Tester:Hi all" }, Rows(chat.mPages[0]));
+			Assert.Equal(2, ChatMain.Instance.ServerIndex);
+			// The guild's messages and its system lines in their own tabs.
+			UICamera.Click(chat.buttons[3]);
+			Assert.True(chat.mPages[1].activeSelf && !chat.mPages[0].activeSelf);
+			Assert.Equal(new[] { "Ally:Guild hi" }, Rows(chat.mPages[1]));
+			Assert.Equal(new[] { "Ally joined" }, Rows(chat.mPages[2]));
+			Assert.Equal((4, 3), (ChatFactionMain.Instance.ServerIndex, SystemFactionMain.Instance.ServerIndex));
+			// Every intervaltime seconds the newer messages of all channels are fetched.
+			run.Host.Server.Replies["chatmsg"] = Json("{'sync_error':0,'msglist':[{'id':5,'index':5,'type':1,'user_id':2,'user_name':'Friend','msg':'Later'}]}");
+			int fetches = run.Host.Server.Requests.Count(r => r.Command == Comands.chatmsg);
+			Assert.True(run.Host.RunUntil(() => run.Host.Server.Requests.Count(r => r.Command == Comands.chatmsg) > fetches, 600));
+			sent = run.Host.Server.Requests.Last(r => r.Command == Comands.chatmsg).Params;
+			Assert.Equal((2, 4, 3, false), (sent.GetInt("index"), sent.GetInt("chat_index"), sent.GetInt("system_index"), sent.ContainsKey("msg")));
+			Engine.Step(3);
+			Assert.Equal("Friend:Later", Rows(chat.mPages[0]).Last());
+			// The guild page's chat opens on the guild channel with its messages, and closes back to the guild page.
+			UICamera.Click(chat.buttons[0]);
+			Assert.False(chat.gameObject.activeSelf);
+			GlobalData.userInfo.level = 25;
+			UICamera.Click(GameObject.Find(Root + Tags.mainPage).GetComponent<MainPageUI>().buttons[18]);
+			UICamera.Click(GameObject.Find(Root + Tags.factionPage).GetComponent<FactionPageUI>().buttons[14]);
+			ChatWindow guild = GameObject.Find(Root + Tags.factionchat).GetComponent<ChatWindow>();
+			Assert.Equal(Tags.factionchat, BaseUI.GetLastPageTag());
+			Assert.True(guild.mPages[1].activeSelf && !guild.mPages[0].activeSelf);
+			Assert.Equal(new[] { "Ally:Guild hi" }, Rows(guild.mPages[1]));
+			UICamera.Click(guild.buttons[0]);
+			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
+		}
+	}
+
+	[Fact]
+	public void ASpeakersNameOpensTheirProfileToBefriendOrJoinTheirGuild()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			ChatWindow chat = OpenChat(run);
+			LookPlayerInfo look = chat.mLookPlayerInfo;
+			GameObject name = chat.mPages[0].GetComponentInChildren<UILinkButton>().gameObject;
+			const string Profile = "{'sync_error':0,'userinfo':{'id':2,'user_name':'Friend','vip_lv':3,'level':20,'faction_id':5,'faction_position':0}}";
+			run.Host.Server.Replies["lookplayerinfo"] = Json(Profile);
+			UICamera.Click(name);
+			Engine.Step(3);
+			Assert.True(look.gameObject.activeSelf);
+			Assert.Equal("2", Sent(run, Comands.lookplayerinfo, "obj_id"));
+			Assert.Equal(("Friend", "VIP3", "Lv20"), (look.name.text, look.vip.text, look.lv.text));
+			Assert.True(look.mBtn[1].activeSelf && !look.mBtn[0].activeSelf);
+			run.Host.Server.Replies["addfriend"] = Json("{'sync_error':3}");
+			UICamera.Click(look.mBtn[1]);
+			Engine.Step(3);
+			Assert.Equal("2", Sent(run, Comands.addfriend, "uid"));
+			Assert.Contains(Helper.GetLocalizationValue("friend_ermsg_3"), Toasts());
+			run.Host.Click(Root + Tags.chatwindow + "/mLookPlayerInfo/Close");
+			Assert.False(look.gameObject.activeSelf);
+			// One who holds a post in a guild, seen by a player without one: the join button shows.
+			run.Host.Server.Replies["lookplayerinfo"] = Json(Profile.Replace("'faction_position':0}}", "'faction_position':1},"
+				+ "'factionObj':{'faction_name':'Wolves','join_faction_require_level':10,'join_faction_require_silver':500}}"));
+			UICamera.Click(name);
+			Engine.Step(3);
+			Assert.Equal("Wolves", look.factionName.text);
+			Assert.True(look.mBtn[0].activeSelf && !look.mBtn[1].activeSelf);
+			run.Host.Server.Replies["factionMsg"] = Json("{'sync_error':7}");
+			UICamera.Click(look.mBtn[0]);
+			Engine.Step(3);
+			Assert.Contains(Helper.GetLocalizationValue("join_faction_require") + Helper.GetLocalizationValue("Silver") + 500, Toasts());
+			run.Host.Server.Replies["factionMsg"] = Json("{'sync_error':0,'silver':11500}");
+			UICamera.Click(look.mBtn[0]);
+			Engine.Step(3);
+			Assert.Equal(("5", "1"), (Sent(run, Comands.factionMsg, "fid"), Sent(run, Comands.factionMsg, "msgtype")));
+			Assert.Equal(11500, GlobalData.userInfo.silver_count);
+		}
+	}
 }
