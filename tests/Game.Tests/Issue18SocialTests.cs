@@ -39,6 +39,16 @@ public class Issue18SocialTests
 			Transform row = page.friendsItemParent.Find("0");
 			Assert.Equal("Ally", row.Find("Label_name1").GetComponent<UILabel>().text);
 			Assert.Equal(1, GlobalData.friendsCount);
+			Assert.Equal("1/20", page.friendsParent.Find("Button_searchfriend/Label_renshunumber").GetComponent<UILabel>().text);
+			// Back to the main page; with no friends yet (sync_error 2) the page opens on the search panel.
+			UICamera.Click(page.buttons[0]);
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+			run.Host.Server.Replies["getfriend"] = Json("{'sync_error':2}");
+			run.Host.Server.Replies["matchingfriend"] = Json("{'sync_error':2}");
+			Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_5");
+			Assert.True(page.friendsearchParent.gameObject.activeSelf && !page.friendsParent.gameObject.activeSelf);
+			Assert.Contains(run.Host.Server.Requests, r => r.Command == Comands.matchingfriend);
+			Assert.Contains(Helper.GetLocalizationValue("friend_ermsg_10"), Toasts());
 		}
 	}
 
