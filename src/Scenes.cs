@@ -13,8 +13,8 @@ public static class Scenes
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
 		"mainPage:MainPageUI:UF", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
-		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI",
-		"pvpAttackItemUI:PvpAttackItemUI", "pvpPlunderItemUI:PvpAttackItemUI", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
+		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:FP",
+		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
 		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
 		"factionPage:FactionPageUI", "factionMemberPage:FactionMemberPageUI", "factionTotemPage:FactionTotemPageUI", "factionconversion:FactionExchangeUI",
@@ -24,6 +24,7 @@ public static class Scenes
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
 		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+		"zhenRongUI:zhenRongUI",
 	};
 
 	// Class.field=length for the array fields that the code indexes (the inspector's array sizes).
@@ -50,6 +51,10 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"PvpAttackItemUI.mBtnTab=3",
+		"YclsPage.mInfo=8",
+		"YclsPage.mInfo3=8",
+		"YclsRankPage.YclsRankBtn=3",
 	};
 
 	public static void Register()
@@ -62,7 +67,16 @@ public static class Scenes
 	{
 		Add<SmallUI>("SmallUI");
 		Add<NetworkManager>("NetworkManager");
-		CreateCharacter create = Add<CreateCharacter>("CreateCharacter");
+		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
+		CreateCharacter create = (CreateCharacter)Sized(Add<CreateCharacter>("CreateCharacter"));
+		// The hero buttons are named by their index (OnClickHero parses the name).
+		for (int i = 0; i < create.mBtn.Length; i++)
+		{
+			create.mBtn[i].gameObject.name = i.ToString();
+			OnClick(create.mBtn[i].gameObject, create, "OnClickHero");
+		}
+		OnClick(create.ShaiZi.gameObject, create, "RandomName");
+		Button(create, "submit", "SubmitPlayerData");
 		create.gameObject.SetActive(false);
 		LoginRegisterController login = Add<LoginRegisterController>("Login");
 		login.mCreateCharacter = create.gameObject;
@@ -98,6 +112,17 @@ public static class Scenes
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		SocialPages(root.transform);
+		Pvp(root);
+		Button(manager.userinfoUI, "system", "OnSystem");
+		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
+		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
+		option.mUIToggleMusic.name = "1";
+		option.mUIToggleEffect.name = "2";
+		OnClick(option.mUIToggleMusic.gameObject, option, "OnClickTab");
+		OnClick(option.mUIToggleEffect.gameObject, option, "OnClickTab");
+		Button(option, "close", "OnClose");
+		Button(option, "logout", "OnLogout");
+		Button(option, "announcement", "OnAnnouncement");
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
 		Add<ChatMain>("ChatMain");
@@ -135,9 +160,9 @@ public static class Scenes
 		{
 			LookPlayerInfo look = (LookPlayerInfo)Sized(root.Find(tag).GetComponent<ChatWindow>().mLookPlayerInfo);
 			look.gameObject.SetActive(false);
-			UIEventListener.Get(look.mBtn[0]).onClick = look.OnFaction;
-			UIEventListener.Get(look.mBtn[1]).onClick = look.OnFriend;
-			UIEventListener.Get(look.transform.Find("Close").gameObject).onClick = look.OnClose;
+			OnClick(look.mBtn[0], look, "OnFaction");
+			OnClick(look.mBtn[1], look, "OnFriend");
+			Button(look, "Close", "OnClose");
 		}
 	}
 
@@ -161,6 +186,66 @@ public static class Scenes
 				Sized(c);
 			}
 		}
+	}
+
+	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name); another player's
+	// line-up; the expedition page inside the events page.
+	static void Pvp(GameObject root)
+	{
+		zhenRongUI lineUp = root.transform.Find("zhenRongUI").GetComponent<zhenRongUI>();
+		OnClick(Child(lineUp.transform, "close"), lineUp, "OnClose");
+		GameObject go = new GameObject("ycls");
+		go.transform.parent = root.transform.Find(Tags.eventPage + "/Centre");
+		YclsPage ycls = (YclsPage)Sized(go.AddComponent<YclsPage>());
+		OnClick(Child(ycls.transform, "1/g"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "1/f"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "rank"), ycls, "LookRank");
+		OnClick(Child(ycls.mTab[4], "close"), ycls, "OnClosePrivilege");
+		foreach (Transform stage in ycls.mHeroList)
+		{
+			OnClick(Child(stage, "button"), ycls, "OnChallenge");
+		}
+		for (int i = 1; i <= 3; i++)
+		{
+			OnClick(Child(ycls.mTab[2], "boxs/" + i + "/buttons"), ycls, "ClickBuyStar");
+		}
+		Sized(ycls.mYclsRank);
+		for (int i = 0; i < ycls.mYclsRank.YclsRankBtn.Length; i++)
+		{
+			ycls.mYclsRank.YclsRankBtn[i].gameObject.name = i.ToString();
+			OnClick(ycls.mYclsRank.YclsRankBtn[i].gameObject, ycls, "OnClickBtn");
+		}
+		PvpUI pvp = root.transform.Find(Tags.pvpUI).GetComponent<PvpUI>();
+		OnClick(Child(pvp.transform, "attack"), pvp, "OnClickAttack");
+		OnClick(Child(pvp.transform, "Top/jiefujipin"), pvp, "OnClickPlunder");
+		OnClick(Child(pvp.transform, "top"), pvp, "OnClickTop");
+		foreach (string tag in new string[] { Tags.pvpAttackItemUI, Tags.pvpPlunderItemUI })
+		{
+			PvpAttackItemUI list = root.transform.Find(tag).GetComponent<PvpAttackItemUI>();
+			for (int i = 0; i < list.mBtnTab.Length; i++)
+			{
+				list.mBtnTab[i].gameObject.name = i.ToString();
+			}
+		}
+	}
+
+	static GameObject Child(Transform parent, string path)
+	{
+		return parent.Find(path).gameObject;
+	}
+
+	// A button that calls the target's method with itself, as the inspector's button messages do.
+	static void OnClick(GameObject button, MonoBehaviour target, string method)
+	{
+		UIEventListener.Get(button).onClick = go => target.SendMessage(method, go);
+	}
+
+	// A child button of the target that calls its method.
+	static void Button(MonoBehaviour target, string name, string method)
+	{
+		GameObject button = new GameObject(name);
+		button.transform.parent = target.transform;
+		OnClick(button, target, method);
 	}
 
 	static T Add<T>(string name) where T : Component
