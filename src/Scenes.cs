@@ -155,6 +155,9 @@ public static class Scenes
 		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
 		InScrollViewOf(friends.friendsItemParent, friends.friendsParent);
 		InScrollViewOf(friends.findfriendsItemParent, friends.friendsearchParent);
+		// The delete confirmation and the mailbox's spoils panel start hidden.
+		friends.transform.Find("TipBox").gameObject.SetActive(false);
+		root.Find(Tags.uiMsgPage).GetComponent<UIMsgPage>().spoilsPage.SetActive(false);
 		// Each chat window's profile popup starts hidden; its buttons call its handlers as the prefab's button messages do.
 		foreach (string tag in new[] { Tags.chatwindow, Tags.factionchat })
 		{

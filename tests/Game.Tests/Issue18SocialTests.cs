@@ -140,8 +140,9 @@ public class Issue18SocialTests
 		using (GameRun run = new GameRun().LogIn())
 		{
 			FriendsPage page = OpenFriends(run, Friend);
-			Click(run, Tags.friendsPage + "/friendsParent/friendsItemParentView/friendsItemParent/0/Button_juejiao");
 			Transform box = page.transform.Find("TipBox");
+			Assert.False(box.gameObject.activeSelf);
+			Click(run, Tags.friendsPage + "/friendsParent/friendsItemParentView/friendsItemParent/0/Button_juejiao");
 			Assert.True(box.gameObject.activeSelf);
 			run.Host.Server.Replies["deletefriend"] = Json("{'sync_error':0}");
 			run.Host.Server.Replies["getfriend"] = Json("{'sync_error':0,'friends':[]}");
@@ -182,6 +183,7 @@ public class Issue18SocialTests
 			Transform row = page.battleLogItemParent.Find("1");
 			Assert.True(row.gameObject.activeSelf);
 			Assert.Equal("Foe", row.Find("title/name").GetComponent<UILabel>().text);
+			Assert.False(page.spoilsPage.activeSelf);
 			UICamera.Click(row.Find("succeed/Button").gameObject);
 			Assert.True(page.spoilsPage.activeSelf);
 			Assert.Equal("100", page.spoilsPage.transform.Find("box/silver/Label").GetComponent<UILabel>().text);
