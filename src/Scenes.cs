@@ -116,6 +116,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		SocialPages(root.transform);
 		Pvp(root);
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
@@ -252,6 +253,34 @@ public static class Scenes
 			clip.AddEvent(e);
 		}
 		return clip;
+	}
+
+	// The friends page's lists hang in scroll views; each chat window holds a hidden profile popup.
+	static void SocialPages(Transform root)
+	{
+		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
+		InScrollViewOf(friends.friendsItemParent, friends.friendsParent);
+		InScrollViewOf(friends.findfriendsItemParent, friends.friendsearchParent);
+		// The delete confirmation and the mailbox's spoils panel start hidden.
+		friends.transform.Find("TipBox").gameObject.SetActive(false);
+		root.Find(Tags.uiMsgPage).GetComponent<UIMsgPage>().spoilsPage.SetActive(false);
+		// Each chat window's profile popup starts hidden; its buttons call its handlers as the prefab's button messages do.
+		foreach (string tag in new[] { Tags.chatwindow, Tags.factionchat })
+		{
+			LookPlayerInfo look = (LookPlayerInfo)Sized(root.Find(tag).GetComponent<ChatWindow>().mLookPlayerInfo);
+			look.gameObject.SetActive(false);
+			OnClick(look.mBtn[0], look, "OnFaction");
+			OnClick(look.mBtn[1], look, "OnFriend");
+			Button(look, "Close", "OnClose");
+		}
+	}
+
+	static void InScrollViewOf(Transform grid, Transform region)
+	{
+		GameObject view = new GameObject(grid.name + "View");
+		view.transform.parent = region;
+		view.AddComponent<UIScrollView>();
+		grid.parent = view.transform;
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
