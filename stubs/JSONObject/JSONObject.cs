@@ -17,26 +17,6 @@ public class JSONObject
 		fields.Add(new KeyValuePair<string, string>(name, value.ToString(CultureInfo.InvariantCulture)));
 	}
 
-	public void AddField(string name, long value)
-	{
-		fields.Add(new KeyValuePair<string, string>(name, value.ToString(CultureInfo.InvariantCulture)));
-	}
-
-	public void AddField(string name, float value)
-	{
-		fields.Add(new KeyValuePair<string, string>(name, value.ToString("R", CultureInfo.InvariantCulture)));
-	}
-
-	public void AddField(string name, double value)
-	{
-		fields.Add(new KeyValuePair<string, string>(name, value.ToString("R", CultureInfo.InvariantCulture)));
-	}
-
-	public void AddField(string name, bool value)
-	{
-		fields.Add(new KeyValuePair<string, string>(name, value ? "true" : "false"));
-	}
-
 	public override string ToString()
 	{
 		StringBuilder sb = new StringBuilder("{");

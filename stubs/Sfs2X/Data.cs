@@ -11,35 +11,21 @@ namespace Sfs2X.Entities.Data
 	{
 		bool ContainsKey(string key);
 		string[] GetKeys();
-		int Size();
-		bool IsNull(string key);
-		void RemoveElement(string key);
-		void PutNull(string key);
 		void PutInt(string key, int value);
-		void PutShort(string key, short value);
 		void PutLong(string key, long value);
-		void PutFloat(string key, float value);
-		void PutDouble(string key, double value);
 		void PutBool(string key, bool value);
-		void PutByte(string key, byte value);
 		void PutUtfString(string key, string value);
 		void PutSFSObject(string key, ISFSObject value);
 		void PutSFSArray(string key, ISFSArray value);
 		void PutIntArray(string key, int[] value);
-		void PutUtfStringArray(string key, string[] value);
 		void PutClass(string key, object value);
 		int GetInt(string key);
-		short GetShort(string key);
-		long GetLong(string key);
 		float GetFloat(string key);
-		double GetDouble(string key);
 		bool GetBool(string key);
-		byte GetByte(string key);
 		string GetUtfString(string key);
 		ISFSObject GetSFSObject(string key);
 		ISFSArray GetSFSArray(string key);
 		int[] GetIntArray(string key);
-		string[] GetUtfStringArray(string key);
 		object GetClass(string key);
 		string GetDump();
 	}
@@ -47,32 +33,11 @@ namespace Sfs2X.Entities.Data
 	public interface ISFSArray
 	{
 		int Size();
-		int Count { get; }
-		bool IsNull(int index);
 		object GetElementAt(int index);
 		void RemoveElementAt(int index);
-		void AddNull();
-		void AddInt(int value);
-		void AddShort(short value);
-		void AddLong(long value);
-		void AddFloat(float value);
-		void AddDouble(double value);
-		void AddBool(bool value);
-		void AddByte(byte value);
-		void AddUtfString(string value);
 		void AddSFSObject(ISFSObject value);
-		void AddSFSArray(ISFSArray value);
 		int GetInt(int index);
-		short GetShort(int index);
-		long GetLong(int index);
-		float GetFloat(int index);
-		double GetDouble(int index);
-		bool GetBool(int index);
-		byte GetByte(int index);
-		string GetUtfString(int index);
 		ISFSObject GetSFSObject(int index);
-		ISFSArray GetSFSArray(int index);
-		string GetDump();
 	}
 
 	// Values are kept as put; a getter converts between the numeric kinds (replies come from JSON), and a
@@ -82,12 +47,8 @@ namespace Sfs2X.Entities.Data
 		private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
 		public static int ToInt(object v) { return v == null ? 0 : Convert.ToInt32(v, Inv); }
-		public static short ToShort(object v) { return v == null ? (short)0 : Convert.ToInt16(v, Inv); }
-		public static long ToLong(object v) { return v == null ? 0L : Convert.ToInt64(v, Inv); }
 		public static float ToFloat(object v) { return v == null ? 0f : Convert.ToSingle(v, Inv); }
-		public static double ToDouble(object v) { return v == null ? 0d : Convert.ToDouble(v, Inv); }
 		public static bool ToBool(object v) { return v != null && Convert.ToBoolean(v, Inv); }
-		public static byte ToByte(object v) { return v == null ? (byte)0 : Convert.ToByte(v, Inv); }
 		public static string ToUtfString(object v) { return v == null ? null : v as string ?? Convert.ToString(v, Inv); }
 
 		public static ISFSArray ToSFSArray(object v)
@@ -197,37 +158,22 @@ namespace Sfs2X.Entities.Data
 
 		public bool ContainsKey(string key) { return key != null && data.ContainsKey(key); }
 		public string[] GetKeys() { return new List<string>(data.Keys).ToArray(); }
-		public int Size() { return data.Count; }
-		public bool IsNull(string key) { return Value(key) == null; }
-		public void RemoveElement(string key) { data.Remove(key); }
-
-		public void PutNull(string key) { data[key] = null; }
 		public void PutInt(string key, int value) { data[key] = value; }
-		public void PutShort(string key, short value) { data[key] = value; }
 		public void PutLong(string key, long value) { data[key] = value; }
-		public void PutFloat(string key, float value) { data[key] = value; }
-		public void PutDouble(string key, double value) { data[key] = value; }
 		public void PutBool(string key, bool value) { data[key] = value; }
-		public void PutByte(string key, byte value) { data[key] = value; }
 		public void PutUtfString(string key, string value) { data[key] = value; }
 		public void PutSFSObject(string key, ISFSObject value) { data[key] = value; }
 		public void PutSFSArray(string key, ISFSArray value) { data[key] = value; }
 		public void PutIntArray(string key, int[] value) { data[key] = value; }
-		public void PutUtfStringArray(string key, string[] value) { data[key] = value; }
 		public void PutClass(string key, object value) { data[key] = value; }
 
 		public int GetInt(string key) { return SFSValue.ToInt(Value(key)); }
-		public short GetShort(string key) { return SFSValue.ToShort(Value(key)); }
-		public long GetLong(string key) { return SFSValue.ToLong(Value(key)); }
 		public float GetFloat(string key) { return SFSValue.ToFloat(Value(key)); }
-		public double GetDouble(string key) { return SFSValue.ToDouble(Value(key)); }
 		public bool GetBool(string key) { return SFSValue.ToBool(Value(key)); }
-		public byte GetByte(string key) { return SFSValue.ToByte(Value(key)); }
 		public string GetUtfString(string key) { return SFSValue.ToUtfString(Value(key)); }
 		public ISFSObject GetSFSObject(string key) { return Value(key) as ISFSObject; }
 		public ISFSArray GetSFSArray(string key) { return SFSValue.ToSFSArray(Value(key)); }
 		public int[] GetIntArray(string key) { return SFSValue.ToArray(Value(key), SFSValue.ToInt); }
-		public string[] GetUtfStringArray(string key) { return SFSValue.ToArray(Value(key), SFSValue.ToUtfString); }
 		public object GetClass(string key) { return Value(key); }
 
 		public string GetDump()
@@ -268,40 +214,13 @@ namespace Sfs2X.Entities.Data
 		internal void Add(object value) { data.Add(value); }
 
 		public int Size() { return data.Count; }
-		public int Count { get { return data.Count; } }
-		public bool IsNull(int index) { return data[index] == null; }
 		public object GetElementAt(int index) { return data[index]; }
 		public void RemoveElementAt(int index) { data.RemoveAt(index); }
 
-		public void AddNull() { data.Add(null); }
-		public void AddInt(int value) { data.Add(value); }
-		public void AddShort(short value) { data.Add(value); }
-		public void AddLong(long value) { data.Add(value); }
-		public void AddFloat(float value) { data.Add(value); }
-		public void AddDouble(double value) { data.Add(value); }
-		public void AddBool(bool value) { data.Add(value); }
-		public void AddByte(byte value) { data.Add(value); }
-		public void AddUtfString(string value) { data.Add(value); }
 		public void AddSFSObject(ISFSObject value) { data.Add(value); }
-		public void AddSFSArray(ISFSArray value) { data.Add(value); }
 
 		public int GetInt(int index) { return SFSValue.ToInt(data[index]); }
-		public short GetShort(int index) { return SFSValue.ToShort(data[index]); }
-		public long GetLong(int index) { return SFSValue.ToLong(data[index]); }
-		public float GetFloat(int index) { return SFSValue.ToFloat(data[index]); }
-		public double GetDouble(int index) { return SFSValue.ToDouble(data[index]); }
-		public bool GetBool(int index) { return SFSValue.ToBool(data[index]); }
-		public byte GetByte(int index) { return SFSValue.ToByte(data[index]); }
-		public string GetUtfString(int index) { return SFSValue.ToUtfString(data[index]); }
 		public ISFSObject GetSFSObject(int index) { return data[index] as ISFSObject; }
-		public ISFSArray GetSFSArray(int index) { return SFSValue.ToSFSArray(data[index]); }
-
-		public string GetDump()
-		{
-			StringBuilder sb = new StringBuilder();
-			Dump(sb, 0);
-			return sb.ToString();
-		}
 
 		internal void Dump(StringBuilder sb, int depth)
 		{
@@ -318,7 +237,9 @@ namespace Sfs2X.Entities.Data
 
 		public override string ToString()
 		{
-			return GetDump();
+			StringBuilder sb = new StringBuilder();
+			Dump(sb, 0);
+			return sb.ToString();
 		}
 	}
 }

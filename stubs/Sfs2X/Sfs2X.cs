@@ -120,15 +120,6 @@ namespace Sfs2X
 			list.Add(listener);
 		}
 
-		public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-		{
-			List<EventListenerDelegate> list;
-			if (listeners.TryGetValue(eventType, out list))
-			{
-				list.Remove(listener);
-			}
-		}
-
 		public void RemoveAllEventListeners()
 		{
 			listeners.Clear();

@@ -26,14 +26,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public static class Debug
 	{
 		private static bool inCallback;
 
 		public static void Log(object message) { Write(message, LogType.Log, null); }
-		public static void Log(object message, Object context) { Write(message, LogType.Log, null); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning, null); }
 		public static void LogError(object message) { Write(message, LogType.Error, Environment.StackTrace); }
 		public static void LogException(Exception exception) { Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace ?? string.Empty); }
@@ -79,8 +78,7 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WP8Player = 20, MetroPlayerX86 = 18, WP = 21
+		IPhonePlayer = 8, Android = 11, WP8Player = 20
 	}
 
 
@@ -95,7 +93,6 @@ namespace UnityEngine
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-persistent");
 		public static string dataPath = Path.Combine(Path.GetTempPath(), "game-data");
 		public static string streamingAssetsPath = Path.Combine(Path.GetTempPath(), "game-data", "StreamingAssets");
-		public static string temporaryCachePath = Path.GetTempPath();
 		public static bool runInBackground;
 		public static string loadedLevelName = string.Empty;
 		/// <summary>Every URL passed to OpenURL, in order.</summary>
@@ -203,16 +200,10 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) { Save(); } }
 
 		public static void Save()
 		{

@@ -11,22 +11,14 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		private readonly string mText;
-		private readonly byte[] mBytes;
 
 		public TextAsset() : this(string.Empty) { }
 		public TextAsset(string text)
 		{
 			mText = text ?? string.Empty;
-			mBytes = Encoding.UTF8.GetBytes(mText);
-		}
-		public TextAsset(byte[] bytes)
-		{
-			mBytes = bytes ?? new byte[0];
-			mText = WWW.Decode(mBytes);
 		}
 
 		public string text { get { return mText; } }
-		public byte[] bytes { get { return mBytes; } }
 		public override string ToString() { return mText; }
 	}
 
@@ -121,7 +113,6 @@ namespace UnityEngine
 		public bool isDone { get; private set; }
 		public string error { get; private set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public byte[] bytes { get { return mBytes; } }
 		public string text { get { return Decode(mBytes); } }
 
 		public WWW(string url) { Fetch(url); }

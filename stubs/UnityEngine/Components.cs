@@ -6,18 +6,14 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		private bool mEnabled = true;
 		public Material material = new Material();
 
-		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		internal override bool IsEnabled { get { return mEnabled; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public class Camera : Behaviour
@@ -53,11 +49,6 @@ namespace UnityEngine
 		/// <summary>What plays which clip (scene data fills this): a trigger or state name, "Param=value" for SetInteger, "" for the entry state played on enable.</summary>
 		public Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
 		private RuntimeAnimatorController controller;
-		private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		private string state = string.Empty;
-
-		/// <summary>The name of the trigger or state last entered (stand-in only).</summary>
-		public string CurrentState { get { return state; } }
 		public int layerCount { get { return 1; } }
 
 		// A new controller starts at its entry state.
@@ -87,10 +78,8 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetTrigger(string name) { parameters[name] = true; Enter(name); }
-		public void SetBool(string name, bool value) { parameters[name] = value; if (value) { Enter(name); } }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; Enter(name + "=" + value); }
+		public void SetTrigger(string name) { Enter(name); }
+		public void SetInteger(string name, int value) { Enter(name + "=" + value); }
 		public void Play(string stateName) { Enter(stateName); }
 		public void CrossFade(string stateName, float transitionDuration) { Enter(stateName); }
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Enter(stateName); }
@@ -98,7 +87,6 @@ namespace UnityEngine
 		private void Enter(string name)
 		{
 			AnimationClip clip;
-			state = name;
 			if ((!Clips.TryGetValue(name, out clip) || clip == null) && controller != null)
 			{
 				controller.Clips.TryGetValue(name, out clip);
@@ -115,7 +103,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Logarithmic, Linear }
 
 	public class AudioSource : Behaviour
 	{

@@ -16,12 +16,6 @@ namespace UnityEngine
 		internal int waitFrame;
 		internal float waitUntil;
 		internal bool done;
-		internal string methodName;
-
-		internal bool Has(IEnumerator routine)
-		{
-			return stack.Count > 0 && ReferenceEquals(stack[0], routine);
-		}
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction

@@ -42,14 +42,6 @@ namespace UnityEngine
 			public bool cancelled;
 		}
 
-		/// <summary>Makes an asset GameObject (a prefab: no messages, not in the scene) and registers it for Resources.Load(path).</summary>
-		public static GameObject NewPrefab(string path)
-		{
-			GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
-			Prefabs[path] = go;
-			return go;
-		}
-
 		public static void Step(int frames = 1)
 		{
 			for (int i = 0; i < frames; i++)
@@ -946,18 +938,6 @@ namespace UnityEngine
 					t.cancelled = true;
 				}
 			}
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (Timer t in timers)
-			{
-				if (!t.cancelled && t.owner == owner && t.evt == null && (method == null || t.method == method))
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		private static void RunTimers()

@@ -40,7 +40,6 @@ namespace UnityEngine
 			}
 		}
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
 		{
@@ -89,15 +88,7 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] types) : this(name, false)
-		{
-			foreach (Type t in types)
-			{
-				AddComponent(t);
-			}
-		}
 
 		internal GameObject(string name, bool asAsset)
 		{
@@ -129,7 +120,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		internal bool Live
 		{
@@ -182,13 +172,10 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component[] GetComponents(Type type) { return Engine.Collect(this, type, false, true, false).ToArray(); }
 		public T[] GetComponents<T>() { return Engine.Cast<T>(Engine.Collect(this, typeof(T), false, true, false)); }
 		public Component GetComponentInChildren(Type type) { return Engine.First(Engine.Collect(this, type, true, false, false)); }
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Engine.Collect(this, type, true, includeInactive, false).ToArray(); }
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Cast<T>(Engine.Collect(this, typeof(T), true, includeInactive, false)); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -280,21 +267,13 @@ namespace UnityEngine
 		}
 		public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
 
-		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
 		public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return gameObjectRef.GetComponents(type); }
-		public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObjectRef.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type) { return gameObjectRef.GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObjectRef.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObjectRef.SendMessage(methodName, options); }
 
 		// Stand-in helpers the engine stand-in's own components use.
 		internal virtual void EnabledChanged(bool on) { }
@@ -345,44 +324,6 @@ namespace UnityEngine
 			}
 			return Engine.Start(this, routine, null);
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName, value != null ? 2 : 1);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { value } : null);
-			Coroutine c = StartCoroutine(e);
-			if (c != null)
-			{
-				c.methodName = methodName;
-			}
-			return c;
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in routines.ToArray())
-			{
-				if (c.Has(routine))
-				{
-					Engine.Stop(c);
-				}
-			}
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in routines.ToArray())
-			{
-				if (c.methodName == methodName)
-				{
-					Engine.Stop(c);
-				}
-			}
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in routines.ToArray())
@@ -393,10 +334,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -418,7 +356,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == parentRef)
