@@ -5,9 +5,6 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted }
-
-	public Movement movement = Movement.Horizontal;
 	private bool mStartSet;
 	private Vector3 mStartPosition;
 	private Vector2 mStartClipOffset;
@@ -51,8 +48,7 @@ public class UIScrollView : MonoBehaviour
 			return;
 		}
 		ResetPosition();
-		Vector3 pos = grid.GetCellPosition(index);
-		MoveRelative(new Vector3(-pos.x, -pos.y, 0f));
+		MoveRelative(-UIGrid.CellWidth * index);
 	}
 
 	public void ScrollToItem(UIGrid grid, int index, int strength)
@@ -60,22 +56,13 @@ public class UIScrollView : MonoBehaviour
 		ScrollToItem(grid, index, (float)strength);
 	}
 
-	// Moves the content by delta (along the view's movement) while the clip region stays in place.
-	internal void MoveRelative(Vector3 delta)
+	// Moves the content sideways (the views scroll horizontally) while the clip region stays in place.
+	internal void MoveRelative(float dx)
 	{
 		RememberStart();
-		if (movement == Movement.Horizontal)
-		{
-			delta.y = 0f;
-		}
-		else if (movement == Movement.Vertical)
-		{
-			delta.x = 0f;
-		}
-		delta.z = 0f;
-		transform.localPosition += delta;
+		transform.localPosition += new Vector3(dx, 0f, 0f);
 		UIPanel p = panel;
-		p.clipOffset = new Vector2(p.clipOffset.x - delta.x, p.clipOffset.y - delta.y);
+		p.clipOffset = new Vector2(p.clipOffset.x - dx, p.clipOffset.y);
 	}
 
 	internal void Press(bool pressed)
@@ -107,7 +94,7 @@ public class UIScrollView : MonoBehaviour
 			return;
 		}
 		mDragged = true;
-		MoveRelative(new Vector3(delta.x, delta.y, 0f));
+		MoveRelative(delta.x);
 	}
 
 	private void RememberStart()
@@ -123,12 +110,8 @@ public class UIScrollView : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
+	// Cells are 200 wide, in one row.
+	internal const float CellWidth = 200f;
 	// Orders the children; without it they go by name (children of the same name keep their order).
 	public System.Comparison<Transform> onCustomSort;
 	// Set true to have the grid laid out on its next frame.
@@ -148,52 +131,43 @@ public class UIGrid : MonoBehaviour
 		}
 	}
 
-	// Places the active children cell by cell, from the grid's origin to the right and down.
+	// Places the active children cell by cell, from the grid's origin to the right.
 	public void Reposition()
 	{
 		List<Transform> items = GetChildList();
 		for (int i = 0; i < items.Count; i++)
 		{
-			Vector3 pos = GetCellPosition(i);
-			items[i].localPosition = new Vector3(pos.x, pos.y, items[i].localPosition.z);
+			items[i].localPosition = new Vector3(CellWidth * i, 0f, items[i].localPosition.z);
 		}
 	}
 
 	internal List<Transform> GetChildList()
 	{
+		return ActiveChildren(transform, onCustomSort);
+	}
+
+	// The active children of parent, by sort, else by name (children of the same name keep their order).
+	internal static List<Transform> ActiveChildren(Transform parent, System.Comparison<Transform> sort)
+	{
 		List<Transform> items = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
+		for (int i = 0; i < parent.childCount; i++)
 		{
-			Transform child = transform.GetChild(i);
+			Transform child = parent.GetChild(i);
 			if (child.gameObject.activeSelf)
 			{
 				items.Add(child);
 			}
 		}
-		if (onCustomSort != null)
+		if (sort != null)
 		{
-			return items.OrderBy(t => t, Comparer<Transform>.Create(onCustomSort)).ToList();
+			return items.OrderBy(t => t, Comparer<Transform>.Create(sort)).ToList();
 		}
 		return items.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
-	}
-
-	internal Vector3 GetCellPosition(int index)
-	{
-		int along = maxPerLine > 0 ? index % maxPerLine : index;
-		int across = maxPerLine > 0 ? index / maxPerLine : 0;
-		if (arrangement == Arrangement.Horizontal)
-		{
-			return new Vector3(cellWidth * along, -cellHeight * across, 0f);
-		}
-		return new Vector3(cellWidth * across, -cellHeight * along, 0f);
 	}
 }
 
 public class UITable : MonoBehaviour
 {
-	// Items per row; 0 puts them all in one row.
-	public int columns;
-	public Vector2 padding = Vector2.zero;
 	// Set true to have the table laid out on its next frame.
 	public bool repositionNow;
 
@@ -211,47 +185,19 @@ public class UITable : MonoBehaviour
 		}
 	}
 
-	// Places the active children (by name) in rows going down, each cell as large as the widgets under it.
+	// Places the active children (by name) side by side from the table's origin, each as wide as the widgets under it, top edges on the origin.
 	public void Reposition()
 	{
-		List<Transform> items = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
+		float x = 0f;
+		foreach (Transform item in UIGrid.ActiveChildren(transform, null))
 		{
-			Transform child = transform.GetChild(i);
-			if (child.gameObject.activeSelf)
-			{
-				items.Add(child);
-			}
-		}
-		items = items.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
-		int cols = columns > 0 ? columns : System.Math.Max(1, items.Count);
-		int rows = (items.Count + cols - 1) / cols;
-		Vector4[] bounds = new Vector4[items.Count];
-		float[] colWidth = new float[cols];
-		float[] rowHeight = new float[System.Math.Max(1, rows)];
-		for (int i = 0; i < items.Count; i++)
-		{
-			bounds[i] = Bounds(items[i]);
-			colWidth[i % cols] = System.Math.Max(colWidth[i % cols], bounds[i].z - bounds[i].x);
-			rowHeight[i / cols] = System.Math.Max(rowHeight[i / cols], bounds[i].w - bounds[i].y);
-		}
-		for (int i = 0; i < items.Count; i++)
-		{
-			float x = padding.x;
-			for (int c = 0; c < i % cols; c++)
-			{
-				x += colWidth[c] + padding.x * 2f;
-			}
-			float y = padding.y;
-			for (int r = 0; r < i / cols; r++)
-			{
-				y += rowHeight[r] + padding.y * 2f;
-			}
-			items[i].localPosition = new Vector3(x - bounds[i].x, -y - bounds[i].w, items[i].localPosition.z);
+			Vector4 b = Bounds(item);
+			item.localPosition = new Vector3(x - b.x, -b.w, item.localPosition.z);
+			x += b.z - b.x;
 		}
 	}
 
-	// (xMin, yMin, xMax, yMax) of the active widgets under item, in item's space.
+	// (xMin, yMin, xMax, yMax) of the active widgets under item, in item's space (the widgets are centred on their positions).
 	private static Vector4 Bounds(Transform item)
 	{
 		bool any = false;
@@ -259,10 +205,8 @@ public class UITable : MonoBehaviour
 		foreach (UIWidget w in item.GetComponentsInChildren<UIWidget>())
 		{
 			Vector3 p = w.transform == item ? Vector3.zero : NGUITools.PositionIn(w.transform, item);
-			float px = (int)w.pivot % 3 * 0.5f;
-			float py = 1f - (int)w.pivot / 3 * 0.5f;
-			float xMin = p.x - px * w.width;
-			float yMin = p.y - py * w.height;
+			float xMin = p.x - 0.5f * w.width;
+			float yMin = p.y - 0.5f * w.height;
 			Vector4 r = new Vector4(xMin, yMin, xMin + w.width, yMin + w.height);
 			b = any ? new Vector4(System.Math.Min(b.x, r.x), System.Math.Min(b.y, r.y), System.Math.Max(b.z, r.z), System.Math.Max(b.w, r.w)) : r;
 			any = true;
@@ -294,7 +238,7 @@ public class UICenterOnChild : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 middle = Middle(view);
+		float middle = Middle(view);
 		Transform closest = null;
 		float best = float.MaxValue;
 		for (int i = 0; i < transform.childCount; i++)
@@ -304,9 +248,7 @@ public class UICenterOnChild : MonoBehaviour
 			{
 				continue;
 			}
-			Vector3 d = NGUITools.PositionIn(child, view.transform) - middle;
-			float dist = view.movement == UIScrollView.Movement.Horizontal ? System.Math.Abs(d.x)
-				: view.movement == UIScrollView.Movement.Vertical ? System.Math.Abs(d.y) : d.x * d.x + d.y * d.y;
+			float dist = System.Math.Abs(NGUITools.PositionIn(child, view.transform).x - middle);
 			if (dist < best)
 			{
 				best = dist;
@@ -327,7 +269,7 @@ public class UICenterOnChild : MonoBehaviour
 		{
 			return;
 		}
-		view.MoveRelative(Middle(view) - NGUITools.PositionIn(target, view.transform));
+		view.MoveRelative(Middle(view) - NGUITools.PositionIn(target, view.transform).x);
 		centeredObject = target.gameObject;
 		if (onCenter != null)
 		{
@@ -339,11 +281,11 @@ public class UICenterOnChild : MonoBehaviour
 		}
 	}
 
-	// The middle of the clip region, in the scroll view's space.
-	private static Vector3 Middle(UIScrollView view)
+	// The middle of the clip region across, in the scroll view's space.
+	private static float Middle(UIScrollView view)
 	{
 		UIPanel p = view.panel;
-		return new Vector3(p.baseClipRegion.x + p.clipOffset.x, p.baseClipRegion.y + p.clipOffset.y, 0f);
+		return p.baseClipRegion.x + p.clipOffset.x;
 	}
 }
 

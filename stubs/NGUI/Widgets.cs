@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Center }
 
 	public Color color = Color.white;
 	public int depth;
@@ -20,7 +20,7 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeHeight, ResizeFreely }
+	public enum Overflow { ShrinkContent, ResizeFreely }
 
 	public Overflow overflowMethod = Overflow.ShrinkContent;
 	public int fontSize = 16;

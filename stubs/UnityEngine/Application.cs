@@ -129,7 +129,7 @@ namespace UnityEngine
 		public static int width = 960;
 	}
 
-	/// <summary>Player preferences, written through to persistentDataPath/PlayerPrefs.txt (one "type key value" line each).</summary>
+	/// <summary>Player preferences (ints and strings), written through to persistentDataPath/PlayerPrefs.txt (one "type key value" line each).</summary>
 	public static class PlayerPrefs
 	{
 		private static Dictionary<string, object> values;
@@ -158,10 +158,6 @@ namespace UnityEngine
 							if (p[0] == "i")
 							{
 								values[key] = int.Parse(p[2]);
-							}
-							else if (p[0] == "f")
-							{
-								values[key] = float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture);
 							}
 							else
 							{
@@ -210,9 +206,8 @@ namespace UnityEngine
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> kv in Values)
 			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = kv.Value is float ? ((float)kv.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture)
-					: kv.Value is string ? Escape((string)kv.Value) : kv.Value.ToString();
+				string type = kv.Value is int ? "i" : "s";
+				string v = kv.Value is string ? Escape((string)kv.Value) : kv.Value.ToString();
 				sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(v).Append('\n');
 			}
 			try
