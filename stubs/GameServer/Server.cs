@@ -44,8 +44,8 @@ namespace GameServer
 		public List<string> TagKeys = new List<string> { "eventindex" };
 
 		// The preset user names the client logs in with for the pre-login and for registration (the game's Config.requestDataName, Config.registerPresetName).
-		public string PreLoginName = "requestdata";
-		public string RegisterName = "register";
+		private const string PreLoginName = "requestdata";
+		private const string RegisterName = "register";
 
 		public static Server Find(string host, int port)
 		{

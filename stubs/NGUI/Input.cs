@@ -241,13 +241,12 @@ public class UIToggle : MonoBehaviour
 
 	public int group;
 	public bool startsActive;
-	public bool optionCanBeNone;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	private bool mIsActive = true;
 	private bool mStarted;
 
 	// Before Start the value is the starting one; in a group the checked toggle is not unchecked by a set
-	// (only by checking another) unless optionCanBeNone.
+	// (only by checking another).
 	public bool value
 	{
 		get { return mStarted ? mIsActive : startsActive; }
@@ -257,7 +256,7 @@ public class UIToggle : MonoBehaviour
 			{
 				startsActive = value;
 			}
-			else if (group == 0 || value || optionCanBeNone)
+			else if (group == 0 || value)
 			{
 				Set(value);
 			}

@@ -4,8 +4,8 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
-	public enum Style { Once, Loop, PingPong }
+	public enum Method { Linear, EaseIn }
+	public enum Style { Once, PingPong }
 
 	// The tween whose onFinished is running.
 	public static UITweener current;
@@ -55,14 +55,7 @@ public abstract class UITweener : MonoBehaviour
 			mDelayLeft = 0f;
 		}
 		mFactor += duration > 0f ? mDirection * delta / duration : mDirection;
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f)
-			{
-				mFactor -= System.MathF.Floor(mFactor);
-			}
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			if (mFactor > 1f)
 			{
@@ -107,20 +100,7 @@ public abstract class UITweener : MonoBehaviour
 
 	private void Sample(float factor)
 	{
-		float t = factor;
-		if (method == Method.EaseIn)
-		{
-			t = 1f - System.MathF.Sin(0.5f * System.MathF.PI * (1f - t));
-		}
-		else if (method == Method.EaseOut)
-		{
-			t = System.MathF.Sin(0.5f * System.MathF.PI * t);
-		}
-		else if (method == Method.EaseInOut)
-		{
-			t = t - System.MathF.Sin(2f * System.MathF.PI * t) / (2f * System.MathF.PI);
-		}
-		OnUpdate(t);
+		OnUpdate(method == Method.EaseIn ? 1f - System.MathF.Sin(0.5f * System.MathF.PI * (1f - factor)) : factor);
 	}
 
 	protected abstract void OnUpdate(float factor);

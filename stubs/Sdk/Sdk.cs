@@ -30,12 +30,6 @@ public static class SdkStandIn
 
 	public static readonly List<SdkCall> Calls = new List<SdkCall>();
 
-	// Only a test sets these; by default sign-in fails and payment is unpaid.
-	public static bool AnswerSignedIn = false;
-	public static bool AnswerPaid = false;
-	// The user a signed-in answer carries (userId, channelId, token, channelUserId, productCode), given by the test.
-	public static readonly Dictionary<string, string> SignedInUser = new Dictionary<string, string>();
-
 	// (object name, method, message): how a message reaches the game object; by default through the engine stand-in's SendMessage.
 	public static Action<string, string, string> SendMessageToGame = (name, method, message) =>
 		UnityEngine.GameObject.Find(name).SendMessage(method, message, UnityEngine.SendMessageOptions.DontRequireReceiver);
@@ -43,9 +37,6 @@ public static class SdkStandIn
 	public static void Reset()
 	{
 		Calls.Clear();
-		AnswerSignedIn = false;
-		AnswerPaid = false;
-		SignedInUser.Clear();
 	}
 
 	// The XM SDK's Java entry (AndroidJavaClass.CallStatic on its helper class): records the call and answers login, pay and charge.
@@ -59,7 +50,7 @@ public static class SdkStandIn
 		}
 		else if (method == "pay" || method == "charge")
 		{
-			AnswerPayment(args != null && args.Length > 3 ? Convert.ToString(args[3]) : string.Empty);
+			AnswerPayment();
 		}
 	}
 
@@ -68,40 +59,21 @@ public static class SdkStandIn
 		Calls.Add(new SdkCall { Api = api, Args = args ?? new object[0] });
 	}
 
+	// Sign-in fails.
 	internal static void AnswerLogin(string customParams)
 	{
 		Dictionary<string, string> data = new Dictionary<string, string>();
-		if (AnswerSignedIn)
-		{
-			foreach (string key in new[] { "userId", "channelId", "token", "channelUserId", "productCode" })
-			{
-				string value;
-				data[key] = SignedInUser.TryGetValue(key, out value) ? value : string.Empty;
-			}
-			data["param"] = customParams;
-			Send("OnLoginSuccess", data);
-		}
-		else
-		{
-			data["reason"] = "login failed";
-			data["param"] = customParams;
-			Send("OnLoginFailed", data);
-		}
+		data["reason"] = "login failed";
+		data["param"] = customParams;
+		Send("OnLoginFailed", data);
 	}
 
-	internal static void AnswerPayment(string callbackInfo)
+	// Payment is unpaid.
+	internal static void AnswerPayment()
 	{
 		Dictionary<string, string> data = new Dictionary<string, string>();
-		if (AnswerPaid)
-		{
-			data["successInfo"] = callbackInfo;
-			Send("OnPaySuccess", data);
-		}
-		else
-		{
-			data["failInfo"] = "unpaid";
-			Send("OnPayFail", data);
-		}
+		data["failInfo"] = "unpaid";
+		Send("OnPayFail", data);
 	}
 
 	private static void Send(string callbackType, Dictionary<string, string> data)
@@ -165,7 +137,7 @@ public class ThirdSDK
 	public void StartPayment(int amount, string productName, string payInfo)
 	{
 		SdkStandIn.Record("ThirdSDK.StartPayment", new object[] { amount, productName, payInfo });
-		SdkStandIn.AnswerPayment(payInfo);
+		SdkStandIn.AnswerPayment();
 	}
 
 	public void SubmitExtendData(string jsonData)

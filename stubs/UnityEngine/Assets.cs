@@ -25,14 +25,10 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		internal Texture2D() : this(2, 2) { }
 	}
 
 	public class Sprite : Object

@@ -35,12 +35,10 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 
 		internal void Finish()
 		{
 			isDone = true;
-			progress = 1f;
 		}
 	}
 

@@ -478,7 +478,7 @@ namespace UnityEngine
 				}
 				else if (type == typeof(Texture))
 				{
-					o = new Texture2D(2, 2);
+					o = new Texture2D();
 				}
 				else
 				{
