@@ -213,9 +213,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static List<Object> FindLive(Type type, bool first)
+		internal static Object FindFirst(Type type)
 		{
-			List<Object> list = new List<Object>();
 			foreach (GameObject go in AllObjects())
 			{
 				if (!go.Live)
@@ -224,28 +223,20 @@ namespace UnityEngine
 				}
 				if (type.IsInstanceOfType(go))
 				{
-					list.Add(go);
+					return go;
 				}
 				foreach (Component c in go.components)
 				{
 					if (!c.destroyed && type.IsInstanceOfType(c))
 					{
-						list.Add(c);
-						if (first)
-						{
-							return list;
-						}
+						return c;
 					}
 				}
-				if (first && list.Count > 0)
-				{
-					return list;
-				}
 			}
-			return list;
+			return null;
 		}
 
-		internal static GameObject FindPath(GameObject root, string path, bool rootMustMatch)
+		internal static GameObject FindPath(GameObject root, string path)
 		{
 			string[] parts = path.Split('/');
 			if (parts.Length == 1)
@@ -287,20 +278,10 @@ namespace UnityEngine
 			return list;
 		}
 
-		internal static List<Component> Collect(GameObject go, Type type, bool children, bool includeInactive, bool parents)
+		internal static List<Component> Collect(GameObject go, Type type, bool children, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
-			if (parents)
-			{
-				for (Transform t = go.transform; t != null; t = t.parentRef)
-				{
-					if (includeInactive || t.gameObjectRef.activeInHierarchy)
-					{
-						AddMatching(t.gameObjectRef, type, list);
-					}
-				}
-			}
-			else if (children)
+			if (children)
 			{
 				CollectChildren(go.transform, type, includeInactive, list);
 			}
@@ -367,7 +348,7 @@ namespace UnityEngine
 
 		internal static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
+			if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
 			{
 				return false;
 			}
@@ -765,7 +746,7 @@ namespace UnityEngine
 				IEnumerator e = r as IEnumerator;
 				if (e != null && !b.destroyed && b.gameObjectRef.Live)
 				{
-					Start(b, e, null);
+					Start(b, e);
 				}
 			}
 			catch (TargetInvocationException ex)
@@ -781,7 +762,7 @@ namespace UnityEngine
 
 		// ---- coroutines
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, Coroutine parent)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine c = new Coroutine();
 			c.owner = owner;
@@ -1002,7 +983,7 @@ namespace UnityEngine
 			{
 				if (pair.Key is Component && !(pair.Key is Transform))
 				{
-					CopyFields(pair.Key, pair.Value, map);
+					CopyFields(pair.Key, pair.Value, map, null, 0);
 				}
 			}
 			if (parent != null)
@@ -1080,22 +1061,18 @@ namespace UnityEngine
 			return go;
 		}
 
-		private static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+		// stubClass null: each field counts as the stand-in's when its declaring type is.
+		private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, bool? stubClass, int depth)
 		{
 			foreach (FieldInfo f in Fields(src.GetType()))
 			{
-				bool stubField = f.DeclaringType.Assembly == typeof(GameObject).Assembly;
-				if (f.IsStatic || f.IsLiteral)
-				{
-					continue;
-				}
+				bool stubField = stubClass ?? f.DeclaringType.Assembly == typeof(GameObject).Assembly;
 				if (!stubField && (!IsSerialized(f) || !UnitySerializable(f.FieldType, 0)))
 				{
 					continue;
 				}
-				object v = f.GetValue(src);
 				object copy;
-				if (CopyValue(v, f.FieldType, map, stubField, 0, out copy))
+				if (CopyValue(f.GetValue(src), map, stubField, depth, out copy))
 				{
 					f.SetValue(dst, copy);
 				}
@@ -1141,7 +1118,7 @@ namespace UnityEngine
 			return result;
 		}
 
-		private static bool CopyValue(object v, Type declared, Dictionary<Object, Object> map, bool stubField, int depth, out object copy)
+		private static bool CopyValue(object v, Dictionary<Object, Object> map, bool stubField, int depth, out object copy)
 		{
 			copy = v;
 			if (v == null)
@@ -1174,7 +1151,7 @@ namespace UnityEngine
 				for (int i = 0; i < a.Length; i++)
 				{
 					object e;
-					CopyValue(a.GetValue(i), t.GetElementType(), map, stubField, depth + 1, out e);
+					CopyValue(a.GetValue(i), map, stubField, depth + 1, out e);
 					n.SetValue(e, i);
 				}
 				copy = n;
@@ -1187,7 +1164,7 @@ namespace UnityEngine
 				foreach (object item in a)
 				{
 					object e;
-					CopyValue(item, t.GetGenericArguments()[0], map, stubField, depth + 1, out e);
+					CopyValue(item, map, stubField, depth + 1, out e);
 					n.Add(e);
 				}
 				copy = n;
@@ -1208,31 +1185,16 @@ namespace UnityEngine
 				foreach (DictionaryEntry e in (IDictionary)v)
 				{
 					object ev;
-					CopyValue(e.Value, typeof(object), map, true, depth + 1, out ev);
+					CopyValue(e.Value, map, true, depth + 1, out ev);
 					n[e.Key] = ev;
 				}
 				copy = n;
 				return true;
 			}
-			if (t.Assembly != typeof(object).Assembly && t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			if (t.Assembly != typeof(object).Assembly && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 			{
 				object n = Activator.CreateInstance(t, true);
-				bool stubClass = t.Assembly == typeof(GameObject).Assembly;
-				for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
-				{
-					foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (f.IsStatic || f.IsLiteral || (!stubClass && (!IsSerialized(f) || !UnitySerializable(f.FieldType, 0))))
-						{
-							continue;
-						}
-						object e;
-						if (CopyValue(f.GetValue(v), f.FieldType, map, stubClass, depth + 1, out e))
-						{
-							f.SetValue(n, e);
-						}
-					}
-				}
+				CopyFields(v, n, map, t.Assembly == typeof(GameObject).Assembly, depth + 1);
 				copy = n;
 				return true;
 			}

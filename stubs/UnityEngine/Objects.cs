@@ -62,14 +62,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
 
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (Object o in Engine.FindLive(type, true))
-			{
-				return o;
-			}
-			return null;
-		}
+		public static Object FindObjectOfType(Type type) { return Engine.FindFirst(type); }
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType(typeof(T)) as T; }
 	}
 
@@ -172,11 +165,11 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public T[] GetComponents<T>() { return Engine.Cast<T>(Engine.Collect(this, typeof(T), false, true, false)); }
-		public Component GetComponentInChildren(Type type) { return Engine.First(Engine.Collect(this, type, true, false, false)); }
+		public T[] GetComponents<T>() { return Engine.Cast<T>(Engine.Collect(this, typeof(T), false, true)); }
+		public Component GetComponentInChildren(Type type) { return Engine.First(Engine.Collect(this, type, true, false)); }
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Engine.Collect(this, type, true, includeInactive, false).ToArray(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Cast<T>(Engine.Collect(this, typeof(T), true, includeInactive, false)); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Engine.Collect(this, type, true, includeInactive).ToArray(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Cast<T>(Engine.Collect(this, typeof(T), true, includeInactive)); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -209,7 +202,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				GameObject hit = Engine.FindPath(root, path, true);
+				GameObject hit = Engine.FindPath(root, path);
 				if (hit != null)
 				{
 					return hit;
@@ -322,7 +315,7 @@ namespace UnityEngine
 				Debug.LogWarning("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return Engine.Start(this, routine, null);
+			return Engine.Start(this, routine);
 		}
 		public void StopAllCoroutines()
 		{
@@ -347,8 +340,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		internal Transform() { }
-
-		internal List<Transform> ChildList() { return new List<Transform>(children); }
 
 		public Transform parent
 		{
@@ -416,7 +407,7 @@ namespace UnityEngine
 
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return ChildList().GetEnumerator(); }
+		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
 		/// <summary>Finds a child by name or path "a/b/c"; a missing part is made as a blank placeholder.</summary>
 		public Transform Find(string name)
