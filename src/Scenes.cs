@@ -106,6 +106,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		Guild(root.transform);
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
@@ -140,6 +141,38 @@ public static class Scenes
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The guild pages: list slots and member rows are their own buttons, named as their handlers parse them.
+	static void Guild(Transform root)
+	{
+		FactionPageUI faction = root.Find(Tags.factionPage).GetComponent<FactionPageUI>();
+		for (int i = 0; i < faction.factionsTransList.Length; i++)
+		{
+			faction.factionsTransList[i].name = (i + 1).ToString();
+			faction.buttons[2 + i] = faction.factionsTransList[i].gameObject;
+		}
+		OnClick(faction.transform.Find("create_page/buy").gameObject, faction, "BuyFactionF");
+		FactionMemberPageUI members = root.Find(Tags.factionMemberPage).GetComponent<FactionMemberPageUI>();
+		for (int i = 0; i < 5; i++)
+		{
+			members.buttons[3 + i] = members.factionMemberTransList[i].gameObject;
+			members.buttons[22 + i] = members.applyMemberTransList[i].gameObject;
+			members.buttons[16 + i].name = (i + 1).ToString();
+		}
+		// The join conditions: the value follows an 11-letter (level) or 9-letter (silver) name, one toggle group each.
+		int[] levels = { 25, 30, 40, 50, 55 };
+		int[] silvers = { 0, 500000, 1000000, 3000000 };
+		for (int i = 0; i < levels.Length; i++)
+		{
+			members.joinRequireLvToggles[i].name = "joinRequire" + levels[i];
+			members.joinRequireLvToggles[i].group = 1;
+		}
+		for (int i = 0; i < silvers.Length; i++)
+		{
+			members.joinRequireSilverToggles[i].name = "joinMoney" + silvers[i];
+			members.joinRequireSilverToggles[i].group = 2;
+		}
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
