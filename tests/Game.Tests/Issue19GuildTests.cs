@@ -220,4 +220,158 @@ public class Issue19GuildTests
 			Assert.NotNull(LastSent(run, Comands.getFaction));
 		}
 	}
+
+	static string Member(int id, string name, int position)
+	{
+		return "{\"id\":" + id + ",\"user_name\":\"" + name + "\",\"level\":20,\"faction_position\":" + position + ",\"has_new_apply\":1}";
+	}
+
+	// The leader opens the members page from the guild home page; six members make two pages.
+	static FactionMemberPageUI OpenMembers(GameRun run)
+	{
+		FactionPageUI guild = OpenMyGuild(run);
+		run.Host.Server.Replies[Comands.getFactionMemberList] = Reply("{\"sync_error\":0,\"mlist\":[" + Member(1, "Tester", 1) + "," + Member(21, "Bob", 5)
+			+ "," + Member(22, "Cid", 5) + "," + Member(23, "Dan", 5) + "," + Member(24, "Eve", 5) + "," + Member(25, "Fay", 4) + "]}");
+		UICamera.Click(guild.buttons[11]);
+		Frames(run);
+		Assert.Equal(Tags.factionMemberPage, BaseUI.GetLastPageTag());
+		return Page<FactionMemberPageUI>(Tags.factionMemberPage);
+	}
+
+	static string Row(Transform[] rows, int i)
+	{
+		return rows[i].gameObject.activeSelf ? rows[i].Find("content/name").GetComponent<UILabel>().text : null;
+	}
+
+	[Fact]
+	public void MembersListKickRankRequestsAndConditions()
+	{
+		using (GameRun run = InGame())
+		{
+			FactionMemberPageUI page = OpenMembers(run);
+			Assert.Equal("Wolves", page.labels[0].text);
+			Assert.Equal("4/20", page.labels[3].text);
+			Assert.Equal("Bob", Row(page.factionMemberTransList, 1));
+			Assert.True(page.sprites[0].gameObject.activeSelf);
+			UICamera.Click(page.buttons[2]);
+			Assert.Equal("Fay", Row(page.factionMemberTransList, 0));
+			Assert.Null(Row(page.factionMemberTransList, 1));
+			UICamera.Click(page.buttons[1]);
+
+			// Kick Bob: a server refusal, then the kick with the guild's new count.
+			UICamera.Click(page.buttons[9]);
+			Assert.Equal("hero_bag_20", Toast());
+			UICamera.Click(page.buttons[4]);
+			run.Host.Server.Replies[Comands.factionOperation] = Reply("{\"sync_error\":5}");
+			UICamera.Click(page.buttons[9]);
+			Frames(run);
+			Assert.Equal("faction_battle_cannot_kick", Toast());
+			run.Host.Server.Replies[Comands.factionOperation] = Reply("{\"sync_error\":0,\"op_type\":1,\"kickn\":\"Bob\",\"cf\":{\"faction_member_num\":3,\"faction_store_silver\":400}}");
+			UICamera.Click(page.buttons[9]);
+			Frames(run);
+			ISFSObject kick = LastSent(run, Comands.factionOperation);
+			Assert.Equal(21, kick.GetInt("tid"));
+			Assert.Equal(1, kick.GetInt("op_type"));
+			Assert.Equal("be_kick_out_faction", Toast());
+			Assert.Equal("3/20", page.labels[3].text);
+			Assert.Equal(3, GlobalData.myUserFaction.faction_member_num);
+
+			// Change Cid's rank to 3.
+			UICamera.Click(page.buttons[5]);
+			UICamera.Click(page.buttons[10]);
+			Assert.True(page.changePosListObj.activeSelf);
+			Assert.True(page.buttons[16].activeSelf);
+			run.Host.Server.Replies[Comands.factionOperation] = Reply("{\"sync_error\":0,\"op_type\":2,\"tname\":\"Cid\",\"tpos1\":5,\"tpos2\":3}");
+			UICamera.Click(page.buttons[18]);
+			Frames(run);
+			Assert.Equal(3, LastSent(run, Comands.factionOperation).GetInt("newpos"));
+			Assert.Equal(22, LastSent(run, Comands.factionOperation).GetInt("tid"));
+			Assert.Equal("position_plus", Toast());
+			Assert.False(page.changePosListObj.activeSelf);
+
+			// Join requests: agree to Newbie's; the guild is full, then it goes through and the list is asked again.
+			run.Host.Server.Replies[Comands.factionMsgList] = Reply("{\"sync_error\":0,\"mlist\":[{\"id\":301,\"user_name\":\"Newbie\",\"user_lv\":12}]}");
+			UICamera.Click(page.buttons[8]);
+			Frames(run);
+			Assert.True(page.applyListObj.activeSelf);
+			Assert.Equal(1, LastSent(run, Comands.factionMsgList).GetInt("msg_type"));
+			Assert.Equal("Newbie", Row(page.applyMemberTransList, 0));
+			UICamera.Click(page.buttons[22]);
+			run.Host.Server.Replies[Comands.factionMsgOperation] = Reply("{\"sync_error\":8}");
+			UICamera.Click(page.buttons[27]);
+			Frames(run);
+			Assert.Equal("faction_member_full", Toast());
+			int asked = run.Host.Server.Requests.Count(r => r.Command == Comands.factionMsgList);
+			run.Host.Server.Replies[Comands.factionMsgOperation] = Reply("{\"sync_error\":0}");
+			UICamera.Click(page.buttons[22]);
+			UICamera.Click(page.buttons[27]);
+			Frames(run);
+			Assert.Equal(301, LastSent(run, Comands.factionMsgOperation).GetInt("msgid"));
+			Assert.Equal(1, LastSent(run, Comands.factionMsgOperation).GetInt("optype"));
+			Assert.Equal(asked + 1, run.Host.Server.Requests.Count(r => r.Command == Comands.factionMsgList));
+
+			// Join conditions: level 30 and 500000 silver, saved on the way back to the members.
+			UICamera.Click(page.joinRequireLvToggles[1].gameObject);
+			UICamera.Click(page.joinRequireSilverToggles[1].gameObject);
+			run.Host.Server.Replies[Comands.factionJoinCondition] = Reply("{\"sync_error\":0,\"newlv\":30,\"news\":500000}");
+			UICamera.Click(page.buttons[0]);
+			Frames(run);
+			Assert.Equal(30, LastSent(run, Comands.factionJoinCondition).GetInt("newlv"));
+			Assert.Equal(500000, GlobalData.myUserFaction.join_faction_require_silver);
+			Assert.True(page.memberListObj.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void MembersGuildSilverAndLeave()
+	{
+		using (GameRun run = InGame())
+		{
+			FactionMemberPageUI page = OpenMembers(run);
+			GlobalData.userInfo.faction_store_silver = 500;
+			UICamera.Click(page.buttons[12]);
+			Assert.True(page.accessSilverObj.activeSelf);
+			Assert.Equal("500", page.labels[7].text);
+			UICamera.Click(page.buttons[14]);
+			Assert.Equal("input_deposit_silver", Toast());
+			page.depositSilverInput.value = "99999";
+			UICamera.Click(page.buttons[14]);
+			Assert.Equal("has_no_so_many_silver", Toast());
+			page.getoutSilverInput.value = "600";
+			UICamera.Click(page.buttons[15]);
+			Assert.Equal("has_no_so_many_silver", Toast());
+			Assert.Null(LastSent(run, Comands.accessSilver));
+
+			page.depositSilverInput.value = "500";
+			run.Host.Server.Replies[Comands.accessSilver] = Reply("{\"sync_error\":4}");
+			UICamera.Click(page.buttons[14]);
+			Frames(run);
+			Assert.Equal("has_not_faction", Toast());
+			run.Host.Server.Replies[Comands.accessSilver] = Reply("{\"sync_error\":0,\"silver\":11500,\"ssilver\":1000,\"fsilver\":1000,\"num\":500,\"isdeposit\":true}");
+			UICamera.Click(page.buttons[14]);
+			Frames(run);
+			Assert.True(LastSent(run, Comands.accessSilver).GetBool("isdeposit"));
+			Assert.Equal(500, LastSent(run, Comands.accessSilver).GetInt("num"));
+			Assert.Equal("deposit_silver", Toast());
+			Assert.Equal(11500, GlobalData.userInfo.silver_count);
+			Assert.Equal("1000", page.labels[6].text);
+			page.getoutSilverInput.value = "200";
+			UICamera.Click(page.buttons[15]);
+			Frames(run);
+			Assert.False(LastSent(run, Comands.accessSilver).GetBool("isdeposit"));
+			UICamera.Click(page.buttons[13]);
+			Assert.False(page.accessSilverObj.activeSelf);
+
+			// Leave: asked first; the guild fields are cleared and the player goes to the main page.
+			UICamera.Click(page.buttons[11]);
+			Assert.Equal("sure_leave_faction", Tip());
+			run.Host.Server.Replies[Comands.leaveFaction] = Reply("{\"sync_error\":0,\"userinfo\":{\"id\":1,\"user_name\":\"Tester\",\"level\":25,\"silver_count\":11500,\"faction_id\":0}}");
+			UICamera.Click(SmallUI.Instance.sureButton);
+			Frames(run);
+			Assert.Equal(0, GlobalData.userInfo.faction_id);
+			Assert.Equal(0, GlobalData.userInfo.faction_position);
+			Assert.Equal("has_leave_faction", Toast());
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+		}
+	}
 }
