@@ -173,6 +173,16 @@ public static class Scenes
 			members.joinRequireSilverToggles[i].name = "joinMoney" + silvers[i];
 			members.joinRequireSilverToggles[i].group = 2;
 		}
+		// The battle list: five rival slots named 1-5, the tip box's attack and cancel buttons, refresh and back.
+		Faction_fight_h battle = root.Find(Tags.faction_fight_h).GetComponent<Faction_fight_h>();
+		for (int i = 1; i <= 5; i++)
+		{
+			OnClick(battle.uigrid.Find(i.ToString()).gameObject, battle, "OnClickTab");
+		}
+		OnClick(battle.TipBox.transform.Find("AttackButton").gameObject, battle, "OnClickBattle");
+		OnClick(battle.TipBox.transform.Find("CancelButton").gameObject, battle, "OnClickBattle");
+		Button(battle, "refresh", "OnRefresh");
+		Button(battle, "back", "OnClickBack");
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.

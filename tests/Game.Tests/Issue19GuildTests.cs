@@ -374,4 +374,87 @@ public class Issue19GuildTests
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
+
+	const string Fighters = "\"mplayer\":[{\"user_id\":1,\"user_name\":\"Tester\",\"atk_count\":2,\"atk_times\":0}],"
+		+ "\"player\":[{\"user_id\":31,\"user_name\":\"Grim\",\"atk_count\":2,\"atk_times\":0},{\"user_id\":32,\"user_name\":\"Hal\",\"def_lose\":1}]";
+
+	[Fact]
+	public void BattleListChoosesRivalAndOpensTheBattle()
+	{
+		using (GameRun run = InGame())
+		{
+			FactionPageUI guild = OpenMyGuild(run);
+			int now = Helper.GetCurrentTime();
+			run.Host.Server.Replies[Comands.getfactionbattlelist] = Reply("{\"sync_error\":0,\"mFaction\":" + Wolves.Replace("}", ",\"target_faction_attack_times\":1,"
+				+ "\"faction_battle_win_rate\":0.5,\"target_faction_refresh_time\":" + now + "}") + ",\"factionarray\":[{\"id\":8,\"faction_name\":\"Bears\",\"faction_level\":2}]}");
+			UICamera.Click(guild.buttons[16]);
+			Frames(run);
+			Assert.Equal(Tags.faction_fight_h, BaseUI.GetLastPageTag());
+			Faction_fight_h page = Page<Faction_fight_h>(Tags.faction_fight_h);
+			Assert.Equal("2", page.free_num.text);
+			Assert.Equal("50%", page.atk.text);
+			Assert.Equal("Bears", page.uigrid.Find("1/content/name").GetComponent<UILabel>().text);
+			Assert.False(page.uigrid.Find("2").gameObject.activeSelf);
+			run.Host.Server.Replies[Comands.refreshfactionbattlelist] = Reply("{\"sync_error\":2}");
+			run.Host.Click(Root + "faction_fight_h/refresh");
+			Frames(run);
+			Assert.Equal("Tip_box_message_28", Toast());
+
+			// Choose Bears and attack: a refusal, then the battle page with both sides.
+			run.Host.Click(Root + "faction_fight_h/uigrid/1");
+			Assert.True(page.TipBox.activeSelf);
+			Assert.Equal("Bears", page.enemyFactionName.text);
+			run.Host.Server.Replies[Comands.targetfaction] = Reply("{\"sync_error\":3}");
+			UICamera.Click(page.TipBox.transform.Find("AttackButton").gameObject);
+			Frames(run);
+			Assert.Equal(8, LastSent(run, Comands.targetfaction).GetInt("targetfaction_id"));
+			Assert.Equal("Tip_box_exchange_item_17", Toast());
+			run.Host.Server.Replies[Comands.targetfaction] = Reply("{\"sync_error\":0,\"userinfo\":{\"id\":1,\"user_name\":\"Tester\",\"level\":25,\"faction_id\":7}," + Fighters + "}");
+			UICamera.Click(page.TipBox.transform.Find("AttackButton").gameObject);
+			Frames(run);
+			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
+			Assert.Equal("Grim", GameRun.Text(Root + "faction_fight_g/mUIGrid2/1/name"));
+			Assert.Equal(7, GlobalData.userInfo.faction_id);
+		}
+	}
+
+	[Fact]
+	public void BattleFromTheHomePageAttacksThroughControlFight()
+	{
+		using (GameRun run = InGame())
+		{
+			FactionPageUI guild = OpenMyGuild(run, 0);
+			Assert.True(guild.transform.Find("homepage/fight").gameObject.activeSelf);
+			Assert.Equal("Bears", GameRun.Text(Root + "factionPage/homepage/fight/object/label"));
+			Assert.Equal(Helper.TimeToString(14400), guild.battle_time.text);
+			run.Host.Server.Replies[Comands.targetfactionplayer] = Reply("{\"sync_error\":0," + Fighters + "}");
+			run.Host.Click(Root + "factionPage/homepage/fight/button_battle");
+			Frames(run);
+			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
+			string g = Root + "faction_fight_g/";
+			Assert.Equal("Wolves", GameRun.Text(g + "content/own_faction/info/name"));
+			Assert.Equal("1/1", GameRun.Text(g + "content/own_faction/info/fighters/numb"));
+			Assert.Equal("1/2", GameRun.Text(g + "content/enemy_faction/info/fighters/numb"));
+			Assert.False(GameObject.Find(g + "mUIGrid2/2/attackButton").activeSelf);
+
+			// Attack Grim: the battle request goes through ControlFight; the server says the battle has moved on.
+			run.Host.Server.Replies[Comands.battlefaction] = Reply("{\"sync_error\":23," + Fighters.Replace("\"Grim\",", "\"Grim\",\"msg\":\"hit once\",") + "}");
+			run.Host.Click(g + "mUIGrid2/1/attackButton");
+			Frames(run);
+			ISFSObject sent = LastSent(run, Comands.battlefaction);
+			Assert.Equal((int)ControlFight.BattleType.BzPvp, sent.GetInt("attack_type"));
+			Assert.Equal(31, sent.GetInt("enemy_uid"));
+			Assert.Equal("Tip_box_title_11", Toast());
+			Assert.Equal("hit once", GameRun.Text(g + "mUIGrid2/1/evolve"));
+			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
+
+			// The battle is over (20): back to the guild page.
+			run.Host.Server.Replies[Comands.battlefaction] = Reply("{\"sync_error\":20," + Fighters + "}");
+			Frames(run, 20);
+			run.Host.Click(g + "mUIGrid2/1/attackButton");
+			Frames(run);
+			Assert.Equal("event_auction_1", Toast());
+			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
+		}
+	}
 }
