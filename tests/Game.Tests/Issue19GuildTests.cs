@@ -457,4 +457,47 @@ public class Issue19GuildTests
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
+
+	[Fact]
+	public void GuildShopExchangesContribution()
+	{
+		using (GameRun run = InGame())
+		{
+			// Two items priced in contribution (the sample tables price none): 50 and 100, guild level 2 and up.
+			Item cheap = (Item)GlobalData.ItemList["1"], dear = (Item)GlobalData.ItemList["2"];
+			cheap.faction_require_contribution = 50;
+			dear.faction_require_contribution = 100;
+			cheap.faction_shop_require_lv = dear.faction_shop_require_lv = 2;
+			cheap.faction_shop_max_num = dear.faction_shop_max_num = 5;
+			FactionPageUI guild = OpenMyGuild(run);
+			GlobalData.userInfo.faction_contribution = 80;
+			run.Host.Server.Replies["exchange_item_list"] = Reply("{\"sync_error\":0,\"item_list\":[{\"item_id\":1,\"type\":0,\"num\":2}]}");
+			UICamera.Click(guild.buttons[13]);
+			Frames(run);
+			Assert.Equal(Tags.factionconversion, BaseUI.GetLastPageTag());
+			FactionExchangeUI shop = Page<FactionExchangeUI>(Tags.factionconversion);
+			Assert.Equal(3, LastSent(run, "exchange_item_list").GetInt("type"));
+			Assert.Equal("80", shop.label_count.text);
+			Assert.Equal(cheap.name, shop.uigrid.Find("0/name").GetComponent<UILabel>().text);
+			Assert.Equal("3", shop.uigrid.Find("0/num").GetComponent<UILabel>().text);
+			Assert.False(shop.uigrid.Find("1/Button").GetComponent<UIButton>().isEnabled);
+
+			run.Host.Server.Replies["exchange_item_list"] = Reply("{\"sync_error\":2}");
+			UICamera.Click(shop.uigrid.Find("0/Button").gameObject);
+			Frames(run);
+			Assert.Equal("Tip_box_exchange_item_2", Tip());
+			run.Host.Server.Replies["exchange_item_list"] = Reply("{\"sync_error\":0,\"faction_contribution\":30,\"type\":0,"
+				+ "\"item_data\":{\"id\":900,\"item_id\":1,\"num\":1},\"item_list\":[{\"item_id\":1,\"type\":0,\"num\":3}]}");
+			UICamera.Click(shop.uigrid.Find("0/Button").gameObject);
+			Frames(run);
+			Assert.Equal(1, LastSent(run, "exchange_item_list").GetInt("id"));
+			Assert.Equal("30", shop.label_count.text);
+			Assert.Equal("2", shop.uigrid.Find("0/num").GetComponent<UILabel>().text);
+			Assert.Equal(1, Helper.GetUserBagById(900).num);
+			Assert.False(shop.uigrid.Find("0/Button").GetComponent<UIButton>().isEnabled);
+			UICamera.Click(shop.buttons[0]);
+			Frames(run);
+			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
+		}
+	}
 }
