@@ -183,6 +183,48 @@ public static class Scenes
 		OnClick(battle.TipBox.transform.Find("CancelButton").gameObject, battle, "OnClickBattle");
 		Button(battle, "refresh", "OnRefresh");
 		Button(battle, "back", "OnClickBack");
+		// The totems, named by type, and the sacrifice's chain: each hero's glow ends in OnFaGuangFinish (its trail then
+		// flies to the totem), the totem's shake ends in OnDouDongFinish. Both animators wait, off, until the code starts them.
+		FactionTotemPageUI totem = root.Find(Tags.factionTotemPage).GetComponent<FactionTotemPageUI>();
+		totem.gameObject.AddComponent<FactionTotemPageAnimation>();
+		for (int i = 0; i < totem.totemTransArr.Length; i++)
+		{
+			totem.totemTransArr[i].name = (i + 1).ToString();
+			GameObject build = totem.totemTransArr[i].Find("build").gameObject;
+			Animator shake = build.AddComponent<Animator>();
+			shake.enabled = false;
+			shake.Clips[string.Empty] = new AnimationClip { events = new[] { new AnimationEvent { functionName = "OnDouDongFinish", time = 0.5f } } };
+			build.AddComponent<FactionTotemPageAnimCallBack>();
+		}
+		foreach (Transform hero in totem.heroTransArr)
+		{
+			GameObject glow = hero.Find("tutengjuese").gameObject;
+			glow.SetActive(false);
+			glow.AddComponent<Animator>().Clips[string.Empty] = new AnimationClip { events = new[] { new AnimationEvent { functionName = "OnFaGuangFinish", time = 0.5f } } };
+			glow.AddComponent<FactionTotemPageAnimCallBack>();
+		}
+		// The hero picker: its two sections (five and four stars) in a table inside a scroll view.
+		HeroBagFuLingPageUI picker = root.Find(Tags.heroBagFuLingPage).GetComponent<HeroBagFuLingPageUI>();
+		GameObject scroll = new GameObject("scroll");
+		scroll.transform.parent = picker.transform;
+		scroll.AddComponent<UIScrollView>();
+		picker.otherParent.parent = scroll.transform;
+		// Each section holds its tiles and a pager (page and count labels, previous and next buttons) that is hidden
+		// with eight heroes or fewer; the paging handlers read the section's name two levels up from the button.
+		for (int k = 0; k < 2; k++)
+		{
+			Transform section = picker.otherParent.Find("star_level_" + (k + 1));
+			Transform pager = section.Find("pager");
+			foreach (Transform tile in k == 0 ? picker.heroTransforms_1 : picker.heroTransforms_2)
+			{
+				tile.parent = section;
+			}
+			for (int i = 2 * k; i < 2 * k + 2; i++)
+			{
+				picker.labels[i].transform.parent = pager;
+				picker.buttons[i].transform.parent = pager;
+			}
+		}
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.

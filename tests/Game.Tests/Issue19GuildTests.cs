@@ -500,4 +500,65 @@ public class Issue19GuildTests
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
+
+	[Fact]
+	public void TotemsSacrificeHeroWithItsAnimationChain()
+	{
+		using (GameRun run = InGame())
+		{
+			// Hero 104 (in the bag) becomes a five-star hero, as only four and five stars can be given.
+			UserHero given = Helper.GetUserHeroById(104, GlobalData.UserHeroList);
+			given.hero = (CsvData)GlobalData.csvTable["5"];
+			FactionPageUI guild = OpenMyGuild(run);
+			int now = Helper.GetCurrentTime();
+			run.Host.Server.Replies[Comands.totemList] = Reply("{\"sync_error\":0,\"totems\":[{\"id\":1,\"totem_type\":1,\"totem_level\":1,\"totem_exp\":50,"
+				+ "\"f_start_time\":" + now + ",\"totem_name_key\":\"totem_name_1\"},{\"id\":2,\"totem_type\":2,\"totem_level\":1,\"f_start_time\":" + now + "}]}");
+			UICamera.Click(guild.buttons[12]);
+			Frames(run);
+			Assert.Equal(Tags.factionTotemPage, BaseUI.GetLastPageTag());
+			FactionTotemPageUI page = Page<FactionTotemPageUI>(Tags.factionTotemPage);
+			Transform build = page.totemTransArr[0].Find("build");
+			Assert.True(build.gameObject.activeSelf);
+			Assert.Equal(0.25f, build.Find("exp").GetComponent<UISlider>().value);
+			Assert.Equal("1%", page.totemTransArr[0].Find("function/label").GetComponent<UILabel>().text);
+			UICamera.Click(page.buttons[2]);
+			Assert.Equal("Tip_box_message_35", Toast());
+
+			// Choose the hero in the picker: it shows what the hero gives, then the totem page holds it.
+			UICamera.Click(page.heroTransArr[0].Find("plus_button").gameObject);
+			Frames(run);
+			Assert.Equal(Tags.heroBagFuLingPage, BaseUI.GetLastPageTag());
+			HeroBagFuLingPageUI picker = Page<HeroBagFuLingPageUI>(Tags.heroBagFuLingPage);
+			UICamera.Click(picker.heroTransforms_1[0].gameObject);
+			Assert.Equal("+1~+5", picker.labels[4].text);
+			UICamera.Click(picker.buttons[11]);
+			Frames(run);
+			Assert.Equal(Tags.factionTotemPage, BaseUI.GetLastPageTag());
+			Assert.Equal("+5", page.labels[2].text);
+			Assert.False(page.heroTransArr[0].Find("plus_button").gameObject.activeSelf);
+
+			run.Host.Server.Replies[Comands.fuling] = Reply("{\"sync_error\":4}");
+			UICamera.Click(page.buttons[2]);
+			Frames(run);
+			Assert.Equal("all_totem_is_max_lv", Toast());
+			run.Host.Server.Replies[Comands.fuling] = Reply("{\"sync_error\":0,\"t_id\":1,\"totem_id\":2,\"lv\":2,\"exp\":10,\"t_factor\":0.02,"
+				+ "\"pluscontri\":5,\"ids\":[104],\"plusexp\":160,\"ft\":" + now + "}");
+			int contribution = GlobalData.userInfo.faction_contribution;
+			UICamera.Click(page.buttons[2]);
+			Frames(run, 3);
+			Assert.Equal(new[] { 104 }, LastSent(run, Comands.fuling).GetIntArray("ids"));
+			Assert.True(SmallUI.Instance.cannotClick.activeSelf);
+			Assert.True(page.heroTransArr[0].Find("tutengjuese").gameObject.activeSelf);
+
+			// Glow, trail to the totem, shake: then the page is drawn again and the result shown.
+			Assert.True(run.Host.RunUntil(() => !SmallUI.Instance.cannotClick.activeSelf, 300));
+			Assert.Equal("totem_plus_lingxitotem_plus_contribution", Toast());
+			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
+			Assert.Equal(contribution + 5, GlobalData.userInfo.faction_contribution);
+			Assert.Equal(0.02f, GlobalData.myUserFaction.totem_1_factor);
+			Assert.Equal("2", build.Find("exp/Label").GetComponent<UILabel>().text);
+			Assert.True(page.heroTransArr[0].Find("plus_button").gameObject.activeSelf);
+			Assert.Equal("+0", page.labels[2].text);
+		}
+	}
 }
