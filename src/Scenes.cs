@@ -153,6 +153,7 @@ public static class Scenes
 			faction.buttons[2 + i] = faction.factionsTransList[i].gameObject;
 		}
 		OnClick(faction.transform.Find("create_page/buy").gameObject, faction, "BuyFactionF");
+		Button(faction, "back", "OnClickBack");
 		FactionMemberPageUI members = root.Find(Tags.factionMemberPage).GetComponent<FactionMemberPageUI>();
 		for (int i = 0; i < 5; i++)
 		{

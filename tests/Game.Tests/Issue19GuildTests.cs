@@ -65,6 +65,11 @@ public class Issue19GuildTests
 		using (GameRun run = InGame())
 		{
 			run.Host.Server.Replies[Comands.factionList] = Reply("{\"sync_error\":0,\"page\":1,\"tpage\":2,\"flist\":[" + Wolves + "]}");
+			GlobalData.userInfo.level = 24;
+			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[18]);
+			Assert.Equal("Opens at level 25.", Toast());
+			Assert.Null(LastSent(run, Comands.factionList));
+			GlobalData.userInfo.level = 25;
 			FactionPageUI page = OpenGuild(run);
 			Assert.Equal("1/2", page.labels[0].text);
 			Assert.Equal("Wolves", page.factionsTransList[0].Find("content/name").GetComponent<UILabel>().text);
@@ -102,6 +107,9 @@ public class Issue19GuildTests
 			Assert.Equal(7, LastSent(run, Comands.factionMsg).GetInt("fid"));
 			Assert.Equal("uf_msg_apply_join_success100", Toast());
 			Assert.Equal(900, GlobalData.userInfo.silver_count);
+			run.Host.Click(Root + "factionPage/back");
+			Frames(run);
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
 
