@@ -36,7 +36,10 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		// Stand-in entry point: the button with this text answers true (a tap on it) while the code's OnGUI runs.
+		public static string Pressed;
+
+		public static bool Button(string text, params GUILayoutOption[] options) { return text == Pressed; }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 }
