@@ -140,4 +140,25 @@ public class Issue21ToolTests
 			Assert.True(test.go.activeSelf);
 		}
 	}
+
+	// TestData through ControlFight.IsTest: two made-up sides of 19 heroes, no battle request; both front heroes fall each
+	// round and the attacker runs out first, so after 19 rounds played on the battle screen the revive offer opens.
+	[Fact]
+	public void FakeBattlePlaysToItsEnd()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			ControlFight fight = GameObject.Find("Main Camera/UI Root/ControlFight").GetComponent<ControlFight>();
+			// Past OnFight's guard against a second tap within 0.2 s of the screen's waking.
+			Engine.Step(10);
+			fight.IsTest = true;
+			fight.OnFight(ControlFight.BattleType.Pvp, null, null);
+			Assert.Equal(19, ControlFight.mBattleData.BattleList.Count);
+			Assert.All(ControlFight.mBattleData.BattleList, r => Assert.Equal(-100, r.attack_hit_dps));
+			Assert.Equal(2, ControlFight.mBattleData.Result);
+			Assert.True(run.Host.RunUntil(() => fight.mWakeOfDeath.gameObject.activeSelf, 6000));
+			Assert.Equal(19, fight.mIndex);
+			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+		}
+	}
 }
