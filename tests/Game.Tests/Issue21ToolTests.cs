@@ -158,6 +158,8 @@ public class Issue21ToolTests
 			Assert.Equal(2, ControlFight.mBattleData.Result);
 			Assert.True(run.Host.RunUntil(() => fight.mWakeOfDeath.gameObject.activeSelf, 6000));
 			Assert.Equal(19, fight.mIndex);
+			Assert.Equal("Head_1_72", ControlFight.mTileAni.mAttackUI.HeroUIList[0].mSprite.spriteName);
+			Assert.Equal("Head_1_73", ControlFight.mTileAni.mDefendUI.HeroUIList[0].mSprite.spriteName);
 			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
 		}
 	}
