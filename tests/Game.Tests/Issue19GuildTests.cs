@@ -110,6 +110,13 @@ public class Issue19GuildTests
 			run.Host.Click(Root + "factionPage/back");
 			Frames(run);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+
+			// The server has the player in a guild already (2): its user info is taken and the home page opens.
+			run.Host.Server.Replies[Comands.factionList] = Reply("{\"sync_error\":2,\"userinfo\":{\"id\":1,\"user_name\":\"Tester\",\"level\":25,\"faction_id\":7}}");
+			page = OpenGuild(run);
+			Assert.Equal(7, GlobalData.userInfo.faction_id);
+			Assert.True(page.transform.Find("homepage").gameObject.activeSelf);
+			Assert.NotNull(LastSent(run, Comands.getFaction));
 		}
 	}
 
@@ -327,6 +334,9 @@ public class Issue19GuildTests
 			Assert.Equal(30, LastSent(run, Comands.factionJoinCondition).GetInt("newlv"));
 			Assert.Equal(500000, GlobalData.myUserFaction.join_faction_require_silver);
 			Assert.True(page.memberListObj.activeSelf);
+			UICamera.Click(page.buttons[0]);
+			Frames(run);
+			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
 
@@ -423,6 +433,9 @@ public class Issue19GuildTests
 			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
 			Assert.Equal("Grim", GameRun.Text(Root + "faction_fight_g/mUIGrid2/1/name"));
 			Assert.Equal(7, GlobalData.userInfo.faction_id);
+			run.Host.Click(Root + "faction_fight_g/button_return");
+			Frames(run);
+			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
 
@@ -567,6 +580,9 @@ public class Issue19GuildTests
 			Assert.Equal("2", build.Find("exp/Label").GetComponent<UILabel>().text);
 			Assert.True(page.heroTransArr[0].Find("plus_button").gameObject.activeSelf);
 			Assert.Equal("+0", page.labels[2].text);
+			UICamera.Click(page.buttons[1]);
+			Frames(run);
+			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
 }
