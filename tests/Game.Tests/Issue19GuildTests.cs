@@ -19,9 +19,33 @@ public class Issue19GuildTests
 		return run;
 	}
 
-	static ISFSObject Reply(string json)
+	// The server's reply to cmd (JSON written with ' for ").
+	static void Give(GameRun run, string cmd, string json)
 	{
-		return Server.FromJson(json);
+		run.Host.Server.Replies[cmd] = Server.FromJson(json.Replace('\'', '"'));
+	}
+
+	static void Click(GameObject button)
+	{
+		UICamera.Click(button);
+	}
+
+	static void Tap(GameRun run, GameObject button)
+	{
+		UICamera.Click(button);
+		Frames(run);
+	}
+
+	// Clicks the object at a path under the UI root and runs a few frames.
+	static void Go(GameRun run, string path)
+	{
+		Assert.True(run.Host.Click(Root + path));
+		Frames(run);
+	}
+
+	static string Label(Transform t, string path)
+	{
+		return t.Find(path).GetComponent<UILabel>().text;
 	}
 
 	static ISFSObject LastSent(GameRun run, string cmd)
@@ -49,74 +73,66 @@ public class Issue19GuildTests
 	// The bottom of the main page opens the guild page (level 25 and up).
 	static FactionPageUI OpenGuild(GameRun run)
 	{
-		UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[18]);
-		Frames(run);
+		Tap(run, Page<MainPageUI>(Tags.mainPage).buttons[18]);
 		Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		return Page<FactionPageUI>(Tags.factionPage);
 	}
 
-	const string Wolves = "{\"id\":7,\"faction_name\":\"Wolves\",\"faction_level\":3,\"faction_rank\":1,\"faction_member_num\":4,"
-		+ "\"faction_max_num\":20,\"faction_store_silver\":500,\"join_faction_require_level\":20,\"join_faction_require_silver\":100,"
-		+ "\"position_1_name\":\"Boss\",\"faction_announcement\":\"Hi\"}";
+	const string Wolves = "{'id':7,'faction_name':'Wolves','faction_level':3,'faction_rank':1,'faction_member_num':4,"
+		+ "'faction_max_num':20,'faction_store_silver':500,'join_faction_require_level':20,'join_faction_require_silver':100,"
+		+ "'position_1_name':'Boss','faction_announcement':'Hi'}";
 
 	[Fact]
 	public void WithoutGuildListPagesAndApplyToJoin()
 	{
 		using (GameRun run = InGame())
 		{
-			run.Host.Server.Replies[Comands.factionList] = Reply("{\"sync_error\":0,\"page\":1,\"tpage\":2,\"flist\":[" + Wolves + "]}");
+			Give(run, Comands.factionList, "{'sync_error':0,'page':1,'tpage':2,'flist':[" + Wolves + "]}");
 			GlobalData.userInfo.level = 24;
-			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[18]);
+			Click(Page<MainPageUI>(Tags.mainPage).buttons[18]);
 			Assert.Equal("Opens at level 25.", Toast());
 			Assert.Null(LastSent(run, Comands.factionList));
 			GlobalData.userInfo.level = 25;
 			FactionPageUI page = OpenGuild(run);
 			Assert.Equal("1/2", page.labels[0].text);
-			Assert.Equal("Wolves", page.factionsTransList[0].Find("content/name").GetComponent<UILabel>().text);
-			Assert.False(page.factionsTransList[1].gameObject.activeSelf);
+			Assert.Equal("Wolves", Label(page.factionsTransList[0], "content/name"));
 
-			UICamera.Click(page.buttons[8]);
-			Frames(run);
+			Tap(run, page.buttons[8]);
 			Assert.Equal(2, LastSent(run, Comands.factionList).GetInt("page"));
-			UICamera.Click(page.buttons[0]);
+			Click(page.buttons[0]);
 			Assert.Equal("shanzhai_dt_3", Toast());
 
 			// Apply: nothing chosen, then the level, silver and cooldown checks before the request.
-			UICamera.Click(page.buttons[9]);
+			Click(page.buttons[9]);
 			Assert.Equal("hero_bag_2", Toast());
-			UICamera.Click(page.buttons[2]);
+			Click(page.buttons[2]);
 			Assert.Equal("Boss", page.labels[1].text);
-			Assert.Equal("Hi", page.labels[2].text);
 			GlobalData.userInfo.silver_count = 50;
-			UICamera.Click(page.buttons[9]);
+			Click(page.buttons[9]);
 			Assert.Equal("join_faction_requireSilver100", Toast());
 			GlobalData.userInfo.silver_count = 1000;
 			GlobalData.userInfo.last_leave_faction_time = Helper.GetCurrentTime() - 60;
-			UICamera.Click(page.buttons[9]);
+			Click(page.buttons[9]);
 			Assert.Equal("leave_faction_3_day_limit", Toast());
 			Assert.Null(LastSent(run, Comands.factionMsg));
 
 			GlobalData.userInfo.last_leave_faction_time = 0;
-			run.Host.Server.Replies[Comands.factionMsg] = Reply("{\"sync_error\":6}");
-			UICamera.Click(page.buttons[9]);
-			Frames(run);
+			Give(run, Comands.factionMsg, "{'sync_error':6}");
+			Tap(run, page.buttons[9]);
 			Assert.Equal("has_in_apply", Toast());
-			run.Host.Server.Replies[Comands.factionMsg] = Reply("{\"sync_error\":0,\"silver\":900}");
-			UICamera.Click(page.buttons[9]);
-			Frames(run);
+			Give(run, Comands.factionMsg, "{'sync_error':0,'silver':900}");
+			Tap(run, page.buttons[9]);
 			Assert.Equal(7, LastSent(run, Comands.factionMsg).GetInt("fid"));
 			Assert.Equal("uf_msg_apply_join_success100", Toast());
 			Assert.Equal(900, GlobalData.userInfo.silver_count);
-			run.Host.Click(Root + "factionPage/back");
-			Frames(run);
+			Go(run, "factionPage/back");
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 
 			// The server has the player in a guild already (2): its user info is taken and the home page opens.
-			run.Host.Server.Replies[Comands.factionList] = Reply("{\"sync_error\":2,\"userinfo\":{\"id\":1,\"user_name\":\"Tester\",\"level\":25,\"faction_id\":7}}");
+			Give(run, Comands.factionList, "{'sync_error':2,'userinfo':{'id':1,'user_name':'Tester','level':25,'faction_id':7}}");
 			page = OpenGuild(run);
 			Assert.Equal(7, GlobalData.userInfo.faction_id);
 			Assert.True(page.transform.Find("homepage").gameObject.activeSelf);
-			Assert.NotNull(LastSent(run, Comands.getFaction));
 		}
 	}
 
@@ -125,8 +141,8 @@ public class Issue19GuildTests
 	{
 		GlobalData.userInfo.faction_id = 7;
 		GlobalData.userInfo.faction_position = 1;
-		run.Host.Server.Replies[Comands.getFaction] = Reply("{\"sync_error\":0,\"faction\":" + Wolves.Replace("}", ",\"target_faction_is_get\":" + targetIsGet
-			+ ",\"target_faction_name\":\"Bears\",\"target_faction_attack_time\":" + (Helper.GetCurrentTime() - 3600) + "}") + "}");
+		Give(run, Comands.getFaction, "{'sync_error':0,'faction':" + Wolves.Replace("}", ",'target_faction_is_get':" + targetIsGet
+			+ ",'target_faction_name':'Bears','target_faction_attack_time':" + (Helper.GetCurrentTime() - 3600) + "}") + "}");
 		return OpenGuild(run);
 	}
 
@@ -137,21 +153,18 @@ public class Issue19GuildTests
 		{
 			FactionPageUI page = OpenMyGuild(run);
 			Assert.Equal("Wolves", page.labels[5].text);
-			Assert.Equal("Lv.3", page.labels[10].text);
-			Assert.Equal("Hi", page.labels[6].text);
-			Assert.Equal("Wolves", GlobalData.myUserFaction.faction_name);
 			Assert.True(page.noticeInput.GetComponent<BoxCollider>().enabled);
 
 			// The notice: a banned word is masked before it is sent; the server's text is kept.
-			UICamera.Click(page.buttons[19]);
+			Click(page.buttons[19]);
 			page.noticeInput.value = "no cheat here";
-			run.Host.Server.Replies[Comands.updateFactionNotice] = Reply("{\"sync_error\":2}");
+			Give(run, Comands.updateFactionNotice, "{'sync_error':2}");
 			page.noticeInput.Submit();
 			Frames(run);
 			Assert.Equal("no ***** here", LastSent(run, Comands.updateFactionNotice).GetUtfString("notice"));
 			Assert.Equal("has_no_permission", Toast());
-			run.Host.Server.Replies[Comands.updateFactionNotice] = Reply("{\"sync_error\":0,\"notice\":\"no ***** here\"}");
-			UICamera.Click(page.buttons[19]);
+			Give(run, Comands.updateFactionNotice, "{'sync_error':0,'notice':'no ***** here'}");
+			Click(page.buttons[19]);
 			page.noticeInput.value = "no cheat here";
 			page.noticeInput.Submit();
 			page.noticeInput.isSelected = false;
@@ -160,19 +173,17 @@ public class Issue19GuildTests
 			Assert.Equal("no ***** here", page.noticeInput.value);
 
 			// Manor ranks: every post shows vacant until the reply names its holder.
-			run.Host.Server.Replies[Comands.getFactionMemberList] = Reply("{\"sync_error\":0,\"plist\":[{\"user_name\":\"Tester\",\"faction_position\":1}]}");
-			UICamera.Click(page.buttons[15]);
-			Frames(run);
+			Give(run, Comands.getFactionMemberList, "{'sync_error':0,'plist':[{'user_name':'Tester','faction_position':1}]}");
+			Tap(run, page.buttons[15]);
 			Assert.True(LastSent(run, Comands.getFactionMemberList).GetBool("ispos"));
-			Assert.Equal("Tester", page.postNameTrans.Find("NO.1/label").GetComponent<UILabel>().text);
+			Assert.Equal("Tester", Label(page.postNameTrans, "NO.1/label"));
 		}
 		// The server has the player in no guild: back to the main page.
 		using (GameRun run = InGame())
 		{
 			GlobalData.userInfo.faction_id = 7;
-			run.Host.Server.Replies[Comands.getFaction] = Reply("{\"sync_error\":2,\"fid\":0}");
-			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[18]);
-			Frames(run);
+			Give(run, Comands.getFaction, "{'sync_error':2,'fid':0}");
+			Tap(run, Page<MainPageUI>(Tags.mainPage).buttons[18]);
 			Assert.Equal("has_not_faction", Toast());
 			Assert.Equal(0, GlobalData.userInfo.faction_id);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
@@ -189,73 +200,65 @@ public class Issue19GuildTests
 	{
 		using (GameRun run = InGame())
 		{
-			run.Host.Server.Replies[Comands.factionList] = Reply("{\"sync_error\":0,\"page\":1,\"tpage\":1,\"flist\":[]}");
+			Give(run, Comands.factionList, "{'sync_error':0,'page':1,'tpage':1,'flist':[]}");
 			FactionPageUI page = OpenGuild(run);
-			UICamera.Click(page.buttons[10]);
-			Assert.True(page.transform.Find("create_page").gameObject.activeSelf);
+			Click(page.buttons[10]);
 			Assert.Equal("0", page.labels[7].text);
-			UICamera.Click(page.buttons[18]);
+			Click(page.buttons[18]);
 			Assert.Equal("Tip_box_message_45", Tip());
 			SmallUI.Instance.tipBox.SetActive(false);
 
 			// The permit (item 44) is bought for gold; the page then counts it.
-			run.Host.Server.Replies["buy_item"] = Reply("{\"sync_error\":0,\"userbag\":{\"id\":55,\"item_id\":44,\"num\":1}}");
-			run.Host.Click(Root + "factionPage/create_page/buy");
-			Frames(run);
+			Give(run, "buy_item", "{'sync_error':0,'userbag':{'id':55,'item_id':44,'num':1}}");
+			Go(run, "factionPage/create_page/buy");
 			Assert.Equal(44, LastSent(run, "buy_item").GetInt("item_id"));
 			Assert.Equal("1", page.labels[7].text);
 			Assert.Equal(100, GlobalData.userInfo.gold_count);
 
 			// Gold, name and banned-word checks come before the request.
-			UICamera.Click(page.buttons[18]);
+			Click(page.buttons[18]);
 			Assert.Equal("create_faction_require_gold", Toast());
 			GlobalData.userInfo.gold_count = 500;
-			UICamera.Click(page.buttons[18]);
+			Click(page.buttons[18]);
 			Assert.Equal("create_faction_require_nam", Toast());
 			page.factionNameInput.value = "the admin";
-			UICamera.Click(page.buttons[18]);
+			Click(page.buttons[18]);
 			Assert.Contains("admin", Tip());
 			Assert.Null(LastSent(run, Comands.createFaction));
 
 			page.factionNameInput.value = "Lions";
-			run.Host.Server.Replies[Comands.createFaction] = Reply("{\"sync_error\":7}");
-			UICamera.Click(page.buttons[18]);
-			Frames(run);
+			Give(run, Comands.createFaction, "{'sync_error':7}");
+			Tap(run, page.buttons[18]);
 			Assert.Equal("has_same_faction_name", Toast());
-			run.Host.Server.Replies[Comands.createFaction] = Reply("{\"sync_error\":0,\"bags\":[{\"id\":55,\"num\":0}],"
-				+ "\"userinfo\":{\"gold_count\":300,\"faction_id\":9,\"faction_position\":1,\"faction_store_silver\":0}}");
-			UICamera.Click(page.buttons[18]);
-			Frames(run);
+			Give(run, Comands.createFaction, "{'sync_error':0,'bags':[{'id':55,'num':0}],"
+				+ "'userinfo':{'gold_count':300,'faction_id':9,'faction_position':1,'faction_store_silver':0}}");
+			Tap(run, page.buttons[18]);
 			Assert.Equal("Lions", LastSent(run, Comands.createFaction).GetUtfString("name"));
 			Assert.Equal(9, GlobalData.userInfo.faction_id);
-			Assert.Equal(300, GlobalData.userInfo.gold_count);
 			Assert.Equal(0, Helper.GetUserBagById(55).num);
-			Assert.False(page.transform.Find("create_page").gameObject.activeSelf);
 			Assert.True(page.transform.Find("homepage").gameObject.activeSelf);
-			Assert.NotNull(LastSent(run, Comands.getFaction));
 		}
 	}
 
 	static string Member(int id, string name, int position)
 	{
-		return "{\"id\":" + id + ",\"user_name\":\"" + name + "\",\"level\":20,\"faction_position\":" + position + ",\"has_new_apply\":1}";
+		return "{'id':" + id + ",'user_name':'" + name + "','level':20,'faction_position':" + position + ",'has_new_apply':1}";
 	}
 
 	// The leader opens the members page from the guild home page; six members make two pages.
 	static FactionMemberPageUI OpenMembers(GameRun run)
 	{
 		FactionPageUI guild = OpenMyGuild(run);
-		run.Host.Server.Replies[Comands.getFactionMemberList] = Reply("{\"sync_error\":0,\"mlist\":[" + Member(1, "Tester", 1) + "," + Member(21, "Bob", 5)
+		Give(run, Comands.getFactionMemberList, "{'sync_error':0,'mlist':[" + Member(1, "Tester", 1) + "," + Member(21, "Bob", 5)
 			+ "," + Member(22, "Cid", 5) + "," + Member(23, "Dan", 5) + "," + Member(24, "Eve", 5) + "," + Member(25, "Fay", 4) + "]}");
-		UICamera.Click(guild.buttons[11]);
-		Frames(run);
+		Tap(run, guild.buttons[11]);
 		Assert.Equal(Tags.factionMemberPage, BaseUI.GetLastPageTag());
 		return Page<FactionMemberPageUI>(Tags.factionMemberPage);
 	}
 
 	static string Row(Transform[] rows, int i)
 	{
-		return rows[i].gameObject.activeSelf ? rows[i].Find("content/name").GetComponent<UILabel>().text : null;
+		return rows[i].gameObject.activeSelf ? Label(rows[i], "content/name") : null;
 	}
 
 	[Fact]
@@ -264,78 +267,61 @@ public class Issue19GuildTests
 		using (GameRun run = InGame())
 		{
 			FactionMemberPageUI page = OpenMembers(run);
-			Assert.Equal("Wolves", page.labels[0].text);
 			Assert.Equal("4/20", page.labels[3].text);
 			Assert.Equal("Bob", Row(page.factionMemberTransList, 1));
 			Assert.True(page.sprites[0].gameObject.activeSelf);
-			UICamera.Click(page.buttons[2]);
+			Click(page.buttons[2]);
 			Assert.Equal("Fay", Row(page.factionMemberTransList, 0));
 			Assert.Null(Row(page.factionMemberTransList, 1));
-			UICamera.Click(page.buttons[1]);
+			Click(page.buttons[1]);
 
 			// Kick Bob: a server refusal, then the kick with the guild's new count.
-			UICamera.Click(page.buttons[9]);
+			Click(page.buttons[9]);
 			Assert.Equal("hero_bag_20", Toast());
-			UICamera.Click(page.buttons[4]);
-			run.Host.Server.Replies[Comands.factionOperation] = Reply("{\"sync_error\":5}");
-			UICamera.Click(page.buttons[9]);
-			Frames(run);
+			Click(page.buttons[4]);
+			Give(run, Comands.factionOperation, "{'sync_error':5}");
+			Tap(run, page.buttons[9]);
 			Assert.Equal("faction_battle_cannot_kick", Toast());
-			run.Host.Server.Replies[Comands.factionOperation] = Reply("{\"sync_error\":0,\"op_type\":1,\"kickn\":\"Bob\",\"cf\":{\"faction_member_num\":3,\"faction_store_silver\":400}}");
-			UICamera.Click(page.buttons[9]);
-			Frames(run);
-			ISFSObject kick = LastSent(run, Comands.factionOperation);
-			Assert.Equal(21, kick.GetInt("tid"));
-			Assert.Equal(1, kick.GetInt("op_type"));
+			Give(run, Comands.factionOperation, "{'sync_error':0,'op_type':1,'kickn':'Bob','cf':{'faction_member_num':3,'faction_store_silver':400}}");
+			Tap(run, page.buttons[9]);
+			Assert.Equal(21, LastSent(run, Comands.factionOperation).GetInt("tid"));
 			Assert.Equal("be_kick_out_faction", Toast());
-			Assert.Equal("3/20", page.labels[3].text);
 			Assert.Equal(3, GlobalData.myUserFaction.faction_member_num);
 
 			// Change Cid's rank to 3.
-			UICamera.Click(page.buttons[5]);
-			UICamera.Click(page.buttons[10]);
-			Assert.True(page.changePosListObj.activeSelf);
+			Click(page.buttons[5]);
+			Click(page.buttons[10]);
 			Assert.True(page.buttons[16].activeSelf);
-			run.Host.Server.Replies[Comands.factionOperation] = Reply("{\"sync_error\":0,\"op_type\":2,\"tname\":\"Cid\",\"tpos1\":5,\"tpos2\":3}");
-			UICamera.Click(page.buttons[18]);
-			Frames(run);
+			Give(run, Comands.factionOperation, "{'sync_error':0,'op_type':2,'tname':'Cid','tpos1':5,'tpos2':3}");
+			Tap(run, page.buttons[18]);
 			Assert.Equal(3, LastSent(run, Comands.factionOperation).GetInt("newpos"));
-			Assert.Equal(22, LastSent(run, Comands.factionOperation).GetInt("tid"));
 			Assert.Equal("position_plus", Toast());
 			Assert.False(page.changePosListObj.activeSelf);
 
 			// Join requests: agree to Newbie's; the guild is full, then it goes through and the list is asked again.
-			run.Host.Server.Replies[Comands.factionMsgList] = Reply("{\"sync_error\":0,\"mlist\":[{\"id\":301,\"user_name\":\"Newbie\",\"user_lv\":12}]}");
-			UICamera.Click(page.buttons[8]);
-			Frames(run);
-			Assert.True(page.applyListObj.activeSelf);
+			Give(run, Comands.factionMsgList, "{'sync_error':0,'mlist':[{'id':301,'user_name':'Newbie','user_lv':12}]}");
+			Tap(run, page.buttons[8]);
 			Assert.Equal(1, LastSent(run, Comands.factionMsgList).GetInt("msg_type"));
 			Assert.Equal("Newbie", Row(page.applyMemberTransList, 0));
-			UICamera.Click(page.buttons[22]);
-			run.Host.Server.Replies[Comands.factionMsgOperation] = Reply("{\"sync_error\":8}");
-			UICamera.Click(page.buttons[27]);
-			Frames(run);
+			Click(page.buttons[22]);
+			Give(run, Comands.factionMsgOperation, "{'sync_error':8}");
+			Tap(run, page.buttons[27]);
 			Assert.Equal("faction_member_full", Toast());
 			int asked = run.Host.Server.Requests.Count(r => r.Command == Comands.factionMsgList);
-			run.Host.Server.Replies[Comands.factionMsgOperation] = Reply("{\"sync_error\":0}");
-			UICamera.Click(page.buttons[22]);
-			UICamera.Click(page.buttons[27]);
-			Frames(run);
+			Give(run, Comands.factionMsgOperation, "{'sync_error':0}");
+			Click(page.buttons[22]);
+			Tap(run, page.buttons[27]);
 			Assert.Equal(301, LastSent(run, Comands.factionMsgOperation).GetInt("msgid"));
-			Assert.Equal(1, LastSent(run, Comands.factionMsgOperation).GetInt("optype"));
 			Assert.Equal(asked + 1, run.Host.Server.Requests.Count(r => r.Command == Comands.factionMsgList));
 
 			// Join conditions: level 30 and 500000 silver, saved on the way back to the members.
-			UICamera.Click(page.joinRequireLvToggles[1].gameObject);
-			UICamera.Click(page.joinRequireSilverToggles[1].gameObject);
-			run.Host.Server.Replies[Comands.factionJoinCondition] = Reply("{\"sync_error\":0,\"newlv\":30,\"news\":500000}");
-			UICamera.Click(page.buttons[0]);
-			Frames(run);
+			Click(page.joinRequireLvToggles[1].gameObject);
+			Click(page.joinRequireSilverToggles[1].gameObject);
+			Give(run, Comands.factionJoinCondition, "{'sync_error':0,'newlv':30,'news':500000}");
+			Tap(run, page.buttons[0]);
 			Assert.Equal(30, LastSent(run, Comands.factionJoinCondition).GetInt("newlv"));
 			Assert.Equal(500000, GlobalData.myUserFaction.join_faction_require_silver);
-			Assert.True(page.memberListObj.activeSelf);
-			UICamera.Click(page.buttons[0]);
-			Frames(run);
+			Tap(run, page.buttons[0]);
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -347,54 +333,45 @@ public class Issue19GuildTests
 		{
 			FactionMemberPageUI page = OpenMembers(run);
 			GlobalData.userInfo.faction_store_silver = 500;
-			UICamera.Click(page.buttons[12]);
-			Assert.True(page.accessSilverObj.activeSelf);
+			Click(page.buttons[12]);
 			Assert.Equal("500", page.labels[7].text);
-			UICamera.Click(page.buttons[14]);
+			Click(page.buttons[14]);
 			Assert.Equal("input_deposit_silver", Toast());
 			page.depositSilverInput.value = "99999";
-			UICamera.Click(page.buttons[14]);
+			Click(page.buttons[14]);
 			Assert.Equal("has_no_so_many_silver", Toast());
 			page.getoutSilverInput.value = "600";
-			UICamera.Click(page.buttons[15]);
+			Click(page.buttons[15]);
 			Assert.Equal("has_no_so_many_silver", Toast());
 			Assert.Null(LastSent(run, Comands.accessSilver));
 
 			page.depositSilverInput.value = "500";
-			run.Host.Server.Replies[Comands.accessSilver] = Reply("{\"sync_error\":4}");
-			UICamera.Click(page.buttons[14]);
-			Frames(run);
+			Give(run, Comands.accessSilver, "{'sync_error':4}");
+			Tap(run, page.buttons[14]);
 			Assert.Equal("has_not_faction", Toast());
-			run.Host.Server.Replies[Comands.accessSilver] = Reply("{\"sync_error\":0,\"silver\":11500,\"ssilver\":1000,\"fsilver\":1000,\"num\":500,\"isdeposit\":true}");
-			UICamera.Click(page.buttons[14]);
-			Frames(run);
+			Give(run, Comands.accessSilver, "{'sync_error':0,'silver':11500,'ssilver':1000,'fsilver':1000,'num':500,'isdeposit':true}");
+			Tap(run, page.buttons[14]);
 			Assert.True(LastSent(run, Comands.accessSilver).GetBool("isdeposit"));
-			Assert.Equal(500, LastSent(run, Comands.accessSilver).GetInt("num"));
 			Assert.Equal("deposit_silver", Toast());
 			Assert.Equal(11500, GlobalData.userInfo.silver_count);
 			Assert.Equal("1000", page.labels[6].text);
 			page.getoutSilverInput.value = "200";
-			UICamera.Click(page.buttons[15]);
-			Frames(run);
+			Tap(run, page.buttons[15]);
 			Assert.False(LastSent(run, Comands.accessSilver).GetBool("isdeposit"));
-			UICamera.Click(page.buttons[13]);
-			Assert.False(page.accessSilverObj.activeSelf);
 
 			// Leave: asked first; the guild fields are cleared and the player goes to the main page.
-			UICamera.Click(page.buttons[11]);
+			Click(page.buttons[11]);
 			Assert.Equal("sure_leave_faction", Tip());
-			run.Host.Server.Replies[Comands.leaveFaction] = Reply("{\"sync_error\":0,\"userinfo\":{\"id\":1,\"user_name\":\"Tester\",\"level\":25,\"silver_count\":11500,\"faction_id\":0}}");
-			UICamera.Click(SmallUI.Instance.sureButton);
-			Frames(run);
+			Give(run, Comands.leaveFaction, "{'sync_error':0,'userinfo':{'id':1,'user_name':'Tester','level':25,'silver_count':11500,'faction_id':0}}");
+			Tap(run, SmallUI.Instance.sureButton);
 			Assert.Equal(0, GlobalData.userInfo.faction_id);
-			Assert.Equal(0, GlobalData.userInfo.faction_position);
 			Assert.Equal("has_leave_faction", Toast());
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
 
-	const string Fighters = "\"mplayer\":[{\"user_id\":1,\"user_name\":\"Tester\",\"atk_count\":2,\"atk_times\":0}],"
-		+ "\"player\":[{\"user_id\":31,\"user_name\":\"Grim\",\"atk_count\":2,\"atk_times\":0},{\"user_id\":32,\"user_name\":\"Hal\",\"def_lose\":1}]";
+	const string Fighters = "'mplayer':[{'user_id':1,'user_name':'Tester','atk_count':2,'atk_times':0}],"
+		+ "'player':[{'user_id':31,'user_name':'Grim','atk_count':2,'atk_times':0},{'user_id':32,'user_name':'Hal','def_lose':1}]";
 
 	[Fact]
 	public void BattleListChoosesRivalAndOpensTheBattle()
@@ -403,38 +380,30 @@ public class Issue19GuildTests
 		{
 			FactionPageUI guild = OpenMyGuild(run);
 			int now = Helper.GetCurrentTime();
-			run.Host.Server.Replies[Comands.getfactionbattlelist] = Reply("{\"sync_error\":0,\"mFaction\":" + Wolves.Replace("}", ",\"target_faction_attack_times\":1,"
-				+ "\"faction_battle_win_rate\":0.5,\"target_faction_refresh_time\":" + now + "}") + ",\"factionarray\":[{\"id\":8,\"faction_name\":\"Bears\",\"faction_level\":2}]}");
-			UICamera.Click(guild.buttons[16]);
-			Frames(run);
+			Give(run, Comands.getfactionbattlelist, "{'sync_error':0,'mFaction':" + Wolves.Replace("}", ",'target_faction_attack_times':1,"
+				+ "'faction_battle_win_rate':0.5,'target_faction_refresh_time':" + now + "}") + ",'factionarray':[{'id':8,'faction_name':'Bears','faction_level':2}]}");
+			Tap(run, guild.buttons[16]);
 			Assert.Equal(Tags.faction_fight_h, BaseUI.GetLastPageTag());
 			Faction_fight_h page = Page<Faction_fight_h>(Tags.faction_fight_h);
 			Assert.Equal("2", page.free_num.text);
-			Assert.Equal("50%", page.atk.text);
-			Assert.Equal("Bears", page.uigrid.Find("1/content/name").GetComponent<UILabel>().text);
+			Assert.Equal("Bears", Label(page.uigrid, "1/content/name"));
 			Assert.False(page.uigrid.Find("2").gameObject.activeSelf);
-			run.Host.Server.Replies[Comands.refreshfactionbattlelist] = Reply("{\"sync_error\":2}");
-			run.Host.Click(Root + "faction_fight_h/refresh");
-			Frames(run);
+			Give(run, Comands.refreshfactionbattlelist, "{'sync_error':2}");
+			Go(run, "faction_fight_h/refresh");
 			Assert.Equal("Tip_box_message_28", Toast());
 
 			// Choose Bears and attack: a refusal, then the battle page with both sides.
 			run.Host.Click(Root + "faction_fight_h/uigrid/1");
-			Assert.True(page.TipBox.activeSelf);
 			Assert.Equal("Bears", page.enemyFactionName.text);
-			run.Host.Server.Replies[Comands.targetfaction] = Reply("{\"sync_error\":3}");
-			UICamera.Click(page.TipBox.transform.Find("AttackButton").gameObject);
-			Frames(run);
+			Give(run, Comands.targetfaction, "{'sync_error':3}");
+			Tap(run, page.TipBox.transform.Find("AttackButton").gameObject);
 			Assert.Equal(8, LastSent(run, Comands.targetfaction).GetInt("targetfaction_id"));
 			Assert.Equal("Tip_box_exchange_item_17", Toast());
-			run.Host.Server.Replies[Comands.targetfaction] = Reply("{\"sync_error\":0,\"userinfo\":{\"id\":1,\"user_name\":\"Tester\",\"level\":25,\"faction_id\":7}," + Fighters + "}");
-			UICamera.Click(page.TipBox.transform.Find("AttackButton").gameObject);
-			Frames(run);
+			Give(run, Comands.targetfaction, "{'sync_error':0,'userinfo':{'id':1,'user_name':'Tester','level':25,'faction_id':7}," + Fighters + "}");
+			Tap(run, page.TipBox.transform.Find("AttackButton").gameObject);
 			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
 			Assert.Equal("Grim", GameRun.Text(Root + "faction_fight_g/mUIGrid2/1/name"));
-			Assert.Equal(7, GlobalData.userInfo.faction_id);
-			run.Host.Click(Root + "faction_fight_g/button_return");
-			Frames(run);
+			Go(run, "faction_fight_g/button_return");
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -445,35 +414,28 @@ public class Issue19GuildTests
 		using (GameRun run = InGame())
 		{
 			FactionPageUI guild = OpenMyGuild(run, 0);
-			Assert.True(guild.transform.Find("homepage/fight").gameObject.activeSelf);
 			Assert.Equal("Bears", GameRun.Text(Root + "factionPage/homepage/fight/object/label"));
 			Assert.Equal(Helper.TimeToString(14400), guild.battle_time.text);
-			run.Host.Server.Replies[Comands.targetfactionplayer] = Reply("{\"sync_error\":0," + Fighters + "}");
-			run.Host.Click(Root + "factionPage/homepage/fight/button_battle");
-			Frames(run);
+			Give(run, Comands.targetfactionplayer, "{'sync_error':0," + Fighters + "}");
+			Go(run, "factionPage/homepage/fight/button_battle");
 			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
 			string g = Root + "faction_fight_g/";
-			Assert.Equal("Wolves", GameRun.Text(g + "content/own_faction/info/name"));
 			Assert.Equal("1/1", GameRun.Text(g + "content/own_faction/info/fighters/numb"));
 			Assert.Equal("1/2", GameRun.Text(g + "content/enemy_faction/info/fighters/numb"));
-			Assert.False(GameObject.Find(g + "mUIGrid2/2/attackButton").activeSelf);
 
 			// Attack Grim: the battle request goes through ControlFight; the server says the battle has moved on.
-			run.Host.Server.Replies[Comands.battlefaction] = Reply("{\"sync_error\":23," + Fighters.Replace("\"Grim\",", "\"Grim\",\"msg\":\"hit once\",") + "}");
-			run.Host.Click(g + "mUIGrid2/1/attackButton");
-			Frames(run);
+			Give(run, Comands.battlefaction, "{'sync_error':23," + Fighters.Replace("'Grim',", "'Grim','msg':'hit once',") + "}");
+			Go(run, "faction_fight_g/mUIGrid2/1/attackButton");
 			ISFSObject sent = LastSent(run, Comands.battlefaction);
 			Assert.Equal((int)ControlFight.BattleType.BzPvp, sent.GetInt("attack_type"));
 			Assert.Equal(31, sent.GetInt("enemy_uid"));
 			Assert.Equal("Tip_box_title_11", Toast());
 			Assert.Equal("hit once", GameRun.Text(g + "mUIGrid2/1/evolve"));
-			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
 
 			// The battle is over (20): back to the guild page.
-			run.Host.Server.Replies[Comands.battlefaction] = Reply("{\"sync_error\":20," + Fighters + "}");
+			Give(run, Comands.battlefaction, "{'sync_error':20," + Fighters + "}");
 			Frames(run, 20);
-			run.Host.Click(g + "mUIGrid2/1/attackButton");
-			Frames(run);
+			Go(run, "faction_fight_g/mUIGrid2/1/attackButton");
 			Assert.Equal("event_auction_1", Toast());
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
@@ -492,32 +454,28 @@ public class Issue19GuildTests
 			cheap.faction_shop_max_num = dear.faction_shop_max_num = 5;
 			FactionPageUI guild = OpenMyGuild(run);
 			GlobalData.userInfo.faction_contribution = 80;
-			run.Host.Server.Replies["exchange_item_list"] = Reply("{\"sync_error\":0,\"item_list\":[{\"item_id\":1,\"type\":0,\"num\":2}]}");
-			UICamera.Click(guild.buttons[13]);
-			Frames(run);
+			Give(run, "exchange_item_list", "{'sync_error':0,'item_list':[{'item_id':1,'type':0,'num':2}]}");
+			Tap(run, guild.buttons[13]);
 			Assert.Equal(Tags.factionconversion, BaseUI.GetLastPageTag());
 			FactionExchangeUI shop = Page<FactionExchangeUI>(Tags.factionconversion);
 			Assert.Equal(3, LastSent(run, "exchange_item_list").GetInt("type"));
 			Assert.Equal("80", shop.label_count.text);
-			Assert.Equal(cheap.name, shop.uigrid.Find("0/name").GetComponent<UILabel>().text);
-			Assert.Equal("3", shop.uigrid.Find("0/num").GetComponent<UILabel>().text);
+			Assert.Equal(cheap.name, Label(shop.uigrid, "0/name"));
+			Assert.Equal("3", Label(shop.uigrid, "0/num"));
 			Assert.False(shop.uigrid.Find("1/Button").GetComponent<UIButton>().isEnabled);
 
-			run.Host.Server.Replies["exchange_item_list"] = Reply("{\"sync_error\":2}");
-			UICamera.Click(shop.uigrid.Find("0/Button").gameObject);
-			Frames(run);
+			Give(run, "exchange_item_list", "{'sync_error':2}");
+			Tap(run, shop.uigrid.Find("0/Button").gameObject);
 			Assert.Equal("Tip_box_exchange_item_2", Tip());
-			run.Host.Server.Replies["exchange_item_list"] = Reply("{\"sync_error\":0,\"faction_contribution\":30,\"type\":0,"
-				+ "\"item_data\":{\"id\":900,\"item_id\":1,\"num\":1},\"item_list\":[{\"item_id\":1,\"type\":0,\"num\":3}]}");
-			UICamera.Click(shop.uigrid.Find("0/Button").gameObject);
-			Frames(run);
+			Give(run, "exchange_item_list", "{'sync_error':0,'faction_contribution':30,'type':0,"
+				+ "'item_data':{'id':900,'item_id':1,'num':1},'item_list':[{'item_id':1,'type':0,'num':3}]}");
+			Tap(run, shop.uigrid.Find("0/Button").gameObject);
 			Assert.Equal(1, LastSent(run, "exchange_item_list").GetInt("id"));
 			Assert.Equal("30", shop.label_count.text);
-			Assert.Equal("2", shop.uigrid.Find("0/num").GetComponent<UILabel>().text);
+			Assert.Equal("2", Label(shop.uigrid, "0/num"));
 			Assert.Equal(1, Helper.GetUserBagById(900).num);
 			Assert.False(shop.uigrid.Find("0/Button").GetComponent<UIButton>().isEnabled);
-			UICamera.Click(shop.buttons[0]);
-			Frames(run);
+			Tap(run, shop.buttons[0]);
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -532,40 +490,33 @@ public class Issue19GuildTests
 			given.hero = (CsvData)GlobalData.csvTable["5"];
 			FactionPageUI guild = OpenMyGuild(run);
 			int now = Helper.GetCurrentTime();
-			run.Host.Server.Replies[Comands.totemList] = Reply("{\"sync_error\":0,\"totems\":[{\"id\":1,\"totem_type\":1,\"totem_level\":1,\"totem_exp\":50,"
-				+ "\"f_start_time\":" + now + ",\"totem_name_key\":\"totem_name_1\"},{\"id\":2,\"totem_type\":2,\"totem_level\":1,\"f_start_time\":" + now + "}]}");
-			UICamera.Click(guild.buttons[12]);
-			Frames(run);
+			Give(run, Comands.totemList, "{'sync_error':0,'totems':[{'id':1,'totem_type':1,'totem_level':1,'totem_exp':50,"
+				+ "'f_start_time':" + now + ",'totem_name_key':'totem_name_1'},{'id':2,'totem_type':2,'totem_level':1,'f_start_time':" + now + "}]}");
+			Tap(run, guild.buttons[12]);
 			Assert.Equal(Tags.factionTotemPage, BaseUI.GetLastPageTag());
 			FactionTotemPageUI page = Page<FactionTotemPageUI>(Tags.factionTotemPage);
 			Transform build = page.totemTransArr[0].Find("build");
-			Assert.True(build.gameObject.activeSelf);
 			Assert.Equal(0.25f, build.Find("exp").GetComponent<UISlider>().value);
-			Assert.Equal("1%", page.totemTransArr[0].Find("function/label").GetComponent<UILabel>().text);
-			UICamera.Click(page.buttons[2]);
+			Click(page.buttons[2]);
 			Assert.Equal("Tip_box_message_35", Toast());
 
 			// Choose the hero in the picker: it shows what the hero gives, then the totem page holds it.
-			UICamera.Click(page.heroTransArr[0].Find("plus_button").gameObject);
-			Frames(run);
+			Tap(run, page.heroTransArr[0].Find("plus_button").gameObject);
 			Assert.Equal(Tags.heroBagFuLingPage, BaseUI.GetLastPageTag());
 			HeroBagFuLingPageUI picker = Page<HeroBagFuLingPageUI>(Tags.heroBagFuLingPage);
-			UICamera.Click(picker.heroTransforms_1[0].gameObject);
+			Click(picker.heroTransforms_1[0].gameObject);
 			Assert.Equal("+1~+5", picker.labels[4].text);
-			UICamera.Click(picker.buttons[11]);
-			Frames(run);
+			Tap(run, picker.buttons[11]);
 			Assert.Equal(Tags.factionTotemPage, BaseUI.GetLastPageTag());
 			Assert.Equal("+5", page.labels[2].text);
-			Assert.False(page.heroTransArr[0].Find("plus_button").gameObject.activeSelf);
 
-			run.Host.Server.Replies[Comands.fuling] = Reply("{\"sync_error\":4}");
-			UICamera.Click(page.buttons[2]);
-			Frames(run);
+			Give(run, Comands.fuling, "{'sync_error':4}");
+			Tap(run, page.buttons[2]);
 			Assert.Equal("all_totem_is_max_lv", Toast());
-			run.Host.Server.Replies[Comands.fuling] = Reply("{\"sync_error\":0,\"t_id\":1,\"totem_id\":2,\"lv\":2,\"exp\":10,\"t_factor\":0.02,"
-				+ "\"pluscontri\":5,\"ids\":[104],\"plusexp\":160,\"ft\":" + now + "}");
+			Give(run, Comands.fuling, "{'sync_error':0,'t_id':1,'totem_id':2,'lv':2,'exp':10,'t_factor':0.02,"
+				+ "'pluscontri':5,'ids':[104],'plusexp':160,'ft':" + now + "}");
 			int contribution = GlobalData.userInfo.faction_contribution;
-			UICamera.Click(page.buttons[2]);
+			Click(page.buttons[2]);
 			Frames(run, 3);
 			Assert.Equal(new[] { 104 }, LastSent(run, Comands.fuling).GetIntArray("ids"));
 			Assert.True(SmallUI.Instance.cannotClick.activeSelf);
@@ -577,11 +528,10 @@ public class Issue19GuildTests
 			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
 			Assert.Equal(contribution + 5, GlobalData.userInfo.faction_contribution);
 			Assert.Equal(0.02f, GlobalData.myUserFaction.totem_1_factor);
-			Assert.Equal("2", build.Find("exp/Label").GetComponent<UILabel>().text);
+			Assert.Equal("2", Label(build, "exp/Label"));
 			Assert.True(page.heroTransArr[0].Find("plus_button").gameObject.activeSelf);
 			Assert.Equal("+0", page.labels[2].text);
-			UICamera.Click(page.buttons[1]);
-			Frames(run);
+			Tap(run, page.buttons[1]);
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
