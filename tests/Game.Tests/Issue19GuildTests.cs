@@ -485,9 +485,6 @@ public class Issue19GuildTests
 	{
 		using (GameRun run = InGame())
 		{
-			// Hero 104 (in the bag) becomes a five-star hero, as only four and five stars can be given.
-			UserHero given = Helper.GetUserHeroById(104, GlobalData.UserHeroList);
-			given.hero = (CsvData)GlobalData.csvTable["5"];
 			FactionPageUI guild = OpenMyGuild(run);
 			int now = Helper.GetCurrentTime();
 			Give(run, Comands.totemList, "{'sync_error':0,'totems':[{'id':1,'totem_type':1,'totem_level':1,'totem_exp':50,"
@@ -500,7 +497,15 @@ public class Issue19GuildTests
 			Click(page.buttons[2]);
 			Assert.Equal("Tip_box_message_35", Toast());
 
-			// Choose the hero in the picker: it shows what the hero gives, then the totem page holds it.
+			// Only four- and five-star heroes can be given: the picker offers the hire page without them.
+			Tap(run, page.heroTransArr[0].Find("plus_button").gameObject);
+			Assert.Equal("Tip_box_message_48", Tip());
+			SmallUI.Instance.tipBox.SetActive(false);
+			Tap(run, Page<HeroBagFuLingPageUI>(Tags.heroBagFuLingPage).buttons[12]);
+			Assert.Equal(Tags.factionTotemPage, BaseUI.GetLastPageTag());
+
+			// Hero 104 (in the bag) made five-star is chosen: the picker shows what it gives, then the totem page holds it.
+			Helper.GetUserHeroById(104, GlobalData.UserHeroList).hero = (CsvData)GlobalData.csvTable["5"];
 			Tap(run, page.heroTransArr[0].Find("plus_button").gameObject);
 			Assert.Equal(Tags.heroBagFuLingPage, BaseUI.GetLastPageTag());
 			HeroBagFuLingPageUI picker = Page<HeroBagFuLingPageUI>(Tags.heroBagFuLingPage);
@@ -515,6 +520,7 @@ public class Issue19GuildTests
 			Assert.Equal("all_totem_is_max_lv", Toast());
 			Give(run, Comands.fuling, "{'sync_error':0,'t_id':1,'totem_id':2,'lv':2,'exp':10,'t_factor':0.02,"
 				+ "'pluscontri':5,'ids':[104],'plusexp':160,'ft':" + now + "}");
+			Give(run, Comands.totemList, "{'sync_error':0,'totems':[{'id':1,'totem_type':1,'totem_level':2,'totem_exp':10,'f_start_time':" + now + "}]}");
 			int contribution = GlobalData.userInfo.faction_contribution;
 			Click(page.buttons[2]);
 			Frames(run, 3);
@@ -528,6 +534,7 @@ public class Issue19GuildTests
 			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
 			Assert.Equal(contribution + 5, GlobalData.userInfo.faction_contribution);
 			Assert.Equal(0.02f, GlobalData.myUserFaction.totem_1_factor);
+			Frames(run);
 			Assert.Equal("2", Label(build, "exp/Label"));
 			Assert.True(page.heroTransArr[0].Find("plus_button").gameObject.activeSelf);
 			Assert.Equal("+0", page.labels[2].text);
