@@ -52,6 +52,11 @@ public static class Scenes
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
 	};
 
+	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
+	static readonly string[] ArrayNames = {
+		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
+	};
+
 	public static void Register()
 	{
 		Engine.Scenes["Login"] = Login;
@@ -97,6 +102,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		HeroPages(root.transform);
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
 		Add<ChatMain>("ChatMain");
@@ -119,6 +125,23 @@ public static class Scenes
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The hero pages' scroll views: each grid hangs in a scroll view inside its region.
+	static void HeroPages(Transform root)
+	{
+		HeroBagUI bag = root.Find(Tags.heroBagPage).GetComponent<HeroBagUI>();
+		InScrollView(bag.itemParent, bag.itemRegion.transform);
+		InScrollView(bag.otherParent, bag.otherRegion.transform);
+	}
+
+	static void InScrollView(Transform grid, Transform region)
+	{
+		GameObject view = new GameObject(grid.name + "View");
+		view.transform.parent = region;
+		view.AddComponent<UIPanel>();
+		view.AddComponent<UIScrollView>();
+		grid.parent = view.transform;
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
@@ -180,6 +203,20 @@ public static class Scenes
 			}
 		}
 		Engine.Fill(c);
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (string entry in ArrayNames)
+			{
+				string[] kv = entry.Split('=');
+				FieldInfo f = kv[0].StartsWith(t.Name + ".") ? t.GetField(kv[0].Substring(t.Name.Length + 1)) : null;
+				Array a = f == null ? null : (Array)f.GetValue(c);
+				string[] names = kv[1].Split(',');
+				for (int i = 0; a != null && i < names.Length && i < a.Length; i++)
+				{
+					((UnityEngine.Object)a.GetValue(i)).name = names[i];
+				}
+			}
+		}
 		return c;
 	}
 }

@@ -18,9 +18,21 @@ public class GameRun : IDisposable
 	{
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition)
+				{
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			}
 			if (t.TypeInitializer != null && !t.IsGenericTypeDefinition)
 			{
-				t.TypeInitializer.Invoke(null, null);
+				// Reflection's Invoke does not rerun a type initializer that has run; a call from IL does.
+				System.Reflection.Emit.DynamicMethod reset = new System.Reflection.Emit.DynamicMethod("reset", null, Type.EmptyTypes, t.Module, true);
+				System.Reflection.Emit.ILGenerator il = reset.GetILGenerator();
+				il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+				il.Emit(System.Reflection.Emit.OpCodes.Ret);
+				reset.Invoke(null, null);
 			}
 		}
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+// Issue 15: heroes and equipment (hero bag, line-up, equipment, upgrades, inheritance, recruit, handbook).
+public class Issue15HeroTests
+{
+	const string UI = "Main Camera/UI Root/";
+	readonly ITestOutputHelper output;
+
+	public Issue15HeroTests(ITestOutputHelper o)
+	{
+		output = o;
+	}
+
+	static string Toast()
+	{
+		UIToast toast = Camera.main.GetComponentsInChildren<UIToast>(true).LastOrDefault();
+		return toast == null ? null : toast.msgLabel.text;
+	}
+
+	static T Page<T>(string tag) where T : Component
+	{
+		return GameObject.Find(UI + tag).GetComponent<T>();
+	}
+
+	static HeroBagUI OpenBag(GameRun run)
+	{
+		Assert.True(run.Host.Click(UI + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_2"));
+		Engine.Step(2);
+		Assert.Equal(Tags.heroBagPage, BaseUI.GetLastPageTag());
+		return Page<HeroBagUI>(Tags.heroBagPage);
+	}
+
+	static Transform Tile(Transform parent, int id)
+	{
+		return parent.GetComponentsInChildren<UIButton>().First(b => b.Data is int && (int)b.Data == id).transform;
+	}
+
+	[Fact]
+	public void HeroBagShowsItemsThenHeroesByStarAndSellsABatch()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			HeroBagUI bag = OpenBag(run);
+			Assert.Equal(new[] { "401", "402" }, bag.itemParent.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+			UICamera.Click(bag.buttons[0]);
+			Engine.Step(2);
+			Assert.True(bag.otherRegion.activeSelf);
+			// Rows by star: hero 3 and 6 (grade 3) in row "2", hero 2 in row "3", hero 1 in row "4".
+			Assert.Equal(new[] { "2", "3", "4" }, bag.otherParent.Cast<Transform>().Select(t => t.name));
+			Assert.Equal("Guan Yu", Tile(bag.otherParent, 102).Find("Label").GetComponent<UILabel>().text);
+
+			UICamera.Click(bag.buttons[7]);
+			Engine.Step(2);
+			// Only the idle hero (not in a line-up) can be sold.
+			Assert.Equal(new[] { "104" }, bag.otherParent.GetComponentsInChildren<UIButton>().Select(b => b.Data.ToString()));
+			UICamera.Click(Tile(bag.otherParent, 104).gameObject);
+			int silver = GlobalData.userInfo.silver_count;
+			int price = ((StarLevel)GlobalData.starLevelList["3_1"]).sell_price;
+			run.Host.Server.Replies["sell"] = GameServer.Server.FromJson("{\"sync_error\":0}");
+			UICamera.Click(bag.buttons[6]);
+			Engine.Step(3);
+			Assert.Equal(silver + price, GlobalData.userInfo.silver_count);
+			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("hero_bag_1"), price), Toast());
+			Assert.Equal(new[] { 104 }, run.Host.Server.Requests.Last(r => r.Command == "sell").Params.GetIntArray("sell_ids"));
+		}
+	}
+
+	[Fact]
+	public void UsingAnItemAppliesTheRepliedTotalsAndItsErrorsAreShown()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			HeroBagUI bag = OpenBag(run);
+			UICamera.Click(bag.itemParent.Find("401").gameObject);
+			Assert.True(bag.buttons[8].activeSelf);
+			run.Host.Server.Replies["useItem"] = GameServer.Server.FromJson("{\"sync_error\":0,\"item_id\":1,\"wheat_count\":160}");
+			UICamera.Click(bag.buttons[8]);
+			Engine.Step(3);
+			Assert.Equal(160, GlobalData.userInfo.wheat_count);
+			Assert.Equal(4, Helper.GetUserBagById(401).num);
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("hero_bag_3"), 100), Toast());
+
+			run.Host.Server.Replies["useItem"] = GameServer.Server.FromJson("{\"sync_error\":5}");
+			Engine.Step(30);
+			UICamera.Click(bag.itemParent.Find("401").gameObject);
+			UICamera.Click(bag.buttons[8]);
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_45"), Toast());
+			Assert.Equal(4, Helper.GetUserBagById(401).num);
+
+			// A full bag refuses before asking the server.
+			int sent = run.Host.Server.Requests.Count;
+			while (GlobalData.userBagList.Count < 75)
+			{
+				GlobalData.userBagList.Add(new UserBag());
+			}
+			UICamera.Click(bag.buttons[8]);
+			Engine.Step(3);
+			Assert.Equal(sent, run.Host.Server.Requests.Count);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
+		}
+	}
+}
