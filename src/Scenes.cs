@@ -50,6 +50,7 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"HeroBagLineUpUI.labels=12",
 	};
 
 	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
@@ -133,6 +134,29 @@ public static class Scenes
 		HeroBagUI bag = root.Find(Tags.heroBagPage).GetComponent<HeroBagUI>();
 		InScrollView(bag.itemParent, bag.itemRegion.transform);
 		InScrollView(bag.otherParent, bag.otherRegion.transform);
+		// The hero picker: a section per star (star_level_1 holds five stars), its eight tiles under it.
+		HeroBagLineUpUI pick = root.Find(Tags.heroBagLineUpUI).GetComponent<HeroBagLineUpUI>();
+		InScrollView(pick.otherParent, pick.transform);
+		Transform[][] tiles = { pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5 };
+		for (int k = 0; k < tiles.Length; k++)
+		{
+			Transform section = pick.otherParent.Find("star_level_" + (k + 1));
+			foreach (Transform tile in tiles[k])
+			{
+				tile.parent = section;
+			}
+			pick.labels[2 * k].transform.parent = section.Find("page");
+			pick.labels[2 * k + 1].transform.parent = section.Find("page");
+		}
+		// Each line-up panel of the quick switch: five hero seats and five bases.
+		foreach (Transform panel in root.Find(Tags.adjustLineUpUI).GetComponent<HeroAdjustLineUpUI>().lineUpTransforms)
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				panel.Find("heros/" + i);
+				panel.Find("bases/" + i);
+			}
+		}
 	}
 
 	static void InScrollView(Transform grid, Transform region)

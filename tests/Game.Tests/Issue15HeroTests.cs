@@ -105,4 +105,91 @@ public class Issue15HeroTests
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
 		}
 	}
+
+	static HeroLineUpUI OpenLineUp(GameRun run)
+	{
+		MainPageUI main = Page<MainPageUI>(Tags.mainPage);
+		UICamera.Click(main.heroSpaces[0].Find("info_button").gameObject);
+		Engine.Step(2);
+		Assert.Equal(Tags.heroLineUpUI, BaseUI.GetLastPageTag());
+		return Page<HeroLineUpUI>(Tags.heroLineUpUI);
+	}
+
+	[Fact]
+	public void AddingAHeroToTheLineUpPlacesItAndRaisesTheTotals()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			HeroLineUpUI lineUp = OpenLineUp(run);
+			Assert.Equal("Liu Bei", lineUp.labels[1].text);
+			string totalAp = UI + "heroLineUpUI/Contents/LineUp/TotalAp/Label";
+			int before = int.Parse(GameRun.Text(totalAp));
+			Assert.Equal("510", GameRun.Text(totalAp));
+			UICamera.Click(lineUp.heroSpaces[3].Find("plus_button").gameObject);
+			Engine.Step(2);
+			Assert.Equal(Tags.heroBagLineUpUI, BaseUI.GetLastPageTag());
+			HeroBagLineUpUI pick = Page<HeroBagLineUpUI>(Tags.heroBagLineUpUI);
+			Assert.Equal("510", pick.labels[10].text);
+
+			// The preview counts the chosen hero; the server refuses first (no room), then accepts.
+			UICamera.Click(Tile(pick.otherParent, 104).gameObject);
+			Assert.Equal("inherit_4", pick.sprites[0].spriteName);
+			Assert.True(int.Parse(pick.labels[10].text) > before);
+			run.Host.Server.Replies["updateHeroSpace"] = GameServer.Server.FromJson("{\"sync_error\":3}");
+			UICamera.Click(pick.buttons[11]);
+			Engine.Step(30);
+			Assert.Equal(Helper.GetLocalizationValue("pos_is_not_enough"), Toast());
+			Assert.Equal(Tags.heroBagLineUpUI, BaseUI.GetLastPageTag());
+			run.Host.Server.Replies["updateHeroSpace"] = GameServer.Server.FromJson(
+				"{\"sync_error\":0,\"heros\":[{\"id\":104,\"hero_id\":6,\"type\":1,\"level\":1,\"battle_order_1\":4}]}");
+			UICamera.Click(Tile(pick.otherParent, 104).gameObject);
+			UICamera.Click(pick.buttons[11]);
+			Engine.Step(3);
+			ReceivedRequestCheck(run, "updateHeroSpace", "id_1", 0, "id_2", 104);
+			Assert.Equal(Tags.heroLineUpUI, BaseUI.GetLastPageTag());
+			Assert.Equal("104", lineUp.heroSpaces[3].name);
+			Assert.Equal("Huang Zhong", lineUp.labels[1].text);
+			Assert.True(int.Parse(GameRun.Text(totalAp)) > before);
+			Assert.Equal(4, Helper.GetUserHeroListByLineup(1).Count);
+		}
+	}
+
+	static void ReceivedRequestCheck(GameRun run, string cmd, string key1, int value1, string key2, int value2)
+	{
+		Sfs2X.Entities.Data.ISFSObject sent = run.Host.Server.Requests.Last(r => r.Command == cmd).Params;
+		Assert.Equal(value1, sent.GetInt(key1));
+		Assert.Equal(value2, sent.GetInt(key2));
+	}
+
+	[Fact]
+	public void AdjustingTheLineUpSwapsTwoHeroesAndSwitchesTheActiveLineUp()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			HeroLineUpUI lineUp = OpenLineUp(run);
+			UICamera.Click(lineUp.transform.Find("Contents/LineUp/SwitchLineUpButton").gameObject);
+			Engine.Step(2);
+			Assert.Equal(Tags.adjustLineUpUI, BaseUI.GetLastPageTag());
+			HeroAdjustLineUpUI adjust = Page<HeroAdjustLineUpUI>(Tags.adjustLineUpUI);
+			Assert.Equal(new[] { "101", "102", "103" }, adjust.heroTransforms.Where(t => t.gameObject.activeSelf).Select(t => t.name));
+			Assert.Equal("Liu Bei", adjust.heroTransforms[0].Find("Label").GetComponent<UILabel>().text);
+
+			UICamera.Click(adjust.heroTransforms[0].gameObject);
+			UICamera.Click(adjust.heroTransforms[1].Find("Button").gameObject);
+			Engine.Step(3);
+			Assert.Equal(2, Helper.GetUserHeroById(101, GlobalData.UserHeroList).battle_order_1);
+			Assert.Equal(1, Helper.GetUserHeroById(102, GlobalData.UserHeroList).battle_order_1);
+			Assert.Equal(new[] { "102", "101", "103" }, adjust.heroTransforms.Where(t => t.gameObject.activeSelf).Select(t => t.name));
+			ReceivedRequestCheck(run, "transPosition", "id_1", 101, "id_2", 102);
+
+			UICamera.Click(adjust.buttons[1]);
+			Assert.True(adjust.QuickSwitchPage.activeSelf);
+			Assert.Equal("3/4", adjust.lineUpTransforms[0].Find("Label").GetComponent<UILabel>().text);
+			Assert.Equal("other_26", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
+			UICamera.Click(adjust.lineUpTransforms[1].Find("Button").gameObject);
+			Assert.Equal(2, GlobalData.userInfo.cur_line_up);
+			Assert.Equal("other_26", adjust.lineUpTransforms[1].Find("Button/Background").GetComponent<UISprite>().spriteName);
+			Assert.Equal("other_2", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
+		}
+	}
 }
