@@ -134,20 +134,17 @@ public static class Scenes
 		HeroBagUI bag = root.Find(Tags.heroBagPage).GetComponent<HeroBagUI>();
 		InScrollView(bag.itemParent, bag.itemRegion.transform);
 		InScrollView(bag.otherParent, bag.otherRegion.transform);
-		// The hero picker: a section per star (star_level_1 holds five stars), its eight tiles under it.
 		HeroBagLineUpUI pick = root.Find(Tags.heroBagLineUpUI).GetComponent<HeroBagLineUpUI>();
-		InScrollView(pick.otherParent, pick.transform);
-		Transform[][] tiles = { pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5 };
-		for (int k = 0; k < tiles.Length; k++)
-		{
-			Transform section = pick.otherParent.Find("star_level_" + (k + 1));
-			foreach (Transform tile in tiles[k])
-			{
-				tile.parent = section;
-			}
-			pick.labels[2 * k].transform.parent = section.Find("page");
-			pick.labels[2 * k + 1].transform.parent = section.Find("page");
-		}
+		StarSections(pick, pick.otherParent, pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5);
+		HeroBagEquipUI equips = root.Find(Tags.heroBagEquipUI).GetComponent<HeroBagEquipUI>();
+		StarSections(equips, equips.otherParent, equips.equipTransforms_1, equips.equipTransforms_2, equips.equipTransforms_3, equips.equipTransforms_4, equips.equipTransforms_5);
+		// The line-up page's slot buttons are the slots' own parts: add or show each equipment, show the skill.
+		HeroLineUpUI lineUp = root.Find(Tags.heroLineUpUI).GetComponent<HeroLineUpUI>();
+		lineUp.buttons[0] = lineUp.equipTrans[0].Find("empty").gameObject;
+		lineUp.buttons[1] = lineUp.equipTrans[0].Find("not_empty").gameObject;
+		lineUp.buttons[2] = lineUp.equipTrans[1].Find("empty").gameObject;
+		lineUp.buttons[3] = lineUp.equipTrans[1].Find("not_empty").gameObject;
+		lineUp.buttons[4] = lineUp.skillTrans.Find("not_empty").gameObject;
 		// Each line-up panel of the quick switch: five hero seats and five bases.
 		foreach (Transform panel in root.Find(Tags.adjustLineUpUI).GetComponent<HeroAdjustLineUpUI>().lineUpTransforms)
 		{
@@ -156,6 +153,23 @@ public static class Scenes
 				panel.Find("heros/" + i);
 				panel.Find("bases/" + i);
 			}
+		}
+	}
+
+	// A picker: a section per star (star_level_1 holds five stars) in a scroll view, each with its eight tiles and
+	// its pager's two labels.
+	static void StarSections(BaseUI page, Transform otherParent, params Transform[][] tiles)
+	{
+		InScrollView(otherParent, page.transform);
+		for (int k = 0; k < tiles.Length; k++)
+		{
+			Transform section = otherParent.Find("star_level_" + (k + 1));
+			foreach (Transform tile in tiles[k])
+			{
+				tile.parent = section;
+			}
+			page.labels[2 * k].transform.parent = section.Find("page");
+			page.labels[2 * k + 1].transform.parent = section.Find("page");
 		}
 	}
 

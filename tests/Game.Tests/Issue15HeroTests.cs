@@ -192,4 +192,55 @@ public class Issue15HeroTests
 			Assert.Equal("other_2", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
 		}
 	}
+
+	[Fact]
+	public void EquippingShowsDetailsThenUnequippingEmptiesTheSlot()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			HeroLineUpUI lineUp = OpenLineUp(run);
+			Assert.True(lineUp.buttons[2].activeSelf);
+			UICamera.Click(lineUp.buttons[2]);
+			Engine.Step(2);
+			Assert.Equal(Tags.heroBagEquipUI, BaseUI.GetLastPageTag());
+			HeroBagEquipUI equips = Page<HeroBagEquipUI>(Tags.heroBagEquipUI);
+			// The free armour 203 (two stars) is offered; the selection shows its attack and defence.
+			UICamera.Click(Tile(equips.otherParent, 203).gameObject);
+			Assert.Equal("10", equips.labels[10].text);
+			Assert.Equal("20", equips.labels[11].text);
+			UICamera.Click(equips.buttons[10]);
+			Engine.Step(2);
+			BaseEquipUI detail = Page<BaseEquipUI>(Tags.equipUI3);
+			Assert.True(detail.gameObject.activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("equip_name_4"), detail.labels[0].text);
+			BaseUI.CloseCurrentPage(true);
+			BaseUI.OpenPreviousPage();
+
+			run.Host.Server.Replies["updateEquip"] = GameServer.Server.FromJson("{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
+				+ "\"equitment_1\":201,\"equitment_2\":203,\"battle_order_1\":1},\"equips\":[{\"id\":203,\"equipment_id\":4,\"level\":1,\"hero_id\":101}]}");
+			UICamera.Click(equips.buttons[11]);
+			Engine.Step(3);
+			ReceivedRequestCheck(run, "updateEquip", "id_1", 203, "equip_type", 1);
+			Assert.Equal(Tags.heroLineUpUI, BaseUI.GetLastPageTag());
+			Assert.Equal("203", lineUp.equipTrans[1].name);
+			Assert.True(lineUp.buttons[3].activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("equip_name_4"), lineUp.buttons[3].transform.Find("skill_nam").GetComponent<UILabel>().text);
+			Assert.Equal(101, Helper.GetUserEquipmentById(203).hero_id);
+
+			UICamera.Click(lineUp.buttons[3]);
+			Engine.Step(2);
+			EquipUI equipUI = Page<EquipUI>(Tags.equipUI);
+			Assert.Equal(Helper.GetLocalizationValue("equip_name_4"), equipUI.labels[0].text);
+			run.Host.Server.Replies["updateEquip"] = GameServer.Server.FromJson("{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
+				+ "\"equitment_1\":201,\"equitment_2\":0,\"battle_order_1\":1},\"equips\":[{\"id\":203,\"equipment_id\":4,\"level\":1,\"hero_id\":0}]}");
+			Engine.Step(30);
+			UICamera.Click(equipUI.buttons[2]);
+			Engine.Step(3);
+			ReceivedRequestCheck(run, "updateEquip", "id_1", 0, "id_2", 203);
+			Assert.False(equipUI.gameObject.activeSelf);
+			Assert.True(lineUp.buttons[2].activeSelf);
+			Assert.False(lineUp.buttons[3].activeSelf);
+			Assert.Equal(0, Helper.GetUserHeroById(101, GlobalData.UserHeroList).equitment_2);
+		}
+	}
 }
