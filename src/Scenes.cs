@@ -51,6 +51,7 @@ public static class Scenes
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
 		"HeroBagLineUpUI.labels=12",
+		"BaseHeroDetail.setskill_lbls=8",
 	};
 
 	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).

@@ -52,6 +52,17 @@ public class Issue15HeroTests
 			// Rows by star: hero 3 and 6 (grade 3) in row "2", hero 2 in row "3", hero 1 in row "4".
 			Assert.Equal(new[] { "2", "3", "4" }, bag.otherParent.Cast<Transform>().Select(t => t.name));
 			Assert.Equal("Guan Yu", Tile(bag.otherParent, 102).Find("Label").GetComponent<UILabel>().text);
+			UICamera.Click(Tile(bag.otherParent, 102).gameObject);
+			UICamera.Click(bag.buttons[5]);
+			Engine.Step(2);
+			HeroDetailUITwo detail = Page<HeroDetailUITwo>(Tags.heroDetailPage2);
+			Assert.Equal(Tags.heroDetailPage2, BaseUI.GetLastPageTag());
+			Assert.Equal("Guan Yu", detail.name_2.text);
+			Assert.Equal(Helper.GetLocalizationValue("set_skill_name_2"), detail.setskill_lbls[0].text);
+			UICamera.Click(detail.background_btn);
+			Engine.Step(2);
+			Assert.Equal(Tags.heroBagPage, BaseUI.GetLastPageTag());
+			UICamera.Click(bag.buttons[0]);
 
 			UICamera.Click(bag.buttons[7]);
 			Engine.Step(2);
