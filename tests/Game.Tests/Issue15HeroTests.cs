@@ -254,4 +254,76 @@ public class Issue15HeroTests
 			Assert.Equal(0, Helper.GetUserHeroById(101, GlobalData.UserHeroList).equitment_2);
 		}
 	}
+
+	static UserBag Stack(int id, int itemId, int num)
+	{
+		UserBag bag = new UserBag(GameServer.Server.FromJson("{\"id\":" + id + ",\"item_id\":" + itemId + ",\"num\":" + num + "}"));
+		GlobalData.userBagList.Add(bag);
+		return bag;
+	}
+
+	[Fact]
+	public void UpgradingAHeroWithExpItemsRaisesItsLevelAndASilverShortageShowsItsTip()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			// Item 44 is a hero exp item; here each gives 200 exp. Liu Bei is level 5 and needs 300 for level 6.
+			((Item)GlobalData.ItemList["44"]).effect = 200;
+			UserBag stack = Stack(405, 44, 3);
+			HeroLineUpUI lineUp = OpenLineUp(run);
+			UICamera.Click(lineUp.buttons[6]);
+			Engine.Step(2);
+			IntensifyByItemUI page = Page<IntensifyByItemUI>(Tags.intensifyByItemUI);
+			Assert.True(page.gameObject.activeSelf);
+			Assert.Equal("Lv5", page.labels[1].text);
+			Assert.Equal("0/300", page.labels[2].text);
+			UICamera.Click(page.buttons[2]);
+			Assert.Equal("2", page.labels[3].text);
+			Assert.Equal("+400", page.labels[4].text);
+
+			run.Host.Server.Replies["intensifyHero"] = GameServer.Server.FromJson("{\"sync_error\":2}");
+			UICamera.Click(page.buttons[3]);
+			Engine.Step(30);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_27"), Toast());
+			Assert.Equal(5, Helper.GetUserHeroById(101, GlobalData.UserHeroList).level);
+
+			run.Host.Server.Replies["intensifyHero"] = GameServer.Server.FromJson("{\"sync_error\":0}");
+			UICamera.Click(page.buttons[3]);
+			Engine.Step(3);
+			ReceivedRequestCheck(run, "intensifyHero", "exp_id", 44, "uh_id", 101);
+			UserHero hero = Helper.GetUserHeroById(101, GlobalData.UserHeroList);
+			Assert.Equal(6, hero.level);
+			Assert.Equal(100, hero.exp);
+			Assert.Equal(1, stack.num);
+			Assert.Equal("Lv6", page.labels[1].text);
+			UICamera.Click(page.buttons[0]);
+			Engine.Step(2);
+			Assert.False(page.gameObject.activeSelf);
+			Assert.Equal("6", lineUp.labels[4].text);
+		}
+	}
+
+	[Fact]
+	public void UpgradingEquipmentWithExpItemsRaisesItsLevel()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			// Item 21 is an equipment exp item: one gives 150 exp; the level-2 sword needs 120 for level 3.
+			((Item)GlobalData.ItemList["21"]).effect = 150;
+			Stack(406, 21, 1);
+			HeroLineUpUI lineUp = OpenLineUp(run);
+			UICamera.Click(lineUp.buttons[1]);
+			Engine.Step(2);
+			UICamera.Click(Page<EquipUI>(Tags.equipUI).buttons[1]);
+			Engine.Step(2);
+			IntensifyByItemUI page = Page<IntensifyByItemUI>(Tags.intensifyByItemUI);
+			Assert.Equal(Helper.GetLocalizationValue("equip_name_1"), page.labels[0].text);
+			run.Host.Server.Replies["intensifyEquip"] = GameServer.Server.FromJson("{\"sync_error\":0}");
+			UICamera.Click(page.buttons[3]);
+			Engine.Step(3);
+			ReceivedRequestCheck(run, "intensifyEquip", "exp_id", 21, "ue_id", 201);
+			Assert.Equal(3, Helper.GetUserEquipmentById(201).level);
+			Assert.Equal("Lv3", page.labels[1].text);
+		}
+	}
 }
