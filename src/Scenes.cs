@@ -57,6 +57,7 @@ public static class Scenes
 	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
 	static readonly string[] ArrayNames = {
 		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
+		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2",
 	};
 
 	public static void Register()
@@ -135,6 +136,16 @@ public static class Scenes
 		HeroBagUI bag = root.Find(Tags.heroBagPage).GetComponent<HeroBagUI>();
 		InScrollView(bag.itemParent, bag.itemRegion.transform);
 		InScrollView(bag.otherParent, bag.otherRegion.transform);
+		// The skill tab is the skill browser on the bag page itself.
+		SkillBrowser((WxSkillHeroSelectionUI)Sized(bag.gameObject.AddComponent<WxSkillHeroSelectionUI>()), bag.skillRegion.transform);
+		HeroBagInheritUI inherit = root.Find(Tags.heroBagInheritUI).GetComponent<HeroBagInheritUI>();
+		SkillBrowser(inherit, inherit.transform);
+		// The inheritance card's animator: its clip ends with InheritAnimation.EndAnimation (time taken as 1 s).
+		InheriteUI inheritPage = root.Find(Tags.inheritPage).GetComponent<InheriteUI>();
+		inheritPage.mAnimator = inheritPage.mInheritAnimation.gameObject.AddComponent<Animator>();
+		AnimationClip card = new AnimationClip();
+		card.AddEvent(new AnimationEvent { functionName = "EndAnimation", time = 1f });
+		inheritPage.mAnimator.Clips[string.Empty] = card;
 		HeroBagLineUpUI pick = root.Find(Tags.heroBagLineUpUI).GetComponent<HeroBagLineUpUI>();
 		StarSections(pick, pick.otherParent, pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5);
 		HeroBagEquipUI equips = root.Find(Tags.heroBagEquipUI).GetComponent<HeroBagEquipUI>();
@@ -172,6 +183,15 @@ public static class Scenes
 			page.labels[2 * k].transform.parent = section.Find("page");
 			page.labels[2 * k + 1].transform.parent = section.Find("page");
 		}
+	}
+
+	// The strip of skill names (centred on the chosen one) and the grid of its heroes, each in a scroll view.
+	static void SkillBrowser(WxSkillHeroSelectionUI browser, Transform region)
+	{
+		InScrollView(browser.skillNameParent, region);
+		browser.skillNameParent.gameObject.AddComponent<UICenterOnChild>();
+		browser.skillNameItemPrefab.AddComponent<UICenterOnClick>();
+		InScrollView(browser.skillHeroParent, region);
 	}
 
 	static void InScrollView(Transform grid, Transform region)

@@ -116,7 +116,6 @@ public class WxSkillHeroSelectionUI : BaseUI
         WxSkill defaultSkill = (WxSkill)wxskillList[0];
         Id = defaultSkill.id;
         bool isFirstSkillHasHero = true;
-        Transform isfirstSkillHasItem2 = null;
         foreach (WxSkill wxSkill in wxskillList)
         {
             i++;
@@ -137,9 +136,8 @@ public class WxSkillHeroSelectionUI : BaseUI
             if (isFirstSkillHasHero && tempAL.Count > 0)
             {
                 isFirstSkillHasHero = false;
-                // Records the first item with heroes in a local only; the isFirstHasItem field
-                // read by FirstAlign is not set here.
-                isfirstSkillHasItem2 = temp.transform;
+                // Records the first item with heroes for FirstAlign.
+                isFirstHasItem = temp.transform;
             }
 
             Transform tempTransOn = temp.transform.Find("on");

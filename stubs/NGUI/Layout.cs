@@ -286,6 +286,12 @@ public class UICenterOnChild : MonoBehaviour
 		Recenter();
 	}
 
+	// Again on the first frame, when the children made since enabling are in place.
+	protected virtual void Start()
+	{
+		Recenter();
+	}
+
 	// Centres the active child nearest to the middle of the view.
 	public void Recenter()
 	{

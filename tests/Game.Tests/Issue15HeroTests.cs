@@ -326,4 +326,78 @@ public class Issue15HeroTests
 			Assert.Equal("Lv3", page.labels[1].text);
 		}
 	}
+
+	[Fact]
+	public void SkillBrowserOpensOnASkillThatHeroesHold()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			// Only the strip's last skill (the table's order) is held, by Liu Bei and Guan Yu.
+			WxSkill held = GlobalData.WxSkilList.Values.Cast<WxSkill>().Last();
+			Helper.GetUserHeroById(101, GlobalData.UserHeroList).wx_skill_id = held.id;
+			Helper.GetUserHeroById(102, GlobalData.UserHeroList).wx_skill_id = held.id;
+			HeroBagUI bag = OpenBag(run);
+			UICamera.Click(bag.buttons[4]);
+			Engine.Step(3);
+			WxSkillHeroSelectionUI browser = bag.GetComponent<WxSkillHeroSelectionUI>();
+			Assert.True(bag.skillRegion.activeSelf);
+			Assert.Equal(6, browser.skillNameParent.childCount);
+			Assert.Equal(held.desc, browser.labels[0].text);
+			Assert.Equal(new[] { 101, 102 }, browser.skillHeroParent.GetComponentsInChildren<UIButton>().Select(b => (int)b.Data).OrderBy(i => i));
+		}
+	}
+
+	[Fact]
+	public void InheritingASkillPassesItToTheChosenHeroAfterTheCardAnimation()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			Helper.GetUserHeroById(104, GlobalData.UserHeroList).wx_skill_id = 4;
+			HeroLineUpUI lineUp = OpenLineUp(run);
+			UICamera.Click(lineUp.buttons[7]);
+			Engine.Step(2);
+			Assert.Equal(Tags.inheritPage, BaseUI.GetLastPageTag());
+			InheriteUI inherit = Page<InheriteUI>(Tags.inheritPage);
+			UILabel receiverSkill = inherit.buttons[1].transform.Find("Card/skill_label/Label_2").GetComponent<UILabel>();
+			Assert.Equal(Helper.GetLocalizationValue("wx_skill_name_1"), receiverSkill.text);
+
+			// The donor: Huang Zhong, found under his skill in the picker.
+			UICamera.Click(inherit.buttons[2]);
+			Engine.Step(3);
+			HeroBagInheritUI picker = Page<HeroBagInheritUI>(Tags.heroBagInheritUI);
+			UICamera.Click(picker.skillNameParent.GetComponentsInChildren<UIButton>().First(b => (string)b.Data == "4").gameObject);
+			UICamera.Click(Tile(picker.skillHeroParent, 104).gameObject);
+			UICamera.Click(picker.buttons[2]);
+			Engine.Step(2);
+			Assert.Equal(Tags.inheritPage, BaseUI.GetLastPageTag());
+			Assert.Equal("500", inherit.labels[0].text);
+
+			// Silver is checked first; then the server's refusal; then the transfer.
+			int silver = GlobalData.userInfo.silver_count;
+			GlobalData.userInfo.silver_count = 0;
+			int sent = run.Host.Server.Requests.Count;
+			UICamera.Click(inherit.buttons[3]);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_12"), Toast());
+			Assert.Equal(sent, run.Host.Server.Requests.Count);
+			GlobalData.userInfo.silver_count = silver;
+			int cost = ((StarLevel)GlobalData.starLevelList["3_1"]).inherit_cost_silver;
+			run.Host.Server.Replies["inherit"] = GameServer.Server.FromJson("{\"sync_error\":2}");
+			UICamera.Click(inherit.buttons[3]);
+			UICamera.Click(SmallUI.Instance.sureButton);
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_9"), Toast());
+			Engine.Step(30);
+			run.Host.Server.Replies["inherit"] = GameServer.Server.FromJson("{\"sync_error\":0,\"del_id\":104,\"hero_2\":"
+				+ "{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,\"wx_skill_id\":4,\"equitment_1\":201,\"battle_order_1\":1}}");
+			UICamera.Click(inherit.buttons[3]);
+			UICamera.Click(SmallUI.Instance.sureButton);
+			Engine.Step(3);
+			ReceivedRequestCheck(run, "inherit", "id_1", 104, "id_2", 101);
+			Assert.Equal(silver - 2 * cost, GlobalData.userInfo.silver_count);
+			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
+			Assert.Equal(4, Helper.GetUserHeroById(101, GlobalData.UserHeroList).wx_skill_id);
+			Engine.Step(100);
+			Assert.Equal(Helper.GetLocalizationValue("wx_skill_name_4"), receiverSkill.text);
+		}
+	}
 }
