@@ -24,6 +24,7 @@ public static class Scenes
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
 		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+		"dHirePage:DhirePage",
 	};
 
 	// Class.field=length for the array fields that the code indexes (the inspector's array sizes).
@@ -107,6 +108,7 @@ public static class Scenes
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		HeroPages(root.transform);
 		Sized(manager);
+		manager.highGradeCardEffect.SetActive(false);
 		Page<ControlFight>(root, "ControlFight", true);
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
@@ -157,6 +159,19 @@ public static class Scenes
 		lineUp.buttons[2] = lineUp.equipTrans[1].Find("empty").gameObject;
 		lineUp.buttons[3] = lineUp.equipTrans[1].Find("not_empty").gameObject;
 		lineUp.buttons[4] = lineUp.skillTrans.Find("not_empty").gameObject;
+		// The recruitment reel: thirty cards of five stars. Its speeds are inspector values the files do not give; these
+		// spin a loop of the reel (4200) in a second and land the drawn card within a few seconds.
+		DhirePage dHire = root.Find("dHirePage").GetComponent<DhirePage>();
+		dHire.speed = 4200f;
+		dHire.slowSpeed = 700f;
+		InScrollView(dHire.displayAreaTrans, dHire.transform);
+		foreach (Transform reelCard in dHire.heros)
+		{
+			for (int k = 1; k <= 5; k++)
+			{
+				reelCard.Find("stars/star_" + k);
+			}
+		}
 		// Each line-up panel of the quick switch: five hero seats and five bases.
 		foreach (Transform panel in root.Find(Tags.adjustLineUpUI).GetComponent<HeroAdjustLineUpUI>().lineUpTransforms)
 		{

@@ -400,4 +400,67 @@ public class Issue15HeroTests
 			Assert.Equal(Helper.GetLocalizationValue("wx_skill_name_4"), receiverSkill.text);
 		}
 	}
+
+	const string DrawnUserInfo = "\"userinfo\":{\"id\":1,\"user_name\":\"Tester\",\"level\":5,\"gold_count\":300,\"silver_count\":12000,\"free_recruit_is_get\":1}";
+	const string Reel = "\"d_heros\":[{\"id\":1,\"name_key\":\"hero_name_1\",\"grade\":1},{\"id\":5,\"name_key\":\"hero_name_5\",\"grade\":5}]";
+
+	[Fact]
+	public void RecruitingDrawsHeroesOnTheReelAndShowsTheResultCard()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			run.Host.Server.Replies["hire"] = GameServer.Server.FromJson("{\"sync_error\":0,\"viplv\":0,\"f\":0}");
+			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[5]);
+			Engine.Step(3);
+			Assert.Equal(Tags.hirePage, BaseUI.GetLastPageTag());
+			HirePage hire = Page<HirePage>(Tags.hirePage);
+			Assert.Equal("1", hire.cards[3].Find("free/label").GetComponent<UILabel>().text);
+			UICamera.Click(hire.cards[3].gameObject);
+			Engine.Step(2);
+			Assert.Equal("dHirePage", BaseUI.GetLastPageTag());
+			DhirePage dHire = Page<DhirePage>("dHirePage");
+			Assert.True(dHire.buttons[0].transform.Find("vip").gameObject.activeSelf);
+			Assert.Equal("3600", dHire.labels[1].text);
+
+			// A free single draw: the reel spins and stops on Zhuge Liang, whose card is shown.
+			run.Host.Server.Replies["dHire"] = GameServer.Server.FromJson("{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
+				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3,\"is_active\":1}]}");
+			UICamera.Click(dHire.buttons[0]);
+			GameObject card = UIManager.Instance.highGradeCardEffect;
+			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
+			Assert.True(run.Host.Server.Requests.Last(r => r.Command == "dHire").Params.GetBool("isfree"));
+			Assert.Equal("Zhuge Liang", card.transform.Find("Info/name/Label_1").GetComponent<UILabel>().text);
+			Assert.NotNull(Helper.GetUserHeroById(110, GlobalData.UserHeroList));
+			Assert.Equal(3, Helper.GetUserHireByGrade(4).luck_value);
+
+			// Continuing puts the card in the results strip; the next draw is paid in gold.
+			UICamera.Click(card.transform.Find("Background").gameObject);
+			Engine.Step(15);
+			Assert.False(card.activeSelf);
+			Assert.NotNull(dHire.displayAreaTrans.Find("110"));
+			Assert.True(dHire.buttons[0].transform.Find("gold").gameObject.activeSelf);
+			Assert.Equal("400", dHire.labels[0].text);
+
+			// A many draw: each hero of the list is revealed in turn.
+			run.Host.Server.Replies["dHire"] = GameServer.Server.FromJson("{\"sync_error\":0," + Reel + ",\"herolist\":[{\"id\":111,\"hero_id\":1,\"level\":1},"
+				+ "{\"id\":112,\"hero_id\":5,\"level\":1}]," + DrawnUserInfo + "}");
+			UICamera.Click(dHire.buttons[3]);
+			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
+			Assert.True(run.Host.Server.Requests.Last(r => r.Command == "dHire").Params.GetBool("iscontinue"));
+			Assert.Equal("Liu Bei", card.transform.Find("Info/name/Label_1").GetComponent<UILabel>().text);
+			UICamera.Click(card.transform.Find("Background").gameObject);
+			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
+			Assert.Equal("Zhuge Liang", card.transform.Find("Info/name/Label_1").GetComponent<UILabel>().text);
+			Assert.NotNull(Helper.GetUserHeroById(112, GlobalData.UserHeroList));
+
+			// Not enough gold: the tip, and the page gives way to the tavern.
+			UICamera.Click(card.transform.Find("Background").gameObject);
+			Engine.Step(30);
+			run.Host.Server.Replies["dHire"] = GameServer.Server.FromJson("{\"sync_error\":4}");
+			UICamera.Click(dHire.buttons[3]);
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Tags.hirePage, BaseUI.GetLastPageTag());
+		}
+	}
 }
