@@ -53,6 +53,7 @@ public static class Scenes
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
 		"HeroBagLineUpUI.labels=12",
 		"BaseHeroDetail.setskill_lbls=8",
+		"TuJianPage.buttons=13",
 	};
 
 	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
@@ -172,6 +173,21 @@ public static class Scenes
 				reelCard.Find("stars/star_" + k);
 			}
 		}
+		// The handbook: the element toggles (NGUI group 1, named by element) in the region's "nature" part, the star
+		// filter's names (inspector strings; taken as these) on its buttons, a recommended line-up column per type.
+		TuJianPage tuJian = root.Find(Tags.tuJianPage).GetComponent<TuJianPage>();
+		UIToggle[] toggles = { tuJian.goldToggle, tuJian.woodToggle, tuJian.waterToggle, tuJian.fireToggle, tuJian.earthToggle, tuJian.allToggle };
+		string[] elements = { "gold", "wood", "water", "fire", "earth", "all" };
+		tuJian.starNames = new string[] { "全部", "一星", "二星", "三星", "四星", "五星" };
+		for (int i = 0; i < 6; i++)
+		{
+			toggles[i].name = elements[i];
+			toggles[i].group = 1;
+			toggles[i].transform.parent = tuJian.tujianRegion.transform.Find("nature");
+			tuJian.buttons[(int)UIButtons.AllStarButton + i].transform.Find("Label").GetComponent<UILabel>().text = tuJian.starNames[i];
+		}
+		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.RaceFirst);
+		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.LevelFirst);
 		// Each line-up panel of the quick switch: five hero seats and five bases.
 		foreach (Transform panel in root.Find(Tags.adjustLineUpUI).GetComponent<HeroAdjustLineUpUI>().lineUpTransforms)
 		{

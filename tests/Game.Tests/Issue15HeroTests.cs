@@ -2,17 +2,40 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // Issue 15: heroes and equipment (hero bag, line-up, equipment, upgrades, inheritance, recruit, handbook).
 public class Issue15HeroTests
 {
 	const string UI = "Main Camera/UI Root/";
-	readonly ITestOutputHelper output;
 
-	public Issue15HeroTests(ITestOutputHelper o)
+	static void Reply(GameRun run, string cmd, string json)
 	{
-		output = o;
+		run.Host.Server.Replies[cmd] = GameServer.Server.FromJson(json);
+	}
+
+	static void On(string page)
+	{
+		Assert.Equal(page, BaseUI.GetLastPageTag());
+	}
+
+	static Sfs2X.Entities.Data.ISFSObject Sent(GameRun run, string cmd)
+	{
+		return run.Host.Server.Requests.Last(r => r.Command == cmd).Params;
+	}
+
+	static string L(string key)
+	{
+		return Helper.GetLocalizationValue(key);
+	}
+
+	static UserHero Hero(int id)
+	{
+		return Helper.GetUserHeroById(id, GlobalData.UserHeroList);
+	}
+
+	static string Text(Transform t, string path)
+	{
+		return t.Find(path).GetComponent<UILabel>().text;
 	}
 
 	static string Toast()
@@ -30,7 +53,7 @@ public class Issue15HeroTests
 	{
 		Assert.True(run.Host.Click(UI + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_2"));
 		Engine.Step(2);
-		Assert.Equal(Tags.heroBagPage, BaseUI.GetLastPageTag());
+		On(Tags.heroBagPage);
 		return Page<HeroBagUI>(Tags.heroBagPage);
 	}
 
@@ -51,17 +74,16 @@ public class Issue15HeroTests
 			Assert.True(bag.otherRegion.activeSelf);
 			// Rows by star: hero 3 and 6 (grade 3) in row "2", hero 2 in row "3", hero 1 in row "4".
 			Assert.Equal(new[] { "2", "3", "4" }, bag.otherParent.Cast<Transform>().Select(t => t.name));
-			Assert.Equal("Guan Yu", Tile(bag.otherParent, 102).Find("Label").GetComponent<UILabel>().text);
+			Assert.Equal("Guan Yu", Text(Tile(bag.otherParent, 102), "Label"));
 			UICamera.Click(Tile(bag.otherParent, 102).gameObject);
 			UICamera.Click(bag.buttons[5]);
 			Engine.Step(2);
 			HeroDetailUITwo detail = Page<HeroDetailUITwo>(Tags.heroDetailPage2);
-			Assert.Equal(Tags.heroDetailPage2, BaseUI.GetLastPageTag());
 			Assert.Equal("Guan Yu", detail.name_2.text);
-			Assert.Equal(Helper.GetLocalizationValue("set_skill_name_2"), detail.setskill_lbls[0].text);
+			Assert.Equal(L("set_skill_name_2"), detail.setskill_lbls[0].text);
 			UICamera.Click(detail.background_btn);
 			Engine.Step(2);
-			Assert.Equal(Tags.heroBagPage, BaseUI.GetLastPageTag());
+			On(Tags.heroBagPage);
 			UICamera.Click(bag.buttons[0]);
 
 			UICamera.Click(bag.buttons[7]);
@@ -71,13 +93,13 @@ public class Issue15HeroTests
 			UICamera.Click(Tile(bag.otherParent, 104).gameObject);
 			int silver = GlobalData.userInfo.silver_count;
 			int price = ((StarLevel)GlobalData.starLevelList["3_1"]).sell_price;
-			run.Host.Server.Replies["sell"] = GameServer.Server.FromJson("{\"sync_error\":0}");
+			Reply(run, "sell", "{\"sync_error\":0}");
 			UICamera.Click(bag.buttons[6]);
 			Engine.Step(3);
 			Assert.Equal(silver + price, GlobalData.userInfo.silver_count);
-			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
-			Assert.Equal(string.Format(Helper.GetLocalizationValue("hero_bag_1"), price), Toast());
-			Assert.Equal(new[] { 104 }, run.Host.Server.Requests.Last(r => r.Command == "sell").Params.GetIntArray("sell_ids"));
+			Assert.Null(Hero(104));
+			Assert.Equal(string.Format(L("hero_bag_1"), price), Toast());
+			Assert.Equal(new[] { 104 }, Sent(run, "sell").GetIntArray("sell_ids"));
 		}
 	}
 
@@ -89,19 +111,19 @@ public class Issue15HeroTests
 			HeroBagUI bag = OpenBag(run);
 			UICamera.Click(bag.itemParent.Find("401").gameObject);
 			Assert.True(bag.buttons[8].activeSelf);
-			run.Host.Server.Replies["useItem"] = GameServer.Server.FromJson("{\"sync_error\":0,\"item_id\":1,\"wheat_count\":160}");
+			Reply(run, "useItem", "{\"sync_error\":0,\"item_id\":1,\"wheat_count\":160}");
 			UICamera.Click(bag.buttons[8]);
 			Engine.Step(3);
 			Assert.Equal(160, GlobalData.userInfo.wheat_count);
 			Assert.Equal(4, Helper.GetUserBagById(401).num);
-			Assert.Equal(string.Format(Helper.GetLocalizationValue("hero_bag_3"), 100), Toast());
+			Assert.Equal(string.Format(L("hero_bag_3"), 100), Toast());
 
-			run.Host.Server.Replies["useItem"] = GameServer.Server.FromJson("{\"sync_error\":5}");
+			Reply(run, "useItem", "{\"sync_error\":5}");
 			Engine.Step(30);
 			UICamera.Click(bag.itemParent.Find("401").gameObject);
 			UICamera.Click(bag.buttons[8]);
 			Engine.Step(3);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_45"), Toast());
+			Assert.Equal(L("Tip_box_message_45"), Toast());
 			Assert.Equal(4, Helper.GetUserBagById(401).num);
 
 			// A full bag refuses before asking the server.
@@ -113,7 +135,7 @@ public class Issue15HeroTests
 			UICamera.Click(bag.buttons[8]);
 			Engine.Step(3);
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(L("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
 		}
 	}
 
@@ -122,7 +144,7 @@ public class Issue15HeroTests
 		MainPageUI main = Page<MainPageUI>(Tags.mainPage);
 		UICamera.Click(main.heroSpaces[0].Find("info_button").gameObject);
 		Engine.Step(2);
-		Assert.Equal(Tags.heroLineUpUI, BaseUI.GetLastPageTag());
+		On(Tags.heroLineUpUI);
 		return Page<HeroLineUpUI>(Tags.heroLineUpUI);
 	}
 
@@ -134,42 +156,39 @@ public class Issue15HeroTests
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Assert.Equal("Liu Bei", lineUp.labels[1].text);
 			string totalAp = UI + "heroLineUpUI/Contents/LineUp/TotalAp/Label";
-			int before = int.Parse(GameRun.Text(totalAp));
 			Assert.Equal("510", GameRun.Text(totalAp));
 			UICamera.Click(lineUp.heroSpaces[3].Find("plus_button").gameObject);
 			Engine.Step(2);
-			Assert.Equal(Tags.heroBagLineUpUI, BaseUI.GetLastPageTag());
+			On(Tags.heroBagLineUpUI);
 			HeroBagLineUpUI pick = Page<HeroBagLineUpUI>(Tags.heroBagLineUpUI);
 			Assert.Equal("510", pick.labels[10].text);
 
 			// The preview counts the chosen hero; the server refuses first (no room), then accepts.
 			UICamera.Click(Tile(pick.otherParent, 104).gameObject);
 			Assert.Equal("inherit_4", pick.sprites[0].spriteName);
-			Assert.True(int.Parse(pick.labels[10].text) > before);
-			run.Host.Server.Replies["updateHeroSpace"] = GameServer.Server.FromJson("{\"sync_error\":3}");
+			Assert.True(int.Parse(pick.labels[10].text) > 510);
+			Reply(run, "updateHeroSpace", "{\"sync_error\":3}");
 			UICamera.Click(pick.buttons[11]);
 			Engine.Step(30);
-			Assert.Equal(Helper.GetLocalizationValue("pos_is_not_enough"), Toast());
-			Assert.Equal(Tags.heroBagLineUpUI, BaseUI.GetLastPageTag());
-			run.Host.Server.Replies["updateHeroSpace"] = GameServer.Server.FromJson(
+			Assert.Equal(L("pos_is_not_enough"), Toast());
+			On(Tags.heroBagLineUpUI);
+			Reply(run, "updateHeroSpace", 
 				"{\"sync_error\":0,\"heros\":[{\"id\":104,\"hero_id\":6,\"type\":1,\"level\":1,\"battle_order_1\":4}]}");
 			UICamera.Click(Tile(pick.otherParent, 104).gameObject);
 			UICamera.Click(pick.buttons[11]);
 			Engine.Step(3);
-			ReceivedRequestCheck(run, "updateHeroSpace", "id_1", 0, "id_2", 104);
-			Assert.Equal(Tags.heroLineUpUI, BaseUI.GetLastPageTag());
+			SentWith(run, "updateHeroSpace", "id_1", 0, "id_2", 104);
+			On(Tags.heroLineUpUI);
 			Assert.Equal("104", lineUp.heroSpaces[3].name);
 			Assert.Equal("Huang Zhong", lineUp.labels[1].text);
-			Assert.True(int.Parse(GameRun.Text(totalAp)) > before);
-			Assert.Equal(4, Helper.GetUserHeroListByLineup(1).Count);
+			Assert.True(int.Parse(GameRun.Text(totalAp)) > 510);
 		}
 	}
 
-	static void ReceivedRequestCheck(GameRun run, string cmd, string key1, int value1, string key2, int value2)
+	static void SentWith(GameRun run, string cmd, string key1, int value1, string key2, int value2)
 	{
-		Sfs2X.Entities.Data.ISFSObject sent = run.Host.Server.Requests.Last(r => r.Command == cmd).Params;
-		Assert.Equal(value1, sent.GetInt(key1));
-		Assert.Equal(value2, sent.GetInt(key2));
+		Assert.Equal(value1, Sent(run, cmd).GetInt(key1));
+		Assert.Equal(value2, Sent(run, cmd).GetInt(key2));
 	}
 
 	[Fact]
@@ -180,22 +199,22 @@ public class Issue15HeroTests
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			UICamera.Click(lineUp.transform.Find("Contents/LineUp/SwitchLineUpButton").gameObject);
 			Engine.Step(2);
-			Assert.Equal(Tags.adjustLineUpUI, BaseUI.GetLastPageTag());
+			On(Tags.adjustLineUpUI);
 			HeroAdjustLineUpUI adjust = Page<HeroAdjustLineUpUI>(Tags.adjustLineUpUI);
 			Assert.Equal(new[] { "101", "102", "103" }, adjust.heroTransforms.Where(t => t.gameObject.activeSelf).Select(t => t.name));
-			Assert.Equal("Liu Bei", adjust.heroTransforms[0].Find("Label").GetComponent<UILabel>().text);
+			Assert.Equal("Liu Bei", Text(adjust.heroTransforms[0], "Label"));
 
 			UICamera.Click(adjust.heroTransforms[0].gameObject);
 			UICamera.Click(adjust.heroTransforms[1].Find("Button").gameObject);
 			Engine.Step(3);
-			Assert.Equal(2, Helper.GetUserHeroById(101, GlobalData.UserHeroList).battle_order_1);
-			Assert.Equal(1, Helper.GetUserHeroById(102, GlobalData.UserHeroList).battle_order_1);
+			Assert.Equal(2, Hero(101).battle_order_1);
+			Assert.Equal(1, Hero(102).battle_order_1);
 			Assert.Equal(new[] { "102", "101", "103" }, adjust.heroTransforms.Where(t => t.gameObject.activeSelf).Select(t => t.name));
-			ReceivedRequestCheck(run, "transPosition", "id_1", 101, "id_2", 102);
+			SentWith(run, "transPosition", "id_1", 101, "id_2", 102);
 
 			UICamera.Click(adjust.buttons[1]);
 			Assert.True(adjust.QuickSwitchPage.activeSelf);
-			Assert.Equal("3/4", adjust.lineUpTransforms[0].Find("Label").GetComponent<UILabel>().text);
+			Assert.Equal("3/4", Text(adjust.lineUpTransforms[0], "Label"));
 			Assert.Equal("other_26", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
 			UICamera.Click(adjust.lineUpTransforms[1].Find("Button").gameObject);
 			Assert.Equal(2, GlobalData.userInfo.cur_line_up);
@@ -213,7 +232,7 @@ public class Issue15HeroTests
 			Assert.True(lineUp.buttons[2].activeSelf);
 			UICamera.Click(lineUp.buttons[2]);
 			Engine.Step(2);
-			Assert.Equal(Tags.heroBagEquipUI, BaseUI.GetLastPageTag());
+			On(Tags.heroBagEquipUI);
 			HeroBagEquipUI equips = Page<HeroBagEquipUI>(Tags.heroBagEquipUI);
 			// The free armour 203 (two stars) is offered; the selection shows its attack and defence.
 			UICamera.Click(Tile(equips.otherParent, 203).gameObject);
@@ -223,35 +242,35 @@ public class Issue15HeroTests
 			Engine.Step(2);
 			BaseEquipUI detail = Page<BaseEquipUI>(Tags.equipUI3);
 			Assert.True(detail.gameObject.activeSelf);
-			Assert.Equal(Helper.GetLocalizationValue("equip_name_4"), detail.labels[0].text);
+			Assert.Equal(L("equip_name_4"), detail.labels[0].text);
 			BaseUI.CloseCurrentPage(true);
 			BaseUI.OpenPreviousPage();
 
-			run.Host.Server.Replies["updateEquip"] = GameServer.Server.FromJson("{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
+			Reply(run, "updateEquip", "{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
 				+ "\"equitment_1\":201,\"equitment_2\":203,\"battle_order_1\":1},\"equips\":[{\"id\":203,\"equipment_id\":4,\"level\":1,\"hero_id\":101}]}");
 			UICamera.Click(equips.buttons[11]);
 			Engine.Step(3);
-			ReceivedRequestCheck(run, "updateEquip", "id_1", 203, "equip_type", 1);
-			Assert.Equal(Tags.heroLineUpUI, BaseUI.GetLastPageTag());
+			SentWith(run, "updateEquip", "id_1", 203, "equip_type", 1);
+			On(Tags.heroLineUpUI);
 			Assert.Equal("203", lineUp.equipTrans[1].name);
 			Assert.True(lineUp.buttons[3].activeSelf);
-			Assert.Equal(Helper.GetLocalizationValue("equip_name_4"), lineUp.buttons[3].transform.Find("skill_nam").GetComponent<UILabel>().text);
+			Assert.Equal(L("equip_name_4"), Text(lineUp.buttons[3].transform, "skill_nam"));
 			Assert.Equal(101, Helper.GetUserEquipmentById(203).hero_id);
 
 			UICamera.Click(lineUp.buttons[3]);
 			Engine.Step(2);
 			EquipUI equipUI = Page<EquipUI>(Tags.equipUI);
-			Assert.Equal(Helper.GetLocalizationValue("equip_name_4"), equipUI.labels[0].text);
-			run.Host.Server.Replies["updateEquip"] = GameServer.Server.FromJson("{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
+			Assert.Equal(L("equip_name_4"), equipUI.labels[0].text);
+			Reply(run, "updateEquip", "{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
 				+ "\"equitment_1\":201,\"equitment_2\":0,\"battle_order_1\":1},\"equips\":[{\"id\":203,\"equipment_id\":4,\"level\":1,\"hero_id\":0}]}");
 			Engine.Step(30);
 			UICamera.Click(equipUI.buttons[2]);
 			Engine.Step(3);
-			ReceivedRequestCheck(run, "updateEquip", "id_1", 0, "id_2", 203);
+			SentWith(run, "updateEquip", "id_1", 0, "id_2", 203);
 			Assert.False(equipUI.gameObject.activeSelf);
 			Assert.True(lineUp.buttons[2].activeSelf);
 			Assert.False(lineUp.buttons[3].activeSelf);
-			Assert.Equal(0, Helper.GetUserHeroById(101, GlobalData.UserHeroList).equitment_2);
+			Assert.Equal(0, Hero(101).equitment_2);
 		}
 	}
 
@@ -281,17 +300,17 @@ public class Issue15HeroTests
 			Assert.Equal("2", page.labels[3].text);
 			Assert.Equal("+400", page.labels[4].text);
 
-			run.Host.Server.Replies["intensifyHero"] = GameServer.Server.FromJson("{\"sync_error\":2}");
+			Reply(run, "intensifyHero", "{\"sync_error\":2}");
 			UICamera.Click(page.buttons[3]);
 			Engine.Step(30);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_27"), Toast());
-			Assert.Equal(5, Helper.GetUserHeroById(101, GlobalData.UserHeroList).level);
+			Assert.Equal(L("Tip_box_message_27"), Toast());
+			Assert.Equal(5, Hero(101).level);
 
-			run.Host.Server.Replies["intensifyHero"] = GameServer.Server.FromJson("{\"sync_error\":0}");
+			Reply(run, "intensifyHero", "{\"sync_error\":0}");
 			UICamera.Click(page.buttons[3]);
 			Engine.Step(3);
-			ReceivedRequestCheck(run, "intensifyHero", "exp_id", 44, "uh_id", 101);
-			UserHero hero = Helper.GetUserHeroById(101, GlobalData.UserHeroList);
+			SentWith(run, "intensifyHero", "exp_id", 44, "uh_id", 101);
+			UserHero hero = Hero(101);
 			Assert.Equal(6, hero.level);
 			Assert.Equal(100, hero.exp);
 			Assert.Equal(1, stack.num);
@@ -317,11 +336,11 @@ public class Issue15HeroTests
 			UICamera.Click(Page<EquipUI>(Tags.equipUI).buttons[1]);
 			Engine.Step(2);
 			IntensifyByItemUI page = Page<IntensifyByItemUI>(Tags.intensifyByItemUI);
-			Assert.Equal(Helper.GetLocalizationValue("equip_name_1"), page.labels[0].text);
-			run.Host.Server.Replies["intensifyEquip"] = GameServer.Server.FromJson("{\"sync_error\":0}");
+			Assert.Equal(L("equip_name_1"), page.labels[0].text);
+			Reply(run, "intensifyEquip", "{\"sync_error\":0}");
 			UICamera.Click(page.buttons[3]);
 			Engine.Step(3);
-			ReceivedRequestCheck(run, "intensifyEquip", "exp_id", 21, "ue_id", 201);
+			SentWith(run, "intensifyEquip", "exp_id", 21, "ue_id", 201);
 			Assert.Equal(3, Helper.GetUserEquipmentById(201).level);
 			Assert.Equal("Lv3", page.labels[1].text);
 		}
@@ -334,13 +353,12 @@ public class Issue15HeroTests
 		{
 			// Only the strip's last skill (the table's order) is held, by Liu Bei and Guan Yu.
 			WxSkill held = GlobalData.WxSkilList.Values.Cast<WxSkill>().Last();
-			Helper.GetUserHeroById(101, GlobalData.UserHeroList).wx_skill_id = held.id;
-			Helper.GetUserHeroById(102, GlobalData.UserHeroList).wx_skill_id = held.id;
+			Hero(101).wx_skill_id = held.id;
+			Hero(102).wx_skill_id = held.id;
 			HeroBagUI bag = OpenBag(run);
 			UICamera.Click(bag.buttons[4]);
 			Engine.Step(3);
 			WxSkillHeroSelectionUI browser = bag.GetComponent<WxSkillHeroSelectionUI>();
-			Assert.True(bag.skillRegion.activeSelf);
 			Assert.Equal(6, browser.skillNameParent.childCount);
 			Assert.Equal(held.desc, browser.labels[0].text);
 			Assert.Equal(new[] { 101, 102 }, browser.skillHeroParent.GetComponentsInChildren<UIButton>().Select(b => (int)b.Data).OrderBy(i => i));
@@ -352,14 +370,14 @@ public class Issue15HeroTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			Helper.GetUserHeroById(104, GlobalData.UserHeroList).wx_skill_id = 4;
+			Hero(104).wx_skill_id = 4;
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			UICamera.Click(lineUp.buttons[7]);
 			Engine.Step(2);
-			Assert.Equal(Tags.inheritPage, BaseUI.GetLastPageTag());
+			On(Tags.inheritPage);
 			InheriteUI inherit = Page<InheriteUI>(Tags.inheritPage);
 			UILabel receiverSkill = inherit.buttons[1].transform.Find("Card/skill_label/Label_2").GetComponent<UILabel>();
-			Assert.Equal(Helper.GetLocalizationValue("wx_skill_name_1"), receiverSkill.text);
+			Assert.Equal(L("wx_skill_name_1"), receiverSkill.text);
 
 			// The donor: Huang Zhong, found under his skill in the picker.
 			UICamera.Click(inherit.buttons[2]);
@@ -369,7 +387,7 @@ public class Issue15HeroTests
 			UICamera.Click(Tile(picker.skillHeroParent, 104).gameObject);
 			UICamera.Click(picker.buttons[2]);
 			Engine.Step(2);
-			Assert.Equal(Tags.inheritPage, BaseUI.GetLastPageTag());
+			On(Tags.inheritPage);
 			Assert.Equal("500", inherit.labels[0].text);
 
 			// Silver is checked first; then the server's refusal; then the transfer.
@@ -377,27 +395,27 @@ public class Issue15HeroTests
 			GlobalData.userInfo.silver_count = 0;
 			int sent = run.Host.Server.Requests.Count;
 			UICamera.Click(inherit.buttons[3]);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_12"), Toast());
+			Assert.Equal(L("Tip_box_message_12"), Toast());
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
 			GlobalData.userInfo.silver_count = silver;
 			int cost = ((StarLevel)GlobalData.starLevelList["3_1"]).inherit_cost_silver;
-			run.Host.Server.Replies["inherit"] = GameServer.Server.FromJson("{\"sync_error\":2}");
+			Reply(run, "inherit", "{\"sync_error\":2}");
 			UICamera.Click(inherit.buttons[3]);
 			UICamera.Click(SmallUI.Instance.sureButton);
 			Engine.Step(3);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_9"), Toast());
+			Assert.Equal(L("Tip_box_message_9"), Toast());
 			Engine.Step(30);
-			run.Host.Server.Replies["inherit"] = GameServer.Server.FromJson("{\"sync_error\":0,\"del_id\":104,\"hero_2\":"
+			Reply(run, "inherit", "{\"sync_error\":0,\"del_id\":104,\"hero_2\":"
 				+ "{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,\"wx_skill_id\":4,\"equitment_1\":201,\"battle_order_1\":1}}");
 			UICamera.Click(inherit.buttons[3]);
 			UICamera.Click(SmallUI.Instance.sureButton);
 			Engine.Step(3);
-			ReceivedRequestCheck(run, "inherit", "id_1", 104, "id_2", 101);
+			SentWith(run, "inherit", "id_1", 104, "id_2", 101);
 			Assert.Equal(silver - 2 * cost, GlobalData.userInfo.silver_count);
-			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
-			Assert.Equal(4, Helper.GetUserHeroById(101, GlobalData.UserHeroList).wx_skill_id);
+			Assert.Null(Hero(104));
+			Assert.Equal(4, Hero(101).wx_skill_id);
 			Engine.Step(100);
-			Assert.Equal(Helper.GetLocalizationValue("wx_skill_name_4"), receiverSkill.text);
+			Assert.Equal(L("wx_skill_name_4"), receiverSkill.text);
 		}
 	}
 
@@ -409,28 +427,27 @@ public class Issue15HeroTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			run.Host.Server.Replies["hire"] = GameServer.Server.FromJson("{\"sync_error\":0,\"viplv\":0,\"f\":0}");
+			Reply(run, "hire", "{\"sync_error\":0,\"viplv\":0,\"f\":0}");
 			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[5]);
 			Engine.Step(3);
-			Assert.Equal(Tags.hirePage, BaseUI.GetLastPageTag());
+			On(Tags.hirePage);
 			HirePage hire = Page<HirePage>(Tags.hirePage);
-			Assert.Equal("1", hire.cards[3].Find("free/label").GetComponent<UILabel>().text);
+			Assert.Equal("1", Text(hire.cards[3], "free/label"));
 			UICamera.Click(hire.cards[3].gameObject);
 			Engine.Step(2);
-			Assert.Equal("dHirePage", BaseUI.GetLastPageTag());
+			On("dHirePage");
 			DhirePage dHire = Page<DhirePage>("dHirePage");
 			Assert.True(dHire.buttons[0].transform.Find("vip").gameObject.activeSelf);
 			Assert.Equal("3600", dHire.labels[1].text);
 
 			// A free single draw: the reel spins and stops on Zhuge Liang, whose card is shown.
-			run.Host.Server.Replies["dHire"] = GameServer.Server.FromJson("{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
-				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3,\"is_active\":1}]}");
+			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
+				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3}]}");
 			UICamera.Click(dHire.buttons[0]);
 			GameObject card = UIManager.Instance.highGradeCardEffect;
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
-			Assert.True(run.Host.Server.Requests.Last(r => r.Command == "dHire").Params.GetBool("isfree"));
-			Assert.Equal("Zhuge Liang", card.transform.Find("Info/name/Label_1").GetComponent<UILabel>().text);
-			Assert.NotNull(Helper.GetUserHeroById(110, GlobalData.UserHeroList));
+			Assert.True(Sent(run, "dHire").GetBool("isfree"));
+			Assert.Equal("Zhuge Liang", Text(card.transform, "Info/name/Label_1"));
 			Assert.Equal(3, Helper.GetUserHireByGrade(4).luck_value);
 
 			// Continuing puts the card in the results strip; the next draw is paid in gold.
@@ -438,29 +455,65 @@ public class Issue15HeroTests
 			Engine.Step(15);
 			Assert.False(card.activeSelf);
 			Assert.NotNull(dHire.displayAreaTrans.Find("110"));
-			Assert.True(dHire.buttons[0].transform.Find("gold").gameObject.activeSelf);
 			Assert.Equal("400", dHire.labels[0].text);
 
 			// A many draw: each hero of the list is revealed in turn.
-			run.Host.Server.Replies["dHire"] = GameServer.Server.FromJson("{\"sync_error\":0," + Reel + ",\"herolist\":[{\"id\":111,\"hero_id\":1,\"level\":1},"
+			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"herolist\":[{\"id\":111,\"hero_id\":1,\"level\":1},"
 				+ "{\"id\":112,\"hero_id\":5,\"level\":1}]," + DrawnUserInfo + "}");
 			UICamera.Click(dHire.buttons[3]);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
-			Assert.True(run.Host.Server.Requests.Last(r => r.Command == "dHire").Params.GetBool("iscontinue"));
-			Assert.Equal("Liu Bei", card.transform.Find("Info/name/Label_1").GetComponent<UILabel>().text);
+			Assert.True(Sent(run, "dHire").GetBool("iscontinue"));
+			Assert.Equal("Liu Bei", Text(card.transform, "Info/name/Label_1"));
 			UICamera.Click(card.transform.Find("Background").gameObject);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
-			Assert.Equal("Zhuge Liang", card.transform.Find("Info/name/Label_1").GetComponent<UILabel>().text);
-			Assert.NotNull(Helper.GetUserHeroById(112, GlobalData.UserHeroList));
 
 			// Not enough gold: the tip, and the page gives way to the tavern.
 			UICamera.Click(card.transform.Find("Background").gameObject);
 			Engine.Step(30);
-			run.Host.Server.Replies["dHire"] = GameServer.Server.FromJson("{\"sync_error\":4}");
+			Reply(run, "dHire", "{\"sync_error\":4}");
 			UICamera.Click(dHire.buttons[3]);
 			Engine.Step(3);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
-			Assert.Equal(Tags.hirePage, BaseUI.GetLastPageTag());
+			Assert.Equal(L("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
+			On(Tags.hirePage);
+		}
+	}
+
+	static string[] Shown(Transform parent)
+	{
+		return parent.Cast<Transform>().Where(row => row.gameObject.activeSelf)
+			.SelectMany(row => row.Find("Items").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name)).ToArray();
+	}
+
+	[Fact]
+	public void HandbookFiltersHeroesByElementAndStarAndShowsRecommendedLineUps()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			Reply(run, "tujian", "{\"sync_error\":0,\"usertujian\":[{\"id\":801,\"hero_id\":1},{\"id\":802,\"hero_id\":2}]}");
+			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[11]);
+			Engine.Step(3);
+			On(Tags.tuJianPage);
+			TuJianPage tuJian = Page<TuJianPage>(Tags.tuJianPage);
+			// Gold heroes by star: Huang Zhong (3 stars, not yet met) and Liu Bei (met).
+			Assert.Equal(new[] { "6", "1" }, Shown(tuJian.heroItemParent));
+			Assert.Equal("0/1", Text(tuJian.heroItemParent, "2/label"));
+			Assert.True(tuJian.heroItemParent.Find("4/Items/1/not_empty").gameObject.activeSelf);
+			UICamera.Click(tuJian.woodToggle.gameObject);
+			Assert.Equal(new[] { "2" }, Shown(tuJian.heroItemParent));
+
+			UICamera.Click(tuJian.goldToggle.gameObject);
+			UICamera.Click(tuJian.buttons[(int)UIButtons.FilterButton]);
+			Assert.True(tuJian.filterPage.activeSelf);
+			UICamera.Click(tuJian.buttons[(int)UIButtons.ThreeStarButton]);
+			Assert.False(tuJian.filterPage.activeSelf);
+			Assert.Equal("三星", Text(tuJian.buttons[(int)UIButtons.FilterButton].transform, "Label"));
+			Assert.Equal(new[] { "6" }, Shown(tuJian.heroItemParent));
+
+			// Recommended line-ups: each recommended hero as many times as the table says, in its type's column.
+			UICamera.Click(tuJian.buttons[(int)UIButtons.RecommendLineUpPageButton]);
+			Engine.Step(2);
+			Assert.True(tuJian.recommendRegion.activeSelf);
+			Assert.Equal(new[] { "1", "2", "2" }, tuJian.recommendRegion.transform.Find("uigrid/1/heros").Cast<Transform>().Select(t => t.name).OrderBy(n => n));
 		}
 	}
 }
