@@ -639,7 +639,7 @@ public class HeroLineUpUI : BaseUI
                 {
                     foreach (int id in conditions)
                     {
-                        int level = conditions[id];
+                        int level = id;
                         UserCottage uc = Helper.GetUserCottageByType(level);
                         if (uc == null)
                         {

@@ -196,7 +196,13 @@ public class Issue15HeroTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
+			// Liu Bei's set skill here needs a cottage of type 3, which the player lacks: the panel shows it unlit.
+			SetSkil setSkill = (SetSkil)GlobalData.SetSkilList["1"];
+			setSkill.trigger_type = 6;
+			setSkill.condition_1 = 3;
 			HeroLineUpUI lineUp = OpenLineUp(run);
+			Assert.Equal(L("hero_info_1"), lineUp.labels[10].text);
+			Assert.Equal((Color)new Color32(24, 24, 24, 255), lineUp.labels[6].color);
 			UICamera.Click(lineUp.transform.Find("Contents/LineUp/SwitchLineUpButton").gameObject);
 			Engine.Step(2);
 			On(Tags.adjustLineUpUI);
