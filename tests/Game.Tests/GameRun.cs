@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -14,30 +15,43 @@ public class GameRun : IDisposable
 {
 	public readonly GameHost Host;
 
-	public GameRun()
+	// dir: the run folder (PlayerPrefs, stored tables); a new one when null. The same folder again is a restart.
+	public GameRun(string dir = null)
 	{
+		// Static fields back to their defaults (those without an initializer too), then the initializers run again.
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
+			if (t.IsGenericTypeDefinition)
+			{
+				continue;
+			}
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (!f.IsLiteral && !f.IsInitOnly && !t.IsGenericTypeDefinition)
+				if (!f.IsLiteral && !f.IsInitOnly)
 				{
 					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 				}
 			}
-			if (t.TypeInitializer != null && !t.IsGenericTypeDefinition)
+			if (t.TypeInitializer != null)
 			{
-				// Reflection's Invoke does not rerun a type initializer that has run; a call from IL does.
-				System.Reflection.Emit.DynamicMethod reset = new System.Reflection.Emit.DynamicMethod("reset", null, Type.EmptyTypes, t.Module, true);
-				System.Reflection.Emit.ILGenerator il = reset.GetILGenerator();
-				il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
-				il.Emit(System.Reflection.Emit.OpCodes.Ret);
-				reset.Invoke(null, null);
+				RunAgain(t.TypeInitializer);
 			}
 		}
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(dir);
 		Host.LoadLogin();
+	}
+
+	// Reflection's Invoke only makes sure a type initializer ran once (.NET): its body is called directly to run it again.
+	static void RunAgain(ConstructorInfo typeInitializer)
+	{
+		DynamicMethod run = new DynamicMethod("RunAgain", typeof(void), Type.EmptyTypes, typeof(GameRun).Module, true);
+		ILGenerator il = run.GetILGenerator();
+		il.Emit(OpCodes.Ldc_I8, (long)typeInitializer.MethodHandle.GetFunctionPointer());
+		il.Emit(OpCodes.Conv_I);
+		il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+		il.Emit(OpCodes.Ret);
+		((Action)run.CreateDelegate(typeof(Action)))();
 	}
 
 	// The sample player logs in and reaches the main page.

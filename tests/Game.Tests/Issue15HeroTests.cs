@@ -500,12 +500,12 @@ public class Issue15HeroTests
 			Engine.Step(3);
 			On(Tags.tuJianPage);
 			TuJianPage tuJian = Page<TuJianPage>(Tags.tuJianPage);
-			// Gold heroes by star: Huang Zhong (3 stars, not yet met) and Liu Bei (met).
-			Assert.Equal(new[] { "6", "1" }, Shown(tuJian.heroItemParent));
-			Assert.Equal("0/1", Text(tuJian.heroItemParent, "2/label"));
+			// Gold heroes by star: two of 3 stars (not yet met) and Liu Bei (met).
+			Assert.Equal(new[] { "6", "63", "1" }, Shown(tuJian.heroItemParent));
+			Assert.Equal("0/2", Text(tuJian.heroItemParent, "2/label"));
 			Assert.True(tuJian.heroItemParent.Find("4/Items/1/not_empty").gameObject.activeSelf);
 			UICamera.Click(tuJian.woodToggle.gameObject);
-			Assert.Equal(new[] { "2" }, Shown(tuJian.heroItemParent));
+			Assert.Equal(new[] { "64", "2" }, Shown(tuJian.heroItemParent));
 
 			UICamera.Click(tuJian.goldToggle.gameObject);
 			UICamera.Click(tuJian.buttons[(int)UIButtons.FilterButton]);
@@ -513,7 +513,7 @@ public class Issue15HeroTests
 			UICamera.Click(tuJian.buttons[(int)UIButtons.ThreeStarButton]);
 			Assert.False(tuJian.filterPage.activeSelf);
 			Assert.Equal("三星", Text(tuJian.buttons[(int)UIButtons.FilterButton].transform, "Label"));
-			Assert.Equal(new[] { "6" }, Shown(tuJian.heroItemParent));
+			Assert.Equal(new[] { "6", "63" }, Shown(tuJian.heroItemParent));
 
 			// Recommended line-ups: each recommended hero as many times as the table says, in its type's column.
 			UICamera.Click(tuJian.buttons[(int)UIButtons.RecommendLineUpPageButton]);
