@@ -13,6 +13,16 @@ public class Issue15HeroTests
 		run.Host.Server.Replies[cmd] = GameServer.Server.FromJson(json);
 	}
 
+	static void Tap(GameObject go)
+	{
+		UICamera.Click(go);
+	}
+
+	static void Tap(Component c)
+	{
+		UICamera.Click(c.gameObject);
+	}
+
 	static void On(string page)
 	{
 		Assert.Equal(page, BaseUI.GetLastPageTag());
@@ -69,32 +79,32 @@ public class Issue15HeroTests
 		{
 			HeroBagUI bag = OpenBag(run);
 			Assert.Equal(new[] { "401", "402" }, bag.itemParent.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
-			UICamera.Click(bag.buttons[0]);
+			Tap(bag.buttons[0]);
 			Engine.Step(2);
 			Assert.True(bag.otherRegion.activeSelf);
 			// Rows by star: hero 3 and 6 (grade 3) in row "2", hero 2 in row "3", hero 1 in row "4".
 			Assert.Equal(new[] { "2", "3", "4" }, bag.otherParent.Cast<Transform>().Select(t => t.name));
 			Assert.Equal("Guan Yu", Text(Tile(bag.otherParent, 102), "Label"));
-			UICamera.Click(Tile(bag.otherParent, 102).gameObject);
-			UICamera.Click(bag.buttons[5]);
+			Tap(Tile(bag.otherParent, 102));
+			Tap(bag.buttons[5]);
 			Engine.Step(2);
 			HeroDetailUITwo detail = Page<HeroDetailUITwo>(Tags.heroDetailPage2);
 			Assert.Equal("Guan Yu", detail.name_2.text);
 			Assert.Equal(L("set_skill_name_2"), detail.setskill_lbls[0].text);
-			UICamera.Click(detail.background_btn);
+			Tap(detail.background_btn);
 			Engine.Step(2);
 			On(Tags.heroBagPage);
-			UICamera.Click(bag.buttons[0]);
+			Tap(bag.buttons[0]);
 
-			UICamera.Click(bag.buttons[7]);
+			Tap(bag.buttons[7]);
 			Engine.Step(2);
 			// Only the idle hero (not in a line-up) can be sold.
 			Assert.Equal(new[] { "104" }, bag.otherParent.GetComponentsInChildren<UIButton>().Select(b => b.Data.ToString()));
-			UICamera.Click(Tile(bag.otherParent, 104).gameObject);
+			Tap(Tile(bag.otherParent, 104));
 			int silver = GlobalData.userInfo.silver_count;
 			int price = ((StarLevel)GlobalData.starLevelList["3_1"]).sell_price;
 			Reply(run, "sell", "{\"sync_error\":0}");
-			UICamera.Click(bag.buttons[6]);
+			Tap(bag.buttons[6]);
 			Engine.Step(3);
 			Assert.Equal(silver + price, GlobalData.userInfo.silver_count);
 			Assert.Null(Hero(104));
@@ -109,10 +119,10 @@ public class Issue15HeroTests
 		using (GameRun run = new GameRun().LogIn())
 		{
 			HeroBagUI bag = OpenBag(run);
-			UICamera.Click(bag.itemParent.Find("401").gameObject);
+			Tap(bag.itemParent.Find("401"));
 			Assert.True(bag.buttons[8].activeSelf);
 			Reply(run, "useItem", "{\"sync_error\":0,\"item_id\":1,\"wheat_count\":160}");
-			UICamera.Click(bag.buttons[8]);
+			Tap(bag.buttons[8]);
 			Engine.Step(3);
 			Assert.Equal(160, GlobalData.userInfo.wheat_count);
 			Assert.Equal(4, Helper.GetUserBagById(401).num);
@@ -120,8 +130,8 @@ public class Issue15HeroTests
 
 			Reply(run, "useItem", "{\"sync_error\":5}");
 			Engine.Step(30);
-			UICamera.Click(bag.itemParent.Find("401").gameObject);
-			UICamera.Click(bag.buttons[8]);
+			Tap(bag.itemParent.Find("401"));
+			Tap(bag.buttons[8]);
 			Engine.Step(3);
 			Assert.Equal(L("Tip_box_message_45"), Toast());
 			Assert.Equal(4, Helper.GetUserBagById(401).num);
@@ -132,7 +142,7 @@ public class Issue15HeroTests
 			{
 				GlobalData.userBagList.Add(new UserBag());
 			}
-			UICamera.Click(bag.buttons[8]);
+			Tap(bag.buttons[8]);
 			Engine.Step(3);
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
 			Assert.Equal(L("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
@@ -142,7 +152,7 @@ public class Issue15HeroTests
 	static HeroLineUpUI OpenLineUp(GameRun run)
 	{
 		MainPageUI main = Page<MainPageUI>(Tags.mainPage);
-		UICamera.Click(main.heroSpaces[0].Find("info_button").gameObject);
+		Tap(main.heroSpaces[0].Find("info_button"));
 		Engine.Step(2);
 		On(Tags.heroLineUpUI);
 		return Page<HeroLineUpUI>(Tags.heroLineUpUI);
@@ -157,25 +167,25 @@ public class Issue15HeroTests
 			Assert.Equal("Liu Bei", lineUp.labels[1].text);
 			string totalAp = UI + "heroLineUpUI/Contents/LineUp/TotalAp/Label";
 			Assert.Equal("510", GameRun.Text(totalAp));
-			UICamera.Click(lineUp.heroSpaces[3].Find("plus_button").gameObject);
+			Tap(lineUp.heroSpaces[3].Find("plus_button"));
 			Engine.Step(2);
 			On(Tags.heroBagLineUpUI);
 			HeroBagLineUpUI pick = Page<HeroBagLineUpUI>(Tags.heroBagLineUpUI);
 			Assert.Equal("510", pick.labels[10].text);
 
 			// The preview counts the chosen hero; the server refuses first (no room), then accepts.
-			UICamera.Click(Tile(pick.otherParent, 104).gameObject);
+			Tap(Tile(pick.otherParent, 104));
 			Assert.Equal("inherit_4", pick.sprites[0].spriteName);
 			Assert.True(int.Parse(pick.labels[10].text) > 510);
 			Reply(run, "updateHeroSpace", "{\"sync_error\":3}");
-			UICamera.Click(pick.buttons[11]);
+			Tap(pick.buttons[11]);
 			Engine.Step(30);
 			Assert.Equal(L("pos_is_not_enough"), Toast());
 			On(Tags.heroBagLineUpUI);
 			Reply(run, "updateHeroSpace", 
 				"{\"sync_error\":0,\"heros\":[{\"id\":104,\"hero_id\":6,\"type\":1,\"level\":1,\"battle_order_1\":4}]}");
-			UICamera.Click(Tile(pick.otherParent, 104).gameObject);
-			UICamera.Click(pick.buttons[11]);
+			Tap(Tile(pick.otherParent, 104));
+			Tap(pick.buttons[11]);
 			Engine.Step(3);
 			SentWith(run, "updateHeroSpace", "id_1", 0, "id_2", 104);
 			On(Tags.heroLineUpUI);
@@ -203,26 +213,26 @@ public class Issue15HeroTests
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Assert.Equal(L("hero_info_1"), lineUp.labels[10].text);
 			Assert.Equal((Color)new Color32(24, 24, 24, 255), lineUp.labels[6].color);
-			UICamera.Click(lineUp.transform.Find("Contents/LineUp/SwitchLineUpButton").gameObject);
+			Tap(lineUp.transform.Find("Contents/LineUp/SwitchLineUpButton"));
 			Engine.Step(2);
 			On(Tags.adjustLineUpUI);
 			HeroAdjustLineUpUI adjust = Page<HeroAdjustLineUpUI>(Tags.adjustLineUpUI);
 			Assert.Equal(new[] { "101", "102", "103" }, adjust.heroTransforms.Where(t => t.gameObject.activeSelf).Select(t => t.name));
 			Assert.Equal("Liu Bei", Text(adjust.heroTransforms[0], "Label"));
 
-			UICamera.Click(adjust.heroTransforms[0].gameObject);
-			UICamera.Click(adjust.heroTransforms[1].Find("Button").gameObject);
+			Tap(adjust.heroTransforms[0]);
+			Tap(adjust.heroTransforms[1].Find("Button"));
 			Engine.Step(3);
 			Assert.Equal(2, Hero(101).battle_order_1);
 			Assert.Equal(1, Hero(102).battle_order_1);
 			Assert.Equal(new[] { "102", "101", "103" }, adjust.heroTransforms.Where(t => t.gameObject.activeSelf).Select(t => t.name));
 			SentWith(run, "transPosition", "id_1", 101, "id_2", 102);
 
-			UICamera.Click(adjust.buttons[1]);
+			Tap(adjust.buttons[1]);
 			Assert.True(adjust.QuickSwitchPage.activeSelf);
 			Assert.Equal("3/4", Text(adjust.lineUpTransforms[0], "Label"));
 			Assert.Equal("other_26", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
-			UICamera.Click(adjust.lineUpTransforms[1].Find("Button").gameObject);
+			Tap(adjust.lineUpTransforms[1].Find("Button"));
 			Assert.Equal(2, GlobalData.userInfo.cur_line_up);
 			Assert.Equal("other_26", adjust.lineUpTransforms[1].Find("Button/Background").GetComponent<UISprite>().spriteName);
 			Assert.Equal("other_2", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
@@ -236,15 +246,15 @@ public class Issue15HeroTests
 		{
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Assert.True(lineUp.buttons[2].activeSelf);
-			UICamera.Click(lineUp.buttons[2]);
+			Tap(lineUp.buttons[2]);
 			Engine.Step(2);
 			On(Tags.heroBagEquipUI);
 			HeroBagEquipUI equips = Page<HeroBagEquipUI>(Tags.heroBagEquipUI);
 			// The free armour 203 (two stars) is offered; the selection shows its attack and defence.
-			UICamera.Click(Tile(equips.otherParent, 203).gameObject);
+			Tap(Tile(equips.otherParent, 203));
 			Assert.Equal("10", equips.labels[10].text);
 			Assert.Equal("20", equips.labels[11].text);
-			UICamera.Click(equips.buttons[10]);
+			Tap(equips.buttons[10]);
 			Engine.Step(2);
 			BaseEquipUI detail = Page<BaseEquipUI>(Tags.equipUI3);
 			Assert.True(detail.gameObject.activeSelf);
@@ -254,7 +264,7 @@ public class Issue15HeroTests
 
 			Reply(run, "updateEquip", "{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
 				+ "\"equitment_1\":201,\"equitment_2\":203,\"battle_order_1\":1},\"equips\":[{\"id\":203,\"equipment_id\":4,\"level\":1,\"hero_id\":101}]}");
-			UICamera.Click(equips.buttons[11]);
+			Tap(equips.buttons[11]);
 			Engine.Step(3);
 			SentWith(run, "updateEquip", "id_1", 203, "equip_type", 1);
 			On(Tags.heroLineUpUI);
@@ -263,14 +273,14 @@ public class Issue15HeroTests
 			Assert.Equal(L("equip_name_4"), Text(lineUp.buttons[3].transform, "skill_nam"));
 			Assert.Equal(101, Helper.GetUserEquipmentById(203).hero_id);
 
-			UICamera.Click(lineUp.buttons[3]);
+			Tap(lineUp.buttons[3]);
 			Engine.Step(2);
 			EquipUI equipUI = Page<EquipUI>(Tags.equipUI);
 			Assert.Equal(L("equip_name_4"), equipUI.labels[0].text);
 			Reply(run, "updateEquip", "{\"sync_error\":0,\"hero\":{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,"
 				+ "\"equitment_1\":201,\"equitment_2\":0,\"battle_order_1\":1},\"equips\":[{\"id\":203,\"equipment_id\":4,\"level\":1,\"hero_id\":0}]}");
 			Engine.Step(30);
-			UICamera.Click(equipUI.buttons[2]);
+			Tap(equipUI.buttons[2]);
 			Engine.Step(3);
 			SentWith(run, "updateEquip", "id_1", 0, "id_2", 203);
 			Assert.False(equipUI.gameObject.activeSelf);
@@ -296,24 +306,24 @@ public class Issue15HeroTests
 			((Item)GlobalData.ItemList["44"]).effect = 200;
 			UserBag stack = Stack(405, 44, 3);
 			HeroLineUpUI lineUp = OpenLineUp(run);
-			UICamera.Click(lineUp.buttons[6]);
+			Tap(lineUp.buttons[6]);
 			Engine.Step(2);
 			IntensifyByItemUI page = Page<IntensifyByItemUI>(Tags.intensifyByItemUI);
 			Assert.True(page.gameObject.activeSelf);
 			Assert.Equal("Lv5", page.labels[1].text);
 			Assert.Equal("0/300", page.labels[2].text);
-			UICamera.Click(page.buttons[2]);
+			Tap(page.buttons[2]);
 			Assert.Equal("2", page.labels[3].text);
 			Assert.Equal("+400", page.labels[4].text);
 
 			Reply(run, "intensifyHero", "{\"sync_error\":2}");
-			UICamera.Click(page.buttons[3]);
+			Tap(page.buttons[3]);
 			Engine.Step(30);
 			Assert.Equal(L("Tip_box_message_27"), Toast());
 			Assert.Equal(5, Hero(101).level);
 
 			Reply(run, "intensifyHero", "{\"sync_error\":0}");
-			UICamera.Click(page.buttons[3]);
+			Tap(page.buttons[3]);
 			Engine.Step(3);
 			SentWith(run, "intensifyHero", "exp_id", 44, "uh_id", 101);
 			UserHero hero = Hero(101);
@@ -321,7 +331,7 @@ public class Issue15HeroTests
 			Assert.Equal(100, hero.exp);
 			Assert.Equal(1, stack.num);
 			Assert.Equal("Lv6", page.labels[1].text);
-			UICamera.Click(page.buttons[0]);
+			Tap(page.buttons[0]);
 			Engine.Step(2);
 			Assert.False(page.gameObject.activeSelf);
 			Assert.Equal("6", lineUp.labels[4].text);
@@ -337,14 +347,14 @@ public class Issue15HeroTests
 			((Item)GlobalData.ItemList["21"]).effect = 150;
 			Stack(406, 21, 1);
 			HeroLineUpUI lineUp = OpenLineUp(run);
-			UICamera.Click(lineUp.buttons[1]);
+			Tap(lineUp.buttons[1]);
 			Engine.Step(2);
-			UICamera.Click(Page<EquipUI>(Tags.equipUI).buttons[1]);
+			Tap(Page<EquipUI>(Tags.equipUI).buttons[1]);
 			Engine.Step(2);
 			IntensifyByItemUI page = Page<IntensifyByItemUI>(Tags.intensifyByItemUI);
 			Assert.Equal(L("equip_name_1"), page.labels[0].text);
 			Reply(run, "intensifyEquip", "{\"sync_error\":0}");
-			UICamera.Click(page.buttons[3]);
+			Tap(page.buttons[3]);
 			Engine.Step(3);
 			SentWith(run, "intensifyEquip", "exp_id", 21, "ue_id", 201);
 			Assert.Equal(3, Helper.GetUserEquipmentById(201).level);
@@ -362,7 +372,7 @@ public class Issue15HeroTests
 			Hero(101).wx_skill_id = held.id;
 			Hero(102).wx_skill_id = held.id;
 			HeroBagUI bag = OpenBag(run);
-			UICamera.Click(bag.buttons[4]);
+			Tap(bag.buttons[4]);
 			Engine.Step(3);
 			WxSkillHeroSelectionUI browser = bag.GetComponent<WxSkillHeroSelectionUI>();
 			Assert.Equal(6, browser.skillNameParent.childCount);
@@ -378,7 +388,7 @@ public class Issue15HeroTests
 		{
 			Hero(104).wx_skill_id = 4;
 			HeroLineUpUI lineUp = OpenLineUp(run);
-			UICamera.Click(lineUp.buttons[7]);
+			Tap(lineUp.buttons[7]);
 			Engine.Step(2);
 			On(Tags.inheritPage);
 			InheriteUI inherit = Page<InheriteUI>(Tags.inheritPage);
@@ -386,12 +396,12 @@ public class Issue15HeroTests
 			Assert.Equal(L("wx_skill_name_1"), receiverSkill.text);
 
 			// The donor: Huang Zhong, found under his skill in the picker.
-			UICamera.Click(inherit.buttons[2]);
+			Tap(inherit.buttons[2]);
 			Engine.Step(3);
 			HeroBagInheritUI picker = Page<HeroBagInheritUI>(Tags.heroBagInheritUI);
-			UICamera.Click(picker.skillNameParent.GetComponentsInChildren<UIButton>().First(b => (string)b.Data == "4").gameObject);
-			UICamera.Click(Tile(picker.skillHeroParent, 104).gameObject);
-			UICamera.Click(picker.buttons[2]);
+			Tap(picker.skillNameParent.GetComponentsInChildren<UIButton>().First(b => (string)b.Data == "4"));
+			Tap(Tile(picker.skillHeroParent, 104));
+			Tap(picker.buttons[2]);
 			Engine.Step(2);
 			On(Tags.inheritPage);
 			Assert.Equal("500", inherit.labels[0].text);
@@ -400,21 +410,21 @@ public class Issue15HeroTests
 			int silver = GlobalData.userInfo.silver_count;
 			GlobalData.userInfo.silver_count = 0;
 			int sent = run.Host.Server.Requests.Count;
-			UICamera.Click(inherit.buttons[3]);
+			Tap(inherit.buttons[3]);
 			Assert.Equal(L("Tip_box_message_12"), Toast());
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
 			GlobalData.userInfo.silver_count = silver;
 			int cost = ((StarLevel)GlobalData.starLevelList["3_1"]).inherit_cost_silver;
 			Reply(run, "inherit", "{\"sync_error\":2}");
-			UICamera.Click(inherit.buttons[3]);
-			UICamera.Click(SmallUI.Instance.sureButton);
+			Tap(inherit.buttons[3]);
+			Tap(SmallUI.Instance.sureButton);
 			Engine.Step(3);
 			Assert.Equal(L("Tip_box_message_9"), Toast());
 			Engine.Step(30);
 			Reply(run, "inherit", "{\"sync_error\":0,\"del_id\":104,\"hero_2\":"
 				+ "{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,\"wx_skill_id\":4,\"equitment_1\":201,\"battle_order_1\":1}}");
-			UICamera.Click(inherit.buttons[3]);
-			UICamera.Click(SmallUI.Instance.sureButton);
+			Tap(inherit.buttons[3]);
+			Tap(SmallUI.Instance.sureButton);
 			Engine.Step(3);
 			SentWith(run, "inherit", "id_1", 104, "id_2", 101);
 			Assert.Equal(silver - 2 * cost, GlobalData.userInfo.silver_count);
@@ -434,12 +444,22 @@ public class Issue15HeroTests
 		using (GameRun run = new GameRun().LogIn())
 		{
 			Reply(run, "hire", "{\"sync_error\":0,\"viplv\":0,\"f\":0}");
-			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[5]);
+			Tap(Page<MainPageUI>(Tags.mainPage).buttons[5]);
 			Engine.Step(3);
 			On(Tags.hirePage);
 			HirePage hire = Page<HirePage>(Tags.hirePage);
 			Assert.Equal("1", Text(hire.cards[3], "free/label"));
-			UICamera.Click(hire.cards[3].gameObject);
+			// The tavern's own tier (silver): the hired hero's card is shown at once.
+			GameObject card = UIManager.Instance.highGradeCardEffect;
+			Reply(run, "hire", "{\"sync_error\":0,\"result_hero\":{\"id\":109,\"hero_id\":2,\"level\":1},\"userinfo\":{\"id\":1,\"level\":5,\"silver_count\":11000}}");
+			Tap(hire.cards[0]);
+			Engine.Step(3);
+			Assert.Equal(1, Sent(run, "hire").GetInt("grade"));
+			Assert.True(card.activeSelf);
+			Assert.Equal("Guan Yu", Text(card.transform, "Info/name/Label_1"));
+			Assert.Equal(11000, GlobalData.userInfo.silver_count);
+			Tap(card.transform.Find("Background"));
+			Tap(hire.cards[3]);
 			Engine.Step(2);
 			On("dHirePage");
 			DhirePage dHire = Page<DhirePage>("dHirePage");
@@ -449,15 +469,14 @@ public class Issue15HeroTests
 			// A free single draw: the reel spins and stops on Zhuge Liang, whose card is shown.
 			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
 				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3}]}");
-			UICamera.Click(dHire.buttons[0]);
-			GameObject card = UIManager.Instance.highGradeCardEffect;
+			Tap(dHire.buttons[0]);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 			Assert.True(Sent(run, "dHire").GetBool("isfree"));
 			Assert.Equal("Zhuge Liang", Text(card.transform, "Info/name/Label_1"));
 			Assert.Equal(3, Helper.GetUserHireByGrade(4).luck_value);
 
 			// Continuing puts the card in the results strip; the next draw is paid in gold.
-			UICamera.Click(card.transform.Find("Background").gameObject);
+			Tap(card.transform.Find("Background"));
 			Engine.Step(15);
 			Assert.False(card.activeSelf);
 			Assert.NotNull(dHire.displayAreaTrans.Find("110"));
@@ -466,18 +485,18 @@ public class Issue15HeroTests
 			// A many draw: each hero of the list is revealed in turn.
 			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"herolist\":[{\"id\":111,\"hero_id\":1,\"level\":1},"
 				+ "{\"id\":112,\"hero_id\":5,\"level\":1}]," + DrawnUserInfo + "}");
-			UICamera.Click(dHire.buttons[3]);
+			Tap(dHire.buttons[3]);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 			Assert.True(Sent(run, "dHire").GetBool("iscontinue"));
 			Assert.Equal("Liu Bei", Text(card.transform, "Info/name/Label_1"));
-			UICamera.Click(card.transform.Find("Background").gameObject);
+			Tap(card.transform.Find("Background"));
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 
 			// Not enough gold: the tip, and the page gives way to the tavern.
-			UICamera.Click(card.transform.Find("Background").gameObject);
+			Tap(card.transform.Find("Background"));
 			Engine.Step(30);
 			Reply(run, "dHire", "{\"sync_error\":4}");
-			UICamera.Click(dHire.buttons[3]);
+			Tap(dHire.buttons[3]);
 			Engine.Step(3);
 			Assert.Equal(L("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
 			On(Tags.hirePage);
@@ -496,7 +515,7 @@ public class Issue15HeroTests
 		using (GameRun run = new GameRun().LogIn())
 		{
 			Reply(run, "tujian", "{\"sync_error\":0,\"usertujian\":[{\"id\":801,\"hero_id\":1},{\"id\":802,\"hero_id\":2}]}");
-			UICamera.Click(Page<MainPageUI>(Tags.mainPage).buttons[11]);
+			Tap(Page<MainPageUI>(Tags.mainPage).buttons[11]);
 			Engine.Step(3);
 			On(Tags.tuJianPage);
 			TuJianPage tuJian = Page<TuJianPage>(Tags.tuJianPage);
@@ -504,19 +523,19 @@ public class Issue15HeroTests
 			Assert.Equal(new[] { "6", "63", "1" }, Shown(tuJian.heroItemParent));
 			Assert.Equal("0/2", Text(tuJian.heroItemParent, "2/label"));
 			Assert.True(tuJian.heroItemParent.Find("4/Items/1/not_empty").gameObject.activeSelf);
-			UICamera.Click(tuJian.woodToggle.gameObject);
+			Tap(tuJian.woodToggle);
 			Assert.Equal(new[] { "64", "2" }, Shown(tuJian.heroItemParent));
 
-			UICamera.Click(tuJian.goldToggle.gameObject);
-			UICamera.Click(tuJian.buttons[(int)UIButtons.FilterButton]);
+			Tap(tuJian.goldToggle);
+			Tap(tuJian.buttons[(int)UIButtons.FilterButton]);
 			Assert.True(tuJian.filterPage.activeSelf);
-			UICamera.Click(tuJian.buttons[(int)UIButtons.ThreeStarButton]);
+			Tap(tuJian.buttons[(int)UIButtons.ThreeStarButton]);
 			Assert.False(tuJian.filterPage.activeSelf);
 			Assert.Equal("三星", Text(tuJian.buttons[(int)UIButtons.FilterButton].transform, "Label"));
 			Assert.Equal(new[] { "6", "63" }, Shown(tuJian.heroItemParent));
 
 			// Recommended line-ups: each recommended hero as many times as the table says, in its type's column.
-			UICamera.Click(tuJian.buttons[(int)UIButtons.RecommendLineUpPageButton]);
+			Tap(tuJian.buttons[(int)UIButtons.RecommendLineUpPageButton]);
 			Engine.Step(2);
 			Assert.True(tuJian.recommendRegion.activeSelf);
 			Assert.Equal(new[] { "1", "2", "2" }, tuJian.recommendRegion.transform.Find("uigrid/1/heros").Cast<Transform>().Select(t => t.name).OrderBy(n => n));
