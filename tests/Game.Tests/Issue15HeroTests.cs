@@ -79,6 +79,12 @@ public class Issue15HeroTests
 		{
 			HeroBagUI bag = OpenBag(run);
 			Assert.Equal(new[] { "401", "402" }, bag.itemParent.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+			Tap(bag.buttons[2]);
+			Engine.Step(1);
+			Assert.Equal(new[] { "201" }, bag.otherParent.GetComponentsInChildren<UIButton>().Select(b => b.Data.ToString()));
+			Tap(bag.buttons[3]);
+			Engine.Step(1);
+			Assert.Equal(new[] { "202", "203" }, bag.otherParent.GetComponentsInChildren<UIButton>().Select(b => b.Data.ToString()).OrderBy(d => d));
 			Tap(bag.buttons[0]);
 			Engine.Step(2);
 			Assert.True(bag.otherRegion.activeSelf);
@@ -110,6 +116,19 @@ public class Issue15HeroTests
 			Assert.Null(Hero(104));
 			Assert.Equal(string.Format(L("hero_bag_1"), price), Toast());
 			Assert.Equal(new[] { 104 }, Sent(run, "sell").GetIntArray("sell_ids"));
+
+			// Armour: only pieces no hero wears can be sold.
+			Engine.Step(30);
+			Tap(bag.buttons[3]);
+			Tap(bag.buttons[7]);
+			Engine.Step(1);
+			Tap(Tile(bag.otherParent, 203));
+			silver = GlobalData.userInfo.silver_count;
+			Tap(bag.buttons[6]);
+			Engine.Step(3);
+			Assert.Equal(silver + ((EquipStarLevel)GlobalData.equipStarLevelList["2_1"]).sell_price, GlobalData.userInfo.silver_count);
+			Assert.Null(Helper.GetUserEquipmentById(203));
+			Assert.Equal(1, Sent(run, "sell").GetInt("type"));
 		}
 	}
 
