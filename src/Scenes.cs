@@ -180,9 +180,7 @@ public static class Scenes
 		// The inheritance card's animator: its clip ends with InheritAnimation.EndAnimation (time taken as 1 s).
 		InheriteUI inheritPage = root.Find(Tags.inheritPage).GetComponent<InheriteUI>();
 		inheritPage.mAnimator = inheritPage.mInheritAnimation.gameObject.AddComponent<Animator>();
-		AnimationClip card = new AnimationClip();
-		card.AddEvent(new AnimationEvent { functionName = "EndAnimation", time = 1f });
-		inheritPage.mAnimator.Clips[string.Empty] = card;
+		inheritPage.mAnimator.Clips[string.Empty] = Clip("EndAnimation", 1f);
 		HeroBagLineUpUI pick = root.Find(Tags.heroBagLineUpUI).GetComponent<HeroBagLineUpUI>();
 		StarSections(pick, pick.otherParent, pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5);
 		HeroBagEquipUI equips = root.Find(Tags.heroBagEquipUI).GetComponent<HeroBagEquipUI>();
