@@ -24,6 +24,7 @@ public static class Scenes
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
 		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+		"dHirePage:DhirePage",
 		"zhenRongUI:zhenRongUI",
 	};
 
@@ -51,6 +52,9 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"HeroBagLineUpUI.labels=12",
+		"BaseHeroDetail.setskill_lbls=8",
+		"TuJianPage.buttons=13",
 		"PvpAttackItemUI.mBtnTab=3",
 		"YclsPage.mInfo=8",
 		"YclsPage.mInfo3=8",
@@ -60,6 +64,12 @@ public static class Scenes
 		"ControlFight.mUIAtlas=1",
 		"ControlFight.mUIAtlasGray=1",
 		"ControlFight.mUIFont=2",
+	};
+
+	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
+	static readonly string[] ArrayNames = {
+		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
+		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2",
 	};
 
 	public static void Register()
@@ -116,6 +126,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		HeroPages(root.transform);
 		SocialPages(root.transform);
 		Pvp(root);
 		Guild(root.transform);
@@ -130,6 +141,7 @@ public static class Scenes
 		Button(option, "logout", "OnLogout");
 		Button(option, "announcement", "OnAnnouncement");
 		Sized(manager);
+		manager.highGradeCardEffect.SetActive(false);
 		ControlFight fight = Page<ControlFight>(root, "ControlFight", false);
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
@@ -239,6 +251,105 @@ public static class Scenes
 				picker.buttons[i].transform.parent = pager;
 			}
 		}
+	}
+
+	// The hero pages' scroll views: each grid hangs in a scroll view inside its region.
+	static void HeroPages(Transform root)
+	{
+		HeroBagUI bag = root.Find(Tags.heroBagPage).GetComponent<HeroBagUI>();
+		InScrollView(bag.itemParent, bag.itemRegion.transform);
+		InScrollView(bag.otherParent, bag.otherRegion.transform);
+		// The skill tab is the skill browser on the bag page itself.
+		SkillBrowser((WxSkillHeroSelectionUI)Sized(bag.gameObject.AddComponent<WxSkillHeroSelectionUI>()), bag.skillRegion.transform);
+		HeroBagInheritUI inherit = root.Find(Tags.heroBagInheritUI).GetComponent<HeroBagInheritUI>();
+		SkillBrowser(inherit, inherit.transform);
+		// The inheritance card's animator: its clip ends with InheritAnimation.EndAnimation (time taken as 1 s).
+		InheriteUI inheritPage = root.Find(Tags.inheritPage).GetComponent<InheriteUI>();
+		inheritPage.mAnimator = inheritPage.mInheritAnimation.gameObject.AddComponent<Animator>();
+		inheritPage.mAnimator.Clips[string.Empty] = Clip("EndAnimation", 1f);
+		HeroBagLineUpUI pick = root.Find(Tags.heroBagLineUpUI).GetComponent<HeroBagLineUpUI>();
+		StarSections(pick, pick.otherParent, pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5);
+		HeroBagEquipUI equips = root.Find(Tags.heroBagEquipUI).GetComponent<HeroBagEquipUI>();
+		StarSections(equips, equips.otherParent, equips.equipTransforms_1, equips.equipTransforms_2, equips.equipTransforms_3, equips.equipTransforms_4, equips.equipTransforms_5);
+		// The line-up page's slot buttons are the slots' own parts: add or show each equipment, show the skill.
+		HeroLineUpUI lineUp = root.Find(Tags.heroLineUpUI).GetComponent<HeroLineUpUI>();
+		lineUp.buttons[0] = lineUp.equipTrans[0].Find("empty").gameObject;
+		lineUp.buttons[1] = lineUp.equipTrans[0].Find("not_empty").gameObject;
+		lineUp.buttons[2] = lineUp.equipTrans[1].Find("empty").gameObject;
+		lineUp.buttons[3] = lineUp.equipTrans[1].Find("not_empty").gameObject;
+		lineUp.buttons[4] = lineUp.skillTrans.Find("not_empty").gameObject;
+		// The recruitment reel: thirty cards of five stars. Its speeds are inspector values the files do not give; these
+		// spin a loop of the reel (4200) in a second and land the drawn card within a few seconds.
+		DhirePage dHire = root.Find("dHirePage").GetComponent<DhirePage>();
+		dHire.speed = 4200f;
+		dHire.slowSpeed = 700f;
+		InScrollView(dHire.displayAreaTrans, dHire.transform);
+		foreach (Transform reelCard in dHire.heros)
+		{
+			for (int k = 1; k <= 5; k++)
+			{
+				reelCard.Find("stars/star_" + k);
+			}
+		}
+		// The handbook: the element toggles (NGUI group 1, named by element) in the region's "nature" part, the star
+		// filter's names (inspector strings; taken as these) on its buttons, a recommended line-up column per type.
+		TuJianPage tuJian = root.Find(Tags.tuJianPage).GetComponent<TuJianPage>();
+		UIToggle[] toggles = { tuJian.goldToggle, tuJian.woodToggle, tuJian.waterToggle, tuJian.fireToggle, tuJian.earthToggle, tuJian.allToggle };
+		string[] elements = { "gold", "wood", "water", "fire", "earth", "all" };
+		tuJian.starNames = new string[] { "全部", "一星", "二星", "三星", "四星", "五星" };
+		for (int i = 0; i < 6; i++)
+		{
+			toggles[i].name = elements[i];
+			toggles[i].group = 1;
+			toggles[i].transform.parent = tuJian.tujianRegion.transform.Find("nature");
+			tuJian.buttons[(int)UIButtons.AllStarButton + i].transform.Find("Label").GetComponent<UILabel>().text = tuJian.starNames[i];
+		}
+		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.RaceFirst);
+		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.LevelFirst);
+		// Each line-up panel of the quick switch: five hero seats and five bases.
+		foreach (Transform panel in root.Find(Tags.adjustLineUpUI).GetComponent<HeroAdjustLineUpUI>().lineUpTransforms)
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				panel.Find("heros/" + i);
+				panel.Find("bases/" + i);
+			}
+		}
+	}
+
+	// A picker: a section per star (star_level_1 holds five stars) in a scroll view, each with its eight tiles and
+	// its pager's two labels.
+	static void StarSections(BaseUI page, Transform otherParent, params Transform[][] tiles)
+	{
+		InScrollView(otherParent, page.transform);
+		for (int k = 0; k < tiles.Length; k++)
+		{
+			Transform section = otherParent.Find("star_level_" + (k + 1));
+			foreach (Transform tile in tiles[k])
+			{
+				tile.parent = section;
+			}
+			page.labels[2 * k].transform.parent = section.Find("page");
+			page.labels[2 * k + 1].transform.parent = section.Find("page");
+		}
+	}
+
+	// The strip of skill names (centred on the chosen one) and the grid of its heroes, each in a scroll view.
+	static void SkillBrowser(WxSkillHeroSelectionUI browser, Transform region)
+	{
+		InScrollView(browser.skillNameParent, region);
+		browser.skillNameParent.gameObject.AddComponent<UICenterOnChild>();
+		browser.skillNameItemPrefab.AddComponent<UICenterOnClick>();
+		InScrollView(browser.skillHeroParent, region);
+	}
+
+	static void InScrollView(Transform grid, Transform region)
+	{
+		GameObject view = new GameObject(grid.name + "View");
+		view.transform.parent = region;
+		view.AddComponent<UIPanel>();
+		view.AddComponent<UIScrollView>();
+		grid.parent = view.transform;
 	}
 
 	// The campaign map's three chapter slides (the map centres on them) and the battle screen: the parts its code reaches
@@ -488,6 +599,20 @@ public static class Scenes
 			}
 		}
 		Engine.Fill(c);
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (string entry in ArrayNames)
+			{
+				string[] kv = entry.Split('=');
+				FieldInfo f = kv[0].StartsWith(t.Name + ".") ? t.GetField(kv[0].Substring(t.Name.Length + 1)) : null;
+				Array a = f == null ? null : (Array)f.GetValue(c);
+				string[] names = kv[1].Split(',');
+				for (int i = 0; a != null && i < names.Length && i < a.Length; i++)
+				{
+					((UnityEngine.Object)a.GetValue(i)).name = names[i];
+				}
+			}
+		}
 		return c;
 	}
 }
