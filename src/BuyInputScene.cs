@@ -3,8 +3,7 @@ using Sfs2X.Entities.Data;
 
 /// <summary>
 /// Quantity box of the shop: the player sets how many of one item to buy, the purchase goes to the
-/// server ("buy_item" with item_id, num and type 1 gold / 0 silver, as the guild licence buy
-/// sends) and, once Helper.HandleBuyItem has taken the reply, the callback gets the item.
+/// server (Comands.buyitem with item_id and num, as TestNet sends it, and type 1 gold / 0 silver) and, once Helper.HandleBuyItem has taken the reply, the callback gets the item.
 /// labels: 0 name, 1 count, 2 total price, 3 description; sprites: 0 icon, 1 currency;
 /// buttons: 0 close, 1 minus, 2 plus, 3 buy.
 /// </summary>
@@ -99,7 +98,7 @@ public class BuyInputScene : BaseUI
 		dt.PutInt("item_id", mItem.id);
 		dt.PutInt("num", mNum);
 		dt.PutInt("type", mItem.IsGoldSell ? 1 : 0);
-		NetworkManager.Instance.SendRequest(dt, "buy_item", true, HandleBuyItem);
+		NetworkManager.Instance.SendRequest(dt, Comands.buyitem, true, HandleBuyItem);
 	}
 
 	private void HandleBuyItem(ISFSObject dt)

@@ -106,6 +106,7 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
@@ -140,6 +141,21 @@ public static class Scenes
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The shop's tab buttons are named "0" to "2" and hold their tab's sprites; the inspector sends their clicks to OnTab.
+	static void ShopTabs(ShopScene shop)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject tab = new GameObject(i.ToString());
+			tab.transform.parent = shop.transform;
+			foreach (UISprite s in new UISprite[] { shop.OnDown[i], shop.OnDownfont[i], shop.OnUp[i], shop.OnUpfont[i] })
+			{
+				s.transform.parent = tab.transform;
+			}
+			UIEventListener.Get(tab).onClick = (UIEventListener.VoidDelegate)Delegate.CreateDelegate(typeof(UIEventListener.VoidDelegate), shop, "OnTab");
+		}
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
