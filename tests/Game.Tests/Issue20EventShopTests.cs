@@ -28,9 +28,10 @@ public class Issue20EventShopTests
 		Engine.Step(5);
 	}
 
-	static string Toast()
+	// The newest tip toast's text (toasts hang under the main camera), or null.
+	internal static string Toast()
 	{
-		UIToast toast = Object.FindObjectOfType<UIToast>();
+		UIToast toast = Camera.main.GetComponentsInChildren<UIToast>().LastOrDefault();
 		return toast == null ? null : toast.msgLabel.text;
 	}
 
@@ -83,6 +84,113 @@ public class Issue20EventShopTests
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_28"), Toast());
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
 			Assert.Equal(Tags.buyInput, BaseUI.GetLastPageTag());
+		}
+	}
+}
+
+public class Issue20VipTests
+{
+	const string Vip = "Main Camera/UI Root/vipPage/";
+
+	[Fact]
+	public void VipPageShowsProgressGivesTheFreeBagAndSellsAVipBag()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			GlobalData.userInfo.vip_lv = 1;
+			GlobalData.userInfo.expendamount = 300;
+			Assert.True(run.Host.Click("Main Camera/UI Root/UserInfoUI/vip"));
+			Engine.Step(2);
+			Assert.Equal(Tags.vipPage, BaseUI.GetLastPageTag());
+			Assert.Equal("VIP1", GameRun.Text(Vip + "Centre/boxs/vip/vip"));
+			Assert.Equal("300/500", GameRun.Text(Vip + "Centre/boxs/vip/Progress Bar/Label"));
+			Assert.StartsWith("200", GameRun.Text(Vip + "Centre/boxs/vip/explain"));
+			Assert.Equal("50", GameRun.Text(Vip + "Centre/tequan/scrollview/Table/1/draw/Label"));
+			Assert.Equal("other_26", GameObject.Find(Vip + "Centre/tequan/scrollview/Table/2/draw/Background").GetComponent<UISprite>().spriteName);
+
+			// The free bag: its items go to the bag and the button reads "claimed".
+			run.Host.Server.Replies["getfreeitem"] = GameServer.Server.FromJson("{\"sync_error\":0,\"items\":[{\"id\":7001,\"item_id\":2,\"num\":3}]}");
+			Assert.True(run.Host.Click(Vip + "Centre/boxs/vip/Button"));
+			Engine.Step(3);
+			Assert.True(GameObject.Find(Vip + "VipTipBox").activeSelf);
+			Assert.Equal(3, Helper.GetUserBagById(7001).num);
+			Assert.Equal(Helper.GetLocalizationValue("vip_3"), GameRun.Text(Vip + "Centre/boxs/vip/Button/Label"));
+
+			// Gold short: the server's error 5 shows its tip and changes nothing.
+			run.Host.Server.Replies["buyvipbag"] = GameServer.Server.FromJson("{\"sync_error\":5}");
+			Assert.True(run.Host.Click(Vip + "Centre/tequan/scrollview/Table/1/draw"));
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("vip_6"), Issue20EventShopTests.Toast());
+			Assert.True(GameObject.Find(Vip + "Centre/tequan/scrollview/Table/1/draw").activeSelf);
+
+			// The VIP 1 bag: the reply's user info (gold paid, bag flag set) redraws the page.
+			run.Host.Server.Replies["buyvipbag"] = GameServer.Server.FromJson("{\"sync_error\":0,\"baglevel\":1,\"userinfo\":{\"user_name\":\"Tester\",\"level\":5,\"vip_lv\":1,\"expendamount\":300,\"gold_count\":250,\"vipbag_1_is_get\":1},\"items\":[],\"heros\":[],\"equips\":[]}");
+			Assert.True(run.Host.Click(Vip + "Centre/tequan/scrollview/Table/1/draw"));
+			Engine.Step(3);
+			Assert.Equal(1, run.Host.Server.Requests.Last(r => r.Command == "buyvipbag").Params.GetInt("baglevel"));
+			Assert.Equal(250, GlobalData.userInfo.gold_count);
+			Assert.False(GameObject.Find(Vip + "Centre/tequan/scrollview/Table/1/draw").activeSelf);
+			Assert.True(GameObject.Find(Vip + "Centre/tequan/scrollview/Table/1/alreadydraw").activeSelf);
+
+		}
+	}
+
+	// Recharge through the channel SDK (ThirdSDK): the page orders, the billing stand-in answers unpaid, the player sees the fail tip.
+	[Fact]
+	public void RechargeFromTheVipPageEndsUnpaidWithTheFailTip()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			SdkStandIn.Reset();
+			SystemConfig.SDKName = "UC";
+			int gold = GlobalData.userInfo.gold_count;
+			Assert.True(run.Host.Click("Main Camera/UI Root/UserInfoUI/vip"));
+			Assert.True(run.Host.Click(Vip + "Centre/PayButton"));
+			Engine.Step(2);
+			Assert.Equal(Tags.pay, BaseUI.GetLastPageTag());
+			const string Pay = "Main Camera/UI Root/pay/Centre/boxs/";
+			Assert.Equal("0/100", GameRun.Text(Pay + "vip/Progress Bar/Label"));
+			Assert.Equal("300", GameRun.Text(Pay + "content/uigrid/1/0_Gold/Label"));
+			Assert.Equal("30", GameRun.Text(Pay + "content/uigrid/1/price/Label"));
+
+			// An order the server refuses shows its tip and reaches no SDK.
+			run.Host.Server.Replies["payorder"] = GameServer.Server.FromJson("{\"sync_error\":2}");
+			Assert.True(run.Host.Click(Pay + "content/uigrid/1/Button_top-up"));
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("toast_pay_order"), Issue20EventShopTests.Toast());
+			Assert.Empty(SdkStandIn.Calls);
+
+			run.Host.Server.Replies["payorder"] = GameServer.Server.FromJson("{\"sync_error\":0,\"order_id\":\"o2\"}");
+			Assert.True(run.Host.Click(Pay + "content/uigrid/1/Button_top-up"));
+			Engine.Step(3);
+			Assert.Equal(2, run.Host.Server.Requests.Last(r => r.Command == "payorder").Params.GetInt("id"));
+			SdkCall start = SdkStandIn.Calls.Single(c => c.Api == "ThirdSDK.StartPayment");
+			Assert.Equal(3000, start.Args[0]);
+			Assert.Contains("answer.OnPayFail", SdkStandIn.Calls.Select(c => c.Api));
+			Assert.Equal(Helper.GetLocalizationValue("pay_scene_2"), Issue20EventShopTests.Toast());
+			Assert.Equal(gold, GlobalData.userInfo.gold_count);
+			Assert.Equal(0, GlobalData.userInfo.expendamount);
+		}
+	}
+
+	// The VIP level-up popup, opened over the page as the gold draw opens it; closing hands back to its caller.
+	[Fact]
+	public void VipLevelUpPopupShowsBothLevelsAndClosesBackToItsCaller()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			VipLevelUpPage page = (VipLevelUpPage)BaseUI.OpenPage(Tags.viplevelupPage, false);
+			page.Initialize(1, 2);
+			bool closed = false;
+			page.OnPageClose = () => closed = true;
+			const string Up = "Main Camera/UI Root/viplevelupPage/";
+			Assert.Equal("VIP1", GameRun.Text(Up + "vip_ago"));
+			Assert.Equal("VIP2", GameRun.Text(Up + "vip_later"));
+			Assert.Equal(Helper.GetLocalizationValue("vip_content_2"), GameRun.Text(Up + "boxs/uigrid/1/1"));
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+			Assert.True(run.Host.Click(Up + "Button"));
+			Assert.True(closed);
+			Assert.False(page.gameObject.activeSelf);
 		}
 	}
 }
