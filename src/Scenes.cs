@@ -107,6 +107,12 @@ public static class Scenes
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
+		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
+		Transform signIn = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>().signInItemParent;
+		GameObject signInView = new GameObject("ScrollView");
+		signInView.AddComponent<UIScrollView>();
+		signInView.transform.parent = signIn.parent;
+		signIn.parent = signInView.transform;
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();

@@ -194,3 +194,107 @@ public class Issue20VipTests
 		}
 	}
 }
+
+public class Issue20GiftTests
+{
+	const string Gift = "Main Camera/UI Root/giftPage/";
+
+	static string Claim(string tile)
+	{
+		return GameRun.Text(Gift + tile + "/others/" + (GameObject.Find(Gift + tile + "/others/normal").activeSelf ? "normal" : "disable") + "/Button_lingqu/Label");
+	}
+
+	[Fact]
+	public void GiftCentreGivesLevelAndSignInGiftsAndShowsTheFirstRecharge()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			GiftPage page = GameObject.Find(Gift).GetComponent<GiftPage>();
+			UICamera.Click(GameObject.Find("Main Camera/UI Root/mainPage").GetComponent<MainPageUI>().buttons[14]);
+			Assert.Equal(Tags.giftPage, BaseUI.GetLastPageTag());
+			// First recharge not yet made: the recharge button shows, the claim button does not.
+			Assert.True(page.firstRechargePage.activeSelf);
+			Assert.True(page.buttons[3].activeSelf);
+			Assert.False(page.buttons[4].activeSelf);
+			Assert.Equal("1", GameRun.Text(Gift + "buttons1/Ani/Label"));
+
+			// Level gifts: level 5 may take the level-5 gift; the level-10 one stays locked.
+			UICamera.Click(page.buttons[1]);
+			Assert.True(GameObject.Find(Gift + "lvGiftItemParent/1/others/normal").activeSelf);
+			Assert.Equal("10", GameRun.Text(Gift + "lvGiftItemParent/2/others/disable/LvDisplay/Lv"));
+			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"gift_id\":1,\"items\":[{\"id\":7101,\"item_id\":1,\"num\":2}],\"heros\":[],\"equips\":[],\"nums\":[300,13000,60,25]}");
+			Assert.True(run.Host.Click(Gift + "lvGiftItemParent/1/others/normal/Button_lingqu"));
+			Engine.Step(3);
+			Assert.Equal(1, run.Host.Server.Requests.Last(r => r.Command == "getGiftAward").Params.GetInt("id"));
+			Assert.Equal(13000, GlobalData.userInfo.silver_count);
+			Assert.Equal(2, Helper.GetUserBagById(7101).num);
+			Assert.Equal(1, Helper.GetUserGiftByGiftId(1).is_get);
+			Assert.False(GameObject.Find(Gift + "lvGiftItemParent/1").activeSelf);
+			Assert.False(GameObject.Find(Gift + "buttons1/Ani").activeSelf);
+
+			// Sign-in: with no sign-in yet only day 1 may be taken; after it, day 1 reads "taken".
+			UICamera.Click(page.buttons[0]);
+			Assert.Equal(Helper.GetLocalizationValue("message_attack_1"), Claim("ScrollView/signInItemParent/3"));
+			Assert.False(GameObject.Find(Gift + "ScrollView/signInItemParent/4/others/normal").activeSelf);
+			int now = Helper.GetCurrentTime();
+			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"gift_id\":3,\"lastsignintime\":" + now + ",\"lastsigninid\":3,\"items\":[],\"heros\":[],\"equips\":[],\"nums\":[300,13500,60,25]}");
+			Assert.True(run.Host.Click(Gift + "ScrollView/signInItemParent/3/others/normal/Button_lingqu"));
+			Engine.Step(3);
+			Assert.Equal(now, GlobalData.userInfo.last_sign_in_time);
+			Assert.Equal(Helper.GetLocalizationValue("mission_page_12"), Claim("ScrollView/signInItemParent/3"));
+			Assert.False(GameObject.Find(Gift + "ScrollView/signInItemParent/4/others/normal").activeSelf);
+		}
+	}
+
+	// The newcomer-card tab takes a CD key; the server's reward reaches the bag and is shown.
+	[Fact]
+	public void CdKeyTabExchangesAKeyAndRefusesABadOne()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			GiftPage page = GameObject.Find(Gift).GetComponent<GiftPage>();
+			UICamera.Click(GameObject.Find("Main Camera/UI Root/mainPage").GetComponent<MainPageUI>().buttons[14]);
+			UICamera.Click(page.buttons[5]);
+			Assert.True(page.NoviceCardPage.activeSelf);
+			Assert.False(page.firstRechargePage.activeSelf);
+			int sent = run.Host.Server.Requests.Count;
+			UICamera.Click(page.mCdkey.buttons[0]);
+			Assert.Equal(sent, run.Host.Server.Requests.Count);
+
+			run.Host.Server.Replies["cdkey"] = GameServer.Server.FromJson("{\"sync_error\":5}");
+			page.mCdkey.mInput.value = "BAD-KEY";
+			UICamera.Click(page.mCdkey.buttons[0]);
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_47"), Issue20EventShopTests.Toast());
+
+			run.Host.Server.Replies["cdkey"] = GameServer.Server.FromJson("{\"sync_error\":0,\"items\":[{\"id\":7201,\"item_id\":2,\"num\":4}],\"nums\":[310,12000,60,25]}");
+			page.mCdkey.mInput.value = " NEWCOMER1 ";
+			UICamera.Click(page.mCdkey.buttons[0]);
+			Engine.Step(3);
+			Assert.Equal("NEWCOMER1", run.Host.Server.Requests.Last(r => r.Command == "cdkey").Params.GetUtfString("key"));
+			Assert.Equal(4, Helper.GetUserBagById(7201).num);
+			Assert.Equal(310, GlobalData.userInfo.gold_count);
+			Assert.True(GameObject.Find("Main Camera/UI Root/" + Tags.receiveItemUI).activeSelf);
+			Assert.Equal(string.Empty, page.mCdkey.mInput.value);
+		}
+	}
+
+	[Theory]
+	[InlineData(3, "mission_page_12")]
+	[InlineData(4, "Tip_box_message_42")]
+	[InlineData(6, "mission_page_11")]
+	public void GiftAwardRefusedShowsItsTipAndKeepsTheGift(int error, string tip)
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			UICamera.Click(GameObject.Find("Main Camera/UI Root/mainPage").GetComponent<MainPageUI>().buttons[14]);
+			UICamera.Click(GameObject.Find(Gift).GetComponent<GiftPage>().buttons[1]);
+			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":" + error + "}");
+			Assert.True(run.Host.Click(Gift + "lvGiftItemParent/1/others/normal/Button_lingqu"));
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue(tip), Issue20EventShopTests.Toast());
+			Assert.Equal(0, Helper.GetUserGiftByGiftId(1).is_get);
+			Assert.True(GameObject.Find(Gift + "lvGiftItemParent/1").activeSelf);
+		}
+	}
+}
