@@ -113,6 +113,7 @@ public static class Scenes
 		signInView.AddComponent<UIScrollView>();
 		signInView.transform.parent = signIn.parent;
 		signIn.parent = signInView.transform;
+		MissionChests(root.transform.Find(Tags.missionPage).GetComponent<MissionPage>());
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
@@ -162,6 +163,21 @@ public static class Scenes
 			}
 			UIEventListener.Get(tab).onClick = (UIEventListener.VoidDelegate)Delegate.CreateDelegate(typeof(UIEventListener.VoidDelegate), shop, "OnTab");
 		}
+	}
+
+	// The mission page's liveness chests: three on the daily page (matched to gifts 1-3 by position) and the chest shown
+	// in the chest page, whose claim button (buttons[6]) is its child "Button".
+	static void MissionChests(MissionPage mission)
+	{
+		Transform chests = mission.dailyMissionPage.transform.Find("huoyuedu/items");
+		for (int i = 1; i <= 3; i++)
+		{
+			new GameObject("baoxiang_" + i).transform.parent = chests;
+		}
+		GameObject chest = new GameObject("chest");
+		chest.transform.parent = mission.liBaoPage.transform.Find("scrollview/uigrid");
+		mission.buttons[6].name = "Button";
+		mission.buttons[6].transform.parent = chest.transform;
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.

@@ -220,29 +220,29 @@ public class Issue20GiftTests
 
 			// Level gifts: level 5 may take the level-5 gift; the level-10 one stays locked.
 			UICamera.Click(page.buttons[1]);
-			Assert.True(GameObject.Find(Gift + "lvGiftItemParent/1/others/normal").activeSelf);
-			Assert.Equal("10", GameRun.Text(Gift + "lvGiftItemParent/2/others/disable/LvDisplay/Lv"));
-			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"gift_id\":1,\"items\":[{\"id\":7101,\"item_id\":1,\"num\":2}],\"heros\":[],\"equips\":[],\"nums\":[300,13000,60,25]}");
-			Assert.True(run.Host.Click(Gift + "lvGiftItemParent/1/others/normal/Button_lingqu"));
+			Assert.True(GameObject.Find(Gift + "lvGiftItemParent/6/others/normal").activeSelf);
+			Assert.Equal("10", GameRun.Text(Gift + "lvGiftItemParent/7/others/disable/LvDisplay/Lv"));
+			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"gift_id\":6,\"items\":[{\"id\":7101,\"item_id\":1,\"num\":2}],\"heros\":[],\"equips\":[],\"nums\":[300,13000,60,25]}");
+			Assert.True(run.Host.Click(Gift + "lvGiftItemParent/6/others/normal/Button_lingqu"));
 			Engine.Step(3);
-			Assert.Equal(1, run.Host.Server.Requests.Last(r => r.Command == "getGiftAward").Params.GetInt("id"));
+			Assert.Equal(6, run.Host.Server.Requests.Last(r => r.Command == "getGiftAward").Params.GetInt("id"));
 			Assert.Equal(13000, GlobalData.userInfo.silver_count);
 			Assert.Equal(2, Helper.GetUserBagById(7101).num);
-			Assert.Equal(1, Helper.GetUserGiftByGiftId(1).is_get);
-			Assert.False(GameObject.Find(Gift + "lvGiftItemParent/1").activeSelf);
+			Assert.Equal(1, Helper.GetUserGiftByGiftId(6).is_get);
+			Assert.False(GameObject.Find(Gift + "lvGiftItemParent/6").activeSelf);
 			Assert.False(GameObject.Find(Gift + "buttons1/Ani").activeSelf);
 
 			// Sign-in: with no sign-in yet only day 1 may be taken; after it, day 1 reads "taken".
 			UICamera.Click(page.buttons[0]);
-			Assert.Equal(Helper.GetLocalizationValue("message_attack_1"), Claim("ScrollView/signInItemParent/3"));
-			Assert.False(GameObject.Find(Gift + "ScrollView/signInItemParent/4/others/normal").activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("message_attack_1"), Claim("ScrollView/signInItemParent/8"));
+			Assert.False(GameObject.Find(Gift + "ScrollView/signInItemParent/9/others/normal").activeSelf);
 			int now = Helper.GetCurrentTime();
-			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"gift_id\":3,\"lastsignintime\":" + now + ",\"lastsigninid\":3,\"items\":[],\"heros\":[],\"equips\":[],\"nums\":[300,13500,60,25]}");
-			Assert.True(run.Host.Click(Gift + "ScrollView/signInItemParent/3/others/normal/Button_lingqu"));
+			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"gift_id\":8,\"lastsignintime\":" + now + ",\"lastsigninid\":8,\"items\":[],\"heros\":[],\"equips\":[],\"nums\":[300,13500,60,25]}");
+			Assert.True(run.Host.Click(Gift + "ScrollView/signInItemParent/8/others/normal/Button_lingqu"));
 			Engine.Step(3);
 			Assert.Equal(now, GlobalData.userInfo.last_sign_in_time);
-			Assert.Equal(Helper.GetLocalizationValue("mission_page_12"), Claim("ScrollView/signInItemParent/3"));
-			Assert.False(GameObject.Find(Gift + "ScrollView/signInItemParent/4/others/normal").activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("mission_page_12"), Claim("ScrollView/signInItemParent/8"));
+			Assert.False(GameObject.Find(Gift + "ScrollView/signInItemParent/9/others/normal").activeSelf);
 		}
 	}
 
@@ -290,11 +290,99 @@ public class Issue20GiftTests
 			UICamera.Click(GameObject.Find("Main Camera/UI Root/mainPage").GetComponent<MainPageUI>().buttons[14]);
 			UICamera.Click(GameObject.Find(Gift).GetComponent<GiftPage>().buttons[1]);
 			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":" + error + "}");
-			Assert.True(run.Host.Click(Gift + "lvGiftItemParent/1/others/normal/Button_lingqu"));
+			Assert.True(run.Host.Click(Gift + "lvGiftItemParent/6/others/normal/Button_lingqu"));
 			Engine.Step(3);
 			Assert.Equal(Helper.GetLocalizationValue(tip), Issue20EventShopTests.Toast());
+			Assert.Equal(0, Helper.GetUserGiftByGiftId(6).is_get);
+			Assert.True(GameObject.Find(Gift + "lvGiftItemParent/6").activeSelf);
+		}
+	}
+}
+
+public class Issue20MissionTests
+{
+	const string Page = "Main Camera/UI Root/missionPage/";
+	const string Main = Page + "mainMissionPage/boxs/adjust1scrollview/uigrid/";
+	const string Daily = Page + "dailyMissionPage/";
+
+	static string Missions(int mainGot)
+	{
+		return "{\"sync_error\":0,\"usermission\":[{\"id\":1001,\"mission_id\":1,\"is_get\":0,\"type\":1,\"finish_count\":2,\"total_count\":2},{\"id\":1003,\"mission_id\":2,\"is_get\":0,\"type\":1,\"finish_count\":0,\"total_count\":1},{\"id\":1002,\"mission_id\":3,\"is_get\":" + mainGot + ",\"type\":0,\"finish_count\":3,\"total_count\":3}]}";
+	}
+
+	[Fact]
+	public void MissionsGiveTheirAwardAndLivenessOpensTheChests()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			GlobalData.userInfo.liveness_count = 40;
+			run.Host.Server.Replies["missionList"] = GameServer.Server.FromJson(Missions(0));
+			Assert.True(run.Host.Click("Main Camera/UI Root/BottomFunctionsUI/Functions/ScrollView/UIGrid/button_6"));
+			Engine.Step(3);
+			Assert.Equal(Tags.missionPage, BaseUI.GetLastPageTag());
+			MissionPage page = GameObject.Find(Page).GetComponent<MissionPage>();
+			Assert.Equal(Helper.GetLocalizationValue("mission_name_3"), GameRun.Text(Main + "1002/title/Label"));
+			Assert.Equal("3/3", GameRun.Text(Main + "1002/Progress Bar/Label"));
+			Assert.Equal(new[] { "1002" }, GameObject.Find(Main.TrimEnd('/')).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
+
+			// The main mission's award: totals and liveness from the reply, then the list again shows it taken.
+			run.Host.Server.Replies["getMissionAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"items\":[],\"nums\":[300,13000,60,25,60]}");
+			run.Host.Server.Replies["missionList"] = GameServer.Server.FromJson(Missions(1));
+			Assert.True(run.Host.Click(Main + "1002/Button"));
+			Engine.Step(5);
+			Assert.Equal(3, run.Host.Server.Requests.Last(r => r.Command == "getMissionAward").Params.GetInt("m_id"));
+			Assert.Equal(13000, GlobalData.userInfo.silver_count);
+			Assert.Equal(60, GlobalData.userInfo.liveness_count);
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("hero_bag_1"), 1000), Issue20EventShopTests.Toast());
+			Assert.Equal(Helper.GetLocalizationValue("mission_page_12"), GameRun.Text(Main + "1002/Button/disable/Label"));
+
+			// Daily tab: finished and unfinished rows, the liveness bar and the chests it opens (30 and 60 of 30/60/90).
+			UICamera.Click(page.buttons[0]);
+			Engine.Step(3);
+			Assert.True(GameObject.Find(Daily + "boxs/adjust1scrollview/uigrid/1001/Button/normal").activeSelf);
+			Assert.True(GameObject.Find(Daily + "boxs/adjust1scrollview/uigrid/1003/Button/disable").activeSelf);
+			Assert.Equal("60", GameRun.Text(Daily + "huoyuedu/Label"));
+			Assert.True(GameObject.Find(Daily + "huoyuedu/items/baoxiang_2/open").activeSelf);
+			Assert.False(GameObject.Find(Daily + "huoyuedu/items/baoxiang_3/open").activeSelf);
+			Assert.Equal("box_2", GameObject.Find(Daily + "huoyuedu/items/baoxiang_1/open/icon").GetComponent<UISprite>().spriteName);
+
+			// The first chest: its gift is taken through getGiftAward and the chest reads "taken".
+			UICamera.Click(page.buttons[3]);
+			Assert.True(page.liBaoPage.activeSelf);
+			Assert.True(GameObject.Find(Page + "liBaoPage/scrollview/uigrid/1/Button/normal").activeSelf);
+			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":0,\"gift_id\":1,\"items\":[],\"heros\":[],\"equips\":[],\"nums\":[300,14000,60,25]}");
+			UICamera.Click(page.buttons[6]);
+			Engine.Step(3);
+			Assert.Equal(1, run.Host.Server.Requests.Last(r => r.Command == "getGiftAward").Params.GetInt("id"));
+			Assert.Equal(14000, GlobalData.userInfo.silver_count);
+			Assert.Equal(1, Helper.GetUserGiftByGiftId(1).is_get);
+			Assert.Equal(Helper.GetLocalizationValue("mission_page_12"), GameRun.Text(Page + "liBaoPage/scrollview/uigrid/1/Button/disable/Label"));
+			Assert.Equal("box_3", page.buttons[8].transform.Find("Background").GetComponent<UISprite>().spriteName);
+		}
+	}
+
+	[Fact]
+	public void MissionAndChestAwardsRefusedShowTheirTips()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			GlobalData.userInfo.liveness_count = 40;
+			run.Host.Server.Replies["missionList"] = GameServer.Server.FromJson(Missions(0));
+			Assert.True(run.Host.Click("Main Camera/UI Root/BottomFunctionsUI/Functions/ScrollView/UIGrid/button_6"));
+			Engine.Step(3);
+			run.Host.Server.Replies["getMissionAward"] = GameServer.Server.FromJson("{\"sync_error\":3}");
+			Assert.True(run.Host.Click(Main + "1002/Button"));
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("mission_page_11"), Issue20EventShopTests.Toast());
+			Assert.Equal(12000, GlobalData.userInfo.silver_count);
+
+			MissionPage page = GameObject.Find(Page).GetComponent<MissionPage>();
+			UICamera.Click(page.buttons[3]);
+			run.Host.Server.Replies["getGiftAward"] = GameServer.Server.FromJson("{\"sync_error\":3}");
+			UICamera.Click(page.buttons[6]);
+			Engine.Step(3);
+			Assert.Equal(Helper.GetLocalizationValue("mission_page_12"), Issue20EventShopTests.Toast());
 			Assert.Equal(0, Helper.GetUserGiftByGiftId(1).is_get);
-			Assert.True(GameObject.Find(Gift + "lvGiftItemParent/1").activeSelf);
 		}
 	}
 }
