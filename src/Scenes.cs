@@ -114,6 +114,13 @@ public static class Scenes
 		signInView.transform.parent = signIn.parent;
 		signIn.parent = signInView.transform;
 		MissionChests(root.transform.Find(Tags.missionPage).GetComponent<MissionPage>());
+		// The slot machine's reel speeds as the inspector sets them (the code's field values are the script defaults): a
+		// reel moves one 105-unit item a frame at 30 fps and slows at once to a third of that, so the ease onto the result
+		// closes within a frame.
+		EventPage events = root.transform.Find(Tags.eventPage).GetComponent<EventPage>();
+		events.speed = 3150f;
+		events.slowSpeed = 1050f;
+		events.slowDownSpeed = 30f;
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
