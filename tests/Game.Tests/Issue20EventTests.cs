@@ -144,6 +144,111 @@ public class Issue20EventTests
 		}
 	}
 
+	[Fact]
+	public void EnvoyWorshipShowsTheEnvoySendsTheBattlesAndTakesTheirReply()
+	{
+		using (GameRun run = OpenEvents())
+		{
+			const string Worship = Page + "worship/";
+			int now = Helper.GetCurrentTime();
+			string state = "\"sync_error\":0,\"end\":0,\"envoy_type\":1,\"envoy_lv\":1,\"silver_count\":1000,\"last_moment\":" + (now + 7200) + ",\"envoytime\":" + (now + 600) + ",\"playertop\":[{\"level\":9,\"silver_count\":120,\"user_name\":\"Rival\",\"begintime\":" + now + "}]";
+			Reply(run, "getworship", "{" + state + ",\"surSilver\":800,\"mSilver\":50}");
+			Assert.True(run.Host.Click(Tabs + "worship"));
+			Engine.Step(10);
+			Assert.Equal(Helper.GetLocalizationValue("envoy_name_1") + "携1000银锭前来朝拜", GameRun.Text(Worship + "1/worship/label"));
+			Assert.Equal("800", GameRun.Text(Worship + "1/worship/envoy/envoy_sliver1/numb"));
+			Assert.Equal("Rival", GameRun.Text(Worship + "1/rank/rank/player/1_player/name"));
+			Assert.Matches("^(00:09:..|00:10:00)$", GameRun.Text(Worship + "1/worship/envoy/envoy_sliver2/numb"));
+
+			// Attacking the envoy goes through the battle (ControlFight); its reply, handed back when the battle ends,
+			// redraws the envoy and the player's silver.
+			Assert.True(run.Host.Click(Worship + "1/worship/Button_player"));
+			Engine.Step(1);
+			Assert.Equal((int)ControlFight.BattleType.WgPve, run.Host.Server.Requests.Last(r => r.Command == "worshipbattle").Params.GetInt("attack_type"));
+			ControlFight.mControlFight.mData = GameServer.Server.FromJson("{" + state + ",\"surSilver\":600,\"mSilver\":250,\"mAtkTimes\":1,\"userinfo\":{\"user_name\":\"Tester\",\"level\":5,\"silver_count\":12200}}");
+			ControlFight.mControlFight.mDel(1);
+			Assert.Equal("600", GameRun.Text(Worship + "1/worship/envoy/envoy_sliver1/numb"));
+			Assert.Equal("250", GameRun.Text(Worship + "1/rank/your_sliver/numb"));
+			Assert.Equal(12200, GlobalData.userInfo.silver_count);
+
+			// The players who worship: one may be attacked in turn.
+			Reply(run, "getworshiptop", "{\"sync_error\":0,\"end\":0,\"mSilver\":250,\"mTop\":2,\"playerList\":[{\"level\":12,\"user_name\":\"Lord\",\"top\":1,\"silver_count\":900,\"begintime\":" + now + ",\"user_id\":77,\"0\":1}]}");
+			Assert.True(run.Host.Click(Worship + "1/worship/Button_envoy"));
+			Engine.Step(10);
+			Assert.True(GameObject.Find(Worship + "2").activeSelf);
+			Assert.Equal("Lord", GameRun.Text(Worship + "2/rank/players/scrollview/uigrid/1/name/name"));
+			Assert.Equal("第2名", GameRun.Text(Worship + "2/rank/your/rank/numb"));
+			Assert.True(run.Host.Click(Worship + "2/rank/players/scrollview/uigrid/1/Button"));
+			Engine.Step(1);
+			Sfs2X.Entities.Data.ISFSObject attack = run.Host.Server.Requests.Last(r => r.Command == "worshipbattle").Params;
+			Assert.Equal((int)ControlFight.BattleType.WgPvp, attack.GetInt("attack_type"));
+			Assert.Equal(77, attack.GetInt("enemy_uid"));
+
+			// The event is over: the final ranking, without a rank for the player.
+			Reply(run, "getworship", "{\"sync_error\":0,\"end\":1,\"mTop\":0,\"next\":\"12-21\",\"playertop\":[]}");
+			Assert.True(run.Host.Click(Tabs + "worship"));
+			Engine.Step(2);
+			Assert.True(GameObject.Find(Worship + "rank_list").activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("ycls_no_rank"), GameRun.Text(Worship + "rank_list/rank/explain/your_rank/numb"));
+			Assert.Equal("12-21", GameRun.Text(Worship + "rank_list/rank/explain/your_time/time"));
+		}
+	}
+
+	// The wine is served 12:00-14:00 and 18:00-20:00 local time: the clock is set by the time zone.
+	static void LocalHour(int hour)
+	{
+		int offset = ((hour - DateTime.UtcNow.Hour) % 24 + 24) % 24;
+		if (offset > 14)
+		{
+			offset -= 24;
+		}
+		Environment.SetEnvironmentVariable("TZ", offset == 0 ? "Etc/UTC" : "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset));
+		TimeZoneInfo.ClearCachedData();
+	}
+
+	[Fact]
+	public void WineIsServedInsideItsHoursOnly()
+	{
+		string tz = Environment.GetEnvironmentVariable("TZ");
+		try
+		{
+			using (GameRun run = OpenEvents())
+			{
+				const string Wine = Page + "duel_wine/";
+				LocalHour(3);
+				Assert.True(run.Host.Click(Tabs + "doujiu"));
+				Engine.Step(2);
+				Assert.False(GameObject.Find(Wine + "Start").activeSelf);
+				run.Host.Click(Wine + "start");
+				Engine.Step(2);
+				Assert.Equal(0, Sent(run, "doujiu"));
+
+				LocalHour(13);
+				Engine.Step(2);
+				Assert.True(GameObject.Find(Wine + "Start").activeSelf);
+				Reply(run, "doujiu", "{\"sync_error\":3}");
+				Assert.True(run.Host.Click(Wine + "start"));
+				Engine.Step(2);
+				Assert.Equal(Helper.GetLocalizationValue("wheat_or_shiqi_is_full"), Issue20EventShopTests.Toast());
+
+				int now = Helper.GetCurrentTime();
+				Reply(run, "doujiu", "{\"sync_error\":0,\"wheat\":90,\"shiqi\":45,\"dtime\":" + now + "}");
+				Assert.True(run.Host.Click(Wine + "start"));
+				Engine.Step(2);
+				Assert.Equal(90, GlobalData.userInfo.wheat_count);
+				Assert.Equal(45, GlobalData.userInfo.shiqi_count);
+				Assert.Equal(Helper.GetLocalizationValue("hero_bag_9") + Helper.GetLocalizationValue("hero_bag_10"), Issue20EventShopTests.Toast());
+				// Once a day in the noon hours: the cup is closed again.
+				Assert.False(GameObject.Find(Wine + "Start").activeSelf);
+			}
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", tz);
+			TimeZoneInfo.ClearCachedData();
+		}
+	}
+
 	static void ISFSObjectAssert(Sfs2X.Entities.Data.ISFSObject sent)
 	{
 		Assert.Equal(2, sent.GetInt("id"));
