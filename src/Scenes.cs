@@ -12,9 +12,9 @@ public static class Scenes
 	// Page tag -> its BaseUI class[:U with the user-info bar][F with the bottom bar][P with the PvP bar]. Each page hangs
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
-		"mainPage:MainPageUI:UF", "pveUI:PveMainPage", "pveItemUI:PveItemUI", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
-		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI",
-		"pvpAttackItemUI:PvpAttackItemUI", "pvpPlunderItemUI:PvpAttackItemUI", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
+		"mainPage:MainPageUI:UF", "pveUI:PveMainPage:UF", "pveItemUI:PveItemUI:UF", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
+		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:FP",
+		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
 		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
 		"factionPage:FactionPageUI", "factionMemberPage:FactionMemberPageUI", "factionTotemPage:FactionTotemPageUI", "factionconversion:FactionExchangeUI",
@@ -24,6 +24,7 @@ public static class Scenes
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
 		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+		"zhenRongUI:zhenRongUI",
 	};
 
 	// Class.field=length for the array fields that the code indexes (the inspector's array sizes).
@@ -38,18 +39,27 @@ public static class Scenes
 		"UIMsgPage.buttons=8", "MainPageUI.noBuildSz=5", "MainPageUI.buildingMaterials_normal=5", "MainPageUI.buildingMaterials_disable=5",
 		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=4",
 		"PveMainPage.m_Card=5", "HeroAdjustLineUpUI.buttons=3", "HeroAdjustLineUpUI.heroTransforms=5", "HeroAdjustLineUpUI.lineUpTransforms=5",
-		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=2", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
-		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=2", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
-		"ArrayCompare.uigrid=2", "ArrayCompare.mIcon=2", "ArrayCompare.mBtn=2", "ArrayCompare.mBack=2", "ArrayCompare.mAttackLabel=3",
+		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=3", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
+		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=3", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
+		"ArrayCompare.uigrid=2", "ArrayCompare.mIcon=2", "ArrayCompare.mBtn=3", "ArrayCompare.mBack=2", "ArrayCompare.mAttackLabel=3",
 		"ArrayCompare.mDefendLabel=3", "ArrayCompare.mDraggablePanel=2", "ControlFight.mAtkLabel=3", "ControlFight.mDefLabel=3",
 		"ControlFight.mAtkSprite=1", "ControlFight.mDefSprite=1", "ControlFight.mAtkTexture=2", "ControlFight.mDefTexture=2", "ControlFight.m_label=3",
 		"UpdateHeroInfo.HeroUIList=5", "BoundUI.mStars=5", "VictoryStyle.FrameList=3", "VictoryStyle.ContentList=8", "RestrainUI.mSprite=5",
 		"PvpAttackItemUI.OnDown=3", "PvpAttackItemUI.OnDownfont=3", "PvpAttackItemUI.OnUp=3", "PvpAttackItemUI.OnUpfont=3", "PvpAttackItemUI.TabGame=3",
 		"ShopScene.OnDown=3", "ShopScene.OnDownfont=3", "ShopScene.OnUp=3", "ShopScene.OnUpfont=3", "ShopScene.uigrid=3", "ShopScene.mUIScrollView=3",
-		"ShopScene.TabGame=3", "PveItemUI.uigrid=3", "PveItemUI.m_sprite=3", "PveItemUI.mGameObj=3", "PveItemUI.mTexture=3", "PveItemUI.mDraggablePanel=3",
+		"ShopScene.TabGame=3", "PveItemUI.uigrid=5", "PveItemUI.m_sprite=5", "PveItemUI.mGameObj=5", "PveItemUI.mTexture=3", "PveItemUI.mDraggablePanel=5",
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"PvpAttackItemUI.mBtnTab=3",
+		"YclsPage.mInfo=8",
+		"YclsPage.mInfo3=8",
+		"YclsRankPage.YclsRankBtn=3",
+		"BoundUI.HeroNum=2",
+		"HeroUI.mStar=5",
+		"ControlFight.mUIAtlas=1",
+		"ControlFight.mUIAtlasGray=1",
+		"ControlFight.mUIFont=2",
 	};
 
 	public static void Register()
@@ -108,11 +118,8 @@ public static class Scenes
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
 		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
-		Transform signIn = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>().signInItemParent;
-		GameObject signInView = new GameObject("ScrollView");
-		signInView.AddComponent<UIScrollView>();
-		signInView.transform.parent = signIn.parent;
-		signIn.parent = signInView.transform;
+		GiftPage gifts = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>();
+		InScrollViewOf(gifts.signInItemParent, gifts.transform);
 		MissionChests(root.transform.Find(Tags.missionPage).GetComponent<MissionPage>());
 		// The slot machine's reel speeds as the inspector sets them (the code's field values are the script defaults): a
 		// reel moves one 105-unit item a frame at 30 fps and slows at once to a third of that, so the ease onto the result
@@ -121,6 +128,8 @@ public static class Scenes
 		events.speed = 3150f;
 		events.slowSpeed = 1050f;
 		events.slowDownSpeed = 30f;
+		SocialPages(root.transform);
+		Pvp(root);
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
@@ -132,7 +141,7 @@ public static class Scenes
 		Button(option, "logout", "OnLogout");
 		Button(option, "announcement", "OnAnnouncement");
 		Sized(manager);
-		Page<ControlFight>(root, "ControlFight", true);
+		ControlFight fight = Page<ControlFight>(root, "ControlFight", false);
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
 		Add<SystemFactionMain>("SystemFactionMain");
@@ -152,6 +161,7 @@ public static class Scenes
 		guide.AddComponent<DbattleGuide>();
 		guide.SetActive(true);
 		SizeAll(camera);
+		Pve(root.transform.Find(Tags.pveUI).GetComponent<PveMainPage>(), fight);
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
@@ -187,6 +197,134 @@ public static class Scenes
 		mission.buttons[6].transform.parent = chest.transform;
 	}
 
+	// The campaign map's three chapter slides (the map centres on them) and the battle screen: the parts its code reaches
+	// through the inspector with the clips whose events move the battle on; the result panels start hidden (they wake
+	// only when a battle ends).
+	static void Pve(PveMainPage map, ControlFight fight)
+	{
+		map.mUIScrollView = NewChild(map.gameObject, "ScrollView").AddComponent<UIScrollView>();
+		GameObject slides = NewChild(map.mUIScrollView.gameObject, "Grid");
+		map.mUIGrid = slides.AddComponent<UIGrid>();
+		map.mUICenterOnChild = slides.AddComponent<UICenterOnChild>();
+		for (int i = 0; i < 3; i++)
+		{
+			NewChild(slides, i.ToString());
+		}
+		// The stages' back button; the wheel's meeting page: add as friend ("1") and close.
+		MeetOtherPlayers meet = map.transform.parent.Find(Tags.meetOtherPlayers).GetComponent<MeetOtherPlayers>();
+		Button(map.transform.parent.Find(Tags.pveItemUI).GetComponent<PveItemUI>(), "back", "OnClickBack");
+		Button(meet, "1", "OnAdd");
+		Button(meet, "0", "OnClose");
+		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();
+		Sized(tile);
+		tile.mAttackUI.IsAttack = true;
+		tile.mCamera.SetActive(false);
+		fight.mbtn.transform.parent = tile.mCamera.transform;
+		AttackAnimation attack = tile.mAttackAnimation;
+		attack.mAnimator = attack.gameObject.AddComponent<Animator>();
+		foreach (string state in new string[] { "Attack", "Defend", "Draw" })
+		{
+			attack.mAnimator.Clips[state] = Clip("AttackHpEnd", 0.8f, "Attack4End", 1.2f);
+		}
+		VictoryStyle style = fight.mVictoryNew.mVictoryStyle;
+		style.mAnimator = style.gameObject.AddComponent<Animator>();
+		style.mAnimator.Clips["Type=1"] = Clip("PlaySound", 0.1f, "AniPlayEnd1", 1f);
+		Victory_Fanpai flip = fight.mVictoryNew.mVictory_Fanpai;
+		flip.mVvictory_shuffle.m_Ani = flip.mVvictory_shuffle.gameObject.AddComponent<Animator>();
+		flip.mVvictory_shuffle.m_Ani.Clips["zhandouslidz"] = Clip("GameShow", 0.2f, 0, "GameShow", 0.3f, 1, "GameShow", 0.4f, 2, "GameShow", 0.5f, 3, "Type1AniEnd1", 1f);
+		for (int i = 0; i < flip.m_Pai.Length; i++)
+		{
+			Ani_Fanpai card = flip.m_Pai[i];
+			card.mPanel = card.gameObject.AddComponent<UIPanel>();
+			card.mBg = NewChild(card.gameObject, "bg").AddComponent<UISprite>();
+			card.mFanpai2 = NewChild(card.gameObject, "fanpai2").AddComponent<Fanpai2>();
+			card.mFanpai2.m_Ani2 = card.mFanpai2.gameObject.AddComponent<Animator>();
+			card.mFanpai2.m_Ani2.Clips["yihuodedz"] = Clip("Type1AniEnd2", 0.6f);
+			UIEventListener.Get(card.gameObject).onClick = flip.OnCard;
+		}
+		// The result panels' buttons carry their choice in their names (ControlFight.OnEnd, ArrayCompare.OnEnd): replay,
+		// go on and compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's
+		// two tabs and its close.
+		Names(fight.mVictoryNew.m_Btn, "0", "1", "2");
+		Names(fight.mMissionFailNew.m_btn, "0", "3", "2");
+		Names(fight.mWakeOfDeath.m_Btn, "0", "1");
+		Names(fight.mArrayCompare.mBtn, "0", "1", "2");
+		foreach (Component panel in new Component[] { fight.mVictoryNew, fight.mMissionFailNew, fight.mWakeOfDeath, fight.mArrayCompare, flip })
+		{
+			panel.gameObject.SetActive(false);
+		}
+		SizeAll(fight.gameObject);
+		// Each side's row of portraits.
+		foreach (BoundUI side in new BoundUI[] { tile.mAttackUI, tile.mDefendUI })
+		{
+			for (int i = 0; i < side.HeroUIList.Length; i++)
+			{
+				side.HeroUIList[i].transform.localPosition = new Vector3(100 * i, 0, 0);
+			}
+		}
+		fight.gameObject.SetActive(true);
+	}
+
+	static void Names(UnityEngine.Object[] items, params string[] names)
+	{
+		for (int i = 0; i < items.Length; i++)
+		{
+			items[i].name = names[i];
+		}
+	}
+
+	static GameObject NewChild(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// A clip's events: method name, time in seconds and, where the receiver takes one, an int parameter.
+	static AnimationClip Clip(params object[] events)
+	{
+		AnimationClip clip = new AnimationClip();
+		for (int i = 0; i < events.Length; i += 2)
+		{
+			AnimationEvent e = new AnimationEvent { functionName = (string)events[i], time = (float)events[i + 1] };
+			if (i + 2 < events.Length && events[i + 2] is int)
+			{
+				e.intParameter = (int)events[i + 2];
+				i++;
+			}
+			clip.AddEvent(e);
+		}
+		return clip;
+	}
+
+	// The friends page's lists hang in scroll views; each chat window holds a hidden profile popup.
+	static void SocialPages(Transform root)
+	{
+		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
+		InScrollViewOf(friends.friendsItemParent, friends.friendsParent);
+		InScrollViewOf(friends.findfriendsItemParent, friends.friendsearchParent);
+		// The delete confirmation and the mailbox's spoils panel start hidden.
+		friends.transform.Find("TipBox").gameObject.SetActive(false);
+		root.Find(Tags.uiMsgPage).GetComponent<UIMsgPage>().spoilsPage.SetActive(false);
+		// Each chat window's profile popup starts hidden; its buttons call its handlers as the prefab's button messages do.
+		foreach (string tag in new[] { Tags.chatwindow, Tags.factionchat })
+		{
+			LookPlayerInfo look = (LookPlayerInfo)Sized(root.Find(tag).GetComponent<ChatWindow>().mLookPlayerInfo);
+			look.gameObject.SetActive(false);
+			OnClick(look.mBtn[0], look, "OnFaction");
+			OnClick(look.mBtn[1], look, "OnFriend");
+			Button(look, "Close", "OnClose");
+		}
+	}
+
+	static void InScrollViewOf(Transform grid, Transform region)
+	{
+		GameObject view = new GameObject(grid.name + "View");
+		view.transform.parent = region;
+		view.AddComponent<UIScrollView>();
+		grid.parent = view.transform;
+	}
+
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
 	static void SizeAll(GameObject root)
 	{
@@ -199,6 +337,52 @@ public static class Scenes
 				Sized(c);
 			}
 		}
+	}
+
+	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name); another player's
+	// line-up; the expedition page inside the events page.
+	static void Pvp(GameObject root)
+	{
+		zhenRongUI lineUp = root.transform.Find("zhenRongUI").GetComponent<zhenRongUI>();
+		OnClick(Child(lineUp.transform, "close"), lineUp, "OnClose");
+		GameObject go = new GameObject("ycls");
+		go.transform.parent = root.transform.Find(Tags.eventPage + "/Centre");
+		YclsPage ycls = (YclsPage)Sized(go.AddComponent<YclsPage>());
+		OnClick(Child(ycls.transform, "1/g"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "1/f"), ycls, "OnClickH");
+		OnClick(Child(ycls.transform, "rank"), ycls, "LookRank");
+		OnClick(Child(ycls.mTab[4], "close"), ycls, "OnClosePrivilege");
+		foreach (Transform stage in ycls.mHeroList)
+		{
+			OnClick(Child(stage, "button"), ycls, "OnChallenge");
+		}
+		for (int i = 1; i <= 3; i++)
+		{
+			OnClick(Child(ycls.mTab[2], "boxs/" + i + "/buttons"), ycls, "ClickBuyStar");
+		}
+		Sized(ycls.mYclsRank);
+		for (int i = 0; i < ycls.mYclsRank.YclsRankBtn.Length; i++)
+		{
+			ycls.mYclsRank.YclsRankBtn[i].gameObject.name = i.ToString();
+			OnClick(ycls.mYclsRank.YclsRankBtn[i].gameObject, ycls, "OnClickBtn");
+		}
+		PvpUI pvp = root.transform.Find(Tags.pvpUI).GetComponent<PvpUI>();
+		OnClick(Child(pvp.transform, "attack"), pvp, "OnClickAttack");
+		OnClick(Child(pvp.transform, "Top/jiefujipin"), pvp, "OnClickPlunder");
+		OnClick(Child(pvp.transform, "top"), pvp, "OnClickTop");
+		foreach (string tag in new string[] { Tags.pvpAttackItemUI, Tags.pvpPlunderItemUI })
+		{
+			PvpAttackItemUI list = root.transform.Find(tag).GetComponent<PvpAttackItemUI>();
+			for (int i = 0; i < list.mBtnTab.Length; i++)
+			{
+				list.mBtnTab[i].gameObject.name = i.ToString();
+			}
+		}
+	}
+
+	static GameObject Child(Transform parent, string path)
+	{
+		return parent.Find(path).gameObject;
 	}
 
 	// A button that calls the target's method with itself, as the inspector's button messages do.

@@ -183,7 +183,7 @@ public class Issue20Tests
 		using (GameRun run = Open(14))
 		{
 			const string Level = "giftPage/lvGiftItemParent/";
-			const string SignIn = "giftPage/ScrollView/signInItemParent/";
+			const string SignIn = "giftPage/signInItemParentView/signInItemParent/";
 			GiftPage page = Page<GiftPage>(Tags.giftPage);
 			// No recharge yet: the recharge button shows, not the claim button.
 			Assert.True(page.firstRechargePage.activeSelf && page.buttons[3].activeSelf && !page.buttons[4].activeSelf);
