@@ -120,6 +120,10 @@ public static class Scenes
 		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
 		GiftPage gifts = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>();
 		InScrollViewOf(gifts.signInItemParent, gifts.transform);
+		// Its first-recharge claim button (buttons[4]) lies two levels under the gift's box (giftTrans, named after the gift).
+		GameObject claim = new GameObject("claim");
+		claim.transform.parent = gifts.firstRechargePage.transform.Find("giftTrans");
+		gifts.buttons[4].transform.parent = claim.transform;
 		MissionChests(root.transform.Find(Tags.missionPage).GetComponent<MissionPage>());
 		// The slot machine's reel speeds as the inspector sets them (the code's field values are the script defaults): a
 		// reel moves one 105-unit item a frame at 30 fps and slows at once to a third of that, so the ease onto the result

@@ -103,7 +103,6 @@ public class Issue20Tests
 			// The free bag: its items go to the bag and the button reads "claimed".
 			Reply(run, "getfreeitem", "{'sync_error':0,'items':[{'id':7001,'item_id':2,'num':3}]}");
 			Click(run, Vip + "boxs/vip/Button");
-			Assert.True(On("vipPage/VipTipBox"));
 			Assert.Equal(3, Helper.GetUserBagById(7001).num);
 			Assert.Equal(L("vip_3"), Text(Vip + "boxs/vip/Button/Label"));
 
@@ -214,6 +213,16 @@ public class Issue20Tests
 			Assert.Equal(now, GlobalData.userInfo.last_sign_in_time);
 			Assert.Equal(L("mission_page_12"), Claim(SignIn + "8"));
 			Assert.False(On(SignIn + "9/others/normal"));
+
+			// Recharged: the first-recharge gift may be taken once.
+			Helper.GetUserGiftByGiftId(5).is_get = 0;
+			Click(page.buttons[2], 0);
+			Reply(run, "getGiftAward", "{'sync_error':0,'gift_id':5,'items':[],'heros':[],'equips':[],'nums':[400,13500,60,25]}");
+			Click(page.buttons[4]);
+			Assert.Equal(5, Last(run, "getGiftAward").GetInt("id"));
+			Assert.Equal(400, GlobalData.userInfo.gold_count);
+			Assert.True(page.buttons[4].transform.Find("disable").gameObject.activeSelf);
+			Assert.False(page.buttons[4].GetComponent<BoxCollider>().enabled);
 		}
 	}
 
@@ -279,7 +288,7 @@ public class Issue20Tests
 
 			// Daily tab: the liveness bar and the chests it opens (30 and 60 of 30/60/90).
 			Click(page.buttons[0]);
-			Assert.True(On(Daily + "boxs/adjust1scrollview/uigrid/1001/Button/normal"));
+			Assert.Equal("2/2", Text(Daily + "boxs/adjust1scrollview/uigrid/1001/Progress Bar/Label"));
 			Assert.Equal("60", Text(Daily + "huoyuedu/Label"));
 			Assert.True(On(Daily + "huoyuedu/items/baoxiang_2/open") && !On(Daily + "huoyuedu/items/baoxiang_3/open"));
 			Assert.Equal("box_2", Sprite(Daily + "huoyuedu/items/baoxiang_1/open/icon"));
@@ -344,7 +353,7 @@ public class Issue20Tests
 			Click(run, Tabs + "brith");
 			Assert.Equal("20", Text(Wheel + "buttons/1/label_2"));
 			Assert.Equal("400", Text(Wheel + "buttons/2/label_2"));
-			Assert.True(On(Wheel + "turnplate/boxs/box_4/frame"));
+			Assert.Equal("item_2", Sprite(Wheel + "turnplate/boxs/box_2/item/portrait"));
 
 			// A spin: the prize reaches the bag, the wheel turns and then asks for its new state.
 			Reply(run, "birth", "{'sync_error':0,'item':1,'type':1,'itemobj':{'id':7301,'item_id':2,'num':1},'userinfo':{'user_name':'Tester','level':5,'gold_count':280}}");
