@@ -132,6 +132,8 @@ public static class Scenes
 		events.speed = 3150f;
 		events.slowSpeed = 1050f;
 		events.slowDownSpeed = 30f;
+		// Its back button, as the shop's (the inspector's only way to OnReturnAction).
+		Button(events, "Button_back", "OnReturnAction");
 		SocialPages(root.transform);
 		Pvp(root);
 		Button(manager.userinfoUI, "system", "OnSystem");
@@ -182,7 +184,7 @@ public static class Scenes
 			{
 				s.transform.parent = tab.transform;
 			}
-			UIEventListener.Get(tab).onClick = (UIEventListener.VoidDelegate)Delegate.CreateDelegate(typeof(UIEventListener.VoidDelegate), shop, "OnTab");
+			OnClick(tab, shop, "OnTab");
 		}
 	}
 

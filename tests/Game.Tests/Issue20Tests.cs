@@ -487,6 +487,8 @@ public class Issue20Tests
 				Assert.Equal(L("hero_bag_9") + L("hero_bag_10"), Toast());
 				// Once a day in the noon hours: the cup is closed again.
 				Assert.False(On(Wine + "Start"));
+				Click(run, "eventPage/Button_back");
+				Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 			}
 		}
 		finally
