@@ -57,7 +57,9 @@ public class Issue20Tests
 			Assert.Equal("Refining Stone", Text("shop/uigrid0/0/item_1/name"));
 			Assert.Equal(0.385f, GameObject.Find(R + "shop/uigrid0/0/discount/ProgressBar").GetComponent<UISlider>().value, 3);
 
-			// Consumables tab: the table's items for sale of those kinds, in ui_order.
+			// The shop tab (stones) and the consumables tab: the table's items for sale of those kinds, in ui_order.
+			Click(run, "shop/1");
+			Assert.Equal("Refining Stone", Text("shop/uigrid1/0/item_1/name"));
 			Click(run, "shop/2");
 			Assert.True(shop.TabGame[2].activeSelf && !shop.TabGame[0].activeSelf);
 			Assert.Equal("Wheat Bag", Text("shop/uigrid2/0/item_1/name"));
