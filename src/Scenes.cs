@@ -127,6 +127,24 @@ public static class Scenes
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		HeroPages(root.transform);
+		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
+		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
+		GiftPage gifts = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>();
+		InScrollViewOf(gifts.signInItemParent, gifts.transform);
+		// Its first-recharge claim button (buttons[4]) lies two levels under the gift's box (giftTrans, named after the gift).
+		GameObject claim = new GameObject("claim");
+		claim.transform.parent = gifts.firstRechargePage.transform.Find("giftTrans");
+		gifts.buttons[4].transform.parent = claim.transform;
+		MissionChests(root.transform.Find(Tags.missionPage).GetComponent<MissionPage>());
+		// The slot machine's reel speeds as the inspector sets them (the code's field values are the script defaults): a
+		// reel moves one 105-unit item a frame at 30 fps and slows at once to a third of that, so the ease onto the result
+		// closes within a frame.
+		EventPage events = root.transform.Find(Tags.eventPage).GetComponent<EventPage>();
+		events.speed = 3150f;
+		events.slowSpeed = 1050f;
+		events.slowDownSpeed = 30f;
+		// Its back button, as the shop's (the inspector's only way to OnReturnAction).
+		Button(events, "Button_back", "OnReturnAction");
 		SocialPages(root.transform);
 		Pvp(root);
 		Guild(root.transform);
@@ -350,6 +368,36 @@ public static class Scenes
 		view.AddComponent<UIPanel>();
 		view.AddComponent<UIScrollView>();
 		grid.parent = view.transform;
+	}
+
+	// The shop's tab buttons are named "0" to "2" and hold their tab's sprites; the inspector sends their clicks to OnTab.
+	static void ShopTabs(ShopScene shop)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject tab = new GameObject(i.ToString());
+			tab.transform.parent = shop.transform;
+			foreach (UISprite s in new UISprite[] { shop.OnDown[i], shop.OnDownfont[i], shop.OnUp[i], shop.OnUpfont[i] })
+			{
+				s.transform.parent = tab.transform;
+			}
+			OnClick(tab, shop, "OnTab");
+		}
+	}
+
+	// The mission page's liveness chests: three on the daily page (matched to gifts 1-3 by position) and the chest shown
+	// in the chest page, whose claim button (buttons[6]) is its child "Button".
+	static void MissionChests(MissionPage mission)
+	{
+		Transform chests = mission.dailyMissionPage.transform.Find("huoyuedu/items");
+		for (int i = 1; i <= 3; i++)
+		{
+			new GameObject("baoxiang_" + i).transform.parent = chests;
+		}
+		GameObject chest = new GameObject("chest");
+		chest.transform.parent = mission.liBaoPage.transform.Find("scrollview/uigrid");
+		mission.buttons[6].name = "Button";
+		mission.buttons[6].transform.parent = chest.transform;
 	}
 
 	// The campaign map's three chapter slides (the map centres on them) and the battle screen: the parts its code reaches
