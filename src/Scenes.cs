@@ -130,7 +130,7 @@ public static class Scenes
 		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
 		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
 		GiftPage gifts = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>();
-		InScrollViewOf(gifts.signInItemParent, gifts.transform);
+		InScrollView(gifts.signInItemParent, gifts.transform);
 		// Its first-recharge claim button (buttons[4]) lies two levels under the gift's box (giftTrans, named after the gift).
 		GameObject claim = new GameObject("claim");
 		claim.transform.parent = gifts.firstRechargePage.transform.Find("giftTrans");
@@ -361,6 +361,7 @@ public static class Scenes
 		InScrollView(browser.skillHeroParent, region);
 	}
 
+	// The grid hangs in a scroll view (with its panel) inside the region.
 	static void InScrollView(Transform grid, Transform region)
 	{
 		GameObject view = new GameObject(grid.name + "View");
@@ -504,8 +505,8 @@ public static class Scenes
 	static void SocialPages(Transform root)
 	{
 		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
-		InScrollViewOf(friends.friendsItemParent, friends.friendsParent);
-		InScrollViewOf(friends.findfriendsItemParent, friends.friendsearchParent);
+		InScrollView(friends.friendsItemParent, friends.friendsParent);
+		InScrollView(friends.findfriendsItemParent, friends.friendsearchParent);
 		// The delete confirmation and the mailbox's spoils panel start hidden.
 		friends.transform.Find("TipBox").gameObject.SetActive(false);
 		root.Find(Tags.uiMsgPage).GetComponent<UIMsgPage>().spoilsPage.SetActive(false);
@@ -518,14 +519,6 @@ public static class Scenes
 			OnClick(look.mBtn[1], look, "OnFriend");
 			Button(look, "Close", "OnClose");
 		}
-	}
-
-	static void InScrollViewOf(Transform grid, Transform region)
-	{
-		GameObject view = new GameObject(grid.name + "View");
-		view.transform.parent = region;
-		view.AddComponent<UIScrollView>();
-		grid.parent = view.transform;
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
