@@ -96,6 +96,7 @@ public static class Scenes
 			page.hasFunctions = bars.Contains("F");
 			page.PvpFunctions = bars.Contains("P");
 		}
+		MainPageBuildings(root.transform.Find(Tags.mainPage).GetComponent<MainPageUI>());
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
@@ -119,6 +120,35 @@ public static class Scenes
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The main page's swipe: the building scroll view's grid holds page 1 (the main buttons) and pages 2-6 (one building
+	// each, named by page index); buttons[0-4] sit in their building's container and buttons[6-10] are its collect icon.
+	static void MainPageBuildings(MainPageUI page)
+	{
+		Transform grid = page.buildingDragablePanel.transform.Find("uigrid");
+		grid.GetComponent<UIGrid>();
+		grid.GetComponent<UICenterOnChild>();
+		for (int i = 1; i <= 6; i++)
+		{
+			GameObject container = new GameObject(i.ToString());
+			container.transform.parent = grid;
+			container.AddComponent<UIDragScrollView>();
+			if (i >= 2)
+			{
+				page.buttons[i - 2].transform.parent = container.transform;
+				page.buttons[i + 4].name = "res_1";
+				page.buttons[i + 4].transform.parent = container.transform;
+			}
+		}
+		// The four fragment buttons of the building shown.
+		Transform frags = page.transform.Find("buildings/build_1/bottons");
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject frag = new GameObject("frag_" + i);
+			frag.transform.parent = frags;
+			frag.AddComponent<UIButton>();
+		}
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -18,9 +19,25 @@ public class GameRun : IDisposable
 	{
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
-			if (t.TypeInitializer != null && !t.IsGenericTypeDefinition)
+			if (t.IsGenericTypeDefinition)
 			{
-				t.TypeInitializer.Invoke(null, null);
+				continue;
+			}
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsLiteral && !f.IsInitOnly)
+				{
+					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+				}
+			}
+			if (t.TypeInitializer != null)
+			{
+				// TypeInitializer.Invoke does not run an initialized type's initializer again: call it from IL.
+				DynamicMethod cctor = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+				ILGenerator il = cctor.GetILGenerator();
+				il.Emit(OpCodes.Call, t.TypeInitializer);
+				il.Emit(OpCodes.Ret);
+				cctor.Invoke(null, null);
 			}
 		}
 		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
