@@ -23,7 +23,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
+		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -32,7 +32,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
+		item.path = "mainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);

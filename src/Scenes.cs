@@ -50,6 +50,7 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"NewGuideMain.mObjList=3",
 	};
 
 	public static void Register()
@@ -97,6 +98,11 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		MainPageBuildings(root.transform.Find(Tags.mainPage).GetComponent<MainPageUI>());
+		// Buttons take touches through their colliders (the tutorial copies the collider it highlights).
+		for (int i = 1; i <= 6; i++)
+		{
+			manager.functionsUI.transform.Find("Functions/ScrollView/UIGrid/button_" + i).gameObject.AddComponent<BoxCollider>();
+		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
@@ -105,7 +111,10 @@ public static class Scenes
 		Add<SystemFactionMain>("SystemFactionMain");
 		GameObject guide = new GameObject("NewGuideMain");
 		guide.SetActive(false);
-		guide.AddComponent<NewGuideMain>();
+		NewGuideMain guideMain = guide.AddComponent<NewGuideMain>();
+		// The tutorial finds the parts it highlights under the UI root.
+		guideMain.mMain = root;
+		Sized(guideMain);
 		guide.AddComponent<PveGuide>();
 		guide.AddComponent<HireGuide>();
 		guide.AddComponent<HeroAddGuide>();

@@ -123,4 +123,36 @@ public class Issue14MainPageTests
 			Assert.Equal(L("Tip_box_message_15"), Tip());
 		}
 	}
+
+	[Fact]
+	public void NewPlayerTutorialStartsAndEachClickMovesOneStep()
+	{
+		GameRun run = new GameRun();
+		using (run)
+		{
+			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("complete_tutorial", 0);
+			run.LogIn();
+			NewGuideMain guide = NewGuideMain.Instance;
+			Assert.Equal(NewGuideMain.Type.PveGuide, guide.mType);
+			Assert.True(guide.IsGuideIng);
+			Assert.False(GameObject.Find(Page + "buttons22").activeSelf);
+			// Two dialogs: each click on the dialog's button moves one step.
+			for (int step = 0; step < 2; step++)
+			{
+				Assert.Equal(step, GlobalData.userInfo.complete_step);
+				GameObject dialog = guide.mObjList[step];
+				Assert.True(dialog.activeSelf);
+				Assert.Equal(L("new_guide_0_" + step), dialog.transform.Find("content").GetComponent<UILabel>().text);
+				UICamera.Click(dialog.transform.Find("Button").gameObject);
+			}
+			// Step 2 highlights the bottom bar's PVE button: its copy opens the PVE page and moves on.
+			Assert.Equal(2, GlobalData.userInfo.complete_step);
+			Assert.True(guide.mObjList[2].activeSelf);
+			UICamera.Click(guide.mBtnNext.gameObject);
+			Frames(run, 3);
+			Assert.Equal(Tags.pveUI, BaseUI.GetLastPageTag());
+			Assert.Equal(3, GlobalData.userInfo.complete_step);
+			Assert.Equal("0", guide.mBtnNext.name);
+		}
+	}
 }
