@@ -88,7 +88,7 @@ public class NetworkManager : MonoBehaviour
 			PopupConnectionLostTip();
 			return;
 		}
-		if (IsProtected(cmd))
+		if (IsProtected(cmd, onSuccess))
 		{
 			Debug.Log("SendRequest protected:" + cmd);
 			return;
@@ -119,7 +119,9 @@ public class NetworkManager : MonoBehaviour
 		smartFox.Send(new ExtensionRequest(cmd, data));
 	}
 
-	private bool IsProtected(string cmd)
+	// A repeat of the same request from the same caller (a double tap) within sendProtectTime is dropped; another
+	// caller's request of that command still goes (the user-info bar and the main page both ask hasnewmsg on opening).
+	private bool IsProtected(string cmd, OnLoadDataFinish onSuccess)
 	{
 		if (sendProtectTime <= 0)
 		{
@@ -128,7 +130,7 @@ public class NetworkManager : MonoBehaviour
 		foreach (DictionaryEntry de in delegateTable)
 		{
 			SocketPackage package = (SocketPackage)de.Value;
-			if (package.cmd == cmd && Time.realtimeSinceStartup - package.SendTime < sendProtectTime)
+			if (package.cmd == cmd && package.onSuccess == onSuccess && Time.realtimeSinceStartup - package.SendTime < sendProtectTime)
 			{
 				return true;
 			}

@@ -155,4 +155,100 @@ public class Issue14MainPageTests
 			Assert.Equal("0", guide.mBtnNext.name);
 		}
 	}
+
+	[Fact]
+	public void SignInWheelSpinsToThePrize()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			Assert.True(GameObject.Find(Page + "buttons22").activeSelf);
+			Reply(run, "check", "{\"sync_error\":0,\"item\":2,\"itemid\":3,\"type\":1,\"lastsignintime\":777,\"itemidList\":[1,2,3,4],"
+				+ "\"obj\":{\"item_1\":0,\"item_2\":0,\"item_3\":0,\"item_4\":0,\"times\":1},"
+				+ "\"itemobj\":{\"id\":402,\"user_id\":1,\"item_id\":3,\"num\":3}}");
+			Assert.True(run.Host.Click(Page + "buttons22"));
+			string wheel = Page + "TdTurntable/centre/";
+			Assert.True(run.Host.RunUntil(() => GameRun.Text(wheel + "label/name") != string.Empty, 300));
+			Assert.True(GameObject.Find(wheel + "label").activeSelf);
+			Assert.Equal("【" + ((Item)GlobalData.ItemList["3"]).name + "】", GameRun.Text(wheel + "label/name"));
+			Assert.Equal(180f, GameObject.Find(wheel + "Turntable").transform.localEulerAngles.z, 1);
+			Assert.Equal(777, GlobalData.userInfo.last_sign_in_time);
+			Assert.Equal(3, Helper.GetUserBagByItemId(3).num);
+			// The prize already taken shows grey.
+			Assert.True(GameObject.Find(wheel + "Turntable/items/item_1g").activeSelf);
+			Assert.False(GameObject.Find(wheel + "Turntable/items/item_1").activeSelf);
+			Assert.Equal(((Item)GlobalData.ItemList["2"]).icon, GameObject.Find(wheel + "Turntable/items/item_2").GetComponent<UISprite>().spriteName);
+			run.Host.Click(Page + "TdTurntable");
+			Assert.False(GameObject.Find(Page + "TdTurntable").activeSelf);
+
+			// Already signed in today: the wheel shows without spinning.
+			Reply(run, "check", "{\"sync_error\":2,\"itemidList\":[1,2,3,4],\"obj\":{\"item_1\":0,\"item_2\":2,\"item_3\":0,\"item_4\":0,\"times\":2}}");
+			Assert.True(run.Host.Click(Page + "buttons22"));
+			Frames(run, 3);
+			Assert.True(GameObject.Find(Page + "TdTurntable").activeSelf);
+			Assert.False(GameObject.Find(wheel + "label").activeSelf);
+			Assert.True(GameObject.Find(wheel + "Turntable/items/item_3g").activeSelf);
+		}
+	}
+
+	[Fact]
+	public void VipFreeBagTimedGiftsAndMessageBadge()
+	{
+		GameRun run = new GameRun();
+		using (run)
+		{
+			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("vip_lv", 2);
+			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("timinggift_is_get", 1);
+			Reply(run, "hasnewmsg", "{\"sync_error\":0,\"has_new_msg\":0,\"has_new_msg_2\":1,\"has_new_msg_3\":0,\"silvercount\":12500,\"goldcount\":310}");
+			run.LogIn();
+			Frames(run, 3);
+			// The badge and the bar follow the hasnewmsg reply.
+			Assert.True(GameObject.Find(Page + "buttons13/Sprite").activeSelf);
+			Assert.Equal("12500", GameRun.Text("Main Camera/UI Root/UserInfoUI/silver/Label"));
+
+			// VIP free bag: the tip box lists what came.
+			Assert.True(GameObject.Find(Page + "buttons16").activeSelf);
+			Reply(run, "getfreeitem", "{\"sync_error\":2}");
+			Assert.True(run.Host.Click(Page + "buttons16"));
+			Frames(run, 3);
+			Assert.Equal(L("vip_4"), Toast());
+			Assert.Equal(0, GlobalData.userInfo.free_special_bag_is_get);
+			Reply(run, "getfreeitem", "{\"sync_error\":0,\"items\":[{\"id\":401,\"user_id\":1,\"item_id\":1,\"num\":8},{\"id\":420,\"user_id\":1,\"item_id\":2,\"num\":1}]}");
+			Assert.True(run.Host.Click(Page + "buttons16"));
+			Frames(run, 3);
+			Assert.Equal(1, GlobalData.userInfo.free_special_bag_is_get);
+			Assert.True(GameObject.Find(Page + "TipBox").activeSelf);
+			Assert.Equal(8, Helper.GetUserBagByItemId(1).num);
+			Assert.Equal(1, Helper.GetUserBagByItemId(2).num);
+			Assert.True(run.Host.Click(Page + "TipBox/lijilingqu"));
+			Frames(run, 3);
+			Assert.False(GameObject.Find(Page + "TipBox").activeSelf);
+			Assert.False(GameObject.Find(Page + "buttons16").activeSelf);
+
+			// Timed gifts: the first has come due, the second still counts down; claiming the first.
+			int now = Helper.GetCurrentTime();
+			Reply(run, "opentiminggift", "{\"sync_error\":0,\"giftobj\":{\"open_time\":" + (now - 700) + ",\"item_1_is_get\":0}}");
+			Assert.True(run.Host.Click(Page + "buttons20"));
+			Frames(run, 3);
+			string gifts = Page + "mKeepTimeGiftPage/uigrid/";
+			Assert.True(GameObject.Find(Page + "mKeepTimeGiftPage").activeSelf);
+			Assert.True(GameObject.Find(gifts + "1/buttons/button_nor").activeSelf);
+			Assert.True(GameObject.Find(gifts + "2/buttons/time").activeSelf);
+			Assert.True(run.Host.RunUntil(() => GameRun.Text(gifts + "2/buttons/time/time").StartsWith("00:08:"), 200));
+			Reply(run, "gettiminggift", "{\"sync_error\":0,\"itemobj\":{\"id\":401,\"user_id\":1,\"item_id\":1,\"num\":9}}");
+			Assert.True(run.Host.Click(gifts + "1/buttons/button_nor"));
+			Frames(run, 3);
+			Assert.Equal(1, run.Host.Server.Requests.Last(r => r.Command == "gettiminggift").Params.GetInt("id"));
+			Assert.True(GameObject.Find(gifts + "1/buttons/button_gray").activeSelf);
+			Assert.Equal(9, Helper.GetUserBagByItemId(1).num);
+			Assert.Equal(L("message_attack_6"), Toast());
+
+			// The server says the timed gifts are over, and the VIP bag was taken already.
+			Reply(run, "opentiminggift", "{\"sync_error\":2}");
+			Assert.True(run.Host.Click(Page + "buttons20"));
+			Frames(run, 3);
+			Assert.Equal(2, GlobalData.userInfo.timinggift_is_get);
+			MainPage().Initialize(true);
+			Assert.False(GameObject.Find(Page + "buttons20").activeSelf);
+		}
+	}
 }
