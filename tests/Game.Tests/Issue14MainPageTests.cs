@@ -251,4 +251,54 @@ public class Issue14MainPageTests
 			Assert.False(GameObject.Find(Page + "buttons20").activeSelf);
 		}
 	}
+
+	[Fact]
+	public void RobFragmentListsRivalsAndAttacks()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			Frames(run, 2);
+			Swipe(run, 1, 1);
+			string frag3 = Detail + "bottons/frag_3";
+			Assert.Equal("2", GameRun.Text(frag3 + "/normal/Label"));
+			Assert.Equal("chip_qinglong_3", GameObject.Find(frag3 + "/normal/Sprite _qian").GetComponent<UISprite>().spriteName);
+			Assert.True(GameObject.Find(Detail + "bottons/frag_2/disable").activeSelf);
+			// Below level 5 the tip shows instead.
+			GlobalData.userInfo.level = 4;
+			Assert.True(run.Host.Click(frag3));
+			Assert.Equal(L("Tip_box_message_level_no"), Tip());
+			GlobalData.userInfo.level = 5;
+
+			Reply(run, "loadRobFrag", "{\"sync_error\":0,\"time\":0,\"item_list\":[{\"id\":9,\"user_name\":\"Rival\",\"level\":7,\"attack_top\":12,\"is_dummy\":0}],"
+				+ "\"hero_list\":[{\"id\":901,\"user_id\":9,\"hero_id\":2,\"level\":3}]}");
+			Assert.True(run.Host.Click(frag3));
+			Frames(run, 3);
+			ISFSObject sent = run.Host.Server.Requests.Last(r => r.Command == "loadRobFrag").Params;
+			Assert.Equal(3, sent.GetInt("frag_id"));
+			Assert.Equal(1, sent.GetInt("type"));
+			Assert.Equal(Tags.robFragsPage, BaseUI.GetLastPageTag());
+			string rob = "Main Camera/UI Root/robFragsPage/uigrid/";
+			Assert.Equal("Rival", GameRun.Text(rob + "0/title/name"));
+			Assert.Equal("Lv7", GameRun.Text(rob + "0/title/lv"));
+			Assert.Equal("12", GameRun.Text(rob + "0/rank"));
+			Assert.False(GameObject.Find(rob + "1").activeSelf);
+			Assert.False(GameObject.Find(rob + "0/heros/1").activeSelf);
+
+			// The attack goes through the battle with the fragment's slot and the rival.
+			Frames(run, 20);
+			Assert.True(run.Host.Click(rob + "0/Button"));
+			Frames(run, 2);
+			sent = run.Host.Server.Requests.Last(r => r.Command == Comands.Battle).Params;
+			Assert.Equal((int)ControlFight.BattleType.LdPvp, sent.GetInt("attack_type"));
+			Assert.Equal(3, sent.GetInt("frag_id"));
+			Assert.Equal(9, sent.GetInt("enemy_uid"));
+
+			// Without morale no battle is asked for (the shortage page takes over).
+			GlobalData.userInfo.shiqi_count = 1;
+			Frames(run, 20);
+			Assert.True(run.Host.Click(rob + "0/Button"));
+			Frames(run, 2);
+			Assert.Single(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+		}
+	}
 }
