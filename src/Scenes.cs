@@ -36,7 +36,7 @@ public static class Scenes
 		"HeroBagUI.buttons=9", "HeroLineUpUI.labels=18", "HeroLineUpUI.buttons=8", "InheriteUI.texes=2", "IntensifyByItemUI.buttons=4",
 		"MissionPage.buttons=11", "PlayerInfoPage.labels=27", "SkillUI.buttons=1", "SzSkillUI.switchSzSkillResults=3", "UIMsgPage.spoilHeros=4",
 		"UIMsgPage.buttons=8", "MainPageUI.noBuildSz=5", "MainPageUI.buildingMaterials_normal=5", "MainPageUI.buildingMaterials_disable=5",
-		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=4",
+		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=5",
 		"PveMainPage.m_Card=5", "HeroAdjustLineUpUI.buttons=3", "HeroAdjustLineUpUI.heroTransforms=5", "HeroAdjustLineUpUI.lineUpTransforms=5",
 		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=2", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
 		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=2", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
@@ -98,6 +98,12 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		MainPageBuildings(root.transform.Find(Tags.mainPage).GetComponent<MainPageUI>());
+		// The cottage skill slots are named by their 1-based index (the tapped slot's last digit).
+		Transform[] slots = root.transform.Find(Tags.szSkillUI).GetComponent<SzSkillUI>().cottageSkills;
+		for (int i = 0; i < slots.Length; i++)
+		{
+			slots[i].name = "skill_" + (i + 1);
+		}
 		// Buttons take touches through their colliders (the tutorial copies the collider it highlights).
 		for (int i = 1; i <= 6; i++)
 		{

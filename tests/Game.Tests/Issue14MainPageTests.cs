@@ -301,4 +301,63 @@ public class Issue14MainPageTests
 			Assert.Single(run.Host.Server.Requests, r => r.Command == Comands.Battle);
 		}
 	}
+
+	[Fact]
+	public void CottageSkillsLockAndReroll()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			Frames(run, 2);
+			Swipe(run, 1, 1);
+			Assert.True(run.Host.Click(Detail + "Button_skill"));
+			Frames(run, 2);
+			Assert.Equal(Tags.szSkillUI, BaseUI.GetLastPageTag());
+			string ui = "Main Camera/UI Root/szSkillUI/";
+			Assert.Equal(((CottageSkill)GlobalData.CottageSkillList["1"]).name, GameRun.Text(ui + "skill_1/skill_name/Label"));
+			Assert.Equal(string.Format(L("shanzhai_skill_label_1"), 2), GameRun.Text(ui + "skill_2/Label_2"));
+
+			// Locking slot 1 spends the building's lock item (item 2).
+			UserBag lockItem = new UserBag();
+			lockItem.id = 430;
+			lockItem.item_id = 2;
+			lockItem.num = 3;
+			lockItem.InitData();
+			GlobalData.userBagList.Add(lockItem);
+			Reply(run, "lockUnlockSzSkill", "{\"sync_error\":2}");
+			Assert.True(run.Host.Click(ui + "skill_1"));
+			Frames(run, 2);
+			Assert.Equal(L("Tip_box_message_20"), Tip());
+			Reply(run, "lockUnlockSzSkill", "{\"sync_error\":0,\"bag\":{\"id\":430,\"num\":2,\"temp_num\":0},"
+				+ "\"cottage\":{\"id\":301,\"is_skill_1_lock\":1,\"is_skill_2_lock\":1,\"is_skill_3_lock\":1,\"is_skill_4_lock\":1,\"is_skill_5_lock\":1}}");
+			Assert.True(run.Host.Click(ui + "skill_1"));
+			Frames(run, 2);
+			ISFSObject sent = run.Host.Server.Requests.Last(r => r.Command == "lockUnlockSzSkill").Params;
+			Assert.Equal(1, sent.GetInt("skill_index"));
+			Assert.Equal(430, sent.GetInt("bag_id"));
+			Assert.Equal(2, lockItem.num);
+			Assert.True(GameObject.Find(ui + "skill_1/lock_small").activeSelf);
+
+			// Reroll: 100 silver and one item 3; the result panel shows the new skill.
+			Reply(run, "switchBuildingSkill", "{\"sync_error\":0,\"index\":1,\"skill_id\":3,\"userbag\":[{\"id\":402,\"user_id\":1,\"item_id\":3,\"num\":1}]}");
+			Assert.True(run.Host.Click(ui + "buttons1"));
+			Frames(run, 2);
+			Assert.Equal(11900, GlobalData.userInfo.silver_count);
+			Assert.Equal(3, Helper.GetUserCottageById(301).cottage_skill_1);
+			Assert.Equal(0, Helper.GetUserCottageById(301).is_skill_1_lock);
+			Assert.True(GameObject.Find(ui + "szSkillChange").activeSelf);
+			Assert.Equal(((CottageSkill)GlobalData.CottageSkillList["3"]).name, GameRun.Text(ui + "switchSzSkillResults0/skill_name/Label"));
+			Assert.Equal(1, Helper.GetUserBagByItemId(3).num);
+
+			// Without silver, or when the server refuses, nothing changes.
+			GlobalData.userInfo.silver_count = 50;
+			Assert.True(run.Host.Click(ui + "buttons1"));
+			Assert.Equal(L("Tip_box_message_27"), Toast());
+			GlobalData.userInfo.silver_count = 5000;
+			Reply(run, "switchBuildingSkill", "{\"sync_error\":2}");
+			Assert.True(run.Host.Click(ui + "buttons1"));
+			Frames(run, 2);
+			Assert.Equal(L("Tip_box_message_22"), Tip());
+			Assert.Equal(3, Helper.GetUserCottageById(301).cottage_skill_1);
+		}
+	}
 }
