@@ -104,6 +104,17 @@ public static class Scenes
 		{
 			slots[i].name = "skill_" + (i + 1);
 		}
+		// The pages the bottom bar opens keep it shown.
+		foreach (string tag in new[] { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage })
+		{
+			root.transform.Find(tag).GetComponent<BaseUI>().hasFunctions = true;
+		}
+		// The profile's inspector buttons: back and the VIP details.
+		PlayerInfoPage profile = root.transform.Find(Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
+		GameObject back = profile.transform.Find("Button_back").gameObject;
+		EventDelegate.Add(back.AddComponent<UIButton>().onClick, () => profile.OnReturnAction(back));
+		GameObject vip = profile.transform.Find("Button_vip").gameObject;
+		EventDelegate.Add(vip.AddComponent<UIButton>().onClick, () => profile.OnVIPDetailAction(vip));
 		// Buttons take touches through their colliders (the tutorial copies the collider it highlights).
 		for (int i = 1; i <= 6; i++)
 		{

@@ -360,4 +360,61 @@ public class Issue14MainPageTests
 			Assert.Equal(3, Helper.GetUserCottageById(301).cottage_skill_1);
 		}
 	}
+
+	[Fact]
+	public void OwnProfileOpensFromTheBarAndReturns()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			Helper.GetUserCottageById(301).res_1_total_num = 40;
+			Helper.GetUserCottageById(302).res_1_total_num = 60;
+			Assert.True(run.Host.Click("Main Camera/UI Root/UserInfoUI/Background"));
+			Frames(run, 2);
+			Assert.Equal(Tags.playerInfoPage, BaseUI.GetLastPageTag());
+			string p = "Main Camera/UI Root/playerInfoPage/labels";
+			Level next = (Level)GlobalData.LevelList["6"];
+			Assert.Equal("Tester", GameRun.Text(p + "0"));
+			Assert.Equal("5", GameRun.Text(p + "2"));
+			Assert.Equal("120/" + next.require_exp, GameRun.Text(p + "3"));
+			Assert.Equal("12000", GameRun.Text(p + "4"));
+			Assert.Equal("300", GameRun.Text(p + "5"));
+			Assert.Equal("60", GameRun.Text(p + "6"));
+			Assert.Equal("100%", GameRun.Text(p + "18"));
+			Assert.Equal("2", GameRun.Text(p + "20"));
+			Assert.Equal("100", GameRun.Text(p + "21"));
+			Assert.Equal(L("no_activate"), GameRun.Text(p + "25"));
+			Assert.True(run.Host.Click("Main Camera/UI Root/playerInfoPage/Button_back"));
+			Frames(run, 2);
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+		}
+	}
+
+	[Fact]
+	public void BottomBarNavigatesAndScrollsNotices()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			string bar = "Main Camera/UI Root/BottomFunctionsUI/";
+			string[] pages = { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage, Tags.mainPage };
+			int[] buttons = { 2, 3, 4, 5, 6, 1 };
+			for (int i = 0; i < pages.Length; i++)
+			{
+				Assert.True(run.Host.Click(bar + "Functions/ScrollView/UIGrid/button_" + buttons[i]));
+				Frames(run, 3);
+				Assert.Equal(pages[i], BaseUI.GetLastPageTag());
+			}
+			// The main page's own button brings a building page back to page 1.
+			Swipe(run, 1, 1);
+			Assert.Equal(2, MainPage().curPageIndex);
+			Assert.True(run.Host.Click(bar + "Functions/ScrollView/UIGrid/button_1"));
+			Assert.Equal(1, MainPage().curPageIndex);
+
+			// A notice crosses the ticker three times, then leaves the list.
+			GlobalData.noticeMsgList.Add("Server maintenance at 5");
+			Frames(run, 2);
+			Assert.Equal("Server maintenance at 5", GameRun.Text(bar + "Notice/panel_label/Label"));
+			Assert.True(run.Host.RunUntil(() => GlobalData.noticeMsgList.Count == 0, 5000));
+			Assert.Equal(string.Empty, GameRun.Text(bar + "Notice/panel_label/Label"));
+		}
+	}
 }
