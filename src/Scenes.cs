@@ -63,7 +63,16 @@ public static class Scenes
 	{
 		Add<SmallUI>("SmallUI");
 		Add<NetworkManager>("NetworkManager");
-		CreateCharacter create = Add<CreateCharacter>("CreateCharacter");
+		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
+		CreateCharacter create = (CreateCharacter)Sized(Add<CreateCharacter>("CreateCharacter"));
+		// The hero buttons are named by their index (OnClickHero parses the name).
+		for (int i = 0; i < create.mBtn.Length; i++)
+		{
+			create.mBtn[i].gameObject.name = i.ToString();
+			OnClick(create.mBtn[i].gameObject, create, "OnClickHero");
+		}
+		OnClick(create.ShaiZi.gameObject, create, "RandomName");
+		Button(create, "submit", "SubmitPlayerData");
 		create.gameObject.SetActive(false);
 		LoginRegisterController login = Add<LoginRegisterController>("Login");
 		login.mCreateCharacter = create.gameObject;
@@ -121,11 +130,23 @@ public static class Scenes
 			manager.functionsUI.transform.Find("Functions/ScrollView/UIGrid/button_" + i).gameObject.AddComponent<BoxCollider>();
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		Button(manager.userinfoUI, "system", "OnSystem");
+		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
+		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
+		option.mUIToggleMusic.name = "1";
+		option.mUIToggleEffect.name = "2";
+		OnClick(option.mUIToggleMusic.gameObject, option, "OnClickTab");
+		OnClick(option.mUIToggleEffect.gameObject, option, "OnClickTab");
+		Button(option, "close", "OnClose");
+		Button(option, "logout", "OnLogout");
+		Button(option, "announcement", "OnAnnouncement");
 		Sized(manager);
 		Page<ControlFight>(root, "ControlFight", true);
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
 		Add<SystemFactionMain>("SystemFactionMain");
+		// The XM SDK answers (pay, sign-in) by a message to this object.
+		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
 		GameObject guide = new GameObject("NewGuideMain");
 		guide.SetActive(false);
 		NewGuideMain guideMain = guide.AddComponent<NewGuideMain>();
@@ -189,6 +210,20 @@ public static class Scenes
 				Sized(c);
 			}
 		}
+	}
+
+	// A button that calls the target's method with itself, as the inspector's button messages do.
+	static void OnClick(GameObject button, MonoBehaviour target, string method)
+	{
+		UIEventListener.Get(button).onClick = go => target.SendMessage(method, go);
+	}
+
+	// A child button of the target that calls its method.
+	static void Button(MonoBehaviour target, string name, string method)
+	{
+		GameObject button = new GameObject(name);
+		button.transform.parent = target.transform;
+		OnClick(button, target, method);
 	}
 
 	static T Add<T>(string name) where T : Component

@@ -15,8 +15,10 @@ public class GameRun : IDisposable
 {
 	public readonly GameHost Host;
 
-	public GameRun()
+	// dir: the run folder (PlayerPrefs, stored tables); a new one when null. The same folder again is a restart.
+	public GameRun(string dir = null)
 	{
+		// Static fields back to their defaults (those without an initializer too), then the initializers run again.
 		foreach (Type t in typeof(GlobalData).Assembly.GetTypes())
 		{
 			if (t.IsGenericTypeDefinition)
@@ -32,17 +34,24 @@ public class GameRun : IDisposable
 			}
 			if (t.TypeInitializer != null)
 			{
-				// TypeInitializer.Invoke does not run an initialized type's initializer again: call it from IL.
-				DynamicMethod cctor = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
-				ILGenerator il = cctor.GetILGenerator();
-				il.Emit(OpCodes.Call, t.TypeInitializer);
-				il.Emit(OpCodes.Ret);
-				cctor.Invoke(null, null);
+				RunAgain(t.TypeInitializer);
 			}
 		}
-		string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host = new GameHost(dir);
 		Host.LoadLogin();
+	}
+
+	// Reflection's Invoke only makes sure a type initializer ran once (.NET): its body is called directly to run it again.
+	static void RunAgain(ConstructorInfo typeInitializer)
+	{
+		DynamicMethod run = new DynamicMethod("RunAgain", typeof(void), Type.EmptyTypes, typeof(GameRun).Module, true);
+		ILGenerator il = run.GetILGenerator();
+		il.Emit(OpCodes.Ldc_I8, (long)typeInitializer.MethodHandle.GetFunctionPointer());
+		il.Emit(OpCodes.Conv_I);
+		il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+		il.Emit(OpCodes.Ret);
+		((Action)run.CreateDelegate(typeof(Action)))();
 	}
 
 	// The sample player logs in and reaches the main page.
