@@ -68,11 +68,21 @@ public class Issue14MainPageTests
 			Reply(run, "collectBuildingRes", "{\"sync_error\":0,\"cc\":3,\"resnum\":250,\"szid\":301,\"totalnum\":250}");
 			Reply(run, "hasnewmsg", "{\"sync_error\":0,\"has_new_msg\":0,\"has_new_msg_2\":0,\"has_new_msg_3\":0,\"silvercount\":12250,\"goldcount\":300}");
 			Assert.True(run.Host.Click(Page + "buildingDragablePanel/uigrid/2/res_1"));
+			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.silver_count > 12000, 300));
+			Assert.True(GlobalData.userInfo.silver_count < 12250);
 			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.silver_count == 12250, 300));
 			Frames(run, 5);
 			Assert.Equal("12250", GameRun.Text("Main Camera/UI Root/UserInfoUI/silver/Label"));
 			Assert.Equal(3, GlobalData.userInfo.collect_sz_res_count);
 			Assert.Equal(250, Helper.GetUserCottageById(301).res_1_total_num);
+
+			// The server refuses a collect: the toast says why.
+			Reply(run, "collectBuildingRes", "{\"sync_error\":2}");
+			Helper.GetUserCottageById(301).res_1_num = 10;
+			Assert.True(run.Host.RunUntil(() => GameObject.Find(Page + "buildingDragablePanel/uigrid/2/res_1").activeSelf, 200));
+			Assert.True(run.Host.Click(Page + "buildingDragablePanel/uigrid/2/res_1"));
+			Assert.True(run.Host.RunUntil(() => Toast() == L("Tip_box_message_17"), 60));
+			Assert.Equal(12250, GlobalData.userInfo.silver_count);
 
 			// The storage is full: the toast says so.
 			Reply(run, "produceRes", "{\"sync_error\":2}");
@@ -121,6 +131,23 @@ public class Issue14MainPageTests
 			Assert.True(run.Host.Click(upgrade));
 			Frames(run, 5);
 			Assert.Equal(L("Tip_box_message_15"), Tip());
+
+			// A building not yet built shows "activate"; the fragments activate it at level 1.
+			Swipe(run, 2, 2);
+			Assert.Equal(4, MainPage().curPageIndex);
+			Assert.Equal(L("activate"), GameRun.Text(Detail + "resource/button/Label"));
+			Assert.Equal("?", GameRun.Text(Detail + "resource/1/numb"));
+			for (int item = 2; item <= 4; item++)
+			{
+				Helper.GetUserBagByItemId(item).num = 1;
+			}
+			Reply(run, "upgradeBuilding", "{\"sync_error\":0,\"sz\":{\"id\":303,\"user_id\":1,\"type\":3,\"level\":1,\"exp\":0,\"cottage_skill_1\":3,\"res_1_start_time\":" + Helper.GetCurrentTime() + ",\"building_space_id\":3}}");
+			Assert.True(run.Host.Click(upgrade));
+			Frames(run, 5);
+			Assert.Equal(11, run.Host.Server.Requests.Last(r => r.Command == "upgradeBuilding").Params.GetInt("id"));
+			Assert.Equal(303, Helper.GetUserCottageByBuildOrder(3).id);
+			Assert.Equal("1", GameRun.Text(Detail + "Progress Bar/Label"));
+			Assert.Equal(L("upgrade_building"), GameRun.Text(Detail + "resource/button/Label"));
 		}
 	}
 
