@@ -45,7 +45,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/SzRobFragsUI/uigrid/0/Button_fight";
+		item.path = "robFragsPage/uigrid/0/Button";
 		item.IsSuspended = true;
 		item.x = 150;
 		item.y = 70;
@@ -60,7 +60,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_contents/SzRobFragsUI/Button_back";
+		item.path = "robFragsPage/mbtnBack";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);

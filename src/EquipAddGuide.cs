@@ -32,7 +32,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
+		item.path = "mainPage/heroSpaces0/info_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);

@@ -32,7 +32,7 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_2/plus_button";
+		item.path = "mainPage/heroSpaces1/plus_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);

@@ -36,7 +36,7 @@ public class InheriteGuide:NewGuide
         item.direction = GuideData.Direction.Down;
         item.x = 120;
         item.y = 120;
-        item.path = "mainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
+        item.path = "mainPage/heroSpaces0/info_button";
         NewGuideMain.Instance.GuideDataList.Add(item);
 
         item = new GuideData();

@@ -84,7 +84,7 @@ public class PlunderGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/SzSkillUI/box/buttons/Button_change";
+		item.path = "szSkillUI/buttons1";
 		item.IsNext = true;
 		item.x = 190;
 		item.y = 80;

@@ -188,6 +188,18 @@ public static class Scenes
 				page.buttons[i + 4].transform.parent = container.transform;
 			}
 		}
+		// The page's buttons and the line-up's hero buttons take touches through their colliders.
+		foreach (GameObject button in page.buttons)
+		{
+			button.AddComponent<BoxCollider>();
+		}
+		foreach (Transform space in page.heroSpaces)
+		{
+			foreach (string name in new[] { "plus_button", "info_button", "lock_button" })
+			{
+				space.Find(name).gameObject.AddComponent<BoxCollider>();
+			}
+		}
 		// The four fragment buttons of the building shown.
 		Transform frags = page.transform.Find("buildings/build_1/bottons");
 		for (int i = 1; i <= 4; i++)
@@ -195,6 +207,7 @@ public static class Scenes
 			GameObject frag = new GameObject("frag_" + i);
 			frag.transform.parent = frags;
 			frag.AddComponent<UIButton>();
+			frag.AddComponent<BoxCollider>();
 		}
 	}
 
