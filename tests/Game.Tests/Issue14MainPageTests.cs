@@ -311,7 +311,8 @@ public class Issue14MainPageTests
 			Assert.False(GameObject.Find(rob + "1").activeSelf);
 			Assert.False(GameObject.Find(rob + "0/heros/1").activeSelf);
 
-			// The attack goes through the battle with the fragment's slot and the rival.
+			// The attack goes through the battle with the fragment's slot and the rival; here the server refuses it.
+			Reply(run, Comands.Battle, "{\"sync_error\":10}");
 			Frames(run, 20);
 			Assert.True(run.Host.Click(rob + "0/Button"));
 			Frames(run, 2);
@@ -319,6 +320,7 @@ public class Issue14MainPageTests
 			Assert.Equal((int)ControlFight.BattleType.LdPvp, sent.GetInt("attack_type"));
 			Assert.Equal(3, sent.GetInt("frag_id"));
 			Assert.Equal(9, sent.GetInt("enemy_uid"));
+			Assert.Equal(L("Tip_box_message_28"), Tip());
 
 			// Without morale no battle is asked for (the shortage page takes over).
 			GlobalData.userInfo.shiqi_count = 1;
