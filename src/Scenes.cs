@@ -200,6 +200,9 @@ public static class Scenes
 				space.Find(name).gameObject.AddComponent<BoxCollider>();
 			}
 		}
+		// The announcement's close button (an inspector call) goes on to the sign-in.
+		GameObject close = page.mGame_Announcement.transform.Find("Button_close").gameObject;
+		EventDelegate.Add(close.AddComponent<UIButton>().onClick, page.OnClickMain);
 		// The four fragment buttons of the building shown.
 		Transform frags = page.transform.Find("buildings/build_1/bottons");
 		for (int i = 1; i <= 4; i++)

@@ -192,7 +192,11 @@ public class Issue14MainPageTests
 			Reply(run, "check", "{\"sync_error\":0,\"item\":2,\"itemid\":3,\"type\":1,\"lastsignintime\":777,\"itemidList\":[1,2,3,4],"
 				+ "\"obj\":{\"item_1\":0,\"item_2\":0,\"item_3\":0,\"item_4\":0,\"times\":1},"
 				+ "\"itemobj\":{\"id\":402,\"user_id\":1,\"item_id\":3,\"num\":3}}");
-			Assert.True(run.Host.Click(Page + "buttons22"));
+			// After load the announcement shows; closing it goes on to the sign-in.
+			Assert.True(GameObject.Find(Page + "mGame_Announcement").activeSelf);
+			Assert.Equal("Welcome", GameRun.Text(Page + "mGame_Announcement/box/scrollview/uigrid/0/title"));
+			Assert.True(run.Host.Click(Page + "mGame_Announcement/Button_close"));
+			Assert.False(GameObject.Find(Page + "mGame_Announcement").activeSelf);
 			string wheel = Page + "TdTurntable/centre/";
 			Assert.True(run.Host.RunUntil(() => GameRun.Text(wheel + "label/name") != string.Empty, 300));
 			Assert.True(GameObject.Find(wheel + "label").activeSelf);
