@@ -200,7 +200,9 @@ public static class Scenes
 				space.Find(name).gameObject.AddComponent<BoxCollider>();
 			}
 		}
-		// The announcement's close button (an inspector call) goes on to the sign-in.
+		// The announcement shows only when the load finds the tutorials done; its close button (an inspector call) goes
+		// on to the sign-in.
+		page.mGame_Announcement.gameObject.SetActive(false);
 		GameObject close = page.mGame_Announcement.transform.Find("Button_close").gameObject;
 		EventDelegate.Add(close.AddComponent<UIButton>().onClick, page.OnClickMain);
 		// The four fragment buttons of the building shown.

@@ -163,6 +163,7 @@ public class Issue14MainPageTests
 			Assert.Equal(NewGuideMain.Type.PveGuide, guide.mType);
 			Assert.True(guide.IsGuideIng);
 			Assert.False(GameObject.Find(Page + "buttons22").activeSelf);
+			Assert.False(GameObject.Find(Page + "mGame_Announcement").activeSelf);
 			// Two dialogs: each click on the dialog's button moves one step.
 			for (int step = 0; step < 2; step++)
 			{
