@@ -203,6 +203,10 @@ public static class Scenes
 		// The announcement shows only when the load finds the tutorials done; its close button (an inspector call) goes
 		// on to the sign-in.
 		page.mGame_Announcement.gameObject.SetActive(false);
+		// The sign-in wheel, the VIP bag's box and the timed gifts are pop-ups, hidden until asked for.
+		page.transform.Find("TdTurntable").gameObject.SetActive(false);
+		page.TipBox.gameObject.SetActive(false);
+		page.mKeepTimeGiftPage.gameObject.SetActive(false);
 		GameObject close = page.mGame_Announcement.transform.Find("Button_close").gameObject;
 		EventDelegate.Add(close.AddComponent<UIButton>().onClick, page.OnClickMain);
 		// The four fragment buttons of the building shown.

@@ -190,6 +190,7 @@ public class Issue14MainPageTests
 		using (GameRun run = new GameRun().LogIn())
 		{
 			Assert.True(GameObject.Find(Page + "buttons22").activeSelf);
+			Assert.False(GameObject.Find(Page + "TdTurntable").activeSelf);
 			Reply(run, "check", "{\"sync_error\":0,\"item\":2,\"itemid\":3,\"type\":1,\"lastsignintime\":777,\"itemidList\":[1,2,3,4],"
 				+ "\"obj\":{\"item_1\":0,\"item_2\":0,\"item_3\":0,\"item_4\":0,\"times\":1},"
 				+ "\"itemobj\":{\"id\":402,\"user_id\":1,\"item_id\":3,\"num\":3}}");
@@ -239,6 +240,8 @@ public class Issue14MainPageTests
 
 			// VIP free bag: the tip box lists what came.
 			Assert.True(GameObject.Find(Page + "buttons16").activeSelf);
+			Assert.False(GameObject.Find(Page + "TipBox").activeSelf);
+			Assert.False(GameObject.Find(Page + "mKeepTimeGiftPage").activeSelf);
 			Reply(run, "getfreeitem", "{\"sync_error\":2}");
 			Assert.True(run.Host.Click(Page + "buttons16"));
 			Frames(run, 3);
