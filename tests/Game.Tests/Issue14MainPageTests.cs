@@ -336,6 +336,12 @@ public class Issue14MainPageTests
 			Assert.True(run.Host.Click(rob + "0/Button"));
 			Frames(run, 2);
 			Assert.Single(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+
+			// Back to the building the fragment belongs to.
+			Assert.True(run.Host.Click("Main Camera/UI Root/robFragsPage/mbtnBack"));
+			Frames(run, 2);
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+			Assert.Equal(2, MainPage().curPageIndex);
 		}
 	}
 
@@ -395,6 +401,10 @@ public class Issue14MainPageTests
 			Frames(run, 2);
 			Assert.Equal(L("Tip_box_message_22"), Tip());
 			Assert.Equal(3, Helper.GetUserCottageById(301).cottage_skill_1);
+			Assert.True(run.Host.Click(ui + "buttons0"));
+			Frames(run, 2);
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+			Assert.Equal(2, MainPage().curPageIndex);
 		}
 	}
 
