@@ -200,6 +200,15 @@ public class UIButton : MonoBehaviour
 		get { return mIsEnabled; }
 	}
 
+	// A button on a blank placeholder stands for a prefab's button, which takes touches through its collider.
+	protected virtual void Awake()
+	{
+		if (gameObject.IsPlaceholder && NGUITools.Find<BoxCollider>(gameObject) == null)
+		{
+			gameObject.AddComponent<BoxCollider>();
+		}
+	}
+
 	// Customised: a new button object named name whose click calls callback.
 	public static UIButton Create(string name, EventDelegate.Callback callback)
 	{

@@ -181,6 +181,12 @@ public class Issue14MainPageTests
 			Assert.Equal(Tags.pveUI, BaseUI.GetLastPageTag());
 			Assert.Equal(3, GlobalData.userInfo.complete_step);
 			Assert.Equal("0", guide.mBtnNext.name);
+			// Step 3: the first chapter's copy opens its stages; step 4 points at the first fight.
+			UICamera.Click(guide.mBtnNext.gameObject);
+			Frames(run, 3);
+			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
+			Assert.Equal(4, GlobalData.userInfo.complete_step);
+			Assert.Equal("Button_fight", guide.mBtnNext.name);
 		}
 	}
 
