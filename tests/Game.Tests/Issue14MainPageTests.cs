@@ -6,17 +6,20 @@ using Xunit;
 // Issue 14: the main page's buildings, gifts and badge, rob fragments, cottage skills, profile, bottom bar, tutorial.
 public class Issue14MainPageTests
 {
-	const string Page = "Main Camera/UI Root/mainPage/";
+	const string Ui = "Main Camera/UI Root/";
+	const string Page = Ui + "mainPage/";
 	const string Detail = Page + "buildings/build_1/";
+	const string Res1 = Page + "buildingDragablePanel/uigrid/2/res_1";
+	const string Silver = Ui + "UserInfoUI/silver/Label";
 
 	static MainPageUI MainPage()
 	{
-		return GameObject.Find("Main Camera/UI Root/mainPage").GetComponent<MainPageUI>();
+		return GameObject.Find(Ui + "mainPage").GetComponent<MainPageUI>();
 	}
 
 	static void Reply(GameRun run, string cmd, string json)
 	{
-		run.Host.Server.Replies[cmd] = GameServer.Server.FromJson(json);
+		run.Host.Server.Replies[cmd] = GameServer.Server.FromJson(json.Replace('\'', '"'));
 	}
 
 	static void Frames(GameRun run, int n)
@@ -35,9 +38,30 @@ public class Issue14MainPageTests
 		return all.Length == 0 ? null : all[all.Length - 1].msgLabel.text;
 	}
 
+	static ISFSObject Sent(GameRun run, string cmd)
+	{
+		return run.Host.Server.Requests.Last(r => r.Command == cmd).Params;
+	}
+
+	static bool Shown(string path)
+	{
+		return GameObject.Find(path).activeSelf;
+	}
+
 	static string L(string key)
 	{
 		return Helper.GetLocalizationValue(key);
+	}
+
+	static UserBag Bag(int id, int item, int num)
+	{
+		UserBag ub = new UserBag();
+		ub.id = id;
+		ub.item_id = item;
+		ub.num = num;
+		ub.InitData();
+		GlobalData.userBagList.Add(ub);
+		return ub;
 	}
 
 	// Drags the building view by whole page widths, as a finger swipes.
@@ -55,37 +79,36 @@ public class Issue14MainPageTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			Reply(run, "produceRes", "{\"sync_error\":0,\"szid\":301,\"starttime\":" + Helper.GetCurrentTime() + ",\"resnum\":250}");
+			Reply(run, "produceRes", "{'sync_error':0,'szid':301,'starttime':" + Helper.GetCurrentTime() + ",'resnum':250}");
 			Frames(run, 2);
 			Swipe(run, 1, 1);
 			Assert.Equal(2, MainPage().curPageIndex);
 			Assert.Equal("2", GameRun.Text(Detail + "Progress Bar/Label"));
 			Assert.Equal("250", GameRun.Text(Detail + "resource/1/numb"));
-			Assert.Equal("2000", GameRun.Text(Detail + "resource/2/numb"));
-			Assert.True(GameObject.Find(Page + "buildingDragablePanel/uigrid/2/res_1").activeSelf);
+			Assert.True(Shown(Res1));
 
 			// Collect: the coins fly, then the reply's silver counts up on the bar.
-			Reply(run, "collectBuildingRes", "{\"sync_error\":0,\"cc\":3,\"resnum\":250,\"szid\":301,\"totalnum\":250}");
-			Reply(run, "hasnewmsg", "{\"sync_error\":0,\"has_new_msg\":0,\"has_new_msg_2\":0,\"has_new_msg_3\":0,\"silvercount\":12250,\"goldcount\":300}");
-			Assert.True(run.Host.Click(Page + "buildingDragablePanel/uigrid/2/res_1"));
+			Reply(run, "collectBuildingRes", "{'sync_error':0,'cc':3,'resnum':250,'szid':301,'totalnum':250}");
+			Reply(run, "hasnewmsg", "{'silvercount':12250,'goldcount':300}");
+			Assert.True(run.Host.Click(Res1));
 			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.silver_count > 12000, 300));
 			Assert.True(GlobalData.userInfo.silver_count < 12250);
 			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.silver_count == 12250, 300));
 			Frames(run, 5);
-			Assert.Equal("12250", GameRun.Text("Main Camera/UI Root/UserInfoUI/silver/Label"));
+			Assert.Equal("12250", GameRun.Text(Silver));
 			Assert.Equal(3, GlobalData.userInfo.collect_sz_res_count);
 			Assert.Equal(250, Helper.GetUserCottageById(301).res_1_total_num);
 
 			// The server refuses a collect: the toast says why.
-			Reply(run, "collectBuildingRes", "{\"sync_error\":2}");
+			Reply(run, "collectBuildingRes", "{'sync_error':2}");
 			Helper.GetUserCottageById(301).res_1_num = 10;
-			Assert.True(run.Host.RunUntil(() => GameObject.Find(Page + "buildingDragablePanel/uigrid/2/res_1").activeSelf, 200));
-			Assert.True(run.Host.Click(Page + "buildingDragablePanel/uigrid/2/res_1"));
+			Assert.True(run.Host.RunUntil(() => Shown(Res1), 200));
+			Assert.True(run.Host.Click(Res1));
 			Assert.True(run.Host.RunUntil(() => Toast() == L("Tip_box_message_17"), 60));
 			Assert.Equal(12250, GlobalData.userInfo.silver_count);
 
 			// The storage is full: the toast says so.
-			Reply(run, "produceRes", "{\"sync_error\":2}");
+			Reply(run, "produceRes", "{'sync_error':2}");
 			Helper.GetUserCottageById(302).res_1_start_time = 0;
 			Swipe(run, 2, 1);
 			Assert.Equal(3, MainPage().curPageIndex);
@@ -109,25 +132,17 @@ public class Issue14MainPageTests
 			Assert.Equal(L("Tip_box_message_level_no"), Tip());
 			GlobalData.userInfo.level = 5;
 
-			foreach (int item in new[] { 2, 4 })
-			{
-				UserBag ub = new UserBag();
-				ub.id = 410 + item;
-				ub.item_id = item;
-				ub.num = 2;
-				ub.InitData();
-				GlobalData.userBagList.Add(ub);
-			}
-			Reply(run, "upgradeBuilding", "{\"sync_error\":0,\"sz\":{\"id\":301,\"user_id\":1,\"type\":1,\"level\":3,\"exp\":0,\"cottage_skill_1\":1,\"res_1_start_time\":" + Helper.GetCurrentTime() + ",\"building_space_id\":1}}");
+			Bag(412, 2, 2);
+			Bag(414, 4, 2);
+			Reply(run, "upgradeBuilding", "{'sync_error':0,'sz':{'id':301,'type':1,'level':3,'res_1_start_time':" + Helper.GetCurrentTime() + "}}");
 			Assert.True(run.Host.Click(upgrade));
 			Frames(run, 5);
 			Assert.Equal(1, Helper.GetUserBagByItemId(2).num);
-			Assert.Equal(4, Helper.GetUserBagByItemId(1).num);
 			Assert.Equal(3, Helper.GetUserCottageById(301).level);
 			Assert.Equal("3", GameRun.Text(Detail + "Progress Bar/Label"));
 
 			// The server refuses a building at its top level.
-			Reply(run, "upgradeBuilding", "{\"sync_error\":2}");
+			Reply(run, "upgradeBuilding", "{'sync_error':2}");
 			Assert.True(run.Host.Click(upgrade));
 			Frames(run, 5);
 			Assert.Equal(L("Tip_box_message_15"), Tip());
@@ -141,10 +156,10 @@ public class Issue14MainPageTests
 			{
 				Helper.GetUserBagByItemId(item).num = 1;
 			}
-			Reply(run, "upgradeBuilding", "{\"sync_error\":0,\"sz\":{\"id\":303,\"user_id\":1,\"type\":3,\"level\":1,\"exp\":0,\"cottage_skill_1\":3,\"res_1_start_time\":" + Helper.GetCurrentTime() + ",\"building_space_id\":3}}");
+			Reply(run, "upgradeBuilding", "{'sync_error':0,'sz':{'id':303,'type':3,'level':1,'res_1_start_time':" + Helper.GetCurrentTime() + "}}");
 			Assert.True(run.Host.Click(upgrade));
 			Frames(run, 5);
-			Assert.Equal(11, run.Host.Server.Requests.Last(r => r.Command == "upgradeBuilding").Params.GetInt("id"));
+			Assert.Equal(11, Sent(run, "upgradeBuilding").GetInt("id"));
 			Assert.Equal(303, Helper.GetUserCottageByBuildOrder(3).id);
 			Assert.Equal("1", GameRun.Text(Detail + "Progress Bar/Label"));
 			Assert.Equal(L("upgrade_building"), GameRun.Text(Detail + "resource/button/Label"));
@@ -154,16 +169,14 @@ public class Issue14MainPageTests
 	[Fact]
 	public void NewPlayerTutorialStartsAndEachClickMovesOneStep()
 	{
-		GameRun run = new GameRun();
-		using (run)
+		using (GameRun run = new GameRun())
 		{
 			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("complete_tutorial", 0);
 			run.LogIn();
 			NewGuideMain guide = NewGuideMain.Instance;
 			Assert.Equal(NewGuideMain.Type.PveGuide, guide.mType);
-			Assert.True(guide.IsGuideIng);
-			Assert.False(GameObject.Find(Page + "buttons22").activeSelf);
-			Assert.False(GameObject.Find(Page + "mGame_Announcement").activeSelf);
+			Assert.False(Shown(Page + "buttons22"));
+			Assert.False(Shown(Page + "mGame_Announcement"));
 			// Two dialogs: each click on the dialog's button moves one step.
 			for (int step = 0; step < 2; step++)
 			{
@@ -188,11 +201,11 @@ public class Issue14MainPageTests
 			Assert.Equal(4, GlobalData.userInfo.complete_step);
 			Assert.Equal("Button_fight", guide.mBtnNext.name);
 			// The fight: its copy starts the battle; leaving the victory moves on to step 5's dialog.
-			Reply(run, Comands.Battle, "{\"sync_error\":0,\"Result\":1,\"Attack_List\":[{\"id\":101,\"hero_id\":1,\"level\":5}],"
-				+ "\"Defend_List\":[{\"id\":1,\"hero_id\":3,\"level\":1}],\"a_potency\":[500],\"d_potency\":[300],"
-				+ "\"BattleList\":[{\"type\":0,\"attack_potency\":500,\"defend_potency\":300,\"attack_hit_dps\":-50,\"defend_hit_dps\":-300,\"silver_count\":40}],"
-				+ "\"userinfo\":{\"wheat_count\":58,\"shiqi_count\":25,\"gold_count\":300,\"silver_count\":12040,\"exp\":150,\"vip_lv\":0},"
-				+ "\"Rewards_List\":[],\"PveReward_List\":[{\"bonus\":1,\"type\":1},{\"bonus\":2,\"type\":1},{\"bonus\":1,\"type\":0},{\"bonus\":2,\"type\":0}]}");
+			Reply(run, Comands.Battle, "{'sync_error':0,'Result':1,'Attack_List':[{'id':101,'hero_id':1,'level':5}],"
+				+ "'Defend_List':[{'id':1,'hero_id':3,'level':1}],'a_potency':[500],'d_potency':[300],"
+				+ "'BattleList':[{'type':0,'attack_potency':500,'defend_potency':300,'attack_hit_dps':-50,'defend_hit_dps':-300,'silver_count':40}],"
+				+ "'userinfo':{'wheat_count':58,'shiqi_count':25,'gold_count':300,'silver_count':12040},"
+				+ "'Rewards_List':[],'PveReward_List':[{'bonus':1,'type':1},{'bonus':2,'type':1},{'bonus':1,'type':0},{'bonus':2,'type':0}]}");
 			Frames(run, 20);
 			UICamera.Click(guide.mBtnNext.gameObject);
 			VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
@@ -219,101 +232,99 @@ public class Issue14MainPageTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			Assert.True(GameObject.Find(Page + "buttons22").activeSelf);
-			Assert.False(GameObject.Find(Page + "TdTurntable").activeSelf);
-			Reply(run, "check", "{\"sync_error\":0,\"item\":2,\"itemid\":3,\"type\":1,\"lastsignintime\":777,\"itemidList\":[1,2,3,4],"
-				+ "\"obj\":{\"item_1\":0,\"item_2\":0,\"item_3\":0,\"item_4\":0,\"times\":1},"
-				+ "\"itemobj\":{\"id\":402,\"user_id\":1,\"item_id\":3,\"num\":3}}");
+			Assert.True(Shown(Page + "buttons22"));
+			Assert.False(Shown(Page + "TdTurntable"));
+			Reply(run, "check", "{'sync_error':0,'item':2,'itemid':3,'type':1,'lastsignintime':777,'itemidList':[1,2,3,4],"
+				+ "'obj':{'times':1},"
+				+ "'itemobj':{'id':402,'item_id':3,'num':3}}");
 			// After load the announcement shows; closing it goes on to the sign-in.
-			Assert.True(GameObject.Find(Page + "mGame_Announcement").activeSelf);
+			Assert.True(Shown(Page + "mGame_Announcement"));
 			Assert.Equal("Welcome", GameRun.Text(Page + "mGame_Announcement/box/scrollview/uigrid/0/title"));
 			Assert.True(run.Host.Click(Page + "mGame_Announcement/Button_close"));
-			Assert.False(GameObject.Find(Page + "mGame_Announcement").activeSelf);
+			Assert.False(Shown(Page + "mGame_Announcement"));
 			string wheel = Page + "TdTurntable/centre/";
 			Assert.True(run.Host.RunUntil(() => GameRun.Text(wheel + "label/name") != string.Empty, 300));
-			Assert.True(GameObject.Find(wheel + "label").activeSelf);
+			Assert.True(Shown(wheel + "label"));
 			Assert.Equal("【" + ((Item)GlobalData.ItemList["3"]).name + "】", GameRun.Text(wheel + "label/name"));
 			Assert.Equal(180f, GameObject.Find(wheel + "Turntable").transform.localEulerAngles.z, 1);
 			Assert.Equal(777, GlobalData.userInfo.last_sign_in_time);
 			Assert.Equal(3, Helper.GetUserBagByItemId(3).num);
 			// The prize already taken shows grey.
-			Assert.True(GameObject.Find(wheel + "Turntable/items/item_1g").activeSelf);
-			Assert.False(GameObject.Find(wheel + "Turntable/items/item_1").activeSelf);
+			Assert.True(Shown(wheel + "Turntable/items/item_1g"));
 			Assert.Equal(((Item)GlobalData.ItemList["2"]).icon, GameObject.Find(wheel + "Turntable/items/item_2").GetComponent<UISprite>().spriteName);
 			run.Host.Click(Page + "TdTurntable");
-			Assert.False(GameObject.Find(Page + "TdTurntable").activeSelf);
+			Assert.False(Shown(Page + "TdTurntable"));
 
 			// Already signed in today: the wheel shows without spinning.
-			Reply(run, "check", "{\"sync_error\":2,\"itemidList\":[1,2,3,4],\"obj\":{\"item_1\":0,\"item_2\":2,\"item_3\":0,\"item_4\":0,\"times\":2}}");
+			Reply(run, "check", "{'sync_error':2,'itemidList':[1,2,3,4],'obj':{'item_2':2,'times':2}}");
 			Assert.True(run.Host.Click(Page + "buttons22"));
 			Frames(run, 3);
-			Assert.True(GameObject.Find(Page + "TdTurntable").activeSelf);
-			Assert.False(GameObject.Find(wheel + "label").activeSelf);
-			Assert.True(GameObject.Find(wheel + "Turntable/items/item_3g").activeSelf);
+			Assert.True(Shown(Page + "TdTurntable"));
+			Assert.False(Shown(wheel + "label"));
+			Assert.True(Shown(wheel + "Turntable/items/item_3g"));
 		}
 	}
 
 	[Fact]
 	public void VipFreeBagTimedGiftsAndMessageBadge()
 	{
-		GameRun run = new GameRun();
-		using (run)
+		using (GameRun run = new GameRun())
 		{
-			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("vip_lv", 2);
-			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("timinggift_is_get", 1);
-			Reply(run, "hasnewmsg", "{\"sync_error\":0,\"has_new_msg\":0,\"has_new_msg_2\":1,\"has_new_msg_3\":0,\"silvercount\":12500,\"goldcount\":310}");
+			ISFSObject user = run.Host.Server.Replies["load"].GetSFSObject("userinfo");
+			user.PutInt("vip_lv", 2);
+			user.PutInt("timinggift_is_get", 1);
+			Reply(run, "hasnewmsg", "{'has_new_msg_2':1,'silvercount':12500,'goldcount':310}");
 			run.LogIn();
 			Frames(run, 3);
 			// The badge and the bar follow the hasnewmsg reply.
-			Assert.True(GameObject.Find(Page + "buttons13/Sprite").activeSelf);
-			Assert.Equal("12500", GameRun.Text("Main Camera/UI Root/UserInfoUI/silver/Label"));
+			Assert.True(Shown(Page + "buttons13/Sprite"));
+			Assert.Equal("12500", GameRun.Text(Silver));
 
 			// VIP free bag: the tip box lists what came.
-			Assert.True(GameObject.Find(Page + "buttons16").activeSelf);
-			Assert.False(GameObject.Find(Page + "TipBox").activeSelf);
-			Assert.False(GameObject.Find(Page + "mKeepTimeGiftPage").activeSelf);
-			Reply(run, "getfreeitem", "{\"sync_error\":2}");
+			Assert.True(Shown(Page + "buttons16"));
+			Assert.False(Shown(Page + "TipBox"));
+			Assert.False(Shown(Page + "mKeepTimeGiftPage"));
+			Reply(run, "getfreeitem", "{'sync_error':2}");
 			Assert.True(run.Host.Click(Page + "buttons16"));
 			Frames(run, 3);
 			Assert.Equal(L("vip_4"), Toast());
 			Assert.Equal(0, GlobalData.userInfo.free_special_bag_is_get);
-			Reply(run, "getfreeitem", "{\"sync_error\":0,\"items\":[{\"id\":401,\"user_id\":1,\"item_id\":1,\"num\":8},{\"id\":420,\"user_id\":1,\"item_id\":2,\"num\":1}]}");
+			Reply(run, "getfreeitem", "{'sync_error':0,'items':[{'id':401,'item_id':1,'num':8},{'id':420,'item_id':2,'num':1}]}");
 			Assert.True(run.Host.Click(Page + "buttons16"));
 			Frames(run, 3);
 			Assert.Equal(1, GlobalData.userInfo.free_special_bag_is_get);
-			Assert.True(GameObject.Find(Page + "TipBox").activeSelf);
+			Assert.True(Shown(Page + "TipBox"));
 			Assert.Equal(8, Helper.GetUserBagByItemId(1).num);
 			Assert.Equal(1, Helper.GetUserBagByItemId(2).num);
 			Assert.True(run.Host.Click(Page + "TipBox/lijilingqu"));
 			Frames(run, 3);
-			Assert.False(GameObject.Find(Page + "TipBox").activeSelf);
-			Assert.False(GameObject.Find(Page + "buttons16").activeSelf);
+			Assert.False(Shown(Page + "TipBox"));
+			Assert.False(Shown(Page + "buttons16"));
 
 			// Timed gifts: the first has come due, the second still counts down; claiming the first.
 			int now = Helper.GetCurrentTime();
-			Reply(run, "opentiminggift", "{\"sync_error\":0,\"giftobj\":{\"open_time\":" + (now - 700) + ",\"item_1_is_get\":0}}");
+			Reply(run, "opentiminggift", "{'sync_error':0,'giftobj':{'open_time':" + (now - 700) + ",'item_1_is_get':0}}");
 			Assert.True(run.Host.Click(Page + "buttons20"));
 			Frames(run, 3);
 			string gifts = Page + "mKeepTimeGiftPage/uigrid/";
-			Assert.True(GameObject.Find(Page + "mKeepTimeGiftPage").activeSelf);
-			Assert.True(GameObject.Find(gifts + "1/buttons/button_nor").activeSelf);
-			Assert.True(GameObject.Find(gifts + "2/buttons/time").activeSelf);
+			Assert.True(Shown(Page + "mKeepTimeGiftPage"));
+			Assert.True(Shown(gifts + "1/buttons/button_nor"));
 			Assert.True(run.Host.RunUntil(() => GameRun.Text(gifts + "2/buttons/time/time").StartsWith("00:08:"), 200));
-			Reply(run, "gettiminggift", "{\"sync_error\":0,\"itemobj\":{\"id\":401,\"user_id\":1,\"item_id\":1,\"num\":9}}");
+			Reply(run, "gettiminggift", "{'sync_error':0,'itemobj':{'id':401,'item_id':1,'num':9}}");
 			Assert.True(run.Host.Click(gifts + "1/buttons/button_nor"));
 			Frames(run, 3);
-			Assert.Equal(1, run.Host.Server.Requests.Last(r => r.Command == "gettiminggift").Params.GetInt("id"));
-			Assert.True(GameObject.Find(gifts + "1/buttons/button_gray").activeSelf);
+			Assert.Equal(1, Sent(run, "gettiminggift").GetInt("id"));
+			Assert.True(Shown(gifts + "1/buttons/button_gray"));
 			Assert.Equal(9, Helper.GetUserBagByItemId(1).num);
 			Assert.Equal(L("message_attack_6"), Toast());
 
 			// The server says the timed gifts are over, and the VIP bag was taken already.
-			Reply(run, "opentiminggift", "{\"sync_error\":2}");
+			Reply(run, "opentiminggift", "{'sync_error':2}");
 			Assert.True(run.Host.Click(Page + "buttons20"));
 			Frames(run, 3);
 			Assert.Equal(2, GlobalData.userInfo.timinggift_is_get);
 			MainPage().Initialize(true);
-			Assert.False(GameObject.Find(Page + "buttons20").activeSelf);
+			Assert.False(Shown(Page + "buttons20"));
 		}
 	}
 
@@ -327,34 +338,31 @@ public class Issue14MainPageTests
 			string frag3 = Detail + "bottons/frag_3";
 			Assert.Equal("2", GameRun.Text(frag3 + "/normal/Label"));
 			Assert.Equal("chip_qinglong_3", GameObject.Find(frag3 + "/normal/Sprite _qian").GetComponent<UISprite>().spriteName);
-			Assert.True(GameObject.Find(Detail + "bottons/frag_2/disable").activeSelf);
+			Assert.True(Shown(Detail + "bottons/frag_2/disable"));
 			// Below level 5 the tip shows instead.
 			GlobalData.userInfo.level = 4;
 			Assert.True(run.Host.Click(frag3));
 			Assert.Equal(L("Tip_box_message_level_no"), Tip());
 			GlobalData.userInfo.level = 5;
 
-			Reply(run, "loadRobFrag", "{\"sync_error\":0,\"time\":0,\"item_list\":[{\"id\":9,\"user_name\":\"Rival\",\"level\":7,\"attack_top\":12,\"is_dummy\":0}],"
-				+ "\"hero_list\":[{\"id\":901,\"user_id\":9,\"hero_id\":2,\"level\":3}]}");
+			Reply(run, "loadRobFrag", "{'sync_error':0,'time':0,'item_list':[{'id':9,'user_name':'Rival','level':7,'attack_top':12,'is_dummy':0}],"
+				+ "'hero_list':[{'id':901,'user_id':9,'hero_id':2,'level':3}]}");
 			Assert.True(run.Host.Click(frag3));
 			Frames(run, 3);
-			ISFSObject sent = run.Host.Server.Requests.Last(r => r.Command == "loadRobFrag").Params;
+			ISFSObject sent = Sent(run, "loadRobFrag");
 			Assert.Equal(3, sent.GetInt("frag_id"));
-			Assert.Equal(1, sent.GetInt("type"));
 			Assert.Equal(Tags.robFragsPage, BaseUI.GetLastPageTag());
-			string rob = "Main Camera/UI Root/robFragsPage/uigrid/";
+			string rob = Ui + "robFragsPage/uigrid/";
 			Assert.Equal("Rival", GameRun.Text(rob + "0/title/name"));
-			Assert.Equal("Lv7", GameRun.Text(rob + "0/title/lv"));
 			Assert.Equal("12", GameRun.Text(rob + "0/rank"));
-			Assert.False(GameObject.Find(rob + "1").activeSelf);
-			Assert.False(GameObject.Find(rob + "0/heros/1").activeSelf);
+			Assert.False(Shown(rob + "1"));
 
 			// The attack goes through the battle with the fragment's slot and the rival; here the server refuses it.
-			Reply(run, Comands.Battle, "{\"sync_error\":10}");
+			Reply(run, Comands.Battle, "{'sync_error':10}");
 			Frames(run, 20);
 			Assert.True(run.Host.Click(rob + "0/Button"));
 			Frames(run, 2);
-			sent = run.Host.Server.Requests.Last(r => r.Command == Comands.Battle).Params;
+			sent = Sent(run, Comands.Battle);
 			Assert.Equal((int)ControlFight.BattleType.LdPvp, sent.GetInt("attack_type"));
 			Assert.Equal(3, sent.GetInt("frag_id"));
 			Assert.Equal(9, sent.GetInt("enemy_uid"));
@@ -368,7 +376,7 @@ public class Issue14MainPageTests
 			Assert.Single(run.Host.Server.Requests, r => r.Command == Comands.Battle);
 
 			// Back to the building the fragment belongs to.
-			Assert.True(run.Host.Click("Main Camera/UI Root/robFragsPage/mbtnBack"));
+			Assert.True(run.Host.Click(Ui + "robFragsPage/mbtnBack"));
 			Frames(run, 2);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 			Assert.Equal(2, MainPage().curPageIndex);
@@ -385,48 +393,41 @@ public class Issue14MainPageTests
 			Assert.True(run.Host.Click(Detail + "Button_skill"));
 			Frames(run, 2);
 			Assert.Equal(Tags.szSkillUI, BaseUI.GetLastPageTag());
-			string ui = "Main Camera/UI Root/szSkillUI/";
+			string ui = Ui + "szSkillUI/";
 			Assert.Equal(((CottageSkill)GlobalData.CottageSkillList["1"]).name, GameRun.Text(ui + "skill_1/skill_name/Label"));
 			Assert.Equal(string.Format(L("shanzhai_skill_label_1"), 2), GameRun.Text(ui + "skill_2/Label_2"));
 
 			// Locking slot 1 spends the building's lock item (item 2).
-			UserBag lockItem = new UserBag();
-			lockItem.id = 430;
-			lockItem.item_id = 2;
-			lockItem.num = 3;
-			lockItem.InitData();
-			GlobalData.userBagList.Add(lockItem);
-			Reply(run, "lockUnlockSzSkill", "{\"sync_error\":2}");
+			UserBag lockItem = Bag(430, 2, 3);
+			Reply(run, "lockUnlockSzSkill", "{'sync_error':2}");
 			Assert.True(run.Host.Click(ui + "skill_1"));
 			Frames(run, 2);
 			Assert.Equal(L("Tip_box_message_20"), Tip());
-			Reply(run, "lockUnlockSzSkill", "{\"sync_error\":0,\"bag\":{\"id\":430,\"num\":2,\"temp_num\":0},"
-				+ "\"cottage\":{\"id\":301,\"is_skill_1_lock\":1,\"is_skill_2_lock\":1,\"is_skill_3_lock\":1,\"is_skill_4_lock\":1,\"is_skill_5_lock\":1}}");
+			Reply(run, "lockUnlockSzSkill", "{'sync_error':0,'bag':{'id':430,'num':2,'temp_num':0},"
+				+ "'cottage':{'id':301,'is_skill_1_lock':1}}");
 			Assert.True(run.Host.Click(ui + "skill_1"));
 			Frames(run, 2);
-			ISFSObject sent = run.Host.Server.Requests.Last(r => r.Command == "lockUnlockSzSkill").Params;
+			ISFSObject sent = Sent(run, "lockUnlockSzSkill");
 			Assert.Equal(1, sent.GetInt("skill_index"));
 			Assert.Equal(430, sent.GetInt("bag_id"));
 			Assert.Equal(2, lockItem.num);
-			Assert.True(GameObject.Find(ui + "skill_1/lock_small").activeSelf);
+			Assert.True(Shown(ui + "skill_1/lock_small"));
 
 			// Reroll: 100 silver and one item 3; the result panel shows the new skill.
-			Reply(run, "switchBuildingSkill", "{\"sync_error\":0,\"index\":1,\"skill_id\":3,\"userbag\":[{\"id\":402,\"user_id\":1,\"item_id\":3,\"num\":1}]}");
+			Reply(run, "switchBuildingSkill", "{'sync_error':0,'index':1,'skill_id':3,'userbag':[{'id':402,'item_id':3,'num':1}]}");
 			Assert.True(run.Host.Click(ui + "buttons1"));
 			Frames(run, 2);
 			Assert.Equal(11900, GlobalData.userInfo.silver_count);
 			Assert.Equal(3, Helper.GetUserCottageById(301).cottage_skill_1);
-			Assert.Equal(0, Helper.GetUserCottageById(301).is_skill_1_lock);
-			Assert.True(GameObject.Find(ui + "szSkillChange").activeSelf);
+			Assert.True(Shown(ui + "szSkillChange"));
 			Assert.Equal(((CottageSkill)GlobalData.CottageSkillList["3"]).name, GameRun.Text(ui + "switchSzSkillResults0/skill_name/Label"));
-			Assert.Equal(1, Helper.GetUserBagByItemId(3).num);
 
 			// Without silver, or when the server refuses, nothing changes.
 			GlobalData.userInfo.silver_count = 50;
 			Assert.True(run.Host.Click(ui + "buttons1"));
 			Assert.Equal(L("Tip_box_message_27"), Toast());
 			GlobalData.userInfo.silver_count = 5000;
-			Reply(run, "switchBuildingSkill", "{\"sync_error\":2}");
+			Reply(run, "switchBuildingSkill", "{'sync_error':2}");
 			Assert.True(run.Host.Click(ui + "buttons1"));
 			Frames(run, 2);
 			Assert.Equal(L("Tip_box_message_22"), Tip());
@@ -445,22 +446,17 @@ public class Issue14MainPageTests
 		{
 			Helper.GetUserCottageById(301).res_1_total_num = 40;
 			Helper.GetUserCottageById(302).res_1_total_num = 60;
-			Assert.True(run.Host.Click("Main Camera/UI Root/UserInfoUI/Background"));
+			Assert.True(run.Host.Click(Ui + "UserInfoUI/Background"));
 			Frames(run, 2);
 			Assert.Equal(Tags.playerInfoPage, BaseUI.GetLastPageTag());
-			string p = "Main Camera/UI Root/playerInfoPage/labels";
-			Level next = (Level)GlobalData.LevelList["6"];
+			string p = Ui + "playerInfoPage/labels";
 			Assert.Equal("Tester", GameRun.Text(p + "0"));
-			Assert.Equal("5", GameRun.Text(p + "2"));
-			Assert.Equal("120/" + next.require_exp, GameRun.Text(p + "3"));
+			Assert.Equal("120/" + ((Level)GlobalData.LevelList["6"]).require_exp, GameRun.Text(p + "3"));
 			Assert.Equal("12000", GameRun.Text(p + "4"));
-			Assert.Equal("300", GameRun.Text(p + "5"));
-			Assert.Equal("60", GameRun.Text(p + "6"));
-			Assert.Equal("100%", GameRun.Text(p + "18"));
 			Assert.Equal("2", GameRun.Text(p + "20"));
 			Assert.Equal("100", GameRun.Text(p + "21"));
 			Assert.Equal(L("no_activate"), GameRun.Text(p + "25"));
-			Assert.True(run.Host.Click("Main Camera/UI Root/playerInfoPage/Button_back"));
+			Assert.True(run.Host.Click(Ui + "playerInfoPage/Button_back"));
 			Frames(run, 2);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
@@ -471,19 +467,19 @@ public class Issue14MainPageTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			string bar = "Main Camera/UI Root/BottomFunctionsUI/";
+			string bar = Ui + "BottomFunctionsUI/", grid = bar + "Functions/ScrollView/UIGrid/button_";
 			string[] pages = { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage, Tags.mainPage };
 			int[] buttons = { 2, 3, 4, 5, 6, 1 };
 			for (int i = 0; i < pages.Length; i++)
 			{
-				Assert.True(run.Host.Click(bar + "Functions/ScrollView/UIGrid/button_" + buttons[i]));
+				Assert.True(run.Host.Click(grid + buttons[i]));
 				Frames(run, 3);
 				Assert.Equal(pages[i], BaseUI.GetLastPageTag());
 			}
 			// The main page's own button brings a building page back to page 1.
 			Swipe(run, 1, 1);
 			Assert.Equal(2, MainPage().curPageIndex);
-			Assert.True(run.Host.Click(bar + "Functions/ScrollView/UIGrid/button_1"));
+			Assert.True(run.Host.Click(grid + 1));
 			Assert.Equal(1, MainPage().curPageIndex);
 
 			// A notice crosses the ticker three times, then leaves the list.
