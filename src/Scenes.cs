@@ -38,7 +38,7 @@ public static class Scenes
 		"HeroBagUI.buttons=9", "HeroLineUpUI.labels=18", "HeroLineUpUI.buttons=8", "InheriteUI.texes=2", "IntensifyByItemUI.buttons=4",
 		"MissionPage.buttons=11", "PlayerInfoPage.labels=27", "SkillUI.buttons=1", "SzSkillUI.switchSzSkillResults=3", "UIMsgPage.spoilHeros=4",
 		"UIMsgPage.buttons=8", "MainPageUI.noBuildSz=5", "MainPageUI.buildingMaterials_normal=5", "MainPageUI.buildingMaterials_disable=5",
-		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=4",
+		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=5",
 		"PveMainPage.m_Card=5", "HeroAdjustLineUpUI.buttons=3", "HeroAdjustLineUpUI.heroTransforms=5", "HeroAdjustLineUpUI.lineUpTransforms=5",
 		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=3", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
 		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=3", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
@@ -52,6 +52,7 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"NewGuideMain.mObjList=3",
 		"HeroBagLineUpUI.labels=12",
 		"BaseHeroDetail.setskill_lbls=8",
 		"TuJianPage.buttons=13",
@@ -125,6 +126,29 @@ public static class Scenes
 			page.hasFunctions = bars.Contains("F");
 			page.PvpFunctions = bars.Contains("P");
 		}
+		MainPageBuildings(root.transform.Find(Tags.mainPage).GetComponent<MainPageUI>());
+		// The cottage skill slots are named by their 1-based index (the tapped slot's last digit).
+		Transform[] slots = root.transform.Find(Tags.szSkillUI).GetComponent<SzSkillUI>().cottageSkills;
+		for (int i = 0; i < slots.Length; i++)
+		{
+			slots[i].name = "skill_" + (i + 1);
+		}
+		// The pages the bottom bar opens keep it shown.
+		foreach (string tag in new[] { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage })
+		{
+			root.transform.Find(tag).GetComponent<BaseUI>().hasFunctions = true;
+		}
+		// The profile's inspector buttons: back and the VIP details.
+		PlayerInfoPage profile = root.transform.Find(Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
+		GameObject back = profile.transform.Find("Button_back").gameObject;
+		EventDelegate.Add(back.AddComponent<UIButton>().onClick, () => profile.OnReturnAction(back));
+		GameObject vip = profile.transform.Find("Button_vip").gameObject;
+		EventDelegate.Add(vip.AddComponent<UIButton>().onClick, () => profile.OnVIPDetailAction(vip));
+		// Buttons take touches through their colliders (the tutorial copies the collider it highlights).
+		for (int i = 1; i <= 6; i++)
+		{
+			manager.functionsUI.transform.Find("Functions/ScrollView/UIGrid/button_" + i).gameObject.AddComponent<BoxCollider>();
+		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		HeroPages(root.transform);
 		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
@@ -168,7 +192,10 @@ public static class Scenes
 		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
 		GameObject guide = new GameObject("NewGuideMain");
 		guide.SetActive(false);
-		guide.AddComponent<NewGuideMain>();
+		NewGuideMain guideMain = guide.AddComponent<NewGuideMain>();
+		// The tutorial finds the parts it highlights under the UI root.
+		guideMain.mMain = root;
+		Sized(guideMain);
 		guide.AddComponent<PveGuide>();
 		guide.AddComponent<HireGuide>();
 		guide.AddComponent<HeroAddGuide>();
@@ -184,6 +211,57 @@ public static class Scenes
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The main page's swipe: the building scroll view's grid holds page 1 (the main buttons) and pages 2-6 (one building
+	// each, named by page index); buttons[0-4] sit in their building's container and buttons[6-10] are its collect icon.
+	static void MainPageBuildings(MainPageUI page)
+	{
+		Transform grid = page.buildingDragablePanel.transform.Find("uigrid");
+		grid.GetComponent<UIGrid>();
+		grid.GetComponent<UICenterOnChild>();
+		for (int i = 1; i <= 6; i++)
+		{
+			GameObject container = new GameObject(i.ToString());
+			container.transform.parent = grid;
+			container.AddComponent<UIDragScrollView>();
+			if (i >= 2)
+			{
+				page.buttons[i - 2].transform.parent = container.transform;
+				page.buttons[i + 4].name = "res_1";
+				page.buttons[i + 4].transform.parent = container.transform;
+			}
+		}
+		// The page's buttons and the line-up's hero buttons take touches through their colliders.
+		foreach (GameObject button in page.buttons)
+		{
+			button.AddComponent<BoxCollider>();
+		}
+		foreach (Transform space in page.heroSpaces)
+		{
+			foreach (string name in new[] { "plus_button", "info_button", "lock_button" })
+			{
+				space.Find(name).gameObject.AddComponent<BoxCollider>();
+			}
+		}
+		// The announcement shows only when the load finds the tutorials done; its close button (an inspector call) goes
+		// on to the sign-in.
+		page.mGame_Announcement.gameObject.SetActive(false);
+		// The sign-in wheel, the VIP bag's box and the timed gifts are pop-ups, hidden until asked for.
+		page.transform.Find("TdTurntable").gameObject.SetActive(false);
+		page.TipBox.gameObject.SetActive(false);
+		page.mKeepTimeGiftPage.gameObject.SetActive(false);
+		GameObject close = page.mGame_Announcement.transform.Find("Button_close").gameObject;
+		EventDelegate.Add(close.AddComponent<UIButton>().onClick, page.OnClickMain);
+		// The four fragment buttons of the building shown.
+		Transform frags = page.transform.Find("buildings/build_1/bottons");
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject frag = new GameObject("frag_" + i);
+			frag.transform.parent = frags;
+			frag.AddComponent<UIButton>();
+			frag.AddComponent<BoxCollider>();
+		}
 	}
 
 	// The guild pages: list slots and member rows are their own buttons, named as their handlers parse them.
