@@ -1219,8 +1219,10 @@ namespace UnityEngine
 			}
 			if (v is Delegate)
 			{
+				// A delegate field is not serialized (UIEventListener.onClick stays behind); one held by a serialized
+				// object (an EventDelegate of UIButton.onClick) is, and points at the copy.
 				copy = RebindDelegate((Delegate)v, map);
-				return stubField;
+				return stubField && depth > 0;
 			}
 			if (stubField && v is IDictionary && t.GetConstructor(Type.EmptyTypes) != null)
 			{
