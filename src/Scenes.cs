@@ -24,6 +24,7 @@ public static class Scenes
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
 		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
+		"dHirePage:DhirePage",
 		"zhenRongUI:zhenRongUI",
 	};
 
@@ -37,7 +38,7 @@ public static class Scenes
 		"HeroBagUI.buttons=9", "HeroLineUpUI.labels=18", "HeroLineUpUI.buttons=8", "InheriteUI.texes=2", "IntensifyByItemUI.buttons=4",
 		"MissionPage.buttons=11", "PlayerInfoPage.labels=27", "SkillUI.buttons=1", "SzSkillUI.switchSzSkillResults=3", "UIMsgPage.spoilHeros=4",
 		"UIMsgPage.buttons=8", "MainPageUI.noBuildSz=5", "MainPageUI.buildingMaterials_normal=5", "MainPageUI.buildingMaterials_disable=5",
-		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=4",
+		"MainPageUI.buildingBackMats_normal=5", "MainPageUI.buildingBackMats_disable=5", "UIManager.cardFrames=6", "SzSkillUI.cottageSkills=5",
 		"PveMainPage.m_Card=5", "HeroAdjustLineUpUI.buttons=3", "HeroAdjustLineUpUI.heroTransforms=5", "HeroAdjustLineUpUI.lineUpTransforms=5",
 		"VictoryNew.m_Label=11", "VictoryNew.m_Btn=3", "Victory_Fanpai.mbtn=2", "Victory_Fanpai.m_Pai=4", "MissionFailNew.TypeObj=3",
 		"MissionFailNew.mUItab=2", "MissionFailNew.m_btn=3", "WakeOfDeath.m_Label=3", "WakeOfDeath.Obj=2", "WakeOfDeath.m_Btn=2", "WakeOfDeath.m_Item=3",
@@ -51,6 +52,10 @@ public static class Scenes
 		"YclsPage.mTab=5", "YclsPage.mHeroList=3", "YclsPage.A_F=2", "YclsRankPage.Btn1=2", "YclsRankPage.Btn2=2", "YclsRankPage.Btn3=2",
 		"DhireResultAnimation.animatorControllers=2", "LackOfFoodUI.mBtn=2", "FactionMemberPageUI.joinRequireLvToggles=5",
 		"FactionMemberPageUI.joinRequireSilverToggles=4", "CreateCharacter.mBtn=3",
+		"NewGuideMain.mObjList=3",
+		"HeroBagLineUpUI.labels=12",
+		"BaseHeroDetail.setskill_lbls=8",
+		"TuJianPage.buttons=13",
 		"PvpAttackItemUI.mBtnTab=3",
 		"YclsPage.mInfo=8",
 		"YclsPage.mInfo3=8",
@@ -60,6 +65,12 @@ public static class Scenes
 		"ControlFight.mUIAtlas=1",
 		"ControlFight.mUIAtlasGray=1",
 		"ControlFight.mUIFont=2",
+	};
+
+	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
+	static readonly string[] ArrayNames = {
+		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
+		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2",
 	};
 
 	public static void Register()
@@ -115,9 +126,52 @@ public static class Scenes
 			page.hasFunctions = bars.Contains("F");
 			page.PvpFunctions = bars.Contains("P");
 		}
+		MainPageBuildings(root.transform.Find(Tags.mainPage).GetComponent<MainPageUI>());
+		// The cottage skill slots are named by their 1-based index (the tapped slot's last digit).
+		Transform[] slots = root.transform.Find(Tags.szSkillUI).GetComponent<SzSkillUI>().cottageSkills;
+		for (int i = 0; i < slots.Length; i++)
+		{
+			slots[i].name = "skill_" + (i + 1);
+		}
+		// The pages the bottom bar opens keep it shown.
+		foreach (string tag in new[] { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage })
+		{
+			root.transform.Find(tag).GetComponent<BaseUI>().hasFunctions = true;
+		}
+		// The profile's inspector buttons: back and the VIP details.
+		PlayerInfoPage profile = root.transform.Find(Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
+		GameObject back = profile.transform.Find("Button_back").gameObject;
+		EventDelegate.Add(back.AddComponent<UIButton>().onClick, () => profile.OnReturnAction(back));
+		GameObject vip = profile.transform.Find("Button_vip").gameObject;
+		EventDelegate.Add(vip.AddComponent<UIButton>().onClick, () => profile.OnVIPDetailAction(vip));
+		// Buttons take touches through their colliders (the tutorial copies the collider it highlights).
+		for (int i = 1; i <= 6; i++)
+		{
+			manager.functionsUI.transform.Find("Functions/ScrollView/UIGrid/button_" + i).gameObject.AddComponent<BoxCollider>();
+		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
+		HeroPages(root.transform);
+		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
+		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
+		GiftPage gifts = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>();
+		InScrollView(gifts.signInItemParent, gifts.transform);
+		// Its first-recharge claim button (buttons[4]) lies two levels under the gift's box (giftTrans, named after the gift).
+		GameObject claim = new GameObject("claim");
+		claim.transform.parent = gifts.firstRechargePage.transform.Find("giftTrans");
+		gifts.buttons[4].transform.parent = claim.transform;
+		MissionChests(root.transform.Find(Tags.missionPage).GetComponent<MissionPage>());
+		// The slot machine's reel speeds as the inspector sets them (the code's field values are the script defaults): a
+		// reel moves one 105-unit item a frame at 30 fps and slows at once to a third of that, so the ease onto the result
+		// closes within a frame.
+		EventPage events = root.transform.Find(Tags.eventPage).GetComponent<EventPage>();
+		events.speed = 3150f;
+		events.slowSpeed = 1050f;
+		events.slowDownSpeed = 30f;
+		// Its back button, as the shop's (the inspector's only way to OnReturnAction).
+		Button(events, "Button_back", "OnReturnAction");
 		SocialPages(root.transform);
 		Pvp(root);
+		Guild(root.transform);
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
 		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
@@ -129,6 +183,7 @@ public static class Scenes
 		Button(option, "logout", "OnLogout");
 		Button(option, "announcement", "OnAnnouncement");
 		Sized(manager);
+		manager.highGradeCardEffect.SetActive(false);
 		ControlFight fight = Page<ControlFight>(root, "ControlFight", false);
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
@@ -137,7 +192,10 @@ public static class Scenes
 		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
 		GameObject guide = new GameObject("NewGuideMain");
 		guide.SetActive(false);
-		guide.AddComponent<NewGuideMain>();
+		NewGuideMain guideMain = guide.AddComponent<NewGuideMain>();
+		// The tutorial finds the parts it highlights under the UI root.
+		guideMain.mMain = root;
+		Sized(guideMain);
 		guide.AddComponent<PveGuide>();
 		guide.AddComponent<HireGuide>();
 		guide.AddComponent<HeroAddGuide>();
@@ -153,6 +211,272 @@ public static class Scenes
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
+	}
+
+	// The main page's swipe: the building scroll view's grid holds page 1 (the main buttons) and pages 2-6 (one building
+	// each, named by page index); buttons[0-4] sit in their building's container and buttons[6-10] are its collect icon.
+	static void MainPageBuildings(MainPageUI page)
+	{
+		Transform grid = page.buildingDragablePanel.transform.Find("uigrid");
+		grid.GetComponent<UIGrid>();
+		grid.GetComponent<UICenterOnChild>();
+		for (int i = 1; i <= 6; i++)
+		{
+			GameObject container = new GameObject(i.ToString());
+			container.transform.parent = grid;
+			container.AddComponent<UIDragScrollView>();
+			if (i >= 2)
+			{
+				page.buttons[i - 2].transform.parent = container.transform;
+				page.buttons[i + 4].name = "res_1";
+				page.buttons[i + 4].transform.parent = container.transform;
+			}
+		}
+		// The page's buttons and the line-up's hero buttons take touches through their colliders.
+		foreach (GameObject button in page.buttons)
+		{
+			button.AddComponent<BoxCollider>();
+		}
+		foreach (Transform space in page.heroSpaces)
+		{
+			foreach (string name in new[] { "plus_button", "info_button", "lock_button" })
+			{
+				space.Find(name).gameObject.AddComponent<BoxCollider>();
+			}
+		}
+		// The announcement shows only when the load finds the tutorials done; its close button (an inspector call) goes
+		// on to the sign-in.
+		page.mGame_Announcement.gameObject.SetActive(false);
+		// The sign-in wheel, the VIP bag's box and the timed gifts are pop-ups, hidden until asked for.
+		page.transform.Find("TdTurntable").gameObject.SetActive(false);
+		page.TipBox.gameObject.SetActive(false);
+		page.mKeepTimeGiftPage.gameObject.SetActive(false);
+		GameObject close = page.mGame_Announcement.transform.Find("Button_close").gameObject;
+		EventDelegate.Add(close.AddComponent<UIButton>().onClick, page.OnClickMain);
+		// The four fragment buttons of the building shown.
+		Transform frags = page.transform.Find("buildings/build_1/bottons");
+		for (int i = 1; i <= 4; i++)
+		{
+			GameObject frag = new GameObject("frag_" + i);
+			frag.transform.parent = frags;
+			frag.AddComponent<UIButton>();
+			frag.AddComponent<BoxCollider>();
+		}
+	}
+
+	// The guild pages: list slots and member rows are their own buttons, named as their handlers parse them.
+	static void Guild(Transform root)
+	{
+		FactionPageUI faction = root.Find(Tags.factionPage).GetComponent<FactionPageUI>();
+		for (int i = 0; i < faction.factionsTransList.Length; i++)
+		{
+			faction.factionsTransList[i].name = (i + 1).ToString();
+			faction.buttons[2 + i] = faction.factionsTransList[i].gameObject;
+		}
+		OnClick(faction.transform.Find("create_page/buy").gameObject, faction, "BuyFactionF");
+		Button(faction, "back", "OnClickBack");
+		FactionMemberPageUI members = root.Find(Tags.factionMemberPage).GetComponent<FactionMemberPageUI>();
+		for (int i = 0; i < 5; i++)
+		{
+			members.buttons[3 + i] = members.factionMemberTransList[i].gameObject;
+			members.buttons[22 + i] = members.applyMemberTransList[i].gameObject;
+			members.buttons[16 + i].name = (i + 1).ToString();
+		}
+		// The join conditions: the value follows an 11-letter (level) or 9-letter (silver) name, one toggle group each.
+		int[] levels = { 25, 30, 40, 50, 55 };
+		int[] silvers = { 0, 500000, 1000000, 3000000 };
+		for (int i = 0; i < levels.Length; i++)
+		{
+			members.joinRequireLvToggles[i].name = "joinRequire" + levels[i];
+			members.joinRequireLvToggles[i].group = 1;
+		}
+		for (int i = 0; i < silvers.Length; i++)
+		{
+			members.joinRequireSilverToggles[i].name = "joinMoney" + silvers[i];
+			members.joinRequireSilverToggles[i].group = 2;
+		}
+		// The battle list: five rival slots named 1-5, the tip box's attack and cancel buttons, refresh and back.
+		Faction_fight_h battle = root.Find(Tags.faction_fight_h).GetComponent<Faction_fight_h>();
+		for (int i = 1; i <= 5; i++)
+		{
+			OnClick(battle.uigrid.Find(i.ToString()).gameObject, battle, "OnClickTab");
+		}
+		OnClick(battle.TipBox.transform.Find("AttackButton").gameObject, battle, "OnClickBattle");
+		OnClick(battle.TipBox.transform.Find("CancelButton").gameObject, battle, "OnClickBattle");
+		Button(battle, "refresh", "OnRefresh");
+		Button(battle, "back", "OnClickBack");
+		// The totems, named by type, and the sacrifice's chain: each hero's glow ends in OnFaGuangFinish (its trail then
+		// flies to the totem), the totem's shake ends in OnDouDongFinish. Both animators wait, off, until the code starts them.
+		FactionTotemPageUI totem = root.Find(Tags.factionTotemPage).GetComponent<FactionTotemPageUI>();
+		totem.gameObject.AddComponent<FactionTotemPageAnimation>();
+		for (int i = 0; i < totem.totemTransArr.Length; i++)
+		{
+			totem.totemTransArr[i].name = (i + 1).ToString();
+			GameObject build = totem.totemTransArr[i].Find("build").gameObject;
+			Animator shake = build.AddComponent<Animator>();
+			shake.enabled = false;
+			shake.Clips[string.Empty] = new AnimationClip { events = new[] { new AnimationEvent { functionName = "OnDouDongFinish", time = 0.5f } } };
+			build.AddComponent<FactionTotemPageAnimCallBack>();
+		}
+		foreach (Transform hero in totem.heroTransArr)
+		{
+			GameObject glow = hero.Find("tutengjuese").gameObject;
+			glow.SetActive(false);
+			glow.AddComponent<Animator>().Clips[string.Empty] = new AnimationClip { events = new[] { new AnimationEvent { functionName = "OnFaGuangFinish", time = 0.5f } } };
+			glow.AddComponent<FactionTotemPageAnimCallBack>();
+		}
+		// The hero picker: its two sections (five and four stars) in a table inside a scroll view.
+		HeroBagFuLingPageUI picker = root.Find(Tags.heroBagFuLingPage).GetComponent<HeroBagFuLingPageUI>();
+		GameObject scroll = new GameObject("scroll");
+		scroll.transform.parent = picker.transform;
+		scroll.AddComponent<UIScrollView>();
+		picker.otherParent.parent = scroll.transform;
+		// Each section holds its tiles and a pager (page and count labels, previous and next buttons) that is hidden
+		// with eight heroes or fewer; the paging handlers read the section's name two levels up from the button.
+		for (int k = 0; k < 2; k++)
+		{
+			Transform section = picker.otherParent.Find("star_level_" + (k + 1));
+			Transform pager = section.Find("pager");
+			foreach (Transform tile in k == 0 ? picker.heroTransforms_1 : picker.heroTransforms_2)
+			{
+				tile.parent = section;
+			}
+			for (int i = 2 * k; i < 2 * k + 2; i++)
+			{
+				picker.labels[i].transform.parent = pager;
+				picker.buttons[i].transform.parent = pager;
+			}
+		}
+	}
+
+	// The hero pages' scroll views: each grid hangs in a scroll view inside its region.
+	static void HeroPages(Transform root)
+	{
+		HeroBagUI bag = root.Find(Tags.heroBagPage).GetComponent<HeroBagUI>();
+		InScrollView(bag.itemParent, bag.itemRegion.transform);
+		InScrollView(bag.otherParent, bag.otherRegion.transform);
+		// The skill tab is the skill browser on the bag page itself.
+		SkillBrowser((WxSkillHeroSelectionUI)Sized(bag.gameObject.AddComponent<WxSkillHeroSelectionUI>()), bag.skillRegion.transform);
+		HeroBagInheritUI inherit = root.Find(Tags.heroBagInheritUI).GetComponent<HeroBagInheritUI>();
+		SkillBrowser(inherit, inherit.transform);
+		// The inheritance card's animator: its clip ends with InheritAnimation.EndAnimation (time taken as 1 s).
+		InheriteUI inheritPage = root.Find(Tags.inheritPage).GetComponent<InheriteUI>();
+		inheritPage.mAnimator = inheritPage.mInheritAnimation.gameObject.AddComponent<Animator>();
+		inheritPage.mAnimator.Clips[string.Empty] = Clip("EndAnimation", 1f);
+		HeroBagLineUpUI pick = root.Find(Tags.heroBagLineUpUI).GetComponent<HeroBagLineUpUI>();
+		StarSections(pick, pick.otherParent, pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5);
+		HeroBagEquipUI equips = root.Find(Tags.heroBagEquipUI).GetComponent<HeroBagEquipUI>();
+		StarSections(equips, equips.otherParent, equips.equipTransforms_1, equips.equipTransforms_2, equips.equipTransforms_3, equips.equipTransforms_4, equips.equipTransforms_5);
+		// The line-up page's slot buttons are the slots' own parts: add or show each equipment, show the skill.
+		HeroLineUpUI lineUp = root.Find(Tags.heroLineUpUI).GetComponent<HeroLineUpUI>();
+		lineUp.buttons[0] = lineUp.equipTrans[0].Find("empty").gameObject;
+		lineUp.buttons[1] = lineUp.equipTrans[0].Find("not_empty").gameObject;
+		lineUp.buttons[2] = lineUp.equipTrans[1].Find("empty").gameObject;
+		lineUp.buttons[3] = lineUp.equipTrans[1].Find("not_empty").gameObject;
+		lineUp.buttons[4] = lineUp.skillTrans.Find("not_empty").gameObject;
+		// The recruitment reel: thirty cards of five stars. Its speeds are inspector values the files do not give; these
+		// spin a loop of the reel (4200) in a second and land the drawn card within a few seconds.
+		DhirePage dHire = root.Find("dHirePage").GetComponent<DhirePage>();
+		dHire.speed = 4200f;
+		dHire.slowSpeed = 700f;
+		InScrollView(dHire.displayAreaTrans, dHire.transform);
+		foreach (Transform reelCard in dHire.heros)
+		{
+			for (int k = 1; k <= 5; k++)
+			{
+				reelCard.Find("stars/star_" + k);
+			}
+		}
+		// The handbook: the element toggles (NGUI group 1, named by element) in the region's "nature" part, the star
+		// filter's names (inspector strings; taken as these) on its buttons, a recommended line-up column per type.
+		TuJianPage tuJian = root.Find(Tags.tuJianPage).GetComponent<TuJianPage>();
+		UIToggle[] toggles = { tuJian.goldToggle, tuJian.woodToggle, tuJian.waterToggle, tuJian.fireToggle, tuJian.earthToggle, tuJian.allToggle };
+		string[] elements = { "gold", "wood", "water", "fire", "earth", "all" };
+		tuJian.starNames = new string[] { "全部", "一星", "二星", "三星", "四星", "五星" };
+		for (int i = 0; i < 6; i++)
+		{
+			toggles[i].name = elements[i];
+			toggles[i].group = 1;
+			toggles[i].transform.parent = tuJian.tujianRegion.transform.Find("nature");
+			tuJian.buttons[(int)UIButtons.AllStarButton + i].transform.Find("Label").GetComponent<UILabel>().text = tuJian.starNames[i];
+		}
+		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.RaceFirst);
+		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.LevelFirst);
+		// Each line-up panel of the quick switch: five hero seats and five bases.
+		foreach (Transform panel in root.Find(Tags.adjustLineUpUI).GetComponent<HeroAdjustLineUpUI>().lineUpTransforms)
+		{
+			for (int i = 0; i < 5; i++)
+			{
+				panel.Find("heros/" + i);
+				panel.Find("bases/" + i);
+			}
+		}
+	}
+
+	// A picker: a section per star (star_level_1 holds five stars) in a scroll view, each with its eight tiles and
+	// its pager's two labels.
+	static void StarSections(BaseUI page, Transform otherParent, params Transform[][] tiles)
+	{
+		InScrollView(otherParent, page.transform);
+		for (int k = 0; k < tiles.Length; k++)
+		{
+			Transform section = otherParent.Find("star_level_" + (k + 1));
+			foreach (Transform tile in tiles[k])
+			{
+				tile.parent = section;
+			}
+			page.labels[2 * k].transform.parent = section.Find("page");
+			page.labels[2 * k + 1].transform.parent = section.Find("page");
+		}
+	}
+
+	// The strip of skill names (centred on the chosen one) and the grid of its heroes, each in a scroll view.
+	static void SkillBrowser(WxSkillHeroSelectionUI browser, Transform region)
+	{
+		InScrollView(browser.skillNameParent, region);
+		browser.skillNameParent.gameObject.AddComponent<UICenterOnChild>();
+		browser.skillNameItemPrefab.AddComponent<UICenterOnClick>();
+		InScrollView(browser.skillHeroParent, region);
+	}
+
+	// The grid hangs in a scroll view (with its panel) inside the region.
+	static void InScrollView(Transform grid, Transform region)
+	{
+		GameObject view = new GameObject(grid.name + "View");
+		view.transform.parent = region;
+		view.AddComponent<UIPanel>();
+		view.AddComponent<UIScrollView>();
+		grid.parent = view.transform;
+	}
+
+	// The shop's tab buttons are named "0" to "2" and hold their tab's sprites; the inspector sends their clicks to OnTab.
+	static void ShopTabs(ShopScene shop)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject tab = new GameObject(i.ToString());
+			tab.transform.parent = shop.transform;
+			foreach (UISprite s in new UISprite[] { shop.OnDown[i], shop.OnDownfont[i], shop.OnUp[i], shop.OnUpfont[i] })
+			{
+				s.transform.parent = tab.transform;
+			}
+			OnClick(tab, shop, "OnTab");
+		}
+	}
+
+	// The mission page's liveness chests: three on the daily page (matched to gifts 1-3 by position) and the chest shown
+	// in the chest page, whose claim button (buttons[6]) is its child "Button".
+	static void MissionChests(MissionPage mission)
+	{
+		Transform chests = mission.dailyMissionPage.transform.Find("huoyuedu/items");
+		for (int i = 1; i <= 3; i++)
+		{
+			new GameObject("baoxiang_" + i).transform.parent = chests;
+		}
+		GameObject chest = new GameObject("chest");
+		chest.transform.parent = mission.liBaoPage.transform.Find("scrollview/uigrid");
+		mission.buttons[6].name = "Button";
+		mission.buttons[6].transform.parent = chest.transform;
 	}
 
 	// The campaign map's three chapter slides (the map centres on them) and the battle screen: the parts its code reaches
@@ -259,8 +583,8 @@ public static class Scenes
 	static void SocialPages(Transform root)
 	{
 		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
-		InScrollViewOf(friends.friendsItemParent, friends.friendsParent);
-		InScrollViewOf(friends.findfriendsItemParent, friends.friendsearchParent);
+		InScrollView(friends.friendsItemParent, friends.friendsParent);
+		InScrollView(friends.findfriendsItemParent, friends.friendsearchParent);
 		// The delete confirmation and the mailbox's spoils panel start hidden.
 		friends.transform.Find("TipBox").gameObject.SetActive(false);
 		root.Find(Tags.uiMsgPage).GetComponent<UIMsgPage>().spoilsPage.SetActive(false);
@@ -273,14 +597,6 @@ public static class Scenes
 			OnClick(look.mBtn[1], look, "OnFriend");
 			Button(look, "Close", "OnClose");
 		}
-	}
-
-	static void InScrollViewOf(Transform grid, Transform region)
-	{
-		GameObject view = new GameObject(grid.name + "View");
-		view.transform.parent = region;
-		view.AddComponent<UIScrollView>();
-		grid.parent = view.transform;
 	}
 
 	// Sizes the arrays of every component under root, including those of the placeholders that sizing makes.
@@ -402,6 +718,20 @@ public static class Scenes
 			}
 		}
 		Engine.Fill(c);
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (string entry in ArrayNames)
+			{
+				string[] kv = entry.Split('=');
+				FieldInfo f = kv[0].StartsWith(t.Name + ".") ? t.GetField(kv[0].Substring(t.Name.Length + 1)) : null;
+				Array a = f == null ? null : (Array)f.GetValue(c);
+				string[] names = kv[1].Split(',');
+				for (int i = 0; a != null && i < names.Length && i < a.Length; i++)
+				{
+					((UnityEngine.Object)a.GetValue(i)).name = names[i];
+				}
+			}
+		}
 		return c;
 	}
 }
