@@ -120,7 +120,7 @@ namespace Sfs2X.Entities.Data
 			{
 				arr.Dump(sb, depth);
 			}
-			else if (v is Array a && !(v is string))
+			else if (v is Array a)
 			{
 				List<string> parts = new List<string>();
 				foreach (object o in a)
@@ -135,9 +135,20 @@ namespace Sfs2X.Entities.Data
 			}
 		}
 
-		public static void Indent(StringBuilder sb, int depth)
+		// One "(type) key: value" line per entry (no key for an array's), indented by depth, between open and close.
+		public static void Dump(StringBuilder sb, char open, char close, IEnumerable<KeyValuePair<string, object>> entries, int depth)
 		{
-			sb.Append('\n').Append(' ', depth * 2);
+			sb.Append(open);
+			foreach (KeyValuePair<string, object> pair in entries)
+			{
+				sb.Append('\n').Append(' ', depth * 2 + 2).Append("(").Append(TypeName(pair.Value)).Append(") ");
+				if (pair.Key != null)
+				{
+					sb.Append(pair.Key).Append(": ");
+				}
+				Dump(sb, pair.Value, depth + 1);
+			}
+			sb.Append('\n').Append(' ', depth * 2).Append(close);
 		}
 	}
 
@@ -185,15 +196,7 @@ namespace Sfs2X.Entities.Data
 
 		internal void Dump(StringBuilder sb, int depth)
 		{
-			sb.Append("{");
-			foreach (KeyValuePair<string, object> pair in data)
-			{
-				SFSValue.Indent(sb, depth + 1);
-				sb.Append("(").Append(SFSValue.TypeName(pair.Value)).Append(") ").Append(pair.Key).Append(": ");
-				SFSValue.Dump(sb, pair.Value, depth + 1);
-			}
-			SFSValue.Indent(sb, depth);
-			sb.Append("}");
+			SFSValue.Dump(sb, '{', '}', data, depth);
 		}
 
 		public override string ToString()
@@ -224,15 +227,7 @@ namespace Sfs2X.Entities.Data
 
 		internal void Dump(StringBuilder sb, int depth)
 		{
-			sb.Append("[");
-			foreach (object v in data)
-			{
-				SFSValue.Indent(sb, depth + 1);
-				sb.Append("(").Append(SFSValue.TypeName(v)).Append(") ");
-				SFSValue.Dump(sb, v, depth + 1);
-			}
-			SFSValue.Indent(sb, depth);
-			sb.Append("]");
+			SFSValue.Dump(sb, '[', ']', data.ConvertAll(v => new KeyValuePair<string, object>(null, v)), depth);
 		}
 
 		public override string ToString()
