@@ -162,14 +162,12 @@ public class UIButton : MonoBehaviour
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	public Color hover = Color.white;
 	public Color pressed = Color.white;
-	private GameObject mTweenTarget;
 	private bool mIsEnabled = true;
 
-	// The object whose colour the states change: the button's own by default.
+	// The object whose colour the states change: the button's own.
 	public GameObject tweenTarget
 	{
-		get { return mTweenTarget != null ? mTweenTarget : gameObject; }
-		set { mTweenTarget = value; }
+		get { return gameObject; }
 	}
 
 	// Off means the button takes no touches (its collider is switched with it).

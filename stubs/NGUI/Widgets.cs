@@ -44,7 +44,6 @@ public class UILabel : UIWidget
 	public int lineWidth
 	{
 		get { return width; }
-		set { width = value; }
 	}
 
 	// Customised: a free-sized label made in code, under parent when given.

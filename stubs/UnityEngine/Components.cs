@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		public Material material = new Material();
 
-		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material sharedMaterial { get { return material; } }
 	}
 
 	public class SpriteRenderer : Renderer

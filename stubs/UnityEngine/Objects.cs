@@ -258,7 +258,7 @@ namespace UnityEngine
 			get { return gameObjectRef == null ? base.name : gameObjectRef.name; }
 			set { if (gameObjectRef != null) { gameObjectRef.name = value; } }
 		}
-		public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
+		public string tag { get { return gameObjectRef.tag; } }
 
 		public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }

@@ -148,7 +148,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Norm(ex), Norm(ey), Norm(ez));
 			}
-			set { this = Euler(value); }
 		}
 
 		private static float Norm(double rad)
