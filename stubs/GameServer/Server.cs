@@ -205,10 +205,6 @@ namespace GameServer
 			{
 				Login(client, login);
 			}
-			else if (request is LogoutRequest)
-			{
-				client.Dispatch(new SFSEvent(SFSEvent.LOGOUT, new Hashtable()));
-			}
 		}
 
 		// A copy of the reply data for a command, or the error reply (sync_error 1) when none is given.

@@ -20,12 +20,11 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ResizeFreely }
-
-	public Overflow overflowMethod = Overflow.ShrinkContent;
 	public int fontSize = 16;
 	public UIFont bitmapFont { get; set; }
 	private string mText = string.Empty;
+	// A label made by Create sizes itself to its text.
+	private bool mResizeFreely;
 
 	public string text
 	{
@@ -33,7 +32,7 @@ public class UILabel : UIWidget
 		set
 		{
 			mText = value ?? string.Empty;
-			if (overflowMethod == Overflow.ResizeFreely)
+			if (mResizeFreely)
 			{
 				Measure();
 			}
@@ -57,7 +56,7 @@ public class UILabel : UIWidget
 			go.transform.localScale = Vector3.one;
 		}
 		UILabel label = go.AddComponent<UILabel>();
-		label.overflowMethod = Overflow.ResizeFreely;
+		label.mResizeFreely = true;
 		label.color = color;
 		label.fontSize = fontSize;
 		label.text = text;
@@ -132,67 +131,16 @@ public class UIAtlas : MonoBehaviour
 
 public class UISpriteAnimation : MonoBehaviour
 {
-	public int framesPerSecond = 30;
-	public bool loop = true;
-	// Customised: a run that ends (loop off) destroys the animation's object.
+	// Customised: a run that ends (loop off) destroys the animation's object. The atlas keeps no sprite list
+	// here and the scenes turn no loop off, so a run never ends and draws nothing.
 	public bool isDestroy;
-	private bool mActive = true;
-	private float mDelta;
-	private int mIndex;
-
-	// The atlas keeps no sprite list here, so a run is one frame long.
-	private const int FrameCount = 1;
 
 	// Customised: plays again from the first frame.
 	public void Reset()
 	{
-		mActive = true;
-		mIndex = 0;
-		mDelta = 0f;
-	}
-
-	protected virtual void Update()
-	{
-		if (!mActive || framesPerSecond <= 0)
-		{
-			return;
-		}
-		mDelta += Time.deltaTime;
-		float rate = 1f / framesPerSecond;
-		while (mActive && mDelta >= rate)
-		{
-			mDelta -= rate;
-			mIndex++;
-			if (mIndex >= FrameCount)
-			{
-				mIndex = 0;
-				if (!loop)
-				{
-					mActive = false;
-					if (isDestroy)
-					{
-						Destroy(gameObject);
-					}
-				}
-			}
-		}
 	}
 }
 
 public class UILocalize : MonoBehaviour
 {
-	public string key;
-
-	protected virtual void OnEnable()
-	{
-		if (string.IsNullOrEmpty(key))
-		{
-			return;
-		}
-		UILabel label = NGUITools.Find<UILabel>(gameObject);
-		if (label != null)
-		{
-			label.text = Localization.Get(key);
-		}
-	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float time;
 		public static float deltaTime;
 		public static float realtimeSinceStartup;
-		public static float timeSinceLevelLoad;
 		public static int frameCount;
 		public static float timeScale = 1f;
 
@@ -20,7 +19,6 @@ namespace UnityEngine
 			time = 0f;
 			deltaTime = 0f;
 			realtimeSinceStartup = 0f;
-			timeSinceLevelLoad = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}
@@ -95,11 +93,10 @@ namespace UnityEngine
 		public static string streamingAssetsPath = Path.Combine(Path.GetTempPath(), "game-data", "StreamingAssets");
 		public static bool runInBackground;
 		public static string loadedLevelName = string.Empty;
-		/// <summary>Every URL passed to OpenURL, in order.</summary>
-		public static List<string> OpenedURLs = new List<string>();
 
 		public static void RegisterLogCallback(LogCallback handler) { logHandler = handler; }
-		public static void OpenURL(string url) { OpenedURLs.Add(url); }
+		// No browser here: the URL is not opened.
+		public static void OpenURL(string url) { }
 		public static void Quit() { Engine.QuitRequested = true; }
 		public static void LoadLevel(string name) { Engine.RequestLoadLevel(name); }
 		public static AsyncOperation LoadLevelAsync(string name)
@@ -113,7 +110,6 @@ namespace UnityEngine
 		{
 			logHandler = null;
 			loadedLevelName = string.Empty;
-			OpenedURLs.Clear();
 			platform = RuntimePlatform.Android;
 			runInBackground = false;
 		}

@@ -6,9 +6,7 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public Material material = new Material();
-
-		public Material sharedMaterial { get { return material; } }
+		public Material sharedMaterial { get; } = new Material();
 	}
 
 	public class SpriteRenderer : Renderer

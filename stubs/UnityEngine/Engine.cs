@@ -21,7 +21,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly Dictionary<string, Object> placeholderAssets = new Dictionary<string, Object>();
-		private static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+		private static readonly List<Object> pendingDestroy = new List<Object>();
 		private static readonly List<Timer> timers = new List<Timer>();
 		private static readonly List<KeyValuePair<string, AsyncOperation>> pendingLoads = new List<KeyValuePair<string, AsyncOperation>>();
 		private static long timerSeq;
@@ -69,7 +69,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.timeSinceLevelLoad += Time.deltaTime;
 			Time.realtimeSinceStartup += FrameTime;
 
 			if (pendingLoads.Count > 0)
@@ -170,7 +169,6 @@ namespace UnityEngine
 				}
 			}
 			Application.loadedLevelName = sceneName;
-			Time.timeSinceLevelLoad = 0f;
 			// As a scene is read whole before its objects wake: Awake/OnEnable run once the builder is done.
 			loading = true;
 			try
@@ -545,32 +543,21 @@ namespace UnityEngine
 
 		// ---- destroy
 
-		internal static void QueueDestroy(Object obj, float t)
+		// Destroy: at the end of the frame (one destroyed meanwhile waits for the next).
+		internal static void QueueDestroy(Object obj)
 		{
-			pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
+			pendingDestroy.Add(obj);
 		}
 
 		private static void ProcessDestroys()
 		{
-			if (pendingDestroy.Count == 0)
+			Object[] due = pendingDestroy.ToArray();
+			pendingDestroy.Clear();
+			foreach (Object o in due)
 			{
-				return;
-			}
-			List<KeyValuePair<Object, float>> due = new List<KeyValuePair<Object, float>>();
-			for (int i = 0; i < pendingDestroy.Count; i++)
-			{
-				if (pendingDestroy[i].Value <= Time.time + 0.0001f)
+				if (!o.destroyed)
 				{
-					due.Add(pendingDestroy[i]);
-					pendingDestroy.RemoveAt(i);
-					i--;
-				}
-			}
-			foreach (KeyValuePair<Object, float> d in due)
-			{
-				if (!d.Key.destroyed)
-				{
-					DestroyNow(d.Key);
+					DestroyNow(o);
 				}
 			}
 		}

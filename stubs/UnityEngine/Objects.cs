@@ -31,17 +31,15 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if ((object)obj != null && !obj.destroyed)
 			{
-				Engine.QueueDestroy(obj, t);
+				Engine.QueueDestroy(obj);
 			}
 		}
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyObject(Object obj) { Destroy(obj); }
+		public static void DestroyImmediate(Object obj)
 		{
 			if ((object)obj != null && !obj.destroyed)
 			{
