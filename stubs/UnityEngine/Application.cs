@@ -226,45 +226,12 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		// Untyped: a registered asset, else a blank clip for the game's "Sound/" folder, else a blank GameObject.
+		// Blank placeholders: untyped, a clip for the game's "Sound/" folder, else a GameObject.
 		public static Object Load(string path) { return Load(path, path.StartsWith("Sound/", StringComparison.Ordinal) ? typeof(AudioClip) : typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object o;
-			if (Engine.Prefabs.TryGetValue(path, out o) && o != null)
-			{
-				if (systemTypeInstance.IsInstanceOfType(o))
-				{
-					return o;
-				}
-				GameObject go = o as GameObject;
-				if (go != null && typeof(Component).IsAssignableFrom(systemTypeInstance))
-				{
-					return go.GetComponent(systemTypeInstance);
-				}
-				return null;
-			}
-			return Engine.PlaceholderAsset(path, systemTypeInstance);
-		}
-		// The assets registered under the folder; none registered gives one blank placeholder.
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> list = new List<T>();
-			string prefix = path.TrimEnd('/') + "/";
-			foreach (KeyValuePair<string, Object> kv in Engine.Prefabs)
-			{
-				if ((kv.Key == path || kv.Key.StartsWith(prefix, StringComparison.Ordinal)) && kv.Value is T)
-				{
-					list.Add((T)kv.Value);
-				}
-			}
-			if (list.Count == 0)
-			{
-				list.Add((T)Engine.PlaceholderAsset(path, typeof(T)));
-			}
-			return list.ToArray();
-		}
+		public static Object Load(string path, Type systemTypeInstance) { return Engine.PlaceholderAsset(path, systemTypeInstance); }
+		// The folder as one blank placeholder.
+		public static T[] LoadAll<T>(string path) where T : Object { return new T[] { (T)Engine.PlaceholderAsset(path, typeof(T)) }; }
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();

@@ -49,10 +49,7 @@ namespace UnityEngine
 	{
 		public string functionName;
 		public float time;
-		public string stringParameter;
 		public int intParameter;
-		public float floatParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public class AnimationClip : Object
@@ -73,21 +70,13 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
-		/// <summary>Trigger or state name -> clip, as Animator.Clips (scene data fills this).</summary>
-		public Dictionary<string, AnimationClip> Clips = new Dictionary<string, AnimationClip>();
 	}
 
 	public class AssetBundle : Object
 	{
-		/// <summary>Assets held by a stand-in bundle, by name; a missing one is a blank placeholder of the type asked.</summary>
-		public Dictionary<string, Object> Assets = new Dictionary<string, Object>();
-
+		// A stand-in bundle's assets are blank placeholders of the type asked.
 		public Object Load(string name) { return Load(name, typeof(Object)); }
-		public Object Load(string name, Type type)
-		{
-			Object o;
-			return Assets.TryGetValue(name, out o) && type.IsInstanceOfType(o) ? o : Engine.PlaceholderAsset(this.name + "/" + name, type);
-		}
+		public Object Load(string name, Type type) { return Engine.PlaceholderAsset(this.name + "/" + name, type); }
 		public AssetBundleRequest LoadAsync(string name, Type type)
 		{
 			AssetBundleRequest r = new AssetBundleRequest();

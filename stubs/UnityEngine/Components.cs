@@ -41,7 +41,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Animator: keeps its parameters and state; a state's clip (from Clips, else its controller's Clips) fires its events on the frame clock, sent to the object.</summary>
+	/// <summary>Animator: a state's clip (from Clips) fires its events on the frame clock, sent to the object.</summary>
 	public class Animator : Behaviour
 	{
 		/// <summary>What plays which clip (scene data fills this): a trigger or state name, "Param=value" for SetInteger, "" for the entry state played on enable.</summary>
@@ -85,11 +85,7 @@ namespace UnityEngine
 		private void Enter(string name)
 		{
 			AnimationClip clip;
-			if ((!Clips.TryGetValue(name, out clip) || clip == null) && controller != null)
-			{
-				controller.Clips.TryGetValue(name, out clip);
-			}
-			if (clip == null || !enabledState)
+			if (!Clips.TryGetValue(name, out clip) || clip == null || !enabledState)
 			{
 				return;
 			}

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public static bool QuitRequested;
 		/// <summary>Scene name -> builder that makes the scene's objects (Application.LoadLevel).</summary>
 		public static Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
-		/// <summary>Resources path -> asset (Resources.Load).</summary>
-		public static Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
 
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -718,8 +716,8 @@ namespace UnityEngine
 				AnimationEvent evt = v as AnimationEvent;
 				if (evt != null && (ps[0].ParameterType == typeof(int) || ps[0].ParameterType == typeof(float)))
 				{
-					// An animation event hands a receiver its parameter of the receiver's type.
-					v = ps[0].ParameterType == typeof(int) ? (object)evt.intParameter : evt.floatParameter;
+					// An animation event without a parameter hands a number receiver 0.
+					v = null;
 				}
 				if (v == null && ps[0].ParameterType.IsValueType)
 				{
@@ -931,10 +929,7 @@ namespace UnityEngine
 				}
 				if (t.evt != null)
 				{
-					object arg = t.evt.objectReferenceParameter != null ? t.evt.objectReferenceParameter
-						: !string.IsNullOrEmpty(t.evt.stringParameter) ? t.evt.stringParameter
-						: t.evt.intParameter != 0 ? (object)t.evt.intParameter
-						: t.evt.floatParameter != 0f ? (object)t.evt.floatParameter : (object)t.evt;
+					object arg = t.evt.intParameter != 0 ? (object)t.evt.intParameter : t.evt;
 					t.owner.gameObjectRef.SendMessage(t.evt.functionName, arg, SendMessageOptions.DontRequireReceiver);
 				}
 				else if (!Call((MonoBehaviour)t.owner, t.method, null, false))
