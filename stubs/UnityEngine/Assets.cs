@@ -1,6 +1,5 @@
 // Engine stand-in: assets (textures, sprites, materials, text, clips, bundles) and WWW (file:// and loopback http only).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;

@@ -1,5 +1,4 @@
 // Engine stand-in: built-in components (renderers, camera, animator, audio, particles, collider, text mesh) that keep what is set and draw nothing.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -9,7 +9,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		/// <summary>Seconds per frame of the frame clock.</summary>
-		public static float FrameTime = 1f / 30f;
+		public const float FrameTime = 1f / 30f;
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested;
 		/// <summary>Scene name -> builder that makes the scene's objects (Application.LoadLevel).</summary>
