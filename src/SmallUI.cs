@@ -146,36 +146,12 @@ public class SmallUI : MonoBehaviour
 
 	private void OnSureAction(GameObject sender)
 	{
-		OnSure sure = onSure;
-		VoidDelegate sureVoid = onSureVoid;
-		ISFSObject data = sureData;
-		object obj = payload;
-		Hide();
-		if (sure != null)
-		{
-			sure(data);
-		}
-		if (sureVoid != null)
-		{
-			sureVoid(obj);
-		}
+		Answer(onSure, onSureVoid);
 	}
 
 	private void OnCancelAction(GameObject sender)
 	{
-		OnSure cancel = onCancel;
-		VoidDelegate cancelVoid = onCancelVoid;
-		ISFSObject data = sureData;
-		object obj = payload;
-		Hide();
-		if (cancel != null)
-		{
-			cancel(data);
-		}
-		if (cancelVoid != null)
-		{
-			cancelVoid(obj);
-		}
+		Answer(onCancel, onCancelVoid);
 	}
 
 	private void OnCloseAction(GameObject sender)
@@ -185,10 +161,23 @@ public class SmallUI : MonoBehaviour
 			OnCancelAction(sender);
 			return;
 		}
-		OnSure close = onClose;
+		Answer(onClose, null);
+	}
+
+	// Runs the chosen answer with the data or payload of the box it came from.
+	private void Answer(OnSure answer, VoidDelegate answerVoid)
+	{
 		ISFSObject data = sureData;
+		object obj = payload;
 		Hide();
-		close(data);
+		if (answer != null)
+		{
+			answer(data);
+		}
+		if (answerVoid != null)
+		{
+			answerVoid(obj);
+		}
 	}
 
 	// The box is hidden and its answers dropped before a delegate runs, so a delegate may open
