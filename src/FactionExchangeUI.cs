@@ -101,16 +101,14 @@ public class FactionExchangeUI : BaseUI
 		UpdateFromReply(dt);
 	}
 
+	// The exchange's reply is the list's reply with the item taken.
 	private void ExchangeItem(ISFSObject dt)
 	{
-		int error = dt.GetInt("sync_error");
-		if (error != 0)
+		if (dt.GetInt("sync_error") == 0)
 		{
-			SmallUI.Instance.PopUpTipBox("Tip_box_title_6", "Tip_box_exchange_item_" + error, null, null, null, 1, null);
-			return;
+			AddItem(dt);
 		}
-		AddItem(dt);
-		UpdateFromReply(dt);
+		HandleExchangeItem(dt);
 	}
 
 	/// <summary>
@@ -177,14 +175,7 @@ public class FactionExchangeUI : BaseUI
 			btn.isEnabled = factionLevel >= data.level && data.num > 0 && GlobalData.userInfo.faction_contribution >= cost;
 			UIEventListener.Get(btn.gameObject).onClick = OnExchangeItem;
 		}
-		foreach (Transform child in uigrid)
-		{
-			int index;
-			if (int.TryParse(child.name, out index) && index >= ExchangeItemList.Count)
-			{
-				child.gameObject.SetActive(false);
-			}
-		}
+		Helper.HideSurplusItem(uigrid.gameObject, ExchangeItemList.Count);
 		UIGrid grid = uigrid.GetComponent<UIGrid>();
 		if (grid != null)
 		{
