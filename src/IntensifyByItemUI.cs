@@ -69,7 +69,7 @@ public class IntensifyByItemUI : BaseUI
 			UpdateHeroItems(targetTrans, mHero);
 			labels[0].text = mHero.hero.name;
 			labels[1].text = "Lv" + mHero.level;
-			StarLevel next = (StarLevel)GlobalData.starLevelList[mHero.hero.grade + "_" + (mHero.level + 1)];
+			StarLevel next = NextHeroLevel();
 			labels[2].text = next != null ? mHero.exp + "/" + next.require_exp : mHero.exp.ToString();
 		}
 		else
@@ -77,7 +77,7 @@ public class IntensifyByItemUI : BaseUI
 			UpdateEquipItems(targetTrans, mEquip);
 			labels[0].text = mEquip.equipment.name;
 			labels[1].text = "Lv" + mEquip.level;
-			EquipStarLevel next = (EquipStarLevel)GlobalData.equipStarLevelList[mEquip.equipment.star_level + "_" + (mEquip.level + 1)];
+			EquipStarLevel next = NextEquipLevel();
 			labels[2].text = next != null ? mEquip.exp + "/" + next.require_exp : mEquip.exp.ToString();
 		}
 	}
@@ -117,15 +117,7 @@ public class IntensifyByItemUI : BaseUI
 			UpdateBagItem(trans, bagList[i], bagList[i] == selectedBag);
 			UIEventListener.Get(trans.gameObject).onClick = OnSelectAction;
 		}
-		// Rows past the list are hidden.
-		foreach (Transform child in itemGrid)
-		{
-			int index;
-			if (int.TryParse(child.name, out index) && index >= bagList.Count)
-			{
-				child.gameObject.SetActive(false);
-			}
-		}
+		Helper.HideSurplusItem(itemGrid.gameObject, bagList.Count);
 		UIGrid grid = itemGrid.GetComponent<UIGrid>();
 		if (grid != null)
 		{
@@ -226,23 +218,23 @@ public class IntensifyByItemUI : BaseUI
 		if (mType == IntensifyType.HERO)
 		{
 			mHero.exp += plusExp;
-			StarLevel next = (StarLevel)GlobalData.starLevelList[mHero.hero.grade + "_" + (mHero.level + 1)];
+			StarLevel next = NextHeroLevel();
 			while (next != null && mHero.exp >= next.require_exp)
 			{
 				mHero.level++;
 				mHero.exp -= next.require_exp;
-				next = (StarLevel)GlobalData.starLevelList[mHero.hero.grade + "_" + (mHero.level + 1)];
+				next = NextHeroLevel();
 			}
 		}
 		else
 		{
 			mEquip.exp += plusExp;
-			EquipStarLevel next = (EquipStarLevel)GlobalData.equipStarLevelList[mEquip.equipment.star_level + "_" + (mEquip.level + 1)];
+			EquipStarLevel next = NextEquipLevel();
 			while (next != null && mEquip.exp >= next.require_exp)
 			{
 				mEquip.level++;
 				mEquip.exp -= next.require_exp;
-				next = (EquipStarLevel)GlobalData.equipStarLevelList[mEquip.equipment.star_level + "_" + (mEquip.level + 1)];
+				next = NextEquipLevel();
 			}
 		}
 		UpdateTarget();
@@ -251,6 +243,17 @@ public class IntensifyByItemUI : BaseUI
 		{
 			mNewGuide();
 		}
+	}
+
+	// The star-level row of the target's next level; null at the top level.
+	private StarLevel NextHeroLevel()
+	{
+		return (StarLevel)GlobalData.starLevelList[mHero.hero.grade + "_" + (mHero.level + 1)];
+	}
+
+	private EquipStarLevel NextEquipLevel()
+	{
+		return (EquipStarLevel)GlobalData.equipStarLevelList[mEquip.equipment.star_level + "_" + (mEquip.level + 1)];
 	}
 
 	private void OnReturnAction(GameObject sender)
