@@ -152,7 +152,10 @@ public static partial class Helper
 		list.AddRange(CsvReadRows<T>(content));
 	}
 
-	private static List<T> CsvReadRows<T>(string content) where T : BaseEntity, new()
+	/// <summary>
+	/// One record a row, its fields named by the header row.
+	/// </summary>
+	public static List<T> CsvReadRows<T>(string content) where T : BaseEntity, new()
 	{
 		List<T> beans = new List<T>();
 		List<string[]> rows = CsvParse(content);

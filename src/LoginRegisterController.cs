@@ -53,18 +53,9 @@ public class LoginRegisterController : NetOnLogin
 	// The server list comes as CSV (header row = ServerInfo fields); the last server used is chosen again, else the first.
 	public override void ServerListCallback(ISFSObject dt)
 	{
-		string[] lines = dt.GetUtfString("assetslist").Split('\n');
-		string[] head = lines[0].Trim().Split(',');
 		int lastId = PlayerPrefs.GetInt("server_id", 0);
-		for (int i = 1; i < lines.Length; i++)
+		foreach (ServerInfo server in Helper.CsvReadRows<ServerInfo>(dt.GetUtfString("assetslist")))
 		{
-			string[] values = lines[i].Trim().Split(',');
-			Hashtable hs = new Hashtable();
-			for (int j = 0; j < values.Length && j < head.Length; j++)
-			{
-				hs[head[j]] = values[j];
-			}
-			ServerInfo server = new ServerInfo(hs);
 			if (GlobalData.curServer == null || server.id == lastId)
 			{
 				GlobalData.curServer = server;
