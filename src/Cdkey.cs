@@ -83,15 +83,7 @@ public class Cdkey : BaseUI
 					showType = 1;
 				}
 				// A stack the player already has is replaced, as a gift award does.
-				UserBag old = Helper.GetUserBagById(ub.id);
-				if (old != null)
-				{
-					old.CopyFrom(ub);
-				}
-				else
-				{
-					GlobalData.userBagList.Add(ub);
-				}
+				Helper.PutUserBag(ub);
 			}
 		}
 		if (dt.ContainsKey("heros"))

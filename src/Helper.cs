@@ -1631,16 +1631,7 @@ public static partial class Helper
 		}
 		if (dt.ContainsKey("userbag"))
 		{
-			UserBag bag = new UserBag(dt.GetSFSObject("userbag"));
-			UserBag old = GetUserBagById(bag.id);
-			if (old != null)
-			{
-				old.CopyFrom(bag);
-			}
-			else
-			{
-				GlobalData.userBagList.Add(bag);
-			}
+			PutUserBag(new UserBag(dt.GetSFSObject("userbag")));
 		}
 		else
 		{
@@ -1664,6 +1655,22 @@ public static partial class Helper
 		if (callback != null)
 		{
 			callback();
+		}
+	}
+
+	/// <summary>
+	/// A stack from the server replaces the player's stack with the same id, or is added.
+	/// </summary>
+	public static void PutUserBag(UserBag bag)
+	{
+		UserBag old = GetUserBagById(bag.id);
+		if (old != null)
+		{
+			old.CopyFrom(bag);
+		}
+		else
+		{
+			GlobalData.userBagList.Add(bag);
 		}
 	}
 
