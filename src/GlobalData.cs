@@ -112,8 +112,4 @@ public class ServerInfo : BaseEntity
 	public string payurl;
 	public string sqlurl;
 	public string server_zone;
-
-	public ServerInfo() : base() { }
-	public ServerInfo(Hashtable hashtable) : base(hashtable) { }
-	public ServerInfo(ISFSObject dt) : base(dt) { }
 }
