@@ -104,7 +104,6 @@ public class NetworkManager : MonoBehaviour
 		if (onSuccess != null)
 		{
 			SocketPackage package = new SocketPackage();
-			package.data = data;
 			package.cmd = cmd;
 			package.isShowActivity = isShowActivity;
 			package.onSuccess = onSuccess;
@@ -267,7 +266,6 @@ public class NetworkManager : MonoBehaviour
 
 	public class SocketPackage
 	{
-		public ISFSObject data;
 		public string cmd;
 		public bool isShowActivity;
 		public float SendTime;
