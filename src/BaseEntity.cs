@@ -38,33 +38,26 @@ public class BaseEntity
 
 	public void ISFSObjectToBean(ISFSObject dt)
 	{
-		if (dt == null)
+		if (dt != null)
 		{
-			return;
-		}
-		foreach (FieldInfo field in GetFields(GetType()))
-		{
-			if (!dt.ContainsKey(field.Name))
-			{
-				continue;
-			}
-			SetField(field, dt.GetClass(field.Name));
+			Fill(delegate(string name) { return dt.ContainsKey(name) ? dt.GetClass(name) : null; });
 		}
 	}
 
 	public void HashtableToBean(Hashtable hashtable)
 	{
-		if (hashtable == null)
+		if (hashtable != null)
 		{
-			return;
+			Fill(delegate(string name) { return hashtable[name]; });
 		}
+	}
+
+	// Each fillable field takes the value found under its name; none (null) leaves it as it is.
+	private void Fill(Func<string, object> valueOf)
+	{
 		foreach (FieldInfo field in GetFields(GetType()))
 		{
-			if (!hashtable.ContainsKey(field.Name))
-			{
-				continue;
-			}
-			SetField(field, hashtable[field.Name]);
+			SetField(field, valueOf(field.Name));
 		}
 	}
 
