@@ -12,17 +12,17 @@ public static class Scenes
 	// Page tag -> its BaseUI class[:U with the user-info bar][F with the bottom bar][P with the PvP bar]. Each page hangs
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
-		"mainPage:MainPageUI:UF", "pveUI:PveMainPage:UF", "pveItemUI:PveItemUI:UF", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
+		"mainPage:MainPageUI:UF", "pveUI:PveMainPage:UF", "pveItemUI:PveItemUI:UF", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI:F",
 		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:FP",
 		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
-		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
+		"eventPage:EventPage", "missionPage:MissionPage:F", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
 		"factionPage:FactionPageUI", "factionMemberPage:FactionMemberPageUI", "factionTotemPage:FactionTotemPageUI", "factionconversion:FactionExchangeUI",
 		"factionchat:ChatWindow", "faction_fight_h:Faction_fight_h", "faction_fight_g:Faction_fight_g", "heroBagFuLingPage:HeroBagFuLingPageUI",
 		"szSkillUI:SzSkillUI", "szInfoUI:InfoUI", "robFragsPage:SzRobFragsUI", "receiveItemUI:ReceiveItem", "playerInfoPage:PlayerInfoPage",
 		"intensifyByItemUI:IntensifyByItemUI", "heroBagLineUpUI:HeroBagLineUpUI", "adjustLineUpUI:HeroAdjustLineUpUI", "heroBagEquipUI:HeroBagEquipUI",
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
-		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
+		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage:F", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
 		"dHirePage:DhirePage",
 		"zhenRongUI:zhenRongUI",
@@ -132,11 +132,6 @@ public static class Scenes
 		for (int i = 0; i < slots.Length; i++)
 		{
 			slots[i].name = "skill_" + (i + 1);
-		}
-		// The pages the bottom bar opens keep it shown.
-		foreach (string tag in new[] { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage })
-		{
-			root.transform.Find(tag).GetComponent<BaseUI>().hasFunctions = true;
 		}
 		// The profile's inspector buttons: back and the VIP details.
 		PlayerInfoPage profile = root.transform.Find(Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
