@@ -71,6 +71,10 @@ public static class Scenes
 	static readonly string[] ArrayNames = {
 		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
 		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2",
+		// The battle's result panels' buttons carry their choice (ControlFight.OnEnd, ArrayCompare.OnEnd): replay, go on and
+		// compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's two tabs
+		// and its close.
+		"VictoryNew.m_Btn=0,1,2", "MissionFailNew.m_btn=0,3,2", "WakeOfDeath.m_Btn=0,1", "ArrayCompare.mBtn=0,1,2",
 	};
 
 	public static void Register()
@@ -519,13 +523,6 @@ public static class Scenes
 			card.mFanpai2.m_Ani2.Clips["yihuodedz"] = Clip("Type1AniEnd2", 0.6f);
 			UIEventListener.Get(card.gameObject).onClick = flip.OnCard;
 		}
-		// The result panels' buttons carry their choice in their names (ControlFight.OnEnd, ArrayCompare.OnEnd): replay,
-		// go on and compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's
-		// two tabs and its close.
-		Names(fight.mVictoryNew.m_Btn, "0", "1", "2");
-		Names(fight.mMissionFailNew.m_btn, "0", "3", "2");
-		Names(fight.mWakeOfDeath.m_Btn, "0", "1");
-		Names(fight.mArrayCompare.mBtn, "0", "1", "2");
 		foreach (Component panel in new Component[] { fight.mVictoryNew, fight.mMissionFailNew, fight.mWakeOfDeath, fight.mArrayCompare, flip })
 		{
 			panel.gameObject.SetActive(false);
@@ -540,14 +537,6 @@ public static class Scenes
 			}
 		}
 		fight.gameObject.SetActive(true);
-	}
-
-	static void Names(UnityEngine.Object[] items, params string[] names)
-	{
-		for (int i = 0; i < items.Length; i++)
-		{
-			items[i].name = names[i];
-		}
 	}
 
 	static GameObject NewChild(GameObject parent, string name)
