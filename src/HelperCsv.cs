@@ -21,7 +21,7 @@ public static partial class Helper
 		CsvFillTable<T>(asset == null ? string.Empty : asset.text, table, keyType);
 	}
 
-	public static void LoadCsv<T>(TextAsset asset, List<T> list, int keyType = 1) where T : BaseEntity, new()
+	public static void LoadCsv<T>(TextAsset asset, List<T> list) where T : BaseEntity, new()
 	{
 		CsvFillList<T>(asset == null ? string.Empty : asset.text, list);
 	}
@@ -35,7 +35,7 @@ public static partial class Helper
 		yield return null;
 	}
 
-	public static IEnumerator LoadCsvYield<T>(string tableName, List<T> list, int keyType = 1) where T : BaseEntity, new()
+	public static IEnumerator LoadCsvYield<T>(string tableName, List<T> list) where T : BaseEntity, new()
 	{
 		CsvFillList<T>(ResUpdate.Load(tableName), list);
 		yield return null;
