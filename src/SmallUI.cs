@@ -32,14 +32,10 @@ public class SmallUI : MonoBehaviour
 	private string defaultSureText;
 	private string defaultCancelText;
 
-	// The answers of the box that shows: either the ISFSObject form (data) or the payload form.
-	private ISFSObject sureData;
-	private OnSure onSure;
-	private OnSure onCancel;
-	private OnSure onClose;
-	private object payload;
-	private VoidDelegate onSureVoid;
-	private VoidDelegate onCancelVoid;
+	// The answers of the box that shows, each bound to the data or payload it was given.
+	private System.Action sureAnswer;
+	private System.Action cancelAnswer;
+	private System.Action closeAnswer;
 
 	void Awake()
 	{
@@ -96,10 +92,9 @@ public class SmallUI : MonoBehaviour
 	/// </summary>
 	public void PopUpTipBox(ISFSObject content, object payload = null, VoidDelegate sure = null, VoidDelegate cancel = null, int style = 1)
 	{
-		ClearAnswers();
-		this.payload = payload;
-		onSureVoid = sure;
-		onCancelVoid = cancel;
+		sureAnswer = sure == null ? null : (System.Action)delegate { sure(payload); };
+		cancelAnswer = cancel == null ? null : (System.Action)delegate { cancel(payload); };
+		closeAnswer = cancelAnswer;
 
 		string title = GetText(content, "title");
 		string message = GetText(content, "message");
@@ -114,11 +109,9 @@ public class SmallUI : MonoBehaviour
 	/// </summary>
 	public void PopUpTipBox(string titleKey, string keyOrText, ISFSObject data = null, OnSure sure = null, OnSure cancel = null, int style = 1, OnSure close = null)
 	{
-		ClearAnswers();
-		sureData = data;
-		onSure = sure;
-		onCancel = cancel;
-		onClose = close;
+		sureAnswer = sure == null ? null : (System.Action)delegate { sure(data); };
+		cancelAnswer = cancel == null ? null : (System.Action)delegate { cancel(data); };
+		closeAnswer = close == null ? cancelAnswer : delegate { close(data); };
 
 		Show(Localize(titleKey), Localize(keyOrText), null, null, null, null, style);
 	}
@@ -146,57 +139,31 @@ public class SmallUI : MonoBehaviour
 
 	private void OnSureAction(GameObject sender)
 	{
-		Answer(onSure, onSureVoid);
+		Answer(sureAnswer);
 	}
 
 	private void OnCancelAction(GameObject sender)
 	{
-		Answer(onCancel, onCancelVoid);
+		Answer(cancelAnswer);
 	}
 
 	private void OnCloseAction(GameObject sender)
 	{
-		if (onClose == null)
-		{
-			OnCancelAction(sender);
-			return;
-		}
-		Answer(onClose, null);
+		Answer(closeAnswer);
 	}
 
-	// Runs the chosen answer with the data or payload of the box it came from.
-	private void Answer(OnSure answer, VoidDelegate answerVoid)
-	{
-		ISFSObject data = sureData;
-		object obj = payload;
-		Hide();
-		if (answer != null)
-		{
-			answer(data);
-		}
-		if (answerVoid != null)
-		{
-			answerVoid(obj);
-		}
-	}
-
-	// The box is hidden and its answers dropped before a delegate runs, so a delegate may open
-	// the next box.
-	private void Hide()
+	// The box is hidden and its answers dropped before the chosen one runs, so it may open the
+	// next box.
+	private void Answer(System.Action answer)
 	{
 		tipBox.SetActive(false);
-		ClearAnswers();
-	}
-
-	private void ClearAnswers()
-	{
-		sureData = null;
-		onSure = null;
-		onCancel = null;
-		onClose = null;
-		payload = null;
-		onSureVoid = null;
-		onCancelVoid = null;
+		sureAnswer = null;
+		cancelAnswer = null;
+		closeAnswer = null;
+		if (answer != null)
+		{
+			answer();
+		}
 	}
 
 	private static string GetText(ISFSObject content, string key)
