@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Sfs2X;
@@ -224,18 +225,8 @@ public static partial class Helper
 				result.Add(uh);
 			}
 		}
-		// A stable sort: heroes of equal order keep the list's order.
-		List<UserHero> sorted = new List<UserHero>();
-		foreach (UserHero uh in result)
-		{
-			int i = sorted.Count;
-			while (i > 0 && GetBattleOrder(sorted[i - 1], lineUp) > GetBattleOrder(uh, lineUp))
-			{
-				i--;
-			}
-			sorted.Insert(i, uh);
-		}
-		return sorted;
+		// OrderBy is stable: heroes of equal order keep the list's order.
+		return result.OrderBy(uh => GetBattleOrder(uh, lineUp)).ToList();
 	}
 
 	/// <summary>
