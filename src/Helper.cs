@@ -1292,30 +1292,7 @@ public static partial class Helper
 		heroTrans.gameObject.SetActive(true);
 		SetSprite(heroTrans, "portrait", hero.portrait);
 		SetSprite(heroTrans, "Sprite (five_element_fire)", GetFiveElementIconName(hero.five_element));
-		Transform lv = heroTrans.Find("lv");
-		if (lv != null)
-		{
-			lv.gameObject.SetActive(level > 0);
-			UILabel lvLabel = lv.GetComponent<UILabel>();
-			if (lvLabel != null && level > 0)
-			{
-				lvLabel.text = "Lv" + level;
-			}
-		}
-		Transform stars = heroTrans.Find("stars");
-		if (stars != null)
-		{
-			if (showStar)
-			{
-				SetStarLevel(hero.grade, stars);
-			}
-			else
-			{
-				stars.gameObject.SetActive(false);
-			}
-		}
-		SetSprite(heroTrans, "frame", "card_frame_" + hero.grade);
-		SetSprite(heroTrans, "star_frame", "battle_7_" + hero.grade);
+		UpdateTileGrade(heroTrans, level, hero.grade, showStar);
 	}
 
 	/// <summary>
@@ -1353,7 +1330,16 @@ public static partial class Helper
 		}
 		equipTrans.gameObject.SetActive(true);
 		SetSprite(equipTrans, "icon", equip.icon);
-		Transform lv = equipTrans.Find("lv");
+		UpdateTileGrade(equipTrans, level, equip.star_level, showStar);
+	}
+
+	/// <summary>
+	/// The parts hero and equipment tiles share: level (hidden for level 0), stars (when showStar),
+	/// frame and star frame of the grade.
+	/// </summary>
+	private static void UpdateTileGrade(Transform tile, int level, int grade, bool showStar)
+	{
+		Transform lv = tile.Find("lv");
 		if (lv != null)
 		{
 			lv.gameObject.SetActive(level > 0);
@@ -1363,20 +1349,20 @@ public static partial class Helper
 				lvLabel.text = "Lv" + level;
 			}
 		}
-		Transform stars = equipTrans.Find("stars");
+		Transform stars = tile.Find("stars");
 		if (stars != null)
 		{
 			if (showStar)
 			{
-				SetStarLevel(equip.star_level, stars);
+				SetStarLevel(grade, stars);
 			}
 			else
 			{
 				stars.gameObject.SetActive(false);
 			}
 		}
-		SetSprite(equipTrans, "frame", "card_frame_" + equip.star_level);
-		SetSprite(equipTrans, "star_frame", "battle_7_" + equip.star_level);
+		SetSprite(tile, "frame", "card_frame_" + grade);
+		SetSprite(tile, "star_frame", "battle_7_" + grade);
 	}
 
 	/// <summary>
