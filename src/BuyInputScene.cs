@@ -80,18 +80,10 @@ public class BuyInputScene : BaseUI
 			UIToast.Create(Helper.GetLocalizationValue("today_buy_num") + mItem.Buy_Min_Num + "/" + mItem.Buy_Max_Num);
 			return;
 		}
-		int cost = mItem.Price * mNum;
-		if (mItem.IsGoldSell)
+		// Gold (2) or silver (1), each with its not-enough tip.
+		if (!Helper.CheckResourceIsEnough(mItem.IsGoldSell ? 2 : 1, mItem.Price * mNum))
 		{
-			if (!Helper.CheckResourceIsEnough(2, cost))
-			{
-				UIToast.Create(Helper.GetLocalizationValue("Tip_box_message_28"));
-				return;
-			}
-		}
-		else if (!Helper.CheckResourceIsEnough(1, cost))
-		{
-			UIToast.Create(Helper.GetLocalizationValue("Tip_box_message_27"));
+			UIToast.Create(Helper.GetLocalizationValue(mItem.IsGoldSell ? "Tip_box_message_28" : "Tip_box_message_27"));
 			return;
 		}
 		ISFSObject dt = SFSObject.NewInstance();
