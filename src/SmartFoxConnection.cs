@@ -6,16 +6,10 @@ using Sfs2X;
 /// </summary>
 public static class SmartFoxConnection
 {
-	private static SmartFox smartFox;
-
-	public static SmartFox Connection
-	{
-		get { return smartFox; }
-		set { smartFox = value; }
-	}
+	public static SmartFox Connection { get; set; }
 
 	public static bool IsInitialized
 	{
-		get { return smartFox != null; }
+		get { return Connection != null; }
 	}
 }
