@@ -1,6 +1,4 @@
 using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 
 /// <summary>
