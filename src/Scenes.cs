@@ -12,17 +12,17 @@ public static class Scenes
 	// Page tag -> its BaseUI class[:U with the user-info bar][F with the bottom bar][P with the PvP bar]. Each page hangs
 	// under the main camera, inactive, tagged and named with its tag.
 	static readonly string[] Pages = {
-		"mainPage:MainPageUI:UF", "pveUI:PveMainPage:UF", "pveItemUI:PveItemUI:UF", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI",
+		"mainPage:MainPageUI:UF", "pveUI:PveMainPage:UF", "pveItemUI:PveItemUI:UF", "heroLineUpUI:HeroLineUpUI", "heroBagPage:HeroBagUI:F",
 		"lackOfFoodUI:LackOfFoodUI", "hirePage:HirePage", "vipPage:VipPage", "viplevelupPage:VipLevelUpPage", "pvpUI:PvpUI:FP",
 		"pvpAttackItemUI:PvpAttackItemUI:P", "pvpPlunderItemUI:PvpAttackItemUI:P", "pvpTopUI:PvpRank", "pvpExchangeItemUI:PvpExchangeItemUI",
 		"heroDetailPage2:HeroDetailUITwo", "heroDetailPage3:BaseHeroDetail", "equipUI:EquipUI", "equipUI2:EquipUITwo", "equipUI3:BaseEquipUI",
-		"eventPage:EventPage", "missionPage:MissionPage", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
+		"eventPage:EventPage", "missionPage:MissionPage:F", "giftPage:GiftPage", "cdkey:Cdkey", "shop:ShopScene", "buyInput:BuyInputScene", "pay:PayScene",
 		"factionPage:FactionPageUI", "factionMemberPage:FactionMemberPageUI", "factionTotemPage:FactionTotemPageUI", "factionconversion:FactionExchangeUI",
 		"factionchat:ChatWindow", "faction_fight_h:Faction_fight_h", "faction_fight_g:Faction_fight_g", "heroBagFuLingPage:HeroBagFuLingPageUI",
 		"szSkillUI:SzSkillUI", "szInfoUI:InfoUI", "robFragsPage:SzRobFragsUI", "receiveItemUI:ReceiveItem", "playerInfoPage:PlayerInfoPage",
 		"intensifyByItemUI:IntensifyByItemUI", "heroBagLineUpUI:HeroBagLineUpUI", "adjustLineUpUI:HeroAdjustLineUpUI", "heroBagEquipUI:HeroBagEquipUI",
 		"heroBagInheritUI:HeroBagInheritUI", "inheritPage:InheriteUI", "skillUI:SkillUI", "tuJianPage:TuJianPage", "TurnPlateUI:TurnPlate",
-		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage", "chatwindow:ChatWindow", "system_option:SystemOption",
+		"meetOtherPlayers:MeetOtherPlayers", "uiMsgPage:UIMsgPage", "friendsPage:FriendsPage:F", "chatwindow:ChatWindow", "system_option:SystemOption",
 		"levelUp:LevelUpPage", "heroUpgradeResult:HeroUpgradeResultUI", "equipmentUpgradeResult:EquipUpgradeResultUI",
 		"dHirePage:DhirePage",
 		"zhenRongUI:zhenRongUI",
@@ -71,6 +71,10 @@ public static class Scenes
 	static readonly string[] ArrayNames = {
 		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
 		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2",
+		// The battle's result panels' buttons carry their choice (ControlFight.OnEnd, ArrayCompare.OnEnd): replay, go on and
+		// compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's two tabs
+		// and its close.
+		"VictoryNew.m_Btn=0,1,2", "MissionFailNew.m_btn=0,3,2", "WakeOfDeath.m_Btn=0,1", "ArrayCompare.mBtn=0,1,2",
 	};
 
 	public static void Register()
@@ -132,11 +136,6 @@ public static class Scenes
 		for (int i = 0; i < slots.Length; i++)
 		{
 			slots[i].name = "skill_" + (i + 1);
-		}
-		// The pages the bottom bar opens keep it shown.
-		foreach (string tag in new[] { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage })
-		{
-			root.transform.Find(tag).GetComponent<BaseUI>().hasFunctions = true;
 		}
 		// The profile's inspector buttons: back and the VIP details.
 		PlayerInfoPage profile = root.transform.Find(Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
@@ -524,13 +523,6 @@ public static class Scenes
 			card.mFanpai2.m_Ani2.Clips["yihuodedz"] = Clip("Type1AniEnd2", 0.6f);
 			UIEventListener.Get(card.gameObject).onClick = flip.OnCard;
 		}
-		// The result panels' buttons carry their choice in their names (ControlFight.OnEnd, ArrayCompare.OnEnd): replay,
-		// go on and compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's
-		// two tabs and its close.
-		Names(fight.mVictoryNew.m_Btn, "0", "1", "2");
-		Names(fight.mMissionFailNew.m_btn, "0", "3", "2");
-		Names(fight.mWakeOfDeath.m_Btn, "0", "1");
-		Names(fight.mArrayCompare.mBtn, "0", "1", "2");
 		foreach (Component panel in new Component[] { fight.mVictoryNew, fight.mMissionFailNew, fight.mWakeOfDeath, fight.mArrayCompare, flip })
 		{
 			panel.gameObject.SetActive(false);
@@ -545,14 +537,6 @@ public static class Scenes
 			}
 		}
 		fight.gameObject.SetActive(true);
-	}
-
-	static void Names(UnityEngine.Object[] items, params string[] names)
-	{
-		for (int i = 0; i < items.Length; i++)
-		{
-			items[i].name = names[i];
-		}
 	}
 
 	static GameObject NewChild(GameObject parent, string name)
