@@ -70,7 +70,7 @@ public static class Scenes
 	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
 	static readonly string[] ArrayNames = {
 		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
-		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2",
+		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2", "HirePage.cards=1,2,3,4",
 		// The battle's result panels' buttons carry their choice (ControlFight.OnEnd, ArrayCompare.OnEnd): replay, go on and
 		// compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's two tabs
 		// and its close.
