@@ -114,7 +114,7 @@ public class Issue17PvpTests
 			Assert.False(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Nor").activeSelf);
 			Click(run, "pvpUI/Top/jiefujipin");
 			Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
-			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Toast());
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("pvp_nolevel"), plunder.require_player_level), Toast());
 
 			plunder.require_player_level = GlobalData.userInfo.level;
 			Reply(run, "load_attack_top", Opponents);

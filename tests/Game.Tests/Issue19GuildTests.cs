@@ -100,30 +100,30 @@ public class Issue19GuildTests
 			Tap(run, page.buttons[8]);
 			Assert.Equal(2, LastSent(run, Comands.factionList).GetInt("page"));
 			Click(page.buttons[0]);
-			Assert.Equal("shanzhai_dt_3", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("shanzhai_dt_3"), Toast());
 
 			// Apply: nothing chosen, then the level, silver and cooldown checks before the request.
 			Click(page.buttons[9]);
-			Assert.Equal("hero_bag_2", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("hero_bag_2"), Toast());
 			Click(page.buttons[2]);
 			Assert.Equal("Boss", page.labels[1].text);
 			GlobalData.userInfo.silver_count = 50;
 			Click(page.buttons[9]);
-			Assert.Equal("join_faction_requireSilver100", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("join_faction_require") + Helper.GetLocalizationValue("Silver") + 100, Toast());
 			GlobalData.userInfo.silver_count = 1000;
 			GlobalData.userInfo.last_leave_faction_time = Helper.GetCurrentTime() - 60;
 			Click(page.buttons[9]);
-			Assert.Equal("leave_faction_3_day_limit", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("leave_faction_3_day_limit"), Toast());
 			Assert.Null(LastSent(run, Comands.factionMsg));
 
 			GlobalData.userInfo.last_leave_faction_time = 0;
 			Give(run, Comands.factionMsg, "{'sync_error':6}");
 			Tap(run, page.buttons[9]);
-			Assert.Equal("has_in_apply", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_in_apply"), Toast());
 			Give(run, Comands.factionMsg, "{'sync_error':0,'silver':900}");
 			Tap(run, page.buttons[9]);
 			Assert.Equal(7, LastSent(run, Comands.factionMsg).GetInt("fid"));
-			Assert.Equal("uf_msg_apply_join_success100", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("uf_msg_apply_join_success") + 100, Toast());
 			Assert.Equal(900, GlobalData.userInfo.silver_count);
 			Go(run, "factionPage/back");
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
@@ -162,14 +162,14 @@ public class Issue19GuildTests
 			page.noticeInput.Submit();
 			Frames(run);
 			Assert.Equal("no ***** here", LastSent(run, Comands.updateFactionNotice).GetUtfString("notice"));
-			Assert.Equal("has_no_permission", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_no_permission"), Toast());
 			Give(run, Comands.updateFactionNotice, "{'sync_error':0,'notice':'no ***** here'}");
 			Click(page.buttons[19]);
 			page.noticeInput.value = "no cheat here";
 			page.noticeInput.Submit();
 			page.noticeInput.isSelected = false;
 			Frames(run);
-			Assert.Equal("edit_notice_success", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("edit_notice_success"), Toast());
 			Assert.Equal("no ***** here", page.noticeInput.value);
 
 			// Manor ranks: every post shows vacant until the reply names its holder.
@@ -184,7 +184,7 @@ public class Issue19GuildTests
 			GlobalData.userInfo.faction_id = 7;
 			Give(run, Comands.getFaction, "{'sync_error':2,'fid':0}");
 			Tap(run, Page<MainPageUI>(Tags.mainPage).buttons[18]);
-			Assert.Equal("has_not_faction", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_not_faction"), Toast());
 			Assert.Equal(0, GlobalData.userInfo.faction_id);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
@@ -205,7 +205,7 @@ public class Issue19GuildTests
 			Click(page.buttons[10]);
 			Assert.Equal("0", page.labels[7].text);
 			Click(page.buttons[18]);
-			Assert.Equal("Tip_box_message_45", Tip());
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_45"), Tip());
 			SmallUI.Instance.tipBox.SetActive(false);
 
 			// The permit (item 44) is bought for gold; the page then counts it.
@@ -217,10 +217,10 @@ public class Issue19GuildTests
 
 			// Gold, name and banned-word checks come before the request.
 			Click(page.buttons[18]);
-			Assert.Equal("create_faction_require_gold", Toast());
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("create_faction_require_gold"), GlobalData.factionConfig.create_require_gold), Toast());
 			GlobalData.userInfo.gold_count = 500;
 			Click(page.buttons[18]);
-			Assert.Equal("create_faction_require_nam", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("create_faction_require_nam"), Toast());
 			page.factionNameInput.value = "the admin";
 			Click(page.buttons[18]);
 			Assert.Contains("admin", Tip());
@@ -229,7 +229,7 @@ public class Issue19GuildTests
 			page.factionNameInput.value = "Lions";
 			Give(run, Comands.createFaction, "{'sync_error':7}");
 			Tap(run, page.buttons[18]);
-			Assert.Equal("has_same_faction_name", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_same_faction_name"), Toast());
 			Give(run, Comands.createFaction, "{'sync_error':0,'bags':[{'id':55,'num':0}],"
 				+ "'userinfo':{'gold_count':300,'faction_id':9,'faction_position':1,'faction_store_silver':0}}");
 			Tap(run, page.buttons[18]);
@@ -277,15 +277,15 @@ public class Issue19GuildTests
 
 			// Kick Bob: a server refusal, then the kick with the guild's new count.
 			Click(page.buttons[9]);
-			Assert.Equal("hero_bag_20", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("hero_bag_20"), Toast());
 			Click(page.buttons[4]);
 			Give(run, Comands.factionOperation, "{'sync_error':5}");
 			Tap(run, page.buttons[9]);
-			Assert.Equal("faction_battle_cannot_kick", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("faction_battle_cannot_kick"), Toast());
 			Give(run, Comands.factionOperation, "{'sync_error':0,'op_type':1,'kickn':'Bob','cf':{'faction_member_num':3,'faction_store_silver':400}}");
 			Tap(run, page.buttons[9]);
 			Assert.Equal(21, LastSent(run, Comands.factionOperation).GetInt("tid"));
-			Assert.Equal("be_kick_out_faction", Toast());
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("be_kick_out_faction"), "Bob"), Toast());
 			Assert.Equal(3, GlobalData.myUserFaction.faction_member_num);
 
 			// Change Cid's rank to 3.
@@ -295,7 +295,7 @@ public class Issue19GuildTests
 			Give(run, Comands.factionOperation, "{'sync_error':0,'op_type':2,'tname':'Cid','tpos1':5,'tpos2':3}");
 			Tap(run, page.buttons[18]);
 			Assert.Equal(3, LastSent(run, Comands.factionOperation).GetInt("newpos"));
-			Assert.Equal("position_plus", Toast());
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("position_plus"), "Cid", Helper.GetFactionPosition(5), Helper.GetFactionPosition(3)), Toast());
 			Assert.False(page.changePosListObj.activeSelf);
 
 			// Join requests: agree to Newbie's; the guild is full, then it goes through and the list is asked again.
@@ -306,7 +306,7 @@ public class Issue19GuildTests
 			Click(page.buttons[22]);
 			Give(run, Comands.factionMsgOperation, "{'sync_error':8}");
 			Tap(run, page.buttons[27]);
-			Assert.Equal("faction_member_full", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("faction_member_full"), Toast());
 			int asked = run.Host.Server.Requests.Count(r => r.Command == Comands.factionMsgList);
 			Give(run, Comands.factionMsgOperation, "{'sync_error':0}");
 			Click(page.buttons[22]);
@@ -336,23 +336,23 @@ public class Issue19GuildTests
 			Click(page.buttons[12]);
 			Assert.Equal("500", page.labels[7].text);
 			Click(page.buttons[14]);
-			Assert.Equal("input_deposit_silver", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("input_deposit_silver"), Toast());
 			page.depositSilverInput.value = "99999";
 			Click(page.buttons[14]);
-			Assert.Equal("has_no_so_many_silver", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_no_so_many_silver"), Toast());
 			page.getoutSilverInput.value = "600";
 			Click(page.buttons[15]);
-			Assert.Equal("has_no_so_many_silver", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_no_so_many_silver"), Toast());
 			Assert.Null(LastSent(run, Comands.accessSilver));
 
 			page.depositSilverInput.value = "500";
 			Give(run, Comands.accessSilver, "{'sync_error':4}");
 			Tap(run, page.buttons[14]);
-			Assert.Equal("has_not_faction", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_not_faction"), Toast());
 			Give(run, Comands.accessSilver, "{'sync_error':0,'silver':11500,'ssilver':1000,'fsilver':1000,'num':500,'isdeposit':true}");
 			Tap(run, page.buttons[14]);
 			Assert.True(LastSent(run, Comands.accessSilver).GetBool("isdeposit"));
-			Assert.Equal("deposit_silver", Toast());
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("deposit_silver"), 500), Toast());
 			Assert.Equal(11500, GlobalData.userInfo.silver_count);
 			Assert.Equal("1000", page.labels[6].text);
 			page.getoutSilverInput.value = "200";
@@ -361,11 +361,11 @@ public class Issue19GuildTests
 
 			// Leave: asked first; the guild fields are cleared and the player goes to the main page.
 			Click(page.buttons[11]);
-			Assert.Equal("sure_leave_faction", Tip());
+			Assert.Equal(Helper.GetLocalizationValue("sure_leave_faction"), Tip());
 			Give(run, Comands.leaveFaction, "{'sync_error':0,'userinfo':{'id':1,'user_name':'Tester','level':25,'silver_count':11500,'faction_id':0}}");
 			Tap(run, SmallUI.Instance.sureButton);
 			Assert.Equal(0, GlobalData.userInfo.faction_id);
-			Assert.Equal("has_leave_faction", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("has_leave_faction"), Toast());
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -390,7 +390,7 @@ public class Issue19GuildTests
 			Assert.False(page.uigrid.Find("2").gameObject.activeSelf);
 			Give(run, Comands.refreshfactionbattlelist, "{'sync_error':2}");
 			Go(run, "faction_fight_h/refresh");
-			Assert.Equal("Tip_box_message_28", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_28"), Toast());
 
 			// Choose Bears and attack: a refusal, then the battle page with both sides.
 			run.Host.Click(Root + "faction_fight_h/uigrid/1");
@@ -398,7 +398,7 @@ public class Issue19GuildTests
 			Give(run, Comands.targetfaction, "{'sync_error':3}");
 			Tap(run, page.TipBox.transform.Find("AttackButton").gameObject);
 			Assert.Equal(8, LastSent(run, Comands.targetfaction).GetInt("targetfaction_id"));
-			Assert.Equal("Tip_box_exchange_item_17", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_17"), Toast());
 			Give(run, Comands.targetfaction, "{'sync_error':0,'userinfo':{'id':1,'user_name':'Tester','level':25,'faction_id':7}," + Fighters + "}");
 			Tap(run, page.TipBox.transform.Find("AttackButton").gameObject);
 			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
@@ -429,14 +429,14 @@ public class Issue19GuildTests
 			ISFSObject sent = LastSent(run, Comands.battlefaction);
 			Assert.Equal((int)ControlFight.BattleType.BzPvp, sent.GetInt("attack_type"));
 			Assert.Equal(31, sent.GetInt("enemy_uid"));
-			Assert.Equal("Tip_box_title_11", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_title_11"), Toast());
 			Assert.Equal("hit once", GameRun.Text(g + "mUIGrid2/1/evolve"));
 
 			// The battle is over (20): back to the guild page.
 			Give(run, Comands.battlefaction, "{'sync_error':20," + Fighters + "}");
 			Frames(run, 20);
 			Go(run, "faction_fight_g/mUIGrid2/1/attackButton");
-			Assert.Equal("event_auction_1", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("event_auction_1"), Toast());
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -466,7 +466,7 @@ public class Issue19GuildTests
 
 			Give(run, "exchange_item_list", "{'sync_error':2}");
 			Tap(run, shop.uigrid.Find("0/Button").gameObject);
-			Assert.Equal("Tip_box_exchange_item_2", Tip());
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_2"), Tip());
 			Give(run, "exchange_item_list", "{'sync_error':0,'faction_contribution':30,'type':0,"
 				+ "'item_data':{'id':900,'item_id':1,'num':1},'item_list':[{'item_id':1,'type':0,'num':3}]}");
 			Tap(run, shop.uigrid.Find("0/Button").gameObject);
@@ -495,11 +495,11 @@ public class Issue19GuildTests
 			Transform build = page.totemTransArr[0].Find("build");
 			Assert.Equal(0.25f, build.Find("exp").GetComponent<UISlider>().value);
 			Click(page.buttons[2]);
-			Assert.Equal("Tip_box_message_35", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_35"), Toast());
 
 			// Only four- and five-star heroes can be given: the picker offers the hire page without them.
 			Tap(run, page.heroTransArr[0].Find("plus_button").gameObject);
-			Assert.Equal("Tip_box_message_48", Tip());
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_48"), Tip());
 			SmallUI.Instance.tipBox.SetActive(false);
 			Tap(run, Page<HeroBagFuLingPageUI>(Tags.heroBagFuLingPage).buttons[12]);
 			Assert.Equal(Tags.factionTotemPage, BaseUI.GetLastPageTag());
@@ -517,7 +517,7 @@ public class Issue19GuildTests
 
 			Give(run, Comands.fuling, "{'sync_error':4}");
 			Tap(run, page.buttons[2]);
-			Assert.Equal("all_totem_is_max_lv", Toast());
+			Assert.Equal(Helper.GetLocalizationValue("all_totem_is_max_lv"), Toast());
 			Give(run, Comands.fuling, "{'sync_error':0,'t_id':1,'totem_id':2,'lv':2,'exp':10,'t_factor':0.02,"
 				+ "'pluscontri':5,'ids':[104],'plusexp':160,'ft':" + now + "}");
 			Give(run, Comands.totemList, "{'sync_error':0,'totems':[{'id':1,'totem_type':1,'totem_level':2,'totem_exp':10,'f_start_time':" + now + "}]}");
@@ -530,7 +530,8 @@ public class Issue19GuildTests
 
 			// Glow, trail to the totem, shake: then the page is drawn again and the result shown.
 			Assert.True(run.Host.RunUntil(() => !SmallUI.Instance.cannotClick.activeSelf, 300));
-			Assert.Equal("totem_plus_lingxitotem_plus_contribution", Toast());
+			Assert.Equal(string.Format(Helper.GetLocalizationValue("totem_plus_lingxi"), Helper.GetLocalizationValue("totem_name_1"), 160)
+				+ string.Format(Helper.GetLocalizationValue("totem_plus_contribution"), 5), Toast());
 			Assert.Null(Helper.GetUserHeroById(104, GlobalData.UserHeroList));
 			Assert.Equal(contribution + 5, GlobalData.userInfo.faction_contribution);
 			Assert.Equal(0.02f, GlobalData.myUserFaction.totem_1_factor);

@@ -167,7 +167,7 @@ public class Issue20Tests
 			page.OnPageClose = () => closed = true;
 			Assert.Equal("VIP1", Text("viplevelupPage/vip_ago"));
 			Assert.Equal("VIP2", Text("viplevelupPage/vip_later"));
-			Assert.Equal(L("vip_content_2"), Text("viplevelupPage/boxs/uigrid/1/1"));
+			Assert.Equal(L("vip_content_2").Split('-')[0], Text("viplevelupPage/boxs/uigrid/1/1"));
 			Click(run, "viplevelupPage/Button", 0);
 			Assert.True(closed && !page.gameObject.activeSelf);
 		}
