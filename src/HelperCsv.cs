@@ -262,7 +262,7 @@ public static partial class Helper
 				}
 				else if (c == ',')
 				{
-					cells.Add(cell.ToString().Trim());
+					cells.Add(cell.ToString());
 					cell.Length = 0;
 				}
 				else
@@ -270,7 +270,7 @@ public static partial class Helper
 					cell.Append(c);
 				}
 			}
-			cells.Add(cell.ToString().Trim());
+			cells.Add(cell.ToString());
 			rows.Add(cells.ToArray());
 		}
 		return rows;
