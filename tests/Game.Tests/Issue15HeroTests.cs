@@ -178,6 +178,22 @@ public class Issue15HeroTests
 	}
 
 	[Fact]
+	public void TheLineUpHerosSkillOpensTheSkillPage()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			HeroLineUpUI lineUp = OpenLineUp(run);
+			Tap(lineUp.buttons[4]);
+			Engine.Step(2);
+			On(Tags.skillUI);
+			SkillUI skill = Page<SkillUI>(Tags.skillUI);
+			WxSkill w = (WxSkill)GlobalData.WxSkilList["1"];
+			Assert.Equal(w.name, skill.labels[0].text);
+			Assert.Equal("wx_skill_1", skill.sprites[0].spriteName);
+		}
+	}
+
+	[Fact]
 	public void AddingAHeroToTheLineUpPlacesItAndRaisesTheTotals()
 	{
 		using (GameRun run = new GameRun().LogIn())
