@@ -131,6 +131,20 @@ public static class Scenes
 			page.PvpFunctions = bars.Contains("P");
 		}
 		MainPageBuildings(root.transform.Find(Tags.mainPage).GetComponent<MainPageUI>());
+		// The tavern hangs where the hire guide finds it, Panel_contents/HirePage with its cards under "cards", and under
+		// the name DhireResultAnimation tells it by; BaseUI finds it by its tag (GameController caches tagged pages at load).
+		Transform contents = new GameObject("Panel_contents").transform;
+		contents.parent = root.transform;
+		HirePage hire = root.transform.Find(Tags.hirePage).GetComponent<HirePage>();
+		hire.name = "HirePage";
+		hire.transform.parent = contents;
+		Transform cards = new GameObject("cards").transform;
+		cards.parent = hire.transform;
+		foreach (Transform card in hire.cards)
+		{
+			card.parent = cards;
+			card.gameObject.AddComponent<BoxCollider>();
+		}
 		// The cottage skill slots are named by their 1-based index (the tapped slot's last digit).
 		Transform[] slots = root.transform.Find(Tags.szSkillUI).GetComponent<SzSkillUI>().cottageSkills;
 		for (int i = 0; i < slots.Length; i++)
@@ -195,6 +209,10 @@ public static class Scenes
 		// The tutorial finds the parts it highlights under the UI root.
 		guideMain.mMain = root;
 		Sized(guideMain);
+		// The backdrop that HireGuide leaves over the page when its suspended step ends takes the tap that goes on
+		// (ControlEvents redraws the running tutorial's step).
+		guideMain.mTran_back.AddComponent<BoxCollider>();
+		UIEventListener.Get(guideMain.mTran_back).onClick = go => guideMain.ControlEvents();
 		guide.AddComponent<PveGuide>();
 		guide.AddComponent<HireGuide>();
 		guide.AddComponent<HeroAddGuide>();

@@ -1,5 +1,4 @@
 using System.Linq;
-using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
@@ -107,6 +106,69 @@ public class Issue14GuideTests
 			Assert.Equal(NewGuideMain.Type.HireGuide, guide.mType);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 			Assert.Equal("button_1", guide.mBtnNext.name);
+		}
+	}
+
+	[Fact]
+	public void TavernTutorialHiresOnTheRealCards()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("complete_tutorial", 1);
+			run.LogIn();
+			NewGuideMain guide = NewGuideMain.Instance;
+			Assert.Equal(NewGuideMain.Type.HireGuide, guide.mType);
+			// The bottom bar's first button, then the tavern building's button opens the tavern.
+			UICamera.Click(guide.mBtnNext.gameObject);
+			Frames(run, 3);
+			Assert.Equal(1, GlobalData.userInfo.complete_step);
+			Reply(run, "hire", "{'sync_error':0,'viplv':0,'f':1}");
+			UICamera.Click(guide.mBtnNext.gameObject);
+			Frames(run, 3);
+			Assert.Equal(Tags.hirePage, BaseUI.GetLastPageTag());
+			HirePage hire = (HirePage)BaseUI.cachedtagUITable[Tags.hirePage];
+			for (int step = 2; step < 5; step++)
+			{
+				Assert.Equal(step, GlobalData.userInfo.complete_step);
+				GameObject dialog = guide.mObjList[step < 4 ? 0 : 1];
+				Assert.Equal(L("new_guide_1_" + (step - 2)), dialog.transform.Find("content").GetComponent<UILabel>().text);
+				UICamera.Click(dialog.transform.Find("Button").gameObject);
+			}
+			// Cards 1 to 3: each copy hires one hero of its grade and moves one step.
+			for (int grade = 1; grade <= 3; grade++)
+			{
+				Assert.Equal(grade + 4, GlobalData.userInfo.complete_step);
+				Assert.Same(hire.cards[grade - 1], guide.mMain.transform.Find(guide.mGuideData.path));
+				Reply(run, "hire", "{'sync_error':0,'result_hero':{'id':" + (120 + grade) + ",'hero_id':" + grade + ",'level':1},'userinfo':{'id':1,'level':5,'silver_count':11000,'complete_tutorial':1,'complete_step':" + (grade + 4) + "}}");
+				UICamera.Click(guide.mBtnNext.gameObject);
+				Frames(run, 3);
+				Assert.Equal(grade, run.Host.Server.Requests.Last(r => r.Command == "hire").Params.GetInt("grade"));
+				UICamera.Click(UIManager.Instance.highGradeCardEffect.transform.Find("Background").gameObject);
+				Frames(run, 3);
+			}
+			Assert.Equal(8, GlobalData.userInfo.complete_step);
+			Assert.Same(hire.cards[3], guide.mMain.transform.Find(guide.mGuideData.path));
+			UICamera.Click(guide.mBtnNext.gameObject);
+			Frames(run, 3);
+			Assert.Equal("dHirePage", BaseUI.GetLastPageTag());
+			// A free draw on the recruitment page leaves the guide suspended over its result.
+			Reply(run, "dHire", "{'sync_error':0,'d_heros':[{'id':5,'name_key':'hero_name_5','grade':5}],'result_hero':{'id':130,'hero_id':5,'level':1},"
+				+ "'userinfo':{'id':1,'level':5,'gold_count':300,'silver_count':11000,'complete_tutorial':1,'complete_step':8}}");
+			DhirePage dHire = (DhirePage)BaseUI.cachedtagUITable["dHirePage"];
+			UICamera.Click(dHire.buttons[0]);
+			Assert.True(run.Host.RunUntil(() => UIManager.Instance.highGradeCardEffect.activeSelf, 600));
+			Assert.Equal(9, GlobalData.userInfo.complete_step);
+			Assert.False(guide.mObjList[1].activeSelf);
+			Assert.True(guide.mTran_back.activeSelf);
+			// Past the result, a tap on the backdrop shows the last dialog, which ends the tutorial: the main page and tutorial 2.
+			UICamera.Click(UIManager.Instance.highGradeCardEffect.transform.Find("Background").gameObject);
+			Frames(run, 20);
+			UICamera.Click(guide.mTran_back);
+			Assert.Equal(L("new_guide_1_3"), guide.mObjList[1].transform.Find("content").GetComponent<UILabel>().text);
+			UICamera.Click(guide.mObjList[1].transform.Find("Button").gameObject);
+			Assert.Equal(2, GlobalData.userInfo.complete_tutorial);
+			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
+			Assert.Equal(NewGuideMain.Type.HeroAddGuide, guide.mType);
 		}
 	}
 }

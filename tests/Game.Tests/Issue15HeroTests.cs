@@ -482,7 +482,7 @@ public class Issue15HeroTests
 			Tap(Page<MainPageUI>(Tags.mainPage).buttons[5]);
 			Engine.Step(3);
 			On(Tags.hirePage);
-			HirePage hire = Page<HirePage>(Tags.hirePage);
+			HirePage hire = Page<HirePage>("Panel_contents/HirePage");
 			Assert.Equal("1", Text(hire.cards[3], "free/label"));
 			// The tavern's own tier (silver): the hired hero's card is shown at once.
 			GameObject card = UIManager.Instance.highGradeCardEffect;
