@@ -41,7 +41,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_contents/HeroLineUpUI/Centre/equip_1/Button_add";
+		item.path = "heroLineUpUI/equipTrans0/empty";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -57,7 +57,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/HeroBagEquipUI/box/buttons/Button_add";
+		item.path = "heroBagEquipUI/buttons11";
 		item.IsNext = true;
 		item.x = 192;
 		item.y = 74;

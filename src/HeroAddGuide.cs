@@ -49,7 +49,7 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/HeroBagLineUpUI/box/buttons/Button_add";
+		item.path = "heroBagLineUpUI/buttons11";
 		item.IsNext = true;
 		item.x = 192;
 		item.y = 74;

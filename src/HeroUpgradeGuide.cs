@@ -41,7 +41,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_contents/HeroLineUpUI/Centre/buttons/Button_qianghua";
+		item.path = "heroLineUpUI/buttons6";
 		item.x = 170;
 		item.y = 80;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -50,7 +50,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/IntensifyByItemUI/buttons/Button_intensify";
+		item.path = "intensifyByItemUI/buttons3";
 		item.IsNext = true;
 		item.x = 190;
 		item.y = 80;

@@ -164,6 +164,11 @@ public static class Scenes
 		}
 		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
 		HeroPages(root.transform);
+		// The hero pages' buttons that the tutorials highlight take touches through their colliders.
+		foreach (string button in new[] { "heroBagLineUpUI/buttons11", "heroLineUpUI/equipTrans0/empty", "heroLineUpUI/buttons6", "intensifyByItemUI/buttons3", "heroBagEquipUI/buttons11" })
+		{
+			root.transform.Find(button).gameObject.AddComponent<BoxCollider>();
+		}
 		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
 		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
 		GiftPage gifts = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>();
