@@ -36,7 +36,6 @@ public class Issue14GuideTests
 			run.LogIn();
 			// The first section's second stage is the tutorial's wheel stage, still open.
 			Pve wheel = PveMainPage.GetPveList[0].mPvePlot[0].List[1];
-			wheel.show_id = 0;
 			wheel.user_pve.state = 1;
 			NewGuideMain guide = NewGuideMain.Instance;
 			Assert.Equal(NewGuideMain.Type.PveGuide, guide.mType);

@@ -67,10 +67,10 @@ public class Issue16PveTests
 			Assert.True(Shown(open, "Nor") && !Shown(open, "Gray") && open.GetComponent<BoxCollider>().enabled);
 			Assert.True(Shown(locked, "Gray") && !Shown(locked, "Nor") && !locked.GetComponent<BoxCollider>().enabled);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			string card = Root + "pveItemUI/uigrid0/1/";
-			Assert.Equal(L("pve_item_name_1_2"), GameRun.Text(card + "title/Label_2"));
+			string card = Root + "pveItemUI/uigrid0/0/";
+			Assert.Equal(L("pve_item_name_1_1"), GameRun.Text(card + "title/Label_2"));
 			Assert.Equal(L("challenge_count") + ":3", GameRun.Text(card + "time/Label_1"));
-			Assert.Equal("200", GameRun.Text(card + "award/award_1/Label"));
+			Assert.Equal("100", GameRun.Text(card + "award/award_1/Label"));
 			Assert.True(GameObject.Find(card + "Button_fight").GetComponent<UIButton>().isEnabled);
 			PveItemUI stages = GameObject.Find(Root + "pveItemUI").GetComponent<PveItemUI>();
 			Assert.True(Shown(stages.mHead[1], "Gray"));
