@@ -67,8 +67,8 @@ public class Faction_fight_g : BaseUI
             GlobalData.myUserFaction = new UserFaction(factionObj);
         }
         // The counts are shown against the full array sizes, for example 3/5.
-        zhandui.text = m + "/" + temp.Size();
-        yindui.text = e + "/" + jilu.Size();
+        zhandui.text = m + "/" + temp.Count;
+        yindui.text = e + "/" + jilu.Count;
         // The battle time is read after the faction may have been replaced from the reply.
         battletime = GlobalData.myUserFaction.target_faction_attack_time;
         UIEventListener.Get(backbutton.gameObject).onClick = OnClickBack;

@@ -26,7 +26,7 @@ public class UserHero : BaseEntity
 	public enum USER_HERO_TYPE
 	{
 		HERO = 0,
-		PET = 1,
+		PET = 3,
 		BEAST = 2,
 		FAIRY = 4,
 	}

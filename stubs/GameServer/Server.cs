@@ -1,4 +1,4 @@
-// Game-server stand-in: listens in-process for the SmartFox replacement and answers each request from reply data its caller gives; it keeps no game rules.
+// Game-server stand-in: listens in-process for the SmartFox replacement and answers each request from reply data its caller gives; the only rules it keeps are the accounts' (registration, the trial account, the password check).
 using System;
 using System.Collections;
 using System.Collections.Generic;

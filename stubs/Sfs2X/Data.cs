@@ -33,6 +33,7 @@ namespace Sfs2X.Entities.Data
 	public interface ISFSArray
 	{
 		int Size();
+		int Count { get; }
 		object GetElementAt(int index);
 		void RemoveElementAt(int index);
 		void AddSFSObject(ISFSObject value);
@@ -217,6 +218,7 @@ namespace Sfs2X.Entities.Data
 		internal void Add(object value) { data.Add(value); }
 
 		public int Size() { return data.Count; }
+		public int Count { get { return data.Count; } }
 		public object GetElementAt(int index) { return data[index]; }
 		public void RemoveElementAt(int index) { data.RemoveAt(index); }
 

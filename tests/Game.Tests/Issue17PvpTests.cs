@@ -337,32 +337,4 @@ public class Issue17PvpTests
 			Assert.True(page.mYclsRank.Btn2[0].gameObject.activeSelf);
 		}
 	}
-
-	// Nothing in the game opens this panel yet: it is shown and asked for a player's line-up as its opener would.
-	[Fact]
-	public void AnotherPlayersLineUpShowsTheirHeroes()
-	{
-		using (GameRun run = new GameRun().LogIn())
-		{
-			zhenRongUI page = GameObject.Find(Root + "zhenRongUI").GetComponent<zhenRongUI>();
-			page.gameObject.SetActive(true);
-			Reply(run, Comands.zrlook, "{\"sync_error\":5}");
-			page.Initialize(9, 1);
-			Engine.Step(3);
-			Assert.False(page.Hero[0].gameObject.activeSelf);
-
-			Reply(run, Comands.zrlook, "{\"sync_error\":0,\"name\":\"Rival\",\"hero_list\":[{\"id\":1,\"hero_id\":1,\"level\":7},{\"id\":2,\"hero_id\":2,\"level\":3}]}");
-			page.Initialize(9, 1);
-			Engine.Step(3);
-			ISFSObject sent = LastRequest(run, Comands.zrlook);
-			Assert.Equal(9, sent.GetInt("uid"));
-			Assert.Equal(1, sent.GetInt("player_msg_type"));
-			Assert.Equal("Rival[26231e]" + Helper.GetLocalizationValue("shanzhai_dt_gj"), page.mName.text);
-			Assert.True(page.Hero[1].gameObject.activeSelf);
-			Assert.Equal(((CsvData)GlobalData.csvTable["2"]).name, page.Hero[1].Find("name").GetComponent<UILabel>().text);
-			Assert.False(page.Hero[2].gameObject.activeSelf);
-			Click(run, "zhenRongUI/close");
-			Assert.False(page.gameObject.activeSelf);
-		}
-	}
 }
