@@ -707,7 +707,7 @@ public class TuJianPage : BaseUI
 
     private void OnReturnAction(GameObject sender)
     {
-        CloseCurrentPage(false, Config.IsDestroy);
+        CloseCurrentPage(true, Config.IsDestroy);
         OpenPreviousPage();
         MainPageUI mainPage = (MainPageUI)cachedtagUITable[Tags.mainPage];
         mainPage.Initialize(false);

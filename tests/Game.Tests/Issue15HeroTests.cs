@@ -574,6 +574,12 @@ public class Issue15HeroTests
 			Engine.Step(2);
 			Assert.True(tuJian.recommendRegion.activeSelf);
 			Assert.Equal(new[] { "1", "2", "2" }, tuJian.recommendRegion.transform.Find("uigrid/1/heros").Cast<Transform>().Select(t => t.name).OrderBy(n => n));
+
+			// Return leaves the handbook for the main page.
+			Tap(tuJian.buttons[(int)UIButtons.ReturnButton]);
+			Engine.Step(2);
+			On(Tags.mainPage);
+			Assert.False(tuJian.gameObject.activeSelf);
 		}
 	}
 }
