@@ -227,6 +227,10 @@ public class Issue15HeroTests
 			Assert.Equal("104", lineUp.heroSpaces[3].name);
 			Assert.Equal("Huang Zhong", lineUp.labels[1].text);
 			Assert.True(int.Parse(GameRun.Text(totalAp)) > 510);
+
+			// The line-up has no return of its own: the bottom bar leaves it.
+			Tap(UIManager.Instance.functionsUI.transform.Find("Functions/ScrollView/UIGrid/button_1"));
+			On(Tags.mainPage);
 		}
 	}
 
@@ -265,7 +269,8 @@ public class Issue15HeroTests
 
 			Tap(adjust.buttons[1]);
 			Assert.True(adjust.QuickSwitchPage.activeSelf);
-			Assert.Equal("3/4", Text(adjust.lineUpTransforms[0], "Label"));
+			// The player's two line-ups, each with its heroes over the seats open at the player's level.
+			Assert.Equal(new[] { "3/4", "0/4" }, adjust.lineUpTransforms.Select(t => Text(t, "Label")));
 			Assert.Equal("other_26", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
 			Tap(adjust.lineUpTransforms[1].Find("Button"));
 			Assert.Equal(2, GlobalData.userInfo.cur_line_up);
