@@ -295,6 +295,11 @@ public static class Scenes
 			faction.factionsTransList[i].name = (i + 1).ToString();
 			faction.buttons[2 + i] = faction.factionsTransList[i].gameObject;
 		}
+		// The manor's posts, leader to officer (Faction_position_1-4), named by the positions the reply gives.
+		for (int i = 1; i <= 4; i++)
+		{
+			Child(faction.postNameTrans, "NO." + i);
+		}
 		OnClick(faction.transform.Find("create_page/buy").gameObject, faction, "BuyFactionF");
 		Button(faction, "back", "OnClickBack");
 		FactionMemberPageUI members = root.Find(Tags.factionMemberPage).GetComponent<FactionMemberPageUI>();

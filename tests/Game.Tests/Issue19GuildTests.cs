@@ -176,7 +176,8 @@ public class Issue19GuildTests
 			Give(run, Comands.getFactionMemberList, "{'sync_error':0,'plist':[{'user_name':'Tester','faction_position':1}]}");
 			Tap(run, page.buttons[15]);
 			Assert.True(LastSent(run, Comands.getFactionMemberList).GetBool("ispos"));
-			Assert.Equal("Tester", Label(page.postNameTrans, "NO.1/label"));
+			string vacant = Helper.GetLocalizationValue("faction_pos_no_people");
+			Assert.Equal(new[] { "Tester", vacant, vacant, vacant }, page.postNameTrans.Cast<Transform>().Select(post => Label(post, "label")));
 		}
 		// The server has the player in no guild: back to the main page.
 		using (GameRun run = InGame())
