@@ -117,7 +117,7 @@ public class Faction_fight_h : BaseUI {
                 free_num.text = 0 + "";
             }
             // The rate is stored as a fraction, so 0.45 shows as "45%".
-            atk.text = mMyData.faction_battle_win_rate * 100.0f + "%";
+            atk.text = (mMyData.faction_battle_win_rate * 100.0f).ToString("G7") + "%";
             silver.text = mMyData.faction_store_silver + "";
             rival_obj.text = mMyData.target_faction_name + "";
 
@@ -242,10 +242,10 @@ public class Faction_fight_h : BaseUI {
 
     public void UpdateTipBox(UserFaction data) {
         myFactionName.text = mMyData.faction_name;
-        my_num.text = mMyData.faction_battle_win_rate * 100.0f + "%";
+        my_num.text = (mMyData.faction_battle_win_rate * 100.0f).ToString("G7") + "%";
         
         enemyFactionName.text= data.faction_name;
-        enemy_num.text = data.faction_battle_win_rate * 100.0f + "%";
+        enemy_num.text = (data.faction_battle_win_rate * 100.0f).ToString("G7") + "%";
 
         // Compares against the text "0" that CallGetfactionInfo writes when no free attacks are
         // left, which then shows the paid label instead of the timer.
@@ -284,7 +284,7 @@ public class Faction_fight_h : BaseUI {
                 numb.text = ItemList[i].faction_member_num + "";
 
                 UILabel defense = content.Find("defense").GetComponent<UILabel>();
-                defense.text = ItemList[i].faction_battle_win_rate * 100.0f + "%";
+                defense.text = (ItemList[i].faction_battle_win_rate * 100.0f).ToString("G7") + "%";
 
                 UILabel sliver = content.Find("sliver").GetComponent<UILabel>();
                 sliver.text = ItemList[i].faction_store_silver + "";

@@ -382,12 +382,16 @@ public class Issue19GuildTests
 			FactionPageUI guild = OpenMyGuild(run);
 			int now = Helper.GetCurrentTime();
 			Give(run, Comands.getfactionbattlelist, "{'sync_error':0,'mFaction':" + Wolves.Replace("}", ",'target_faction_attack_times':1,"
-				+ "'faction_battle_win_rate':0.5,'target_faction_refresh_time':" + now + "}") + ",'factionarray':[{'id':8,'faction_name':'Bears','faction_level':2}]}");
+				+ "'faction_battle_win_rate':0.6,'target_faction_refresh_time':" + now + "}")
+				+ ",'factionarray':[{'id':8,'faction_name':'Bears','faction_level':2,'faction_battle_win_rate':0.3}]}");
 			Tap(run, guild.buttons[16]);
 			Assert.Equal(Tags.faction_fight_h, BaseUI.GetLastPageTag());
 			Faction_fight_h page = Page<Faction_fight_h>(Tags.faction_fight_h);
 			Assert.Equal("2", page.free_num.text);
 			Assert.Equal("Bears", Label(page.uigrid, "1/content/name"));
+			// Win rates as the engine printed them (7 significant digits): 0.6 and 0.3 show as whole percents.
+			Assert.Equal("60%", page.atk.text);
+			Assert.Equal("30%", Label(page.uigrid, "1/content/defense"));
 			Assert.False(page.uigrid.Find("2").gameObject.activeSelf);
 			Give(run, Comands.refreshfactionbattlelist, "{'sync_error':2}");
 			Go(run, "faction_fight_h/refresh");
@@ -396,6 +400,8 @@ public class Issue19GuildTests
 			// Choose Bears and attack: a refusal, then the battle page with both sides.
 			run.Host.Click(Root + "faction_fight_h/uigrid/1");
 			Assert.Equal("Bears", page.enemyFactionName.text);
+			Assert.Equal("60%", page.my_num.text);
+			Assert.Equal("30%", page.enemy_num.text);
 			Give(run, Comands.targetfaction, "{'sync_error':3}");
 			Tap(run, page.TipBox.transform.Find("AttackButton").gameObject);
 			Assert.Equal(8, LastSent(run, Comands.targetfaction).GetInt("targetfaction_id"));
