@@ -486,7 +486,10 @@ public class DhirePage : BaseUI
         int last_wheatCount = GlobalData.userInfo.wheat_count;
         int last_shiqiCount = GlobalData.userInfo.shiqi_count;
         ISFSObject temp_userinfo = dt.GetSFSObject("userinfo");
+        last_vip_lv = GlobalData.userInfo.vip_lv;
         GlobalData.userInfo = new UserInfo(temp_userinfo);
+        new_vip_lv = GlobalData.userInfo.vip_lv;
+        isVipPlus = new_vip_lv > last_vip_lv;
         GlobalData.userInfo.wheat_count = last_wheatCount;
         GlobalData.userInfo.shiqi_count = last_shiqiCount;
         Helper.UpdateList<UserHire>(dt, "userhire", GlobalData.userHireList);

@@ -522,9 +522,9 @@ public class Issue15HeroTests
 			Assert.NotNull(dHire.displayAreaTrans.Find("110"));
 			Assert.Equal("400", dHire.labels[0].text);
 
-			// A many draw: each hero of the list is revealed in turn.
+			// A many draw that raises the VIP level: each hero of the list is revealed in turn.
 			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"herolist\":[{\"id\":111,\"hero_id\":1,\"level\":1},"
-				+ "{\"id\":112,\"hero_id\":5,\"level\":1}]," + DrawnUserInfo + "}");
+				+ "{\"id\":112,\"hero_id\":5,\"level\":1}]," + DrawnUserInfo.Replace("\"level\"", "\"vip_lv\":1,\"level\"") + "}");
 			Tap(dHire.buttons[3]);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 			Assert.True(Sent(run, "dHire").GetBool("iscontinue"));
@@ -532,9 +532,18 @@ public class Issue15HeroTests
 			Tap(card.transform.Find("Background"));
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 
-			// Not enough gold: the tip, and the page gives way to the tavern.
+			// With the last hero revealed, the VIP level-up popup shows the old and new levels and the new level's perks.
 			Tap(card.transform.Find("Background"));
 			Engine.Step(30);
+			Transform vip = ((BaseUI)BaseUI.cachedtagUITable[Tags.viplevelupPage]).transform;
+			Assert.True(vip.gameObject.activeSelf);
+			Assert.Equal("VIP0", Text(vip, "vip_ago"));
+			Assert.Equal("VIP1", Text(vip, "vip_later"));
+			Assert.Equal(L("vip_content_1").Split('-'), vip.Find("boxs/uigrid").Cast<Transform>().Select(row => Text(row, "1")));
+			Tap(vip.Find("Button"));
+			Assert.False(vip.gameObject.activeSelf);
+
+			// Not enough gold: the tip, and the page gives way to the tavern.
 			Reply(run, "dHire", "{\"sync_error\":4}");
 			Tap(dHire.buttons[3]);
 			Engine.Step(3);
