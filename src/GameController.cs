@@ -8,6 +8,7 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using System.Collections.Generic;
+using System.Linq;
 
 public class GameController : BaseMono {
 	private const int frameCount = 50;
@@ -297,6 +298,10 @@ public class GameController : BaseMono {
 		
 		Helper.InitShopList (dt);
 		//显示公告，推荐伙伴等
+		// The notice table's messages go to the bottom bar's ticker, in the table's order.
+		foreach (Notice notice in GlobalData.noticeList.Values.Cast<Notice> ().OrderBy (n => n.id)) {
+			GlobalData.noticeMsgList.Add (Helper.GetLocalizationValue (notice.msg_key));
+		}
 		MainPageUI mMainPage = (MainPageUI)BaseUI.OpenFunctionPage (Tags.mainPage);
 		mMainPage.Initialize (true);
 		// The announcement list is built after all lists, including the announcements, have been

@@ -421,12 +421,12 @@ public class Issue14MainPageTests
 			Assert.True(run.Host.Click(grid + 1));
 			Assert.Equal(1, MainPage().curPageIndex);
 
-			// A notice crosses the ticker three times, then leaves the list.
-			GlobalData.noticeMsgList.Add("Server maintenance at 5");
-			Frames(run, 2);
-			Assert.Equal("Server maintenance at 5", GameRun.Text(bar + "Notice/panel_label/Label"));
+			// The notice table's messages cross the ticker three times each, in the table's order, then leave the list.
+			UILabel ticker = UIManager.Instance.functionsUI.transform.Find("Notice/panel_label/Label").GetComponent<UILabel>();
+			Assert.Equal(L("notice_msg_1"), ticker.text);
+			Assert.True(run.Host.RunUntil(() => ticker.text == L("notice_msg_2"), 5000));
 			Assert.True(run.Host.RunUntil(() => GlobalData.noticeMsgList.Count == 0, 5000));
-			Assert.Equal(string.Empty, GameRun.Text(bar + "Notice/panel_label/Label"));
+			Assert.Equal(string.Empty, ticker.text);
 		}
 	}
 }
