@@ -227,6 +227,10 @@ public class Issue15HeroTests
 			Assert.Equal("104", lineUp.heroSpaces[3].name);
 			Assert.Equal("Huang Zhong", lineUp.labels[1].text);
 			Assert.True(int.Parse(GameRun.Text(totalAp)) > 510);
+
+			// The line-up has no return of its own: the bottom bar leaves it.
+			Tap(UIManager.Instance.functionsUI.transform.Find("Functions/ScrollView/UIGrid/button_1"));
+			On(Tags.mainPage);
 		}
 	}
 
@@ -265,7 +269,8 @@ public class Issue15HeroTests
 
 			Tap(adjust.buttons[1]);
 			Assert.True(adjust.QuickSwitchPage.activeSelf);
-			Assert.Equal("3/4", Text(adjust.lineUpTransforms[0], "Label"));
+			// The player's two line-ups, each with its heroes over the seats open at the player's level.
+			Assert.Equal(new[] { "3/4", "0/4" }, adjust.lineUpTransforms.Select(t => Text(t, "Label")));
 			Assert.Equal("other_26", adjust.lineUpTransforms[0].Find("Button/Background").GetComponent<UISprite>().spriteName);
 			Tap(adjust.lineUpTransforms[1].Find("Button"));
 			Assert.Equal(2, GlobalData.userInfo.cur_line_up);
@@ -517,9 +522,9 @@ public class Issue15HeroTests
 			Assert.NotNull(dHire.displayAreaTrans.Find("110"));
 			Assert.Equal("400", dHire.labels[0].text);
 
-			// A many draw: each hero of the list is revealed in turn.
+			// A many draw that raises the VIP level: each hero of the list is revealed in turn.
 			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"herolist\":[{\"id\":111,\"hero_id\":1,\"level\":1},"
-				+ "{\"id\":112,\"hero_id\":5,\"level\":1}]," + DrawnUserInfo + "}");
+				+ "{\"id\":112,\"hero_id\":5,\"level\":1}]," + DrawnUserInfo.Replace("\"level\"", "\"vip_lv\":1,\"level\"") + "}");
 			Tap(dHire.buttons[3]);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 			Assert.True(Sent(run, "dHire").GetBool("iscontinue"));
@@ -527,9 +532,18 @@ public class Issue15HeroTests
 			Tap(card.transform.Find("Background"));
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 
-			// Not enough gold: the tip, and the page gives way to the tavern.
+			// With the last hero revealed, the VIP level-up popup shows the old and new levels and the new level's perks.
 			Tap(card.transform.Find("Background"));
 			Engine.Step(30);
+			Transform vip = ((BaseUI)BaseUI.cachedtagUITable[Tags.viplevelupPage]).transform;
+			Assert.True(vip.gameObject.activeSelf);
+			Assert.Equal("VIP0", Text(vip, "vip_ago"));
+			Assert.Equal("VIP1", Text(vip, "vip_later"));
+			Assert.Equal(L("vip_content_1").Split('-'), vip.Find("boxs/uigrid").Cast<Transform>().Select(row => Text(row, "1")));
+			Tap(vip.Find("Button"));
+			Assert.False(vip.gameObject.activeSelf);
+
+			// Not enough gold: the tip, and the page gives way to the tavern.
 			Reply(run, "dHire", "{\"sync_error\":4}");
 			Tap(dHire.buttons[3]);
 			Engine.Step(3);
@@ -574,6 +588,12 @@ public class Issue15HeroTests
 			Engine.Step(2);
 			Assert.True(tuJian.recommendRegion.activeSelf);
 			Assert.Equal(new[] { "1", "2", "2" }, tuJian.recommendRegion.transform.Find("uigrid/1/heros").Cast<Transform>().Select(t => t.name).OrderBy(n => n));
+
+			// Return leaves the handbook for the main page.
+			Tap(tuJian.buttons[(int)UIButtons.ReturnButton]);
+			Engine.Step(2);
+			On(Tags.mainPage);
+			Assert.False(tuJian.gameObject.activeSelf);
 		}
 	}
 }
