@@ -2,6 +2,7 @@
 // installs the sysconfig, sets the paths, loads the login scene and runs frames; the rest is the game's own code.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public class GameHost
@@ -70,9 +71,19 @@ public class GameHost
 		return RunUntil(() => BaseUI.GetLastPageTag() == Tags.mainPage, maxFrames);
 	}
 
-	// Clicks the object at a scene path ("Main Camera/UI Root/mainPage/…").
+	// Clicks the object at a scene path ("Main Camera/UI Root/mainPage/…"), or the OnGUI button of that text drawn by
+	// the object before it ("Test/PayTest").
 	public bool Click(string path)
 	{
+		int slash = path.LastIndexOf('/');
+		GameObject owner = slash < 0 ? null : GameObject.Find(path.Substring(0, slash));
+		if (owner != null && Array.Exists(owner.GetComponents<MonoBehaviour>(), b => b.GetType().GetMethod("OnGUI", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null))
+		{
+			GUILayout.Pressed = path.Substring(slash + 1);
+			owner.SendMessage("OnGUI");
+			GUILayout.Pressed = null;
+			return true;
+		}
 		GameObject go = GameObject.Find(path);
 		if (go == null)
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 
@@ -81,6 +82,7 @@ public static class Scenes
 	{
 		Engine.Scenes["Login"] = Login;
 		Engine.Scenes["Main"] = Main;
+		Engine.Scenes["Debug"] = DebugTools;
 	}
 
 	static void Login()
@@ -519,6 +521,11 @@ public static class Scenes
 		Button(map.transform.parent.Find(Tags.pveItemUI).GetComponent<PveItemUI>(), "back", "OnClickBack");
 		Button(meet, "1", "OnAdd");
 		Button(meet, "0", "OnClose");
+		Battle(fight);
+	}
+
+	static void Battle(ControlFight fight)
+	{
 		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();
 		Sized(tile);
 		tile.mAttackUI.IsAttack = true;
@@ -560,6 +567,62 @@ public static class Scenes
 			}
 		}
 		fight.gameObject.SetActive(true);
+	}
+
+	// The first commit's test tools as a developer's scene holds them (the host loads it once logged in: --scene Debug).
+	static void DebugTools()
+	{
+		// The bars that a page hides or shows when it opens (awake before the pages).
+		UIManager manager = Add<UIManager>("UIManager");
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		GameObject root = new GameObject("UI Root");
+		root.tag = Tags.mainUIPanel;
+		root.transform.parent = camera.transform;
+		root.AddComponent<UIPanel>();
+		Add<SmallUI>("SmallUI");
+		Add<NetworkManager>("NetworkManager");
+		Add<XMCallbackMessage>(XMCallbackMessage.GAME_OBJECT_NAME);
+		manager.userinfoUI = Page<UserInfoUI>(root, "UserInfoUI", false);
+		manager.functionsUI = Page<BottomFunctionsUI>(root, "BottomFunctionsUI", false);
+		manager.PvpFunctionsUI = Page<PvpUinfoFunctionsUI>(root, "PvpUinfoFunctionsUI", false);
+		manager.levelUpPage = Page<LevelUpPage>(root, Tags.levelUp, false);
+		// The load test: its loop's interval (seconds, read from the input's label) and its client count (applied on
+		// submit), and a button per command, named after it.
+		TestNet net = (TestNet)Sized(Add<TestNet>("TestNet"));
+		net._uiInput.label = NewChild(net._uiInput.gameObject, "Label").AddComponent<UILabel>();
+		net._uiInput.value = "5";
+		net.Conut = 2;
+		net._NumInput.value = "2";
+		EventDelegate.Add(net._NumInput.onSubmit, net.OnChange);
+		Button(net, Comands.register, "OnClickSend");
+		Button(net, Comands.load, "OnClickSend");
+		// Its loop resends the last command clicked, never register: none until one is.
+		net.mObj = net.transform.Find(Comands.register).gameObject;
+		// The system message panel: a tap on it sends its content to the guild.
+		SystemTest panel = (SystemTest)Sized(NewChild(root, "SystemTest").AddComponent<SystemTest>());
+		panel.mContent.value = "test";
+		panel.mFaction_id.value = "1";
+		// The SDK's buttons (OnGUI).
+		Add<Test>("Test");
+		// The hero, stage and chapter tables as TextAssets.
+		TestInit init = Add<TestInit>("TestInit");
+		string config = Path.Combine(Application.dataPath, "Config");
+		init.heros = new TextAsset(File.ReadAllText(Path.Combine(config, "prisalio_hero.txt")));
+		init.pve = new TextAsset(File.ReadAllText(Path.Combine(config, "prisalio_pve.txt")));
+		init.PvePlot = new TextAsset(File.ReadAllText(Path.Combine(config, "prisalio_pve_principal.txt")));
+		Add<ResupdateTest>("ResupdateTest");
+		// The battle screen playing TestData's made-up battle, with its round log; hidden until UIBtnTest shows it.
+		ControlFight fight = Page<ControlFight>(root, "ControlFight", false);
+		fight.IsTest = true;
+		fight.IsShowLog = true;
+		SizeAll(fight.gameObject);
+		Battle(fight);
+		fight.gameObject.SetActive(false);
+		UIBtnTest toggle = Add<UIBtnTest>("UIBtnTest");
+		toggle.go = fight.gameObject;
+		OnClick(toggle.gameObject, toggle, "OnClickBtn");
 	}
 
 	static GameObject NewChild(GameObject parent, string name)
