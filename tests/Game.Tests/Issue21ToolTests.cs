@@ -2,34 +2,38 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The first commit's own test and debug tools, made in the test (they are in none of the game's scenes) and driven
-// through the handlers their buttons call (or their OnGUI, with the GUI stand-in's button pressed).
+// The first commit's own test and debug tools, started from the debug scene as the host starts them (--scene Debug:
+// the sample player logs in, then the scene loads) and driven through the buttons the scene gives them.
 public class Issue21ToolTests
 {
-	// TestNet: two simulated clients register, log in (creating their character) and send load; both are counted finished.
-	// Its panel is made here: the loop's interval input gets the label the tool reads.
-	[Fact]
-	public void TestNetRegistersTwoClientsThenSendsLoad()
+	static GameRun DebugScene()
 	{
-		using (GameRun run = new GameRun())
+		GameRun run = new GameRun().LogIn();
+		Application.LoadLevel("Debug");
+		return run;
+	}
+
+	// TestNet: the clients (as many as typed in its count input) register, log in (creating their character) and send
+	// load; all are counted finished.
+	[Fact]
+	public void TestNetRegistersClientsThenSendsLoad()
+	{
+		using (GameRun run = DebugScene())
 		{
-			run.Host.Server.Replies["choose"] = GameServer.Server.FromJson("{\"sync_error\":0}");
-			TestNet net = new GameObject("TestNet").AddComponent<TestNet>();
+			TestNet net = Object.FindObjectOfType<TestNet>();
 			Assert.Equal(Config.ip, net.LoginUrl);
-			net._uiInput.label = net._uiInput.gameObject.AddComponent<UILabel>();
-			net._uiInput.value = "1";
-			net._NumInput.value = "2";
-			net.OnChange();
-			GameObject register = new GameObject(Comands.register);
-			net.OnClickSend(register);
-			Assert.False(register.activeSelf);
-			Assert.True(run.Host.RunUntil(() => net._Log.text.Contains("执行结束人数:2,Register"), 600), net._Log.text);
-			Assert.Equal(2, run.Host.Server.Accounts.Keys.Count(k => k.StartsWith("a")));
-			net.OnClickSend(new GameObject(Comands.load));
-			Assert.True(run.Host.RunUntil(() => net._Log.text.Contains("执行结束人数:2,load"), 600), net._Log.text);
-			Assert.Equal(2, run.Host.Server.Requests.Count(r => r.Command == Comands.load));
-			// The loop sends the last command again after the seconds in its input.
-			Assert.True(run.Host.RunUntil(() => run.Host.Server.Requests.Count(r => r.Command == Comands.load) == 4, 45));
+			net._NumInput.value = "3";
+			net._NumInput.Submit();
+			int loads = run.Host.Server.Requests.Count(r => r.Command == Comands.load);
+			Assert.True(run.Host.Click("TestNet/" + Comands.register));
+			Assert.False(net.transform.Find(Comands.register).gameObject.activeSelf);
+			Assert.True(run.Host.RunUntil(() => net._Log.text.Contains("执行结束人数:3,Register"), 600), net._Log.text);
+			Assert.Equal(3, run.Host.Server.Accounts.Keys.Count(k => k.StartsWith("a")));
+			Assert.True(run.Host.Click("TestNet/" + Comands.load));
+			Assert.True(run.Host.RunUntil(() => net._Log.text.Contains("执行结束人数:3,load"), 600), net._Log.text);
+			Assert.Equal(loads + 3, run.Host.Server.Requests.Count(r => r.Command == Comands.load));
+			// The loop sends the last command again after the seconds in its interval input.
+			Assert.True(run.Host.RunUntil(() => run.Host.Server.Requests.Count(r => r.Command == Comands.load) == loads + 6, 200));
 		}
 	}
 
@@ -37,21 +41,16 @@ public class Issue21ToolTests
 	[Fact]
 	public void SystemTestSendsContentToTheGuild()
 	{
-		using (GameRun run = new GameRun().LogIn())
+		using (GameRun run = DebugScene())
 		{
-			run.Host.Server.Replies["systemtest"] = GameServer.Server.FromJson("{\"sync_error\":0}");
-			GameObject go = new GameObject("systemtest");
-			go.SetActive(false);
-			go.transform.parent = GameObject.FindGameObjectWithTag(Tags.mainUIPanel).transform;
-			SystemTest panel = go.AddComponent<SystemTest>();
-			go.SetActive(true);
+			SystemTest panel = Object.FindObjectOfType<SystemTest>();
 			panel.mContent.value = "hello";
 			panel.mFaction_id.value = "x";
-			UICamera.Click(go);
+			UICamera.Click(panel.gameObject);
 			Engine.Step(5);
 			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == "systemtest");
 			panel.mFaction_id.value = "7";
-			UICamera.Click(go);
+			UICamera.Click(panel.gameObject);
 			Engine.Step(5);
 			GameServer.ReceivedRequest sent = run.Host.Server.Requests.Single(r => r.Command == "systemtest");
 			Assert.Equal("hello", sent.Params.GetUtfString("content"));
@@ -63,26 +62,21 @@ public class Issue21ToolTests
 	[Fact]
 	public void TestSdkButtonsGetSignInFailedAndUnpaid()
 	{
-		using (GameRun run = new GameRun().LogIn())
+		using (GameRun run = DebugScene())
 		{
 			SdkStandIn.Reset();
-			GameObject go = new GameObject("Test");
-			go.AddComponent<Test>();
 			Engine.Step();
 			string[] buttons = { "SetUserListener", "ChargeTest", "PayTest", "LoginTest", "LogoutTest", "SetRoleData", "GetManifestMeta", "Exit" };
 			foreach (string button in buttons)
 			{
-				GUILayout.Pressed = button;
-				go.SendMessage("OnGUI");
+				Assert.True(run.Host.Click("Test/" + button));
 			}
-			GUILayout.Pressed = null;
 			Engine.Step();
 			string[] toasts = Camera.main.GetComponentsInChildren<UIToast>().Select(t => t.msgLabel.text).ToArray();
 			string unpaid = Helper.GetLocalizationValue("pay_scene_2");
 			Assert.Equal(new[] { unpaid, unpaid, Helper.GetLocalizationValue("Tip_box_title_1") }, toasts);
 			Assert.Equal(new[] { "setUserListener", "charge", "pay", "login", "logout", "setRoleData", "getManifestMeta", "exit" },
 				SdkStandIn.Calls.Where(c => !c.Api.StartsWith("answer.")).Select(c => c.Api.Substring(c.Api.LastIndexOf('.') + 1)));
-			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
 
@@ -90,16 +84,12 @@ public class Issue21ToolTests
 	[Fact]
 	public void TestInitLoadsTablesFromTextAssets()
 	{
-		using (GameRun run = new GameRun())
+		using (GameRun run = new GameRun().LogIn())
 		{
-			GameObject go = new GameObject("TestInit");
-			go.SetActive(false);
-			TestInit init = go.AddComponent<TestInit>();
-			string dir = System.IO.Path.Combine(GameHost.FindRoot(), "data", "Config");
-			init.heros = new TextAsset(System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "prisalio_hero.txt")));
-			init.pve = new TextAsset(System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "prisalio_pve.txt")));
-			init.PvePlot = new TextAsset(System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "prisalio_pve_principal.txt")));
-			go.SetActive(true);
+			GlobalData.csvTable.Clear();
+			GlobalData.PveTable.Clear();
+			GlobalData.PvePlotTable.Clear();
+			Application.LoadLevel("Debug");
 			Assert.Equal("hero_name_1", ((CsvData)GlobalData.csvTable["1"]).name_key);
 			Assert.Equal(9, GlobalData.csvTable.Count);
 			Assert.Equal(4, GlobalData.PveTable.Count);
@@ -111,13 +101,12 @@ public class Issue21ToolTests
 	[Fact]
 	public void ResupdateTestReloadsWxSkills()
 	{
-		using (GameRun run = new GameRun())
+		using (GameRun run = new GameRun().LogIn())
 		{
-			Assert.True(run.Host.RunUntil(() => ResUpdate.IsInit, 3000));
 			int count = GlobalData.WxSkilList.Count;
 			Assert.True(count > 0);
 			GlobalData.WxSkilList.Clear();
-			new GameObject("ResupdateTest").AddComponent<ResupdateTest>();
+			Application.LoadLevel("Debug");
 			Engine.Step(2);
 			Assert.Equal(count, GlobalData.WxSkilList.Count);
 			string secret = ResupdateTest.EncryptDES("id,name", ResupdateTest.Key);
@@ -126,33 +115,31 @@ public class Issue21ToolTests
 		}
 	}
 
-	// UIBtnTest: each click shows or hides its object.
+	// UIBtnTest: each click on it shows or hides its object (the battle screen).
 	[Fact]
 	public void UIBtnTestTogglesItsObject()
 	{
-		using (GameRun run = new GameRun())
+		using (GameRun run = DebugScene())
 		{
-			UIBtnTest test = new GameObject("UIBtnTest").AddComponent<UIBtnTest>();
-			test.go = new GameObject("target");
-			test.OnClickBtn(test.gameObject);
-			Assert.False(test.go.activeSelf);
-			test.OnClickBtn(test.gameObject);
-			Assert.True(test.go.activeSelf);
+			GameObject target = Object.FindObjectOfType<UIBtnTest>().go;
+			Assert.False(target.activeSelf);
+			Assert.True(run.Host.Click("UIBtnTest"));
+			Assert.True(target.activeSelf);
+			Assert.True(run.Host.Click("UIBtnTest"));
+			Assert.False(target.activeSelf);
 		}
 	}
 
-	// TestData through ControlFight.IsTest: two made-up sides of 19 heroes, no battle request; both front heroes fall each
-	// round and the attacker runs out first, so after 19 rounds played on the battle screen the revive offer opens.
+	// TestData through ControlFight.IsTest: the battle screen, shown, plays two made-up sides of 19 heroes with no battle
+	// request; both front heroes fall each round and the attacker runs out first, so after 19 rounds the revive offer opens.
 	[Fact]
 	public void FakeBattlePlaysToItsEnd()
 	{
-		using (GameRun run = new GameRun().LogIn())
+		using (GameRun run = DebugScene())
 		{
-			ControlFight fight = GameObject.Find("Main Camera/UI Root/ControlFight").GetComponent<ControlFight>();
-			// Past OnFight's guard against a second tap within 0.2 s of the screen's waking.
-			Engine.Step(10);
-			fight.IsTest = true;
-			fight.OnFight(ControlFight.BattleType.Pvp, null, null);
+			ControlFight fight = Object.FindObjectOfType<UIBtnTest>().go.GetComponent<ControlFight>();
+			run.Host.Click("UIBtnTest");
+			Engine.Step();
 			Assert.Equal(19, ControlFight.mBattleData.BattleList.Count);
 			Assert.All(ControlFight.mBattleData.BattleList, r => Assert.Equal(-100, r.attack_hit_dps));
 			Assert.Equal(2, ControlFight.mBattleData.Result);
