@@ -578,10 +578,11 @@ public class ControlFight : BaseUI
             InitRound();
 
             UserInfo mUserInfo = null;
-            // The revive's own answer carries the totals after its cost.
-            if (dt.ContainsKey("userinfo"))
+            // Reads userinfo from mData, the answer of the first fight. mData is only set to the
+            // revive answer below this point.
+            if (mData.ContainsKey("userinfo"))
             {
-                ISFSObject mSFSObject = dt.GetSFSObject("userinfo");
+                ISFSObject mSFSObject = mData.GetSFSObject("userinfo");
                 mUserInfo = null;
                 if (mSFSObject != null)
                 {

@@ -75,6 +75,7 @@ public static class Scenes
 		// compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's two tabs
 		// and its close.
 		"VictoryNew.m_Btn=0,1,2", "MissionFailNew.m_btn=0,3,2", "WakeOfDeath.m_Btn=0,1", "ArrayCompare.mBtn=0,1,2",
+		"Victory_Fanpai.mbtn=mbtn0,3", // the card-flip page's close (its own OnClose, by no name) and leave (OnEnd's 3)
 	};
 
 	public static void Register()

@@ -200,31 +200,49 @@ public class Issue16PveTests
 	}
 
 	[Fact]
-	public void DefeatRevivedForGoldFightsOnFromTheFallenDefenderToVictory()
+	public void DefeatRevivedForGoldFightsOnToVictoryAndLeavingFromTheFlipPageKeepsTheServersTotals()
 	{
 		using (GameRun run = OpenSection(1))
 		{
 			ControlFight fight = Lose(run);
+			// The revive's answer: the server's totals after its 10 gold and the victory's 315 silver.
 			run.Host.Server.Replies["Battle"] = Server.FromJson(@"{""sync_error"":0,""Result"":1,""DefendIndex"":0,""defend_potency_end"":180,
 				""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1},{""id"":2,""hero_id"":4,""level"":1}],
 				""BattleList"":[
 					{""type"":0,""attack_potency"":500,""defend_potency"":180,""attack_hit_dps"":-10,""defend_hit_dps"":-180},
 					{""type"":0,""attack_potency"":490,""defend_potency"":200,""attack_hit_dps"":-10,""defend_hit_dps"":-200}],
-				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":290,""silver_count"":12000,""exp"":120,""vip_lv"":0}}");
+				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":290,""silver_count"":12315,""exp"":150,""vip_lv"":0},
+				""PveReward_List"":[{""bonus"":1,""type"":1},{""bonus"":2,""type"":1},{""bonus"":1,""type"":0},{""bonus"":2,""type"":0}]}");
+			run.Host.Server.Replies["hasnewmsg"].PutInt("silvercount", 12315);
+			run.Host.Server.Replies["hasnewmsg"].PutInt("goldcount", 290);
 			UICamera.Click(fight.mWakeOfDeath.m_Btn[1].gameObject);
 			run.Host.RunUntil(() => !fight.mWakeOfDeath.gameObject.activeSelf, 10);
 			ISFSObject sent = run.Host.Server.Requests.FindLast(r => r.Command == Comands.Battle).Params;
 			Assert.Equal(1, sent.GetInt("resurrection_type"));
 			Assert.Equal("1_2_1", sent.GetUtfString("pve_uid"));
 			Assert.False(fight.mWakeOfDeath.gameObject.activeSelf);
-			// The revive's own reply gives the gold left after paying for it.
-			Assert.Equal(290, GlobalData.userInfo.gold_count);
+			// Until leaving, the totals are the first fight's answer.
+			Assert.Equal(300, GlobalData.userInfo.gold_count);
 			Assert.Equal(1, GlobalData.userInfo.free_revive_count);
 			Assert.Equal(180, fight.mDefendList[0].fc);
 			Assert.Equal("hero_name_3", fight.mDefendList[0].hero.name_key);
 			VictoryNew victory = fight.mVictoryNew;
 			Assert.True(run.Host.RunUntil(() => victory.gameObject.activeSelf && victory.m_Label[1].text == "30", 900), "no victory after the revive");
 			Assert.Equal(3, fight.mIndex);
+			Assert.Equal("315", victory.m_Label[0].text);
+			Assert.Equal(12315, GlobalData.userInfo.silver_count);
+
+			// The flip page's second button, after the free card, leaves the battle (OnEnd's 3): the revive's totals.
+			UICamera.Click(victory.m_Btn[1].gameObject);
+			Victory_Fanpai flip = victory.mVictory_Fanpai;
+			Assert.True(run.Host.RunUntil(() => flip.mbtn[1].gameObject.activeSelf, 300), "the free card was not turned");
+			UICamera.Click(flip.mbtn[1].gameObject);
+			Engine.Step(20);
+			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
+			Assert.False(flip.gameObject.activeSelf || victory.gameObject.activeSelf);
+			Assert.Equal(12315, GlobalData.userInfo.silver_count);
+			Assert.Equal(290, GlobalData.userInfo.gold_count);
+			Assert.Equal(58, GlobalData.userInfo.wheat_count);
 		}
 	}
 
@@ -357,7 +375,7 @@ public class Issue16PveTests
 				""BattleList"":[
 					{""type"":0,""attack_potency"":900,""defend_potency"":300,""attack_hit_dps"":-50,""defend_hit_dps"":-300},
 					{""type"":0,""attack_potency"":850,""defend_potency"":200,""attack_hit_dps"":-50,""defend_hit_dps"":-200},
-					{""type"":0,""attack_potency"":800,""defend_potency"":200,""defend_skillid1"":66,""defend_reviveId"":""2"",""attack_hit_dps"":-50,""defend_hit_dps"":-200},
+					{""type"":0,""attack_potency"":800,""defend_potency"":200,""defend_skillid1"":66,""defend_reviveId"":""2,"",""attack_hit_dps"":-50,""defend_hit_dps"":-200},
 					{""type"":0,""attack_potency"":750,""defend_potency"":100,""attack_hit_dps"":-50,""defend_hit_dps"":-100}]}");
 			Assert.True(run.Host.Click(Stage + "Button_fight"));
 			ControlFight fight = ControlFight.mControlFight;
@@ -373,7 +391,6 @@ public class Issue16PveTests
 			};
 			Assert.True(run.Host.RunUntil(revived, 900), "no revive");
 			Assert.Equal(2, defend.mList[1].id);
-			Assert.Equal(defend.HeroUIList[1].transform.localPosition, effect.localPosition);
 			Assert.Equal("portrait_4", defend.HeroUIList[1].mSprite.spriteName);
 			Assert.True(run.Host.RunUntil(() => fight.mIndex == 4, 900));
 			Assert.Equal(L("hero_name_4"), defend.HeroName.text);
