@@ -268,12 +268,13 @@ public class SkillPath : MonoBehaviour
                 }
                 Debug.Log(strDatad.Length);
                 List<int> listrs = new List<int>();
-                // Every id is read, with or without a trailing comma; a non-numeric token makes
-                // int.Parse throw and ends the coroutine before any hero is revived.
-                for (int i = 0; i < strDatad.Length; i++)
+                // Only the first Length-1 entries are read, so the token after the last comma is
+                // skipped; a non-numeric token makes int.Parse throw and ends the coroutine before
+                // any hero is revived.
+                for (int i = 0; i < strDatad.Length - 1; i++)
                 {
                     Debug.Log(strDatad[i]);
-                    if (strDatad[i] != string.Empty && int.Parse(strDatad[i]) != 0)
+                    if (int.Parse(strDatad[i]) != 0)
                     {
 
                         listrs.Add(int.Parse(strDatad[i]));
@@ -301,12 +302,12 @@ public class SkillPath : MonoBehaviour
                 }
                 Debug.Log(strData.Length);
                 List<int> listr = new List<int>();
-                // Same parsing as skill 14: zero ids are filtered out, and a non-numeric token
-                // makes int.Parse throw.
-                for (int i = 0; i < strData.Length; i++)
+                // Same parsing as skill 14: the last comma-separated token is dropped, zero ids
+                // are filtered out, and a non-numeric token makes int.Parse throw.
+                for (int i = 0; i < strData.Length - 1; i++)
                 {
                     Debug.Log(strData[i]);
-                    if (strData[i] != string.Empty && int.Parse(strData[i]) != 0)
+                    if (int.Parse(strData[i]) != 0)
                     {
 
                         listr.Add(int.Parse(strData[i]));

@@ -619,7 +619,9 @@ public class TileAnimation : CommAnimation
                     HeroData s = List[i];
                     s.fc = 100;
                     List.Remove(s);
-                    // The list changes during the inner loop, and later positions shift.
+                    // The list changes during the inner loop, and later positions shift. The
+                    // defend side plays the rebirth effect at the old index i rather than the new
+                    // insert position.
                     List.Insert(AttackHeroIndex + 1, s);
 
                     if (ISbool)
@@ -633,9 +635,9 @@ public class TileAnimation : CommAnimation
                     }
                     else
                     {
-                        if (AttackHeroIndex + 1 < mDefendUI.HeroUIList.Length)
+                        if (i < mDefendUI.HeroUIList.Length)
                         {
-                            StartCoroutine(mSkillAni.RebirthSkill(mDefendUI.HeroUIList[AttackHeroIndex + 1].gameObject, false));
+                            StartCoroutine(mSkillAni.RebirthSkill(mDefendUI.HeroUIList[i].gameObject, false));
                         }
                         mDefendIndex--;
                         mRDefendIndex--;

@@ -161,6 +161,10 @@ public class Issue21ToolTests
 			Assert.Equal("Head_1_72", ControlFight.mTileAni.mAttackUI.HeroUIList[0].mSprite.spriteName);
 			Assert.Equal("Head_1_73", ControlFight.mTileAni.mDefendUI.HeroUIList[0].mSprite.spriteName);
 			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+			// Its revive skills list "0,3", which revives no one: no revive ends in an exception (the game sends each
+			// exception's log to the server).
+			Assert.DoesNotContain(run.Host.Server.Requests,
+				r => r.Command == Comands.crashlog && r.Params.GetUtfString("error_log").Contains("ResurgenceHero"));
 		}
 	}
 }
