@@ -365,4 +365,40 @@ public class Issue17PvpTests
 			Assert.False(page.gameObject.activeSelf);
 		}
 	}
+
+	// A won fragment raid (the rob page's attack, LdPvp): once its intro has played, the open victory panel names the
+	// fragment won, and the bag has the server's count of it.
+	[Fact]
+	public void RobFragmentVictoryShowsTheWonFragmentAndItsCount()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			// The building view swiped one page on, then the first estate's fragment 3.
+			Transform main = GameObject.FindGameObjectWithTag(Tags.mainPage).transform;
+			GameObject slide = main.Find("buildingDragablePanel/uigrid/1").gameObject;
+			Engine.Step(2);
+			UICamera.Press(slide, true);
+			UICamera.Drag(slide, new Vector2(-200f, 0f));
+			UICamera.Press(slide, false);
+			Reply(run, "loadRobFrag", "{\"sync_error\":0,\"time\":0,\"item_list\":[{\"id\":9,\"user_name\":\"Rival\",\"level\":7,\"is_dummy\":0}],"
+				+ "\"hero_list\":[]}");
+			UICamera.Click(main.Find("buildings/build_1/bottons/frag_3").gameObject);
+			Engine.Step(20);
+			Assert.Equal(Tags.robFragsPage, BaseUI.GetLastPageTag());
+			Reply(run, Comands.Battle, @"{""sync_error"":0,""Result"":1,""frag_id"":3,""PvpExp"":12,""Silver"":50,
+				""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1}],
+				""a_potency"":[500],""d_potency"":[300],
+				""BattleList"":[{""type"":0,""attack_potency"":500,""defend_potency"":300,""attack_hit_dps"":-50,""defend_hit_dps"":-300}],
+				""fragobject"":{""id"":402,""user_id"":1,""item_id"":3,""num"":3,""cottage_id"":0},
+				""userinfo"":{""wheat_count"":60,""shiqi_count"":23,""gold_count"":300,""silver_count"":12050,""exp"":150,""vip_lv"":0}}");
+			UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.robFragsPage]).transform.Find("uigrid/0/Button").gameObject);
+			VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
+			Assert.True(run.Host.RunUntil(() => victory.gameObject.activeSelf, 300), "no victory");
+			Assert.True(run.Host.RunUntil(() => victory.m_Label[8].text != "", 100), "no fragment line");
+			Assert.True(victory.gameObject.activeSelf);
+			Assert.Equal(Helper.GetLocalizationValue("awarded") + string.Format(Helper.GetLocalizationValue("victoryRobChips_new_1"), 3),
+				victory.m_Label[8].text);
+			Assert.Equal(3, GlobalData.userBagList.Find(b => b.id == 402).num);
+		}
+	}
 }
