@@ -76,6 +76,7 @@ public static class Scenes
 		// compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's two tabs
 		// and its close.
 		"VictoryNew.m_Btn=0,1,2", "MissionFailNew.m_btn=0,3,2", "WakeOfDeath.m_Btn=0,1", "ArrayCompare.mBtn=0,1,2",
+		"Victory_Fanpai.mbtn=mbtn0,3", // the card-flip page's close (its own OnClose, by no name) and leave (OnEnd's 3)
 	};
 
 	public static void Register()
@@ -545,6 +546,11 @@ public static class Scenes
 		VictoryStyle style = fight.mVictoryNew.mVictoryStyle;
 		style.mAnimator = style.gameObject.AddComponent<Animator>();
 		style.mAnimator.Clips["Type=1"] = Clip("PlaySound", 0.1f, "AniPlayEnd1", 1f);
+		// The victory's buttons lie in its Main, which its intro hides until the rewards are counted.
+		foreach (UIButton button in fight.mVictoryNew.m_Btn)
+		{
+			button.transform.parent = fight.mVictoryNew.transform.Find("Main");
+		}
 		Victory_Fanpai flip = fight.mVictoryNew.mVictory_Fanpai;
 		flip.mVvictory_shuffle.m_Ani = flip.mVvictory_shuffle.gameObject.AddComponent<Animator>();
 		flip.mVvictory_shuffle.m_Ani.Clips["zhandouslidz"] = Clip("GameShow", 0.2f, 0, "GameShow", 0.3f, 1, "GameShow", 0.4f, 2, "GameShow", 0.5f, 3, "Type1AniEnd1", 1f);

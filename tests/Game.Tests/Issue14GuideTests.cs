@@ -73,7 +73,7 @@ public class Issue14GuideTests
 			Frames(run, 20);
 			UICamera.Click(guide.mBtnNext.gameObject);
 			VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
-			Assert.True(run.Host.RunUntil(() => victory.gameObject.activeSelf, 900));
+			Assert.True(run.Host.RunUntil(() => victory.m_Btn[1].gameObject.activeInHierarchy, 900));
 			Assert.Equal(4, GlobalData.userInfo.complete_step);
 			UICamera.Click(victory.m_Btn[1].gameObject);
 			Victory_Fanpai flip = victory.mVictory_Fanpai;
