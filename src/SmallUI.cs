@@ -16,18 +16,18 @@ public class SmallUI : MonoBehaviour
 
 	public GameObject cannotClick;
 
-	// The current tip box, readable while it shows.
-	public GameObject tipBox { get; private set; }
-	public UILabel titleLabel { get; private set; }
-	public UILabel messageLabel { get; private set; }
-	public UILabel sureLabel { get; private set; }
-	public UILabel cancelLabel { get; private set; }
-	public UILabel numLabel { get; private set; }
-	public UISprite iconSprite { get; private set; }
-	public GameObject sureButton { get; private set; }
-	public GameObject cancelButton { get; private set; }
-	public GameObject closeButton { get; private set; }
-	public GameObject activity { get; private set; }
+	// The current tip box and its parts.
+	private GameObject tipBox;
+	private UILabel titleLabel;
+	private UILabel messageLabel;
+	private UILabel sureLabel;
+	private UILabel cancelLabel;
+	private UILabel numLabel;
+	private UISprite iconSprite;
+	private GameObject sureButton;
+	private GameObject cancelButton;
+	private GameObject closeButton;
+	private GameObject activity;
 
 	private string defaultSureText;
 	private string defaultCancelText;

@@ -147,9 +147,9 @@ public class HelperTests
 			GlobalData.LevelList["1"] = new Level { id = 1, level = 1, max_card_count = 5, max_item_count = 9, max_weapon_count = 1, max_armor_count = 9 };
 			Assert.False(Helper.isfull(0));
 			Assert.False(Helper.isfull(3));
-			Assert.NotEqual(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
+			Assert.NotEqual(Helper.GetLocalizationValue("Tip_box_message_42"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.True(Helper.isfull(2));
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), GameRun.Text("SmallUI/TipBox/message"));
 			GlobalData.UserHeroList.Add(new UserHero { id = 5 });
 			Assert.True(Helper.isfull(0));
 			GlobalData.userEquipmentList.Clear();

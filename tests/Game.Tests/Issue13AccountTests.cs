@@ -26,7 +26,7 @@ public class Issue13AccountTests
 
 	static string Tip()
 	{
-		return SmallUI.Instance.tipBox.activeSelf ? SmallUI.Instance.messageLabel.text : null;
+		return GameObject.Find("SmallUI/TipBox").activeSelf ? GameRun.Text("SmallUI/TipBox/message") : null;
 	}
 
 	[Fact]
@@ -150,7 +150,7 @@ public class Issue13AccountTests
 			OpenSettings(run);
 			run.Host.Click(Ui + Tags.system_option + "/logout");
 			Assert.Equal("Log out and return to the login screen?", Tip());
-			UICamera.Click(SmallUI.Instance.sureButton);
+			UICamera.Click(GameObject.Find("SmallUI/TipBox/sure"));
 			Assert.True(run.Host.RunUntil(() => Application.loadedLevelName == NetworkManager.LOGIN_SCENE && GlobalData.curServer != null, 600));
 			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(GameController)));
 			Assert.Equal("player", LoginRegisterController.Instance.mName.value);

@@ -29,7 +29,7 @@ public class Issue14MainPageTests
 
 	static string Tip()
 	{
-		return SmallUI.Instance.messageLabel.text;
+		return GameRun.Text("SmallUI/TipBox/message");
 	}
 
 	static string Toast()

@@ -164,7 +164,7 @@ public class Issue15HeroTests
 			Tap(bag.buttons[8]);
 			Engine.Step(3);
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
-			Assert.Equal(L("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(L("Tip_box_message_42"), GameRun.Text("SmallUI/TipBox/message"));
 		}
 	}
 
@@ -457,14 +457,14 @@ public class Issue15HeroTests
 			int cost = ((StarLevel)GlobalData.starLevelList["3_1"]).inherit_cost_silver;
 			Reply(run, "inherit", "{\"sync_error\":2}");
 			Tap(inherit.buttons[3]);
-			Tap(SmallUI.Instance.sureButton);
+			Tap(GameObject.Find("SmallUI/TipBox/sure"));
 			Engine.Step(3);
 			Assert.Equal(L("Tip_box_message_9"), Toast());
 			Engine.Step(30);
 			Reply(run, "inherit", "{\"sync_error\":0,\"del_id\":104,\"hero_2\":"
 				+ "{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,\"wx_skill_id\":4,\"equitment_1\":201,\"battle_order_1\":1}}");
 			Tap(inherit.buttons[3]);
-			Tap(SmallUI.Instance.sureButton);
+			Tap(GameObject.Find("SmallUI/TipBox/sure"));
 			Engine.Step(3);
 			SentWith(run, "inherit", "id_1", 104, "id_2", 101);
 			Assert.Equal(silver - 2 * cost, GlobalData.userInfo.silver_count);
@@ -547,7 +547,7 @@ public class Issue15HeroTests
 			Reply(run, "dHire", "{\"sync_error\":4}");
 			Tap(dHire.buttons[3]);
 			Engine.Step(3);
-			Assert.Equal(L("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(L("Tip_box_message_28"), GameRun.Text("SmallUI/TipBox/message"));
 			On(Tags.hirePage);
 		}
 	}

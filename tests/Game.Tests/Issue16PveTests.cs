@@ -109,17 +109,17 @@ public class Issue16PveTests
 			// Not enough gold: a tip, the cover lifted, nothing given.
 			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":10}");
 			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
-			UICamera.Click(SmallUI.Instance.sureButton);
+			UICamera.Click(GameObject.Find("SmallUI/TipBox/sure"));
 			Engine.Step(5);
-			Assert.Equal(L("Tip_box_message_28"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(L("Tip_box_message_28"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.False(flip.mBack.activeSelf);
 			Assert.Equal(300, GlobalData.userInfo.gold_count);
 			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
 				""bonus_drop"":{""id"":900,""num"":1,""object_id"":2,""object_type"":1},
 				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":280,""silver_count"":12340,""exp"":150,""vip_lv"":0}}");
 			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
-			Assert.Equal(string.Format(L("Tip_box_pve_callcard"), 20), SmallUI.Instance.messageLabel.text);
-			UICamera.Click(SmallUI.Instance.sureButton);
+			Assert.Equal(string.Format(L("Tip_box_pve_callcard"), 20), GameRun.Text("SmallUI/TipBox/message"));
+			UICamera.Click(GameObject.Find("SmallUI/TipBox/sure"));
 			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.gold_count == 280, 100));
 			Assert.Contains(GlobalData.userBagList, b => b.id == 900);
 
@@ -259,14 +259,14 @@ public class Issue16PveTests
 				run.Host.Server.Replies["buy_pve_num"] = Server.FromJson(@"{""sync_error"":" + error
 					+ @",""userinfo"":{""wheat_count"":1,""shiqi_count"":1,""gold_count"":290,""silver_count"":12000,""level"":5}}");
 				Assert.True(run.Host.Click(Stage + "Button_fight"));
-				Assert.Equal(L("Tip_box_message_14"), SmallUI.Instance.messageLabel.text);
-				UICamera.Click(SmallUI.Instance.sureButton);
+				Assert.Equal(L("Tip_box_message_14"), GameRun.Text("SmallUI/TipBox/message"));
+				UICamera.Click(GameObject.Find("SmallUI/TipBox/sure"));
 				Engine.Step(5);
 				Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == "buy_pve_num").Params.GetUtfString("pve_uid"));
 				if (error == 2)
 				{
 					// Not enough gold: the attempts stay as they were.
-					Assert.Equal(L("Tip_box_message_13"), SmallUI.Instance.messageLabel.text);
+					Assert.Equal(L("Tip_box_message_13"), GameRun.Text("SmallUI/TipBox/message"));
 					Assert.Equal(count + "0", GameRun.Text(Stage + "time/Label_1"));
 				}
 			}
@@ -356,8 +356,8 @@ public class Issue16PveTests
 			}
 			else
 			{
-				Assert.Equal(L(shown), SmallUI.Instance.messageLabel.text);
-				Assert.True(SmallUI.Instance.tipBox.activeSelf);
+				Assert.Equal(L(shown), GameRun.Text("SmallUI/TipBox/message"));
+				Assert.True(GameObject.Find("SmallUI/TipBox").activeSelf);
 			}
 		}
 	}
@@ -414,7 +414,7 @@ public class Issue16PveTests
 			Engine.Step(5);
 			if (error == 4)
 			{
-				Assert.Equal(L("Tip_box_message_60"), SmallUI.Instance.messageLabel.text);
+				Assert.Equal(L("Tip_box_message_60"), GameRun.Text("SmallUI/TipBox/message"));
 			}
 			else if (error == 5)
 			{

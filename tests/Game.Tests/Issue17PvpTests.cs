@@ -80,7 +80,7 @@ public class Issue17PvpTests
 			ISFSObject battle = LastRequest(run, Comands.Battle);
 			Assert.Equal((int)ControlFight.BattleType.Pvp, battle.GetInt("attack_type"));
 			Assert.Equal(9, battle.GetInt("enemy_uid"));
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_pvp_a3"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_pvp_a3"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.Equal(Tags.pvpAttackItemUI, BaseUI.GetLastPageTag());
 		}
 	}
@@ -144,7 +144,7 @@ public class Issue17PvpTests
 			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
 			Reply(run, "load_attack_top", "{\"sync_error\":3}");
 			Click(run, "pvpAttackItemUI/mRefresh");
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_27"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_27"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
 		}
 	}
@@ -216,7 +216,7 @@ public class Issue17PvpTests
 			Reply(run, "exchange_item_list", "{\"sync_error\":4}");
 			Click(run, rows + "0/Button");
 			Assert.Equal(0, LastRequest(run, "exchange_item_list").GetInt("type"));
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_4"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_4"), GameRun.Text("SmallUI/TipBox/message"));
 		}
 	}
 
@@ -294,7 +294,7 @@ public class Issue17PvpTests
 			YclsPage page = OpenExpedition(run);
 			Reply(run, Comands.YclsBuff, "{\"sync_error\":15}");
 			Click(run, Ycls + "1/g");
-			Assert.Equal(Helper.GetLocalizationValue("ycls_cs_bz"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("ycls_cs_bz"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.False(page.mTab[1].gameObject.activeSelf);
 
 			Reply(run, Comands.YclsBuff, "{\"sync_error\":0,\"ycls\":{\"ycls_type\":1,\"ycls_defense_id\":2,\"ycls_star\":5,\"ycls_current_privilege_0\":1,"
@@ -303,7 +303,7 @@ public class Issue17PvpTests
 			Assert.True(page.mTab[2].gameObject.activeSelf);
 			Reply(run, "exchange_item_list", "{\"sync_error\":6}");
 			Click(run, Ycls + "mTab2/boxs/1/buttons");
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_6"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_exchange_item_6"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.False(page.mTab[2].gameObject.activeSelf);
 			Assert.Equal(5, GlobalData.ycls.ycls_star);
 		}

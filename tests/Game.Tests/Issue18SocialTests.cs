@@ -191,7 +191,7 @@ public class Issue18SocialTests
 			int sent = run.Host.Server.Requests.Count;
 			UICamera.Click(page.buttons[4]);
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
-			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), GameRun.Text("SmallUI/TipBox/message"));
 			LevelStoreFull(false);
 			run.Host.Server.Replies["putintobag"] = Json("{'sync_error':0,'silver_count':12100,'gold_count':300,'exploits':4,'additems':[{'id':900,'item_id':1,'num':2}]}");
 			UICamera.Click(page.buttons[4]);

@@ -193,7 +193,7 @@ public class Issue19GuildTests
 
 	static string Tip()
 	{
-		return SmallUI.Instance.tipBox.activeSelf ? SmallUI.Instance.messageLabel.text : null;
+		return GameObject.Find("SmallUI/TipBox").activeSelf ? GameRun.Text("SmallUI/TipBox/message") : null;
 	}
 
 	[Fact]
@@ -207,7 +207,7 @@ public class Issue19GuildTests
 			Assert.Equal("0", page.labels[7].text);
 			Click(page.buttons[18]);
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_45"), Tip());
-			SmallUI.Instance.tipBox.SetActive(false);
+			GameObject.Find("SmallUI/TipBox").SetActive(false);
 
 			// The permit (item 44) is bought for gold; the page then counts it.
 			Give(run, "buy_item", "{'sync_error':0,'userbag':{'id':55,'item_id':44,'num':1}}");
@@ -364,7 +364,7 @@ public class Issue19GuildTests
 			Click(page.buttons[11]);
 			Assert.Equal(Helper.GetLocalizationValue("sure_leave_faction"), Tip());
 			Give(run, Comands.leaveFaction, "{'sync_error':0,'userinfo':{'id':1,'user_name':'Tester','level':25,'silver_count':11500,'faction_id':0}}");
-			Tap(run, SmallUI.Instance.sureButton);
+			Tap(run, GameObject.Find("SmallUI/TipBox/sure"));
 			Assert.Equal(0, GlobalData.userInfo.faction_id);
 			Assert.Equal(Helper.GetLocalizationValue("has_leave_faction"), Toast());
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
@@ -507,7 +507,7 @@ public class Issue19GuildTests
 			// Only four- and five-star heroes can be given: the picker offers the hire page without them.
 			Tap(run, page.heroTransArr[0].Find("plus_button").gameObject);
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_48"), Tip());
-			SmallUI.Instance.tipBox.SetActive(false);
+			GameObject.Find("SmallUI/TipBox").SetActive(false);
 			Tap(run, Page<HeroBagFuLingPageUI>(Tags.heroBagFuLingPage).buttons[12]);
 			Assert.Equal(Tags.factionTotemPage, BaseUI.GetLastPageTag());
 

@@ -392,7 +392,7 @@ public class Issue20Tests
 			// Reel 1 without its key: the tip box, no request.
 			Click(run, Slot + "center/content_1/Button", 0);
 			Assert.Equal(0, Sent(run, "slotmachine"));
-			Assert.Equal(L("need_keys"), SmallUI.Instance.messageLabel.text);
+			Assert.Equal(L("need_keys"), GameRun.Text("SmallUI/TipBox/message"));
 
 			Reply(run, "slotmachine", "{'sync_error':0,'resultindex':3,'newitem':{'id':7401,'item_id':4,'num':2,'name':'Morale Drum'},'userinfo':{'user_name':'Tester','level':5}}");
 			Click(run, Reel2 + "Button", 0);

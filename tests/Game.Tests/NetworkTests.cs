@@ -47,10 +47,10 @@ public class NetworkTests : IDisposable
 		List<string> got = new List<string>();
 		NetworkManager.Instance.SendRequest(Request(1), Comands.missionList, true, dt => got.Add("first:" + dt.GetInt("n")));
 		NetworkManager.Instance.SendRequest(Request(2), Comands.missionList, true, dt => got.Add("second:" + dt.GetInt("n")));
-		Assert.True(SmallUI.Instance.activity.activeSelf);
+		Assert.True(GameObject.Find("SmallUI/Activity").activeSelf);
 		Engine.Step(2);
 		Assert.Equal(new[] { "first:1", "second:2" }, got);
-		Assert.False(SmallUI.Instance.activity.activeSelf);
+		Assert.False(GameObject.Find("SmallUI/Activity").activeSelf);
 	}
 
 	[Fact]
@@ -79,9 +79,9 @@ public class NetworkTests : IDisposable
 		NetworkManager.Instance.SendRequest(null, Comands.missionList, true, dt => called = true);
 		SmartFoxConnection.Connection = null;
 		Engine.Step((int)(4.5f / Engine.FrameTime));
-		Assert.True(SmallUI.Instance.activity.activeSelf);
+		Assert.True(GameObject.Find("SmallUI/Activity").activeSelf);
 		Engine.Step((int)(1f / Engine.FrameTime));
-		Assert.False(SmallUI.Instance.activity.activeSelf);
+		Assert.False(GameObject.Find("SmallUI/Activity").activeSelf);
 		// The late reply finds no request waiting.
 		SmartFoxConnection.Connection = sfs;
 		Engine.Step(2);

@@ -16,16 +16,16 @@ public class UiGlueTests
 		ISFSObject content = new SFSObject();
 		content.PutUtfString("title", "Sell");
 		content.PutUtfString("message", "Sell this hero?");
-		foreach (GameObject button in new[] { ui.sureButton, ui.cancelButton })
+		foreach (string button in new[] { "sure", "cancel" })
 		{
 			ui.PopUpTipBox(content, "hero 7", o => got.Add("sure:" + o), o => got.Add("cancel:" + o), 3);
-			Assert.Equal(("Sell", "Sell this hero?"), (ui.titleLabel.text, ui.messageLabel.text));
-			UICamera.Click(button);
-			Assert.False(ui.tipBox.activeSelf);
+			Assert.Equal(("Sell", "Sell this hero?"), (GameRun.Text("SmallUI/TipBox/title"), GameRun.Text("SmallUI/TipBox/message")));
+			UICamera.Click(GameObject.Find("SmallUI/TipBox/" + button));
+			Assert.False(GameObject.Find("SmallUI/TipBox").activeSelf);
 		}
 		ISFSObject data = new SFSObject();
 		ui.PopUpTipBox("Tip_box_title_1", "Tip_box_network_1", data, d => got.Add("sure data:" + (d == data)), d => got.Add("cancel data:" + (d == data)), 3);
-		UICamera.Click(ui.cancelButton);
+		UICamera.Click(GameObject.Find("SmallUI/TipBox/cancel"));
 		Assert.Equal(new[] { "sure:hero 7", "cancel:hero 7", "cancel data:True" }, got);
 		Engine.Reset();
 	}
