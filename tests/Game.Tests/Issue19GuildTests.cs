@@ -10,13 +10,12 @@ public class Issue19GuildTests
 {
 	const string Root = "Main Camera/UI Root/";
 
-	// The guild opens at level 25; the sample tables stop at level 10, whose row stands in for 25.
+	// The guild opens at level 25: the sample player logs in at that level.
 	static GameRun InGame()
 	{
-		GameRun run = new GameRun().LogIn();
-		GlobalData.LevelList["25"] = GlobalData.LevelList["10"];
-		GlobalData.userInfo.level = 25;
-		return run;
+		GameRun run = new GameRun();
+		run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("level", 25);
+		return run.LogIn();
 	}
 
 	// The server's reply to cmd (JSON written with ' for ").
@@ -87,6 +86,12 @@ public class Issue19GuildTests
 	{
 		using (GameRun run = InGame())
 		{
+			// The main page of a level-25 player: the top level's row fills the bar, the guild entry is open.
+			Transform bar = UIManager.Instance.userinfoUI.transform;
+			Assert.Equal("25", Label(bar, "lv_lbl"));
+			Assert.Equal("/" + ((Level)GlobalData.LevelList["25"]).max_wheat_count, Label(bar, "wheat/Label_2"));
+			Assert.Equal("0/" + ((Level)GlobalData.LevelList["25"]).require_exp, Label(bar, "lv_bar/Label"));
+			Assert.True(Page<MainPageUI>(Tags.mainPage).buttons[18].transform.Find("normal").gameObject.activeSelf);
 			Give(run, Comands.factionList, "{'sync_error':0,'page':1,'tpage':2,'flist':[" + Wolves + "]}");
 			GlobalData.userInfo.level = 24;
 			Click(Page<MainPageUI>(Tags.mainPage).buttons[18]);
