@@ -307,12 +307,16 @@ public class Issue14MainPageTests
 			Assert.Equal(9, sent.GetInt("enemy_uid"));
 			Assert.Equal(L("Tip_box_message_28"), Tip());
 
-			// Without morale no battle is asked for (the shortage page takes over).
+			// Without morale no battle is asked for: the shortage page takes over; closed, the list is back.
 			GlobalData.userInfo.shiqi_count = 1;
 			Frames(run, 20);
 			Assert.True(run.Host.Click(rob + "0/Button"));
 			Frames(run, 2);
 			Assert.Single(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
+			UICamera.Click(((LackOfFoodUI)BaseUI.cachedtagUITable[Tags.lackOfFoodUI]).mBtn[1]);
+			Frames(run, 2);
+			Assert.Equal(Tags.robFragsPage, BaseUI.GetLastPageTag());
 
 			// Back to the building the fragment belongs to.
 			Assert.True(run.Host.Click(Ui + "robFragsPage/mbtnBack"));

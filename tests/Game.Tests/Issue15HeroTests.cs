@@ -337,8 +337,7 @@ public class Issue15HeroTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			// Item 44 is a hero exp item; here each gives 200 exp. Liu Bei is level 5 and needs 300 for level 6.
-			((Item)GlobalData.ItemList["44"]).effect = 200;
+			// Item 44 is a hero exp item: each gives 200 exp. Liu Bei is level 5 and needs 300 for level 6.
 			UserBag stack = Stack(405, 44, 3);
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Tap(lineUp.buttons[6]);
@@ -379,7 +378,6 @@ public class Issue15HeroTests
 		using (GameRun run = new GameRun().LogIn())
 		{
 			// Item 21 is an equipment exp item: one gives 150 exp; the level-2 sword needs 120 for level 3.
-			((Item)GlobalData.ItemList["21"]).effect = 150;
 			Stack(406, 21, 1);
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Tap(lineUp.buttons[1]);

@@ -329,11 +329,12 @@ public class Issue16PveTests
 		}
 	}
 
-	// What the battle handler answers to the server's refusals: no attempts left, not enough wheat, not enough morale.
+	// What the battle handler answers to the server's refusals: no attempts left (its tip), not enough wheat or morale
+	// (the shortage page for that resource).
 	[Theory]
 	[InlineData(5, "Tip_box_message_14")]
-	[InlineData(6, "lackOfFoodUI")]
-	[InlineData(8, "Tip_box_message_40")]
+	[InlineData(6, "Wheat")]
+	[InlineData(8, "Morale")]
 	public void RefusedFightAnswersTheReason(int error, string shown)
 	{
 		using (GameRun run = OpenSection(1))
@@ -342,15 +343,16 @@ public class Issue16PveTests
 			Assert.True(run.Host.Click(Stage + "Button_fight"));
 			Engine.Step(5);
 			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
-			if (error == 6)
-			{
-				Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
-				Assert.Equal(0, GlobalData.userInfo.wheat_count);
-			}
-			else
+			if (error == 5)
 			{
 				Assert.Equal(L(shown), SmallUI.Instance.messageLabel.text);
 				Assert.True(SmallUI.Instance.tipBox.activeSelf);
+			}
+			else
+			{
+				Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
+				Assert.Equal(string.Format(L("lack_of_wheat_titile"), L(shown)), ((LackOfFoodUI)BaseUI.cachedtagUITable[Tags.lackOfFoodUI]).labels[0].text);
+				Assert.Equal(error == 6 ? 0 : 60, GlobalData.userInfo.wheat_count);
 			}
 		}
 	}

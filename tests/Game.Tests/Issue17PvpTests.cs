@@ -86,19 +86,34 @@ public class Issue17PvpTests
 	}
 
 	[Fact]
-	public void AttackWithoutMoraleOpensLackOfFood()
+	public void AttackWithoutMoraleOpensLackOfFoodWhoseMoraleItemIsBoughtAndUsed()
 	{
 		using (GameRun run = OpenPvpMenu())
 		{
 			Reply(run, "load_attack_top", Opponents);
 			Click(run, "pvpUI/attack");
 			GlobalData.userInfo.shiqi_count = 1;
-			// A morale item (property type 4) to offer.
-			GlobalData.ItemList["60"] = new Item { id = 60, property_type = 4, effect = 10, icon = "item_60" };
 			Click(run, "pvpAttackItemUI/uigrid/1/Button");
 			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
-			Assert.Equal("+10", GameRun.Text(Root + "lackOfFoodUI/food/scrollview/uigrid/0/icons/info/Label"));
 			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
+			// The table's morale item (property type 4), the Morale Drum: none in the bag, so it is bought, then used.
+			LackOfFoodUI lack = (LackOfFoodUI)BaseUI.cachedtagUITable[Tags.lackOfFoodUI];
+			Transform drum = lack.transform.Find("food/scrollview/uigrid/0");
+			Assert.Equal("+50", drum.Find("icons/info/Label").GetComponent<UILabel>().text);
+			Assert.Equal("200", drum.Find("icons/gold/Label").GetComponent<UILabel>().text);
+			Assert.Equal(Helper.GetLocalizationValue("buy"), lack.btn_name.text);
+			Reply(run, Comands.buyitem, "{\"sync_error\":0,\"userbag\":{\"id\":403,\"item_id\":4,\"num\":1,\"state\":1}}");
+			UICamera.Click(lack.mBtn[0]);
+			Engine.Step(5);
+			Assert.Equal(4, LastRequest(run, Comands.buyitem).GetInt("item_id"));
+			Assert.Equal("1", drum.Find("num").GetComponent<UILabel>().text);
+			Reply(run, Comands.useItem, "{\"sync_error\":0,\"shiqi_count\":51}");
+			UICamera.Click(lack.mBtn[0]);
+			Engine.Step(5);
+			Assert.Equal(4, LastRequest(run, Comands.useItem).GetInt("item_id"));
+			Assert.Equal(51, GlobalData.userInfo.shiqi_count);
+			Assert.Equal(0, Helper.GetUserBagById(403).num);
+			Assert.Equal(Tags.pvpAttackItemUI, BaseUI.GetLastPageTag());
 		}
 	}
 
@@ -187,11 +202,9 @@ public class Issue17PvpTests
 	{
 		using (GameRun run = OpenPvpMenu())
 		{
-			// An exploits item (5 at most, 20 each) and a rank reward for the top 20.
-			GlobalData.ItemList["61"] = new Item { id = 61, exploits_num = 20, max_exploits_num = 5, icon = "item_61" };
-			GlobalData.ItemList["62"] = new Item { id = 62, exploits_num = 1, exploits_rank = 20, icon = "item_62" };
+			// The table's exploits item, the Refining Stone (5 at most, 20 each), and its rank reward for the top 20, the Hero Token.
 			OpenOpponentList(run);
-			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"exploits\":40,\"item_list\":[{\"item_id\":61,\"type\":0,\"num\":2}]}");
+			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"exploits\":40,\"item_list\":[{\"item_id\":3,\"type\":0,\"num\":2}]}");
 			Click(run, "pvpAttackItemUI/1");
 			Assert.Equal(1, LastRequest(run, "exchange_item_list").GetInt("type"));
 			string rows = "pvpAttackItemUI/mPvpExchangeItemUI/uigrid/";
@@ -201,11 +214,11 @@ public class Issue17PvpTests
 			Assert.Equal(Helper.GetLocalizationValue("gongchengbazhai_convert_2"), GameRun.Text(Root + rows + "0/Condition_2"));
 			Assert.Equal("3/5", GameRun.Text(Root + rows + "1/Condition_2"));
 
-			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"exploits\":20,\"type\":0,\"item_list\":[{\"item_id\":61,\"type\":0,\"num\":3}],"
-				+ "\"item_data\":{\"id\":777,\"item_id\":61,\"num\":1}}");
+			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"exploits\":20,\"type\":0,\"item_list\":[{\"item_id\":3,\"type\":0,\"num\":3}],"
+				+ "\"item_data\":{\"id\":777,\"item_id\":3,\"num\":1}}");
 			Click(run, rows + "1/Button");
 			ISFSObject redeem = LastRequest(run, "exchange_item_list");
-			Assert.Equal(61, redeem.GetInt("id"));
+			Assert.Equal(3, redeem.GetInt("id"));
 			Assert.Equal(1, redeem.GetInt("type"));
 			Assert.Equal(20, GlobalData.userInfo.exploits);
 			Assert.Equal("2/5", GameRun.Text(Root + rows + "1/Condition_2"));

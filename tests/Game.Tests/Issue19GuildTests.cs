@@ -451,12 +451,8 @@ public class Issue19GuildTests
 	{
 		using (GameRun run = InGame())
 		{
-			// Two items priced in contribution (the sample tables price none): 50 and 100, guild level 2 and up.
-			Item cheap = (Item)GlobalData.ItemList["1"], dear = (Item)GlobalData.ItemList["2"];
-			cheap.faction_require_contribution = 50;
-			dear.faction_require_contribution = 100;
-			cheap.faction_shop_require_lv = dear.faction_shop_require_lv = 2;
-			cheap.faction_shop_max_num = dear.faction_shop_max_num = 5;
+			// The table's two items priced in contribution: 50 and 100, five of each, guild level 2 and up.
+			Item cheap = (Item)GlobalData.ItemList["1"];
 			FactionPageUI guild = OpenMyGuild(run);
 			GlobalData.userInfo.faction_contribution = 80;
 			Give(run, "exchange_item_list", "{'sync_error':0,'item_list':[{'item_id':1,'type':0,'num':2}]}");

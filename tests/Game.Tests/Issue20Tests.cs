@@ -359,11 +359,24 @@ public class Issue20Tests
 
 			// A spin: the prize reaches the bag, the wheel turns and then asks for its new state.
 			Reply(run, "birth", "{'sync_error':0,'item':1,'type':1,'itemobj':{'id':7301,'item_id':2,'num':1},'userinfo':{'user_name':'Tester','level':5,'gold_count':280}}");
+			Reply(run, "get_birth", "{'sync_error':0,'birthobj':{'birth_id':1,'times':3,'free_times':0,'item_1':3,'item_2':0,'item_3':5}}");
 			Click(run, Wheel + "buttons/1/button", 0);
 			Assert.True(run.Host.RunUntil(() => Sent(run, "get_birth") == 2, 1000));
 			Engine.Step(2);
 			Assert.Equal(280, GlobalData.userInfo.gold_count);
 			Assert.Equal(1, Helper.GetUserBagById(7301).num);
+
+			// Three draws (birth_times_1): the first drawn box holds the bonus, birth_count_1 of item 26; a spin lands on it.
+			Transform wheel = ((EventPage)BaseUI.cachedtagUITable[Tags.eventPage]).birthbox, bonus = wheel.Find("turnplate/boxs/box_1/birth");
+			Assert.True(bonus.gameObject.activeSelf);
+			Assert.Equal(((Item)GlobalData.ItemList["26"]).icon, bonus.Find("portrait").GetComponent<UISprite>().spriteName);
+			Assert.Equal("1", bonus.Find("number").GetComponent<UILabel>().text);
+			Reply(run, "birth", "{'sync_error':0,'item':12,'type':1,'itemobj':{'id':7302,'item_id':26,'num':1},'userinfo':{'user_name':'Tester','level':5,'gold_count':260}}");
+			Click(wheel.Find("buttons/1/button").gameObject, 0);
+			Assert.True(run.Host.RunUntil(() => Sent(run, "get_birth") == 3, 1000));
+			Engine.Step(2);
+			Assert.Equal(260, GlobalData.userInfo.gold_count);
+			Assert.Equal(26, Helper.GetUserBagById(7302).item_id);
 
 			// Reset: a free spin again.
 			Reply(run, "reset_birth", "{'sync_error':0,'birthobj':{'birth_id':1,'times':0,'free_times':1},'userinfo':{'user_name':'Tester','level':5,'gold_count':180}}");
