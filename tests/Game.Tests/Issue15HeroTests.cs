@@ -400,7 +400,8 @@ public class Issue15HeroTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			// Only the strip's last skill (the table's order) is held, by Liu Bei and Guan Yu.
+			// The strip names each skill once, whatever its levels: the table's two. Only one level (the table's last row in
+			// its order) is held, by Liu Bei and Guan Yu; the browser opens on it.
 			WxSkill held = GlobalData.WxSkilList.Values.Cast<WxSkill>().Last();
 			Hero(101).wx_skill_id = held.id;
 			Hero(102).wx_skill_id = held.id;
@@ -408,7 +409,7 @@ public class Issue15HeroTests
 			Tap(bag.buttons[4]);
 			Engine.Step(3);
 			WxSkillHeroSelectionUI browser = bag.GetComponent<WxSkillHeroSelectionUI>();
-			Assert.Equal(6, browser.skillNameParent.childCount);
+			Assert.Equal(2, browser.skillNameParent.childCount);
 			Assert.Equal(held.desc, browser.labels[0].text);
 			Assert.Equal(new[] { 101, 102 }, browser.skillHeroParent.GetComponentsInChildren<UIButton>().Select(b => (int)b.Data).OrderBy(i => i));
 		}
@@ -426,13 +427,13 @@ public class Issue15HeroTests
 			On(Tags.inheritPage);
 			InheriteUI inherit = Page<InheriteUI>(Tags.inheritPage);
 			UILabel receiverSkill = inherit.buttons[1].transform.Find("Card/skill_label/Label_2").GetComponent<UILabel>();
-			Assert.Equal(L("wx_skill_name_1"), receiverSkill.text);
+			Assert.Equal(L("five_elements_skill_1"), receiverSkill.text);
 
 			// The donor: Huang Zhong, found under his skill in the picker.
 			Tap(inherit.buttons[2]);
 			Engine.Step(3);
 			HeroBagInheritUI picker = Page<HeroBagInheritUI>(Tags.heroBagInheritUI);
-			Tap(picker.skillNameParent.GetComponentsInChildren<UIButton>().First(b => (string)b.Data == "4"));
+			Tap(picker.skillNameParent.GetComponentsInChildren<UIButton>().First(b => ((WxSkill)GlobalData.WxSkilList[(string)b.Data]).name_key == "five_elements_skill_2"));
 			Tap(Tile(picker.skillHeroParent, 104));
 			Tap(picker.buttons[2]);
 			Engine.Step(2);
@@ -464,7 +465,7 @@ public class Issue15HeroTests
 			Assert.Null(Hero(104));
 			Assert.Equal(4, Hero(101).wx_skill_id);
 			Engine.Step(100);
-			Assert.Equal(L("wx_skill_name_4"), receiverSkill.text);
+			Assert.Equal(L("five_elements_skill_2"), receiverSkill.text);
 		}
 	}
 

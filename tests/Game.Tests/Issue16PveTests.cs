@@ -395,6 +395,26 @@ public class Issue16PveTests
 		}
 	}
 
+	[Fact]
+	public void TableSkillOfTheAttackerStrikesTheDefender()
+	{
+		using (GameRun run = OpenSection(1))
+		{
+			// Liu Bei holds the table's skill 1: before his attack it takes 130 of the defender's 230.
+			run.Host.Server.Replies[Comands.Battle] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
+				""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1}],
+				""a_potency"":[500],""d_potency"":[230],
+				""BattleList"":[{""type"":0,""attack_potency"":500,""defend_potency"":230,""attack_skillid1"":1,""attack_skill_defend_dps1"":-130,
+					""attack_hit_dps"":0,""defend_hit_dps"":-100}]}");
+			UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.pveItemUI]).transform.Find("uigrid1/0/Button_fight").gameObject);
+			BoundUI defend = ControlFight.mTileAni.mDefendUI;
+			Assert.True(run.Host.RunUntil(() => defend.Hp.text == "100", 600), "the skill did no damage");
+			Assert.Equal(((WxSkill)GlobalData.WxSkilList["1"]).name_key, ControlFight.mTileAni.mSkillAni.mSkillShow.mSprite.spriteName);
+			Assert.True(run.Host.RunUntil(() => ControlFight.mControlFight.mVictoryNew.gameObject.activeSelf, 600));
+			Assert.Equal("0", defend.Hp.text);
+		}
+	}
+
 	// The wheel's refusals: the server's progress is out of step (reload offered), the stage is already complete, not
 	// enough wheat.
 	[Theory]
