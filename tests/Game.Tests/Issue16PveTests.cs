@@ -278,19 +278,30 @@ public class Issue16PveTests
 		}
 	}
 
+	// The shipped wheel stage 1-1-2 (the first section's second card), not yet complete.
+	static void WheelStageOpen(ISFSObject load)
+	{
+		load.GetSFSArray("userpve").GetSFSObject(1).PutInt("state", 1);
+	}
+
+	static Transform WheelStage()
+	{
+		return ((BaseUI)BaseUI.cachedtagUITable[Tags.pveItemUI]).transform.Find("uigrid0/1");
+	}
+
 	[Fact]
 	public void StageWheelSpinsMeetsAnotherPlayerAndAddsThemAsFriend()
 	{
-		using (GameRun run = OpenSection(1, 2, null, () => GlobalData.PveTable.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).show_id = 0))
+		using (GameRun run = OpenSection(0, 2, WheelStageOpen))
 		{
 			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":0,""result"":0,""resultValue"":0,""newUserLv"":5,
 				""fuser"":{""id"":7,""user_name"":""Rival"",""level"":9,""attack_top"":12},""fusercottage"":[]}");
 			run.Host.Server.Replies[Comands.addfriend] = Server.FromJson(@"{""sync_error"":0}");
-			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			UICamera.Click(WheelStage().Find("Button_fight").gameObject);
 			Assert.True(run.Host.RunUntil(() => BaseUI.GetLastPageTag() == Tags.meetOtherPlayers, 300), "the wheel did not stop on a meeting");
-			Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == Comands.Turnplate).Params.GetUtfString("pve_uid"));
+			Assert.Equal("1_1_2", run.Host.Server.Requests.FindLast(r => r.Command == Comands.Turnplate).Params.GetUtfString("pve_uid"));
 			Assert.Equal(58, GlobalData.userInfo.wheat_count);
-			Assert.Equal(150, GlobalData.userInfo.exp);
+			Assert.Equal(140, GlobalData.userInfo.exp);
 			Assert.Equal("Rival", GameRun.Text(Root + "meetOtherPlayers/Name"));
 			Assert.Equal("12", GameRun.Text(Root + "meetOtherPlayers/Ranking"));
 
@@ -298,7 +309,7 @@ public class Issue16PveTests
 			Engine.Step(5);
 			Assert.Equal(7, run.Host.Server.Requests.FindLast(r => r.Command == Comands.addfriend).Params.GetInt("uid"));
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.Equal(L("complete_count") + ":1/3", GameRun.Text(Stage + "time/Label_1"));
+			Assert.Equal(L("complete_count") + ":1/3", WheelStage().Find("time/Label_1").GetComponent<UILabel>().text);
 		}
 	}
 
@@ -336,11 +347,12 @@ public class Issue16PveTests
 		}
 	}
 
-	// What the battle handler answers to the server's refusals: no attempts left, not enough wheat, not enough morale.
+	// What the battle handler answers to the server's refusals: no attempts left (its tip), not enough wheat or morale
+	// (the shortage page for that resource).
 	[Theory]
 	[InlineData(5, "Tip_box_message_14")]
-	[InlineData(6, "lackOfFoodUI")]
-	[InlineData(8, "Tip_box_message_40")]
+	[InlineData(6, "Wheat")]
+	[InlineData(8, "Morale")]
 	public void RefusedFightAnswersTheReason(int error, string shown)
 	{
 		using (GameRun run = OpenSection(1))
@@ -349,15 +361,16 @@ public class Issue16PveTests
 			Assert.True(run.Host.Click(Stage + "Button_fight"));
 			Engine.Step(5);
 			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
-			if (error == 6)
-			{
-				Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
-				Assert.Equal(0, GlobalData.userInfo.wheat_count);
-			}
-			else
+			if (error == 5)
 			{
 				Assert.Equal(L(shown), GameRun.Text("SmallUI/TipBox/message"));
 				Assert.True(GameObject.Find("SmallUI/TipBox").activeSelf);
+			}
+			else
+			{
+				Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
+				Assert.Equal(string.Format(L("lack_of_wheat_titile"), L(shown)), ((LackOfFoodUI)BaseUI.cachedtagUITable[Tags.lackOfFoodUI]).labels[0].text);
+				Assert.Equal(error == 6 ? 0 : 60, GlobalData.userInfo.wheat_count);
 			}
 		}
 	}
@@ -399,6 +412,26 @@ public class Issue16PveTests
 		}
 	}
 
+	[Fact]
+	public void TableSkillOfTheAttackerStrikesTheDefender()
+	{
+		using (GameRun run = OpenSection(1))
+		{
+			// Liu Bei holds the table's skill 1: before his attack it takes 130 of the defender's 230.
+			run.Host.Server.Replies[Comands.Battle] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
+				""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],""Defend_List"":[{""id"":1,""hero_id"":3,""level"":1}],
+				""a_potency"":[500],""d_potency"":[230],
+				""BattleList"":[{""type"":0,""attack_potency"":500,""defend_potency"":230,""attack_skillid1"":1,""attack_skill_defend_dps1"":-130,
+					""attack_hit_dps"":0,""defend_hit_dps"":-100}]}");
+			UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.pveItemUI]).transform.Find("uigrid1/0/Button_fight").gameObject);
+			BoundUI defend = ControlFight.mTileAni.mDefendUI;
+			Assert.True(run.Host.RunUntil(() => defend.Hp.text == "100", 600), "the skill did no damage");
+			Assert.Equal(((WxSkill)GlobalData.WxSkilList["1"]).name_key, ControlFight.mTileAni.mSkillAni.mSkillShow.mSprite.spriteName);
+			Assert.True(run.Host.RunUntil(() => ControlFight.mControlFight.mVictoryNew.gameObject.activeSelf, 600));
+			Assert.Equal("0", defend.Hp.text);
+		}
+	}
+
 	// The wheel's refusals: the server's progress is out of step (reload offered), the stage is already complete, not
 	// enough wheat.
 	[Theory]
@@ -407,10 +440,11 @@ public class Issue16PveTests
 	[InlineData(6)]
 	public void RefusedWheelAnswersTheReason(int error)
 	{
-		using (GameRun run = OpenSection(1, 2, null, () => GlobalData.PveTable.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).show_id = 0))
+		using (GameRun run = OpenSection(0, 2, WheelStageOpen))
 		{
 			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":" + error + @",""newUserLv"":5,""wheat_count"":0}");
-			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			Transform stage = WheelStage();
+			UICamera.Click(stage.Find("Button_fight").gameObject);
 			Engine.Step(5);
 			if (error == 4)
 			{
@@ -418,8 +452,8 @@ public class Issue16PveTests
 			}
 			else if (error == 5)
 			{
-				Assert.Equal(L("complete_count") + ":3/3", GameRun.Text(Stage + "time/Label_1"));
-				Assert.False(GameObject.Find(Stage + "Button_fight").GetComponent<UIButton>().isEnabled);
+				Assert.Equal(L("complete_count") + ":3/3", stage.Find("time/Label_1").GetComponent<UILabel>().text);
+				Assert.False(stage.Find("Button_fight").GetComponent<UIButton>().isEnabled);
 			}
 			else
 			{
