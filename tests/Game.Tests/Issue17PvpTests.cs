@@ -120,10 +120,12 @@ public class Issue17PvpTests
 	[Fact]
 	public void PlunderOpensOnlyFromItsLevel()
 	{
-		using (GameRun run = new GameRun().LogIn())
+		using (GameRun run = new GameRun())
 		{
+			// Plunder opens at level 5: a level-4 player is turned back.
+			run.Host.Server.Replies["load"].GetSFSObject("userinfo").PutInt("level", 4);
+			run.LogIn();
 			Pvp plunder = (Pvp)GlobalData.PvpList["2"];
-			plunder.require_player_level = GlobalData.userInfo.level + 1;
 			Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_3");
 			Assert.True(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Gay").activeSelf);
 			Assert.False(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Nor").activeSelf);
@@ -131,7 +133,7 @@ public class Issue17PvpTests
 			Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
 			Assert.Equal(string.Format(Helper.GetLocalizationValue("pvp_nolevel"), plunder.require_player_level), Toast());
 
-			plunder.require_player_level = GlobalData.userInfo.level;
+			GlobalData.userInfo.level = plunder.require_player_level;
 			Reply(run, "load_attack_top", Opponents);
 			Click(run, "pvpUI/Top/jiefujipin");
 			Assert.Equal(Tags.pvpPlunderItemUI, BaseUI.GetLastPageTag());
