@@ -190,6 +190,11 @@ public static class Scenes
 		events.slowDownSpeed = 30f;
 		// Its back button, as the shop's (the inspector's only way to OnReturnAction).
 		Button(events, "Button_back", "OnReturnAction");
+		// The lucky wheel's twelve boxes each hold the frame that marks a drawn box (hidden on the others).
+		for (int i = 1; i <= 12; i++)
+		{
+			events.transform.Find("Centre/birthbox/turnplate/boxs/box_" + i + "/frame");
+		}
 		SocialPages(root.transform);
 		Pvp(root);
 		Guild(root.transform);

@@ -359,15 +359,15 @@ public class Issue20Tests
 
 			// A spin: the prize reaches the bag, the wheel turns and then asks for its new state.
 			Reply(run, "birth", "{'sync_error':0,'item':1,'type':1,'itemobj':{'id':7301,'item_id':2,'num':1},'userinfo':{'user_name':'Tester','level':5,'gold_count':280}}");
-			Reply(run, "get_birth", "{'sync_error':0,'birthobj':{'birth_id':1,'times':3,'free_times':0,'item_1':3,'item_2':0,'item_3':5}}");
+			Reply(run, "get_birth", "{'sync_error':0,'birthobj':{'birth_id':1,'times':3,'free_times':0,'item_1':3,'item_2':4,'item_3':5}}");
 			Click(run, Wheel + "buttons/1/button", 0);
 			Assert.True(run.Host.RunUntil(() => Sent(run, "get_birth") == 2, 1000));
 			Engine.Step(2);
 			Assert.Equal(280, GlobalData.userInfo.gold_count);
 			Assert.Equal(1, Helper.GetUserBagById(7301).num);
 
-			// Three draws (birth_times_1): the first drawn box holds the bonus, birth_count_1 of item 26; a spin lands on it.
-			Transform wheel = ((EventPage)BaseUI.cachedtagUITable[Tags.eventPage]).birthbox, bonus = wheel.Find("turnplate/boxs/box_1/birth");
+			// Three draws (birth_times_1, boxes 4-6): the first drawn box holds the bonus, birth_count_1 of item 26; a spin lands on it.
+			Transform wheel = ((EventPage)BaseUI.cachedtagUITable[Tags.eventPage]).birthbox, bonus = wheel.Find("turnplate/boxs/box_4/birth");
 			Assert.True(bonus.gameObject.activeSelf);
 			Assert.Equal(((Item)GlobalData.ItemList["26"]).icon, bonus.Find("portrait").GetComponent<UISprite>().spriteName);
 			Assert.Equal("1", bonus.Find("number").GetComponent<UILabel>().text);
