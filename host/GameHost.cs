@@ -70,7 +70,7 @@ public class GameHost
 		return RunUntil(() => BaseUI.GetLastPageTag() == Tags.mainPage, maxFrames);
 	}
 
-	// Clicks the object at a scene path ("Main Camera/UI Root/mainPage/…").
+	// Clicks the object at a scene path ("Main Camera/UI Root/Panel_contents/MainPage/…").
 	public bool Click(string path)
 	{
 		GameObject go = GameObject.Find(path);

@@ -25,7 +25,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -35,7 +35,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/buildings/build_1/bottons/frag_1";
+		item.path = "Panel_contents/MainPage/buildings/build_1/bottons/frag_1";
 		item.IsNext = true;
 		item.x = 100;
 		item.y = 100;
@@ -45,7 +45,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "robFragsPage/uigrid/0/Button";
+		item.path = "Panel_contents/RobFragsPage/uigrid/0/Button";
 		item.IsSuspended = true;
 		item.x = 150;
 		item.y = 70;
@@ -60,7 +60,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "robFragsPage/mbtnBack";
+		item.path = "Panel_contents/RobFragsPage/mbtnBack";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -69,7 +69,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/buildings/build_1/resource/button";
+		item.path = "Panel_contents/MainPage/buildings/build_1/resource/button";
 		item.IsNext = true;
 		item.x = 190;
 		item.y = 80;

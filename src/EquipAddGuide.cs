@@ -23,7 +23,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -32,7 +32,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/heroSpaces0/info_button";
+		item.path = "Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -41,7 +41,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "heroLineUpUI/equipTrans0/empty";
+		item.path = "Panel_contents/HeroLineUpUI/equipTrans0/empty";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -57,7 +57,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "heroBagEquipUI/buttons11";
+		item.path = "Panel_contents/HeroBagEquipUI/box/buttons/Button_replace";
 		item.IsNext = true;
 		item.x = 192;
 		item.y = 74;

@@ -22,7 +22,7 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -32,7 +32,7 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/heroSpaces1/plus_button";
+		item.path = "Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_2/plus_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -49,7 +49,7 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "heroBagLineUpUI/buttons11";
+		item.path = "Panel_contents/HeroBagLineUpUI/box/buttons/Button_replace";
 		item.IsNext = true;
 		item.x = 192;
 		item.y = 74;

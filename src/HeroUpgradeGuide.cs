@@ -23,7 +23,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -32,7 +32,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/heroSpaces0/info_button";
+		item.path = "Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -41,7 +41,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "heroLineUpUI/buttons6";
+		item.path = "Panel_contents/HeroLineUpUI/Centre/buttons/Button_qianghua";
 		item.x = 170;
 		item.y = 80;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -50,7 +50,7 @@ public class HeroUpgradeGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "intensifyByItemUI/buttons3";
+		item.path = "Panel_contents/IntensifyByItemUI/buttons3";
 		item.IsNext = true;
 		item.x = 190;
 		item.y = 80;

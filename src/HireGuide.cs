@@ -21,7 +21,7 @@ public class HireGuide : NewGuide
 		GuideData data = new GuideData ();
 		data.direction = GuideData.Direction.Up;
 		data.type = GuideData.Type.Depth;
-		data.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		data.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		data.v3= new Vector3(-251, -432, 0);
 		data.x = 95;
 		data.y = 95;
@@ -30,7 +30,7 @@ public class HireGuide : NewGuide
 		data = new GuideData();
 		data.direction = GuideData.Direction.Up;
 		data.type = GuideData.Type.Depth;
-		data.path = "mainPage/buttons5";
+		data.path = "Panel_contents/MainPage/buildings/scrollview/uigrid/1/kuaihuolin";
 		data.x = 464;
 		data.y = 332;
 		NewGuideMain.Instance.GuideDataList.Add (data);

@@ -26,7 +26,7 @@ public class InheriteGuide:NewGuide
         item = new GuideData();
         item.direction = GuideData.Direction.Up;
         item.type = GuideData.Type.Depth;
-        item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+        item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
         item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
         item.x = 95;
         item.y = 95;
@@ -36,7 +36,7 @@ public class InheriteGuide:NewGuide
         item.direction = GuideData.Direction.Down;
         item.x = 120;
         item.y = 120;
-        item.path = "mainPage/heroSpaces0/info_button";
+        item.path = "Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
         NewGuideMain.Instance.GuideDataList.Add(item);
 
         item = new GuideData();

@@ -25,7 +25,7 @@ public class PlunderGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_3";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_3";
 		item.x = 95;
 		item.y = 95;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -56,7 +56,7 @@ public class PlunderGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -66,7 +66,7 @@ public class PlunderGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/buildingDragablePanel/uigrid/2/res_1";
+		item.path = "Panel_contents/MainPage/buildings/scrollview/uigrid/2/res_1";
 		item.IsNext = true;
 		item.x = 120;
 		item.y = 80;
@@ -75,7 +75,7 @@ public class PlunderGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/buildings/build_1/Button_skill";
+		item.path = "Panel_contents/MainPage/buildings/build_1/Button_skill";
 		item.x = 120;
 		item.y = 80;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -84,7 +84,7 @@ public class PlunderGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "szSkillUI/buttons1";
+		item.path = "Panel_contents/SzSkillUI/buttons1";
 		item.IsNext = true;
 		item.x = 190;
 		item.y = 80;

@@ -31,7 +31,7 @@ public class PveGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_4";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4";
 		item.x = 95;
 		item.y = 95;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -39,7 +39,7 @@ public class PveGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "pveUI/iconlist/0";
+		item.path = "Panel_contents/PveUI/iconlist/0";
 		item.x = 300;
 		item.y = 400;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -49,7 +49,7 @@ public class PveGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "pveItemUI/uigrid0/0/Button_fight";
+		item.path = "Panel_contents/PveItemUI/centre/1/uigrid1/0/Button_fight";
 		item.IsNext = true;
 		item.x = 150;
 		item.y = 70;
@@ -65,7 +65,7 @@ public class PveGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "pveItemUI/uigrid0/1/Button_fight";
+		item.path = "Panel_contents/PveItemUI/centre/1/uigrid1/1/Button_fight";
 		item.IsNext = true;
 		item.x = 150;
 		item.y = 70;
@@ -75,7 +75,7 @@ public class PveGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "TurnPlateUI/mbtn";
+		item.path = "Panel_contents/TurnPlateUI/mbtn";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);

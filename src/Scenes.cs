@@ -70,12 +70,26 @@ public static class Scenes
 	// Class.field=name,name… for the array slots that the code tells apart by name (the prefab's object names).
 	static readonly string[] ArrayNames = {
 		"HeroBagUI.buttons=Button_hero,Button_item,Button_equ,Button_armor,Button_skill",
-		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2", "HirePage.cards=1,2,3,4",
+		"WxSkillHeroSelectionUI.wxSkillTransArr=1,2,3,4,5", "InheriteUI.buttons=Button_return,Card_1,Card_2,Button_chuancheng", "HirePage.cards=1,2,3,4",
 		// The battle's result panels' buttons carry their choice (ControlFight.OnEnd, ArrayCompare.OnEnd): replay, go on and
 		// compare after a victory; replay, leave and compare after a defeat; give up and revive; the comparison's two tabs
 		// and its close.
 		"VictoryNew.m_Btn=0,1,2", "MissionFailNew.m_btn=0,3,2", "WakeOfDeath.m_Btn=0,1", "ArrayCompare.mBtn=0,1,2",
 	};
+
+	static Transform contents;
+
+	// A page's object is named as the guides name it, its tag with a capital (MainPage, HeroLineUpUI); the recruitment
+	// page keeps its tag, the name DhireResultAnimation tells it by.
+	static string PageName(string tag)
+	{
+		return tag == "dHirePage" ? tag : char.ToUpper(tag[0]) + tag.Substring(1);
+	}
+
+	static T At<T>(string tag) where T : Component
+	{
+		return contents.Find(PageName(tag)).GetComponent<T>();
+	}
 
 	public static void Register()
 	{
@@ -114,30 +128,29 @@ public static class Scenes
 		Add<SmallUI>("SmallUI");
 		Add<NetworkManager>("NetworkManager");
 		UIManager manager = Add<UIManager>("UIManager");
-		manager.userinfoUI = Page<UserInfoUI>(root, "UserInfoUI", false);
-		manager.functionsUI = Page<BottomFunctionsUI>(root, "BottomFunctionsUI", true);
-		manager.PvpFunctionsUI = Page<PvpUinfoFunctionsUI>(root, "PvpUinfoFunctionsUI", false);
+		// The bars hang under Panel_UI (the bottom bar as Functions), the pages under Panel_contents, where the guides' paths
+		// find them (PageName); BaseUI finds the pages by tag (GameController caches them at load).
+		Transform panelUI = NewChild(root, "Panel_UI").transform;
+		contents = NewChild(root, "Panel_contents").transform;
+		manager.userinfoUI = Page<UserInfoUI>(panelUI, "UserInfoUI", false);
+		manager.functionsUI = Page<BottomFunctionsUI>(panelUI, "Functions", true);
+		manager.PvpFunctionsUI = Page<PvpUinfoFunctionsUI>(panelUI, "PvpUinfoFunctionsUI", false);
 		foreach (string entry in Pages)
 		{
 			string[] kv = entry.Split(':');
-			GameObject go = new GameObject(kv[0]);
+			GameObject go = new GameObject(PageName(kv[0]));
 			go.SetActive(false);
 			go.tag = kv[0];
-			go.transform.parent = root.transform;
+			go.transform.parent = contents;
 			BaseUI page = (BaseUI)Sized(go.AddComponent(Type.GetType(kv[1])));
 			string bars = kv.Length > 2 ? kv[2] : string.Empty;
 			page.hasUserInfo = bars.Contains("U");
 			page.hasFunctions = bars.Contains("F");
 			page.PvpFunctions = bars.Contains("P");
 		}
-		MainPageBuildings(root.transform.Find(Tags.mainPage).GetComponent<MainPageUI>());
-		// The tavern hangs where the hire guide finds it, Panel_contents/HirePage with its cards under "cards", and under
-		// the name DhireResultAnimation tells it by; BaseUI finds it by its tag (GameController caches tagged pages at load).
-		Transform contents = new GameObject("Panel_contents").transform;
-		contents.parent = root.transform;
-		HirePage hire = root.transform.Find(Tags.hirePage).GetComponent<HirePage>();
-		hire.name = "HirePage";
-		hire.transform.parent = contents;
+		MainPageBuildings(At<MainPageUI>(Tags.mainPage));
+		// The tavern's cards lie under "cards", where the hire guide finds them.
+		HirePage hire = At<HirePage>(Tags.hirePage);
 		Transform cards = new GameObject("cards").transform;
 		cards.parent = hire.transform;
 		foreach (Transform card in hire.cards)
@@ -146,13 +159,13 @@ public static class Scenes
 			card.gameObject.AddComponent<BoxCollider>();
 		}
 		// The cottage skill slots are named by their 1-based index (the tapped slot's last digit).
-		Transform[] slots = root.transform.Find(Tags.szSkillUI).GetComponent<SzSkillUI>().cottageSkills;
+		Transform[] slots = At<SzSkillUI>(Tags.szSkillUI).cottageSkills;
 		for (int i = 0; i < slots.Length; i++)
 		{
 			slots[i].name = "skill_" + (i + 1);
 		}
 		// The profile's inspector buttons: back and the VIP details.
-		PlayerInfoPage profile = root.transform.Find(Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
+		PlayerInfoPage profile = At<PlayerInfoPage>(Tags.playerInfoPage);
 		GameObject back = profile.transform.Find("Button_back").gameObject;
 		EventDelegate.Add(back.AddComponent<UIButton>().onClick, () => profile.OnReturnAction(back));
 		GameObject vip = profile.transform.Find("Button_vip").gameObject;
@@ -162,37 +175,39 @@ public static class Scenes
 		{
 			manager.functionsUI.transform.Find("Functions/ScrollView/UIGrid/button_" + i).gameObject.AddComponent<BoxCollider>();
 		}
-		manager.levelUpPage = root.transform.Find(Tags.levelUp).GetComponent<LevelUpPage>();
-		HeroPages(root.transform);
+		manager.levelUpPage = At<LevelUpPage>(Tags.levelUp);
+		HeroPages();
 		// The hero pages' buttons that the tutorials highlight take touches through their colliders.
-		foreach (string button in new[] { "heroBagLineUpUI/buttons11", "heroLineUpUI/equipTrans0/empty", "heroLineUpUI/buttons6", "intensifyByItemUI/buttons3", "heroBagEquipUI/buttons11" })
+		foreach (string button in new[] { "HeroBagLineUpUI/box/buttons/Button_replace", "HeroLineUpUI/equipTrans0/empty", "HeroLineUpUI/Centre/buttons/Button_qianghua",
+			"HeroLineUpUI/Centre/buttons/Button_chuancheng", "IntensifyByItemUI/buttons3", "HeroBagEquipUI/box/buttons/Button_replace", "InheritPage/Centre/Card_2",
+			"InheritPage/Centre/Button_chuancheng", "HeroBagInheritUI/box/buttons/Button_replace" })
 		{
-			root.transform.Find(button).gameObject.AddComponent<BoxCollider>();
+			contents.Find(button).gameObject.AddComponent<BoxCollider>();
 		}
-		ShopTabs(root.transform.Find(Tags.shop).GetComponent<ShopScene>());
+		ShopTabs(At<ShopScene>(Tags.shop));
 		// The gift page's sign-in tiles lie in a scroll view (GiftPage scrolls it to the day that may be taken).
-		GiftPage gifts = root.transform.Find(Tags.giftPage).GetComponent<GiftPage>();
+		GiftPage gifts = At<GiftPage>(Tags.giftPage);
 		InScrollView(gifts.signInItemParent, gifts.transform);
 		// Its first-recharge claim button (buttons[4]) lies two levels under the gift's box (giftTrans, named after the gift).
 		GameObject claim = new GameObject("claim");
 		claim.transform.parent = gifts.firstRechargePage.transform.Find("giftTrans");
 		gifts.buttons[4].transform.parent = claim.transform;
-		MissionChests(root.transform.Find(Tags.missionPage).GetComponent<MissionPage>());
+		MissionChests(At<MissionPage>(Tags.missionPage));
 		// The slot machine's reel speeds as the inspector sets them (the code's field values are the script defaults): a
 		// reel moves one 105-unit item a frame at 30 fps and slows at once to a third of that, so the ease onto the result
 		// closes within a frame.
-		EventPage events = root.transform.Find(Tags.eventPage).GetComponent<EventPage>();
+		EventPage events = At<EventPage>(Tags.eventPage);
 		events.speed = 3150f;
 		events.slowSpeed = 1050f;
 		events.slowDownSpeed = 30f;
 		// Its back button, as the shop's (the inspector's only way to OnReturnAction).
 		Button(events, "Button_back", "OnReturnAction");
-		SocialPages(root.transform);
-		Pvp(root);
-		Guild(root.transform);
+		SocialPages();
+		Pvp();
+		Guild();
 		Button(manager.userinfoUI, "system", "OnSystem");
 		// The settings page: its toggles are named 1 (music) and 2 (sound), as OnClickTab reads them.
-		SystemOption option = root.transform.Find(Tags.system_option).GetComponent<SystemOption>();
+		SystemOption option = At<SystemOption>(Tags.system_option);
 		option.mUIToggleMusic.name = "1";
 		option.mUIToggleEffect.name = "2";
 		OnClick(option.mUIToggleMusic.gameObject, option, "OnClickTab");
@@ -202,7 +217,7 @@ public static class Scenes
 		Button(option, "announcement", "OnAnnouncement");
 		Sized(manager);
 		manager.highGradeCardEffect.SetActive(false);
-		ControlFight fight = Page<ControlFight>(root, "ControlFight", false);
+		ControlFight fight = Page<ControlFight>(root.transform, "ControlFight", false);
 		Add<ChatMain>("ChatMain");
 		Add<ChatFactionMain>("ChatFactionMain");
 		Add<SystemFactionMain>("SystemFactionMain");
@@ -229,16 +244,20 @@ public static class Scenes
 		guide.AddComponent<DbattleGuide>();
 		guide.SetActive(true);
 		SizeAll(camera);
-		Pve(root.transform.Find(Tags.pveUI).GetComponent<PveMainPage>(), fight);
+		Pve(At<PveMainPage>(Tags.pveUI), fight);
 		GameObject controller = new GameObject("GameController");
 		controller.tag = Tags.gameController;
 		controller.AddComponent<GameController>();
 	}
 
-	// The main page's swipe: the building scroll view's grid holds page 1 (the main buttons) and pages 2-6 (one building
-	// each, named by page index); buttons[0-4] sit in their building's container and buttons[6-10] are its collect icon.
+	// The main page's swipe: the buildings' scroll view (buildings/scrollview) holds in its grid page 1 (the main
+	// buttons, with the tavern's, kuaihuolin) and pages 2-6 (one building each, named by page index); buttons[0-4] sit in
+	// their building's container and buttons[6-10] are its collect icon. The line-up's places are hero_1 to hero_15 (by
+	// battle order) under Contents/LineUp/LineUpHeros/UIGrid.
 	static void MainPageBuildings(MainPageUI page)
 	{
+		page.buildingDragablePanel.name = "scrollview";
+		page.buildingDragablePanel.transform.parent = page.transform.Find("buildings");
 		Transform grid = page.buildingDragablePanel.transform.Find("uigrid");
 		grid.GetComponent<UIGrid>();
 		grid.GetComponent<UICenterOnChild>();
@@ -247,7 +266,12 @@ public static class Scenes
 			GameObject container = new GameObject(i.ToString());
 			container.transform.parent = grid;
 			container.AddComponent<UIDragScrollView>();
-			if (i >= 2)
+			if (i == 1)
+			{
+				page.buttons[5].name = "kuaihuolin";
+				page.buttons[5].transform.parent = container.transform;
+			}
+			else
 			{
 				page.buttons[i - 2].transform.parent = container.transform;
 				page.buttons[i + 4].name = "res_1";
@@ -259,8 +283,11 @@ public static class Scenes
 		{
 			button.AddComponent<BoxCollider>();
 		}
-		foreach (Transform space in page.heroSpaces)
+		for (int i = 0; i < page.heroSpaces.Length; i++)
 		{
+			Transform space = page.heroSpaces[i];
+			space.name = "hero_" + (i + 1);
+			space.parent = page.transform.Find("Contents/LineUp/LineUpHeros/UIGrid");
 			foreach (string name in new[] { "plus_button", "info_button", "lock_button" })
 			{
 				space.Find(name).gameObject.AddComponent<BoxCollider>();
@@ -287,9 +314,9 @@ public static class Scenes
 	}
 
 	// The guild pages: list slots and member rows are their own buttons, named as their handlers parse them.
-	static void Guild(Transform root)
+	static void Guild()
 	{
-		FactionPageUI faction = root.Find(Tags.factionPage).GetComponent<FactionPageUI>();
+		FactionPageUI faction = At<FactionPageUI>(Tags.factionPage);
 		for (int i = 0; i < faction.factionsTransList.Length; i++)
 		{
 			faction.factionsTransList[i].name = (i + 1).ToString();
@@ -297,7 +324,7 @@ public static class Scenes
 		}
 		OnClick(faction.transform.Find("create_page/buy").gameObject, faction, "BuyFactionF");
 		Button(faction, "back", "OnClickBack");
-		FactionMemberPageUI members = root.Find(Tags.factionMemberPage).GetComponent<FactionMemberPageUI>();
+		FactionMemberPageUI members = At<FactionMemberPageUI>(Tags.factionMemberPage);
 		for (int i = 0; i < 5; i++)
 		{
 			members.buttons[3 + i] = members.factionMemberTransList[i].gameObject;
@@ -318,7 +345,7 @@ public static class Scenes
 			members.joinRequireSilverToggles[i].group = 2;
 		}
 		// The battle list: five rival slots named 1-5, the tip box's attack and cancel buttons, refresh and back.
-		Faction_fight_h battle = root.Find(Tags.faction_fight_h).GetComponent<Faction_fight_h>();
+		Faction_fight_h battle = At<Faction_fight_h>(Tags.faction_fight_h);
 		for (int i = 1; i <= 5; i++)
 		{
 			OnClick(battle.uigrid.Find(i.ToString()).gameObject, battle, "OnClickTab");
@@ -329,7 +356,7 @@ public static class Scenes
 		Button(battle, "back", "OnClickBack");
 		// The totems, named by type, and the sacrifice's chain: each hero's glow ends in OnFaGuangFinish (its trail then
 		// flies to the totem), the totem's shake ends in OnDouDongFinish. Both animators wait, off, until the code starts them.
-		FactionTotemPageUI totem = root.Find(Tags.factionTotemPage).GetComponent<FactionTotemPageUI>();
+		FactionTotemPageUI totem = At<FactionTotemPageUI>(Tags.factionTotemPage);
 		totem.gameObject.AddComponent<FactionTotemPageAnimation>();
 		for (int i = 0; i < totem.totemTransArr.Length; i++)
 		{
@@ -348,7 +375,7 @@ public static class Scenes
 			glow.AddComponent<FactionTotemPageAnimCallBack>();
 		}
 		// The hero picker: its two sections (five and four stars) in a table inside a scroll view.
-		HeroBagFuLingPageUI picker = root.Find(Tags.heroBagFuLingPage).GetComponent<HeroBagFuLingPageUI>();
+		HeroBagFuLingPageUI picker = At<HeroBagFuLingPageUI>(Tags.heroBagFuLingPage);
 		GameObject scroll = new GameObject("scroll");
 		scroll.transform.parent = picker.transform;
 		scroll.AddComponent<UIScrollView>();
@@ -372,33 +399,53 @@ public static class Scenes
 	}
 
 	// The hero pages' scroll views: each grid hangs in a scroll view inside its region.
-	static void HeroPages(Transform root)
+	static void HeroPages()
 	{
-		HeroBagUI bag = root.Find(Tags.heroBagPage).GetComponent<HeroBagUI>();
+		HeroBagUI bag = At<HeroBagUI>(Tags.heroBagPage);
 		InScrollView(bag.itemParent, bag.itemRegion.transform);
 		InScrollView(bag.otherParent, bag.otherRegion.transform);
 		// The skill tab is the skill browser on the bag page itself.
 		SkillBrowser((WxSkillHeroSelectionUI)Sized(bag.gameObject.AddComponent<WxSkillHeroSelectionUI>()), bag.skillRegion.transform);
-		HeroBagInheritUI inherit = root.Find(Tags.heroBagInheritUI).GetComponent<HeroBagInheritUI>();
+		// The inheritance picker, as the inheritance guide names its parts: the skill's heroes (hero_0…) in
+		// box/skill/skill_box/box/uigrid, the replace button in box/buttons.
+		HeroBagInheritUI inherit = At<HeroBagInheritUI>(Tags.heroBagInheritUI);
 		SkillBrowser(inherit, inherit.transform);
+		inherit.skillHeroParent.name = "uigrid";
+		inherit.skillHeroParent.parent.name = "box";
+		inherit.skillHeroParent.parent.parent = inherit.transform.Find("box/skill/skill_box");
+		inherit.heroItemPrefab.AddComponent<BoxCollider>();
+		ReplaceButton(inherit, inherit.buttons[2]);
 		// The inheritance card's animator: its clip ends with InheritAnimation.EndAnimation (time taken as 1 s).
-		InheriteUI inheritPage = root.Find(Tags.inheritPage).GetComponent<InheriteUI>();
+		InheriteUI inheritPage = At<InheriteUI>(Tags.inheritPage);
 		inheritPage.mAnimator = inheritPage.mInheritAnimation.gameObject.AddComponent<Animator>();
 		inheritPage.mAnimator.Clips[string.Empty] = Clip("EndAnimation", 1f);
-		HeroBagLineUpUI pick = root.Find(Tags.heroBagLineUpUI).GetComponent<HeroBagLineUpUI>();
-		StarSections(pick, pick.otherParent, pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5);
-		HeroBagEquipUI equips = root.Find(Tags.heroBagEquipUI).GetComponent<HeroBagEquipUI>();
-		StarSections(equips, equips.otherParent, equips.equipTransforms_1, equips.equipTransforms_2, equips.equipTransforms_3, equips.equipTransforms_4, equips.equipTransforms_5);
+		HeroBagLineUpUI pick = At<HeroBagLineUpUI>(Tags.heroBagLineUpUI);
+		StarSections(pick, "hero", pick.otherParent, pick.heroTransforms_1, pick.heroTransforms_2, pick.heroTransforms_3, pick.heroTransforms_4, pick.heroTransforms_5);
+		HeroBagEquipUI equips = At<HeroBagEquipUI>(Tags.heroBagEquipUI);
+		StarSections(equips, "equip", equips.otherParent, equips.equipTransforms_1, equips.equipTransforms_2, equips.equipTransforms_3, equips.equipTransforms_4, equips.equipTransforms_5);
 		// The line-up page's slot buttons are the slots' own parts: add or show each equipment, show the skill.
-		HeroLineUpUI lineUp = root.Find(Tags.heroLineUpUI).GetComponent<HeroLineUpUI>();
+		HeroLineUpUI lineUp = At<HeroLineUpUI>(Tags.heroLineUpUI);
 		lineUp.buttons[0] = lineUp.equipTrans[0].Find("empty").gameObject;
 		lineUp.buttons[1] = lineUp.equipTrans[0].Find("not_empty").gameObject;
 		lineUp.buttons[2] = lineUp.equipTrans[1].Find("empty").gameObject;
 		lineUp.buttons[3] = lineUp.equipTrans[1].Find("not_empty").gameObject;
 		lineUp.buttons[4] = lineUp.skillTrans.Find("not_empty").gameObject;
+		// The hero's own buttons lie in Centre/buttons: replace, intensify, and inherit (Button_chuancheng, as the
+		// inheritance guide names it).
+		string[] heroButtons = { "Button_replace", "Button_qianghua", "Button_chuancheng" };
+		for (int i = 0; i < heroButtons.Length; i++)
+		{
+			lineUp.buttons[5 + i].name = heroButtons[i];
+			lineUp.buttons[5 + i].transform.parent = lineUp.transform.Find("Centre/buttons");
+		}
+		// The inheritance page's two cards and its start button lie in its Centre.
+		for (int i = 1; i < inheritPage.buttons.Length; i++)
+		{
+			inheritPage.buttons[i].transform.parent = inheritPage.transform.Find("Centre");
+		}
 		// The recruitment reel: thirty cards of five stars. Its speeds are inspector values the files do not give; these
 		// spin a loop of the reel (4200) in a second and land the drawn card within a few seconds.
-		DhirePage dHire = root.Find("dHirePage").GetComponent<DhirePage>();
+		DhirePage dHire = At<DhirePage>("dHirePage");
 		dHire.speed = 4200f;
 		dHire.slowSpeed = 700f;
 		InScrollView(dHire.displayAreaTrans, dHire.transform);
@@ -411,7 +458,7 @@ public static class Scenes
 		}
 		// The handbook: the element toggles (NGUI group 1, named by element) in the region's "nature" part, the star
 		// filter's names (inspector strings; taken as these) on its buttons, a recommended line-up column per type.
-		TuJianPage tuJian = root.Find(Tags.tuJianPage).GetComponent<TuJianPage>();
+		TuJianPage tuJian = At<TuJianPage>(Tags.tuJianPage);
 		UIToggle[] toggles = { tuJian.goldToggle, tuJian.woodToggle, tuJian.waterToggle, tuJian.fireToggle, tuJian.earthToggle, tuJian.allToggle };
 		string[] elements = { "gold", "wood", "water", "fire", "earth", "all" };
 		tuJian.starNames = new string[] { "全部", "一星", "二星", "三星", "四星", "五星" };
@@ -425,7 +472,7 @@ public static class Scenes
 		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.RaceFirst);
 		tuJian.recommendRegion.transform.Find("uigrid/" + (int)RecommendLineUpType.LevelFirst);
 		// Each line-up panel of the quick switch: five hero seats and five bases.
-		foreach (Transform panel in root.Find(Tags.adjustLineUpUI).GetComponent<HeroAdjustLineUpUI>().lineUpTransforms)
+		foreach (Transform panel in At<HeroAdjustLineUpUI>(Tags.adjustLineUpUI).lineUpTransforms)
 		{
 			for (int i = 0; i < 5; i++)
 			{
@@ -435,21 +482,33 @@ public static class Scenes
 		}
 	}
 
-	// A picker: a section per star (star_level_1 holds five stars) in a scroll view, each with its eight tiles and
-	// its pager's two labels.
-	static void StarSections(BaseUI page, Transform otherParent, params Transform[][] tiles)
+	// A picker of heroes or equipment (kind): a section per star (star_level_1 holds five stars) in the table
+	// box/<kind>/<kind>_box/box/uigrid, each with its eight tiles (<kind>_0 to _7) and its pager's two labels; its add or
+	// replace button in box/buttons.
+	static void StarSections(BaseUI page, string kind, Transform otherParent, params Transform[][] tiles)
 	{
-		InScrollView(otherParent, page.transform);
+		otherParent.name = "uigrid";
+		InScrollView(otherParent, page.transform.Find("box/" + kind + "/" + kind + "_box"));
+		otherParent.parent.name = "box";
+		ReplaceButton(page, page.buttons[11]);
 		for (int k = 0; k < tiles.Length; k++)
 		{
 			Transform section = otherParent.Find("star_level_" + (k + 1));
-			foreach (Transform tile in tiles[k])
+			for (int i = 0; i < tiles[k].Length; i++)
 			{
-				tile.parent = section;
+				tiles[k][i].name = kind + "_" + i;
+				tiles[k][i].parent = section;
+				tiles[k][i].gameObject.AddComponent<BoxCollider>();
 			}
 			page.labels[2 * k].transform.parent = section.Find("page");
 			page.labels[2 * k + 1].transform.parent = section.Find("page");
 		}
+	}
+
+	static void ReplaceButton(BaseUI page, GameObject button)
+	{
+		button.name = "Button_replace";
+		button.transform.parent = page.transform.Find("box/buttons");
 	}
 
 	// The strip of skill names (centred on the chosen one) and the grid of its heroes, each in a scroll view.
@@ -515,8 +574,17 @@ public static class Scenes
 			NewChild(slides, i.ToString());
 		}
 		// The stages' back button; the wheel's meeting page: add as friend ("1") and close.
-		MeetOtherPlayers meet = map.transform.parent.Find(Tags.meetOtherPlayers).GetComponent<MeetOtherPlayers>();
-		Button(map.transform.parent.Find(Tags.pveItemUI).GetComponent<PveItemUI>(), "back", "OnClickBack");
+		MeetOtherPlayers meet = At<MeetOtherPlayers>(Tags.meetOtherPlayers);
+		PveItemUI stages = At<PveItemUI>(Tags.pveItemUI);
+		Button(stages, "back", "OnClickBack");
+		// Each chapter's stage grid lies in its scroll view, as centre/N/uigridN (N from 1), where the guides find the cards.
+		for (int i = 0; i < stages.uigrid.Length; i++)
+		{
+			stages.mDraggablePanel[i].name = (i + 1).ToString();
+			stages.mDraggablePanel[i].transform.parent = stages.transform.Find("centre");
+			stages.uigrid[i].name = "uigrid" + (i + 1);
+			stages.uigrid[i].transform.parent = stages.mDraggablePanel[i].transform;
+		}
 		Button(meet, "1", "OnAdd");
 		Button(meet, "0", "OnClose");
 		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();
@@ -587,18 +655,18 @@ public static class Scenes
 	}
 
 	// The friends page's lists hang in scroll views; each chat window holds a hidden profile popup.
-	static void SocialPages(Transform root)
+	static void SocialPages()
 	{
-		FriendsPage friends = root.Find(Tags.friendsPage).GetComponent<FriendsPage>();
+		FriendsPage friends = At<FriendsPage>(Tags.friendsPage);
 		InScrollView(friends.friendsItemParent, friends.friendsParent);
 		InScrollView(friends.findfriendsItemParent, friends.friendsearchParent);
 		// The delete confirmation and the mailbox's spoils panel start hidden.
 		friends.transform.Find("TipBox").gameObject.SetActive(false);
-		root.Find(Tags.uiMsgPage).GetComponent<UIMsgPage>().spoilsPage.SetActive(false);
+		At<UIMsgPage>(Tags.uiMsgPage).spoilsPage.SetActive(false);
 		// Each chat window's profile popup starts hidden; its buttons call its handlers as the prefab's button messages do.
 		foreach (string tag in new[] { Tags.chatwindow, Tags.factionchat })
 		{
-			LookPlayerInfo look = (LookPlayerInfo)Sized(root.Find(tag).GetComponent<ChatWindow>().mLookPlayerInfo);
+			LookPlayerInfo look = (LookPlayerInfo)Sized(At<ChatWindow>(tag).mLookPlayerInfo);
 			look.gameObject.SetActive(false);
 			OnClick(look.mBtn[0], look, "OnFaction");
 			OnClick(look.mBtn[1], look, "OnFriend");
@@ -622,12 +690,12 @@ public static class Scenes
 
 	// The PvP menu's entries and the list pages' tabs (named by their index: OnTab parses the name); another player's
 	// line-up; the expedition page inside the events page.
-	static void Pvp(GameObject root)
+	static void Pvp()
 	{
-		zhenRongUI lineUp = root.transform.Find("zhenRongUI").GetComponent<zhenRongUI>();
+		zhenRongUI lineUp = At<zhenRongUI>("zhenRongUI");
 		OnClick(Child(lineUp.transform, "close"), lineUp, "OnClose");
 		GameObject go = new GameObject("ycls");
-		go.transform.parent = root.transform.Find(Tags.eventPage + "/Centre");
+		go.transform.parent = At<Transform>(Tags.eventPage).Find("Centre");
 		YclsPage ycls = (YclsPage)Sized(go.AddComponent<YclsPage>());
 		OnClick(Child(ycls.transform, "1/g"), ycls, "OnClickH");
 		OnClick(Child(ycls.transform, "1/f"), ycls, "OnClickH");
@@ -647,13 +715,13 @@ public static class Scenes
 			ycls.mYclsRank.YclsRankBtn[i].gameObject.name = i.ToString();
 			OnClick(ycls.mYclsRank.YclsRankBtn[i].gameObject, ycls, "OnClickBtn");
 		}
-		PvpUI pvp = root.transform.Find(Tags.pvpUI).GetComponent<PvpUI>();
+		PvpUI pvp = At<PvpUI>(Tags.pvpUI);
 		OnClick(Child(pvp.transform, "attack"), pvp, "OnClickAttack");
 		OnClick(Child(pvp.transform, "Top/jiefujipin"), pvp, "OnClickPlunder");
 		OnClick(Child(pvp.transform, "top"), pvp, "OnClickTop");
 		foreach (string tag in new string[] { Tags.pvpAttackItemUI, Tags.pvpPlunderItemUI })
 		{
-			PvpAttackItemUI list = root.transform.Find(tag).GetComponent<PvpAttackItemUI>();
+			PvpAttackItemUI list = At<PvpAttackItemUI>(tag);
 			for (int i = 0; i < list.mBtnTab.Length; i++)
 			{
 				list.mBtnTab[i].gameObject.name = i.ToString();
@@ -685,11 +753,11 @@ public static class Scenes
 		return new GameObject(name).AddComponent<T>();
 	}
 
-	static T Page<T>(GameObject root, string name, bool active) where T : Component
+	static T Page<T>(Transform parent, string name, bool active) where T : Component
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
-		go.transform.parent = root.transform;
+		go.transform.parent = parent;
 		T c = go.AddComponent<T>();
 		Sized(c);
 		go.SetActive(active);

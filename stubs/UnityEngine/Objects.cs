@@ -205,23 +205,7 @@ namespace UnityEngine
 					return hit;
 				}
 			}
-			// Missing: made as a placeholder, under the live root of the path's first name when there is one.
-			int slash = path.IndexOf('/');
-			string first = slash < 0 ? path : path.Substring(0, slash);
-			GameObject top = null;
-			foreach (GameObject root in Engine.roots)
-			{
-				if (root.name == first && root.Live)
-				{
-					top = root;
-					break;
-				}
-			}
-			if (top == null)
-			{
-				top = Engine.Placeholder(first, null);
-			}
-			return slash < 0 ? top : top.transform.Find(path.Substring(slash + 1)).gameObject;
+			return null;
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

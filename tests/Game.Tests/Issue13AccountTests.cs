@@ -112,8 +112,8 @@ public class Issue13AccountTests
 
 	static SystemOption OpenSettings(GameRun run)
 	{
-		Assert.True(run.Host.Click(Ui + "UserInfoUI/system"));
-		SystemOption option = GameObject.Find(Ui + Tags.system_option).GetComponent<SystemOption>();
+		Assert.True(run.Host.Click(Ui + "Panel_UI/UserInfoUI/system"));
+		SystemOption option = ((BaseUI)BaseUI.cachedtagUITable[Tags.system_option]).GetComponent<SystemOption>();
 		Assert.True(option.gameObject.activeInHierarchy);
 		run.Host.RunUntil(() => false, 2);
 		return option;
@@ -130,8 +130,8 @@ public class Issue13AccountTests
 			Assert.True(option.mUIToggleMusic.value && option.mUIToggleEffect.value);
 			AudioSource music = GameObject.Find("StstemAudio").GetComponent<AudioSource>();
 			Assert.True(music.isPlaying);
-			run.Host.Click(Ui + Tags.system_option + "/1");
-			run.Host.Click(Ui + Tags.system_option + "/2");
+			run.Host.Click(Ui + "Panel_contents/System_option/1");
+			run.Host.Click(Ui + "Panel_contents/System_option/2");
 			Assert.Equal(0, StstemAudio.GetMusicSwitch());
 			Assert.False(music.isPlaying);
 			Assert.Equal(0, StstemAudio.GetSoundEffectSwitch());
@@ -142,13 +142,13 @@ public class Issue13AccountTests
 			Assert.False(option.mUIToggleMusic.value);
 			Assert.False(option.mUIToggleEffect.value);
 
-			run.Host.Click(Ui + Tags.system_option + "/announcement");
+			run.Host.Click(Ui + "Panel_contents/System_option/announcement");
 			Assert.False(option.gameObject.activeSelf);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
-			Assert.True(GameObject.Find(Ui + Tags.mainPage).GetComponent<MainPageUI>().mGame_Announcement.gameObject.activeSelf);
+			Assert.True(((MainPageUI)BaseUI.cachedtagUITable[Tags.mainPage]).mGame_Announcement.gameObject.activeSelf);
 
 			OpenSettings(run);
-			run.Host.Click(Ui + Tags.system_option + "/logout");
+			run.Host.Click(Ui + "Panel_contents/System_option/logout");
 			Assert.Equal("Log out and return to the login screen?", Tip());
 			UICamera.Click(SmallUI.Instance.sureButton);
 			Assert.True(run.Host.RunUntil(() => Application.loadedLevelName == NetworkManager.LOGIN_SCENE && GlobalData.curServer != null, 600));
@@ -188,12 +188,12 @@ public class Issue13AccountTests
 			UserInfo u = GlobalData.userInfo;
 			Assert.True(run.Host.RunUntil(() => u.wheat_count == 74, 400));
 			Assert.Equal(29, u.shiqi_count);
-			Assert.Equal("74", GameRun.Text(Ui + "UserInfoUI/wheat/Label_1"));
+			Assert.Equal("74", GameRun.Text(Ui + "Panel_UI/UserInfoUI/wheat/Label_1"));
 			Assert.True(run.Host.RunUntil(() => u.wheat_count == 75 && u.shiqi_count == 30, 700));
 			run.Host.RunUntil(() => false, 700);
 			Assert.Equal(75, u.wheat_count);
 			Assert.Equal(30, u.shiqi_count);
-			Assert.Equal("30", GameRun.Text(Ui + "UserInfoUI/shiqi/Label_1"));
+			Assert.Equal("30", GameRun.Text(Ui + "Panel_UI/UserInfoUI/shiqi/Label_1"));
 		}
 	}
 
@@ -214,7 +214,7 @@ public class Issue13AccountTests
 			Assert.Equal(user ? 0 : 3, u.d_hire_count);
 			Assert.Equal(user ? 0 : 5, u.liveness_count);
 			Assert.Equal(user ? 0 : 1, u.free_recruit_is_get);
-			Assert.Equal(user ? "75" : "10", GameRun.Text(Ui + "UserInfoUI/wheat/Label_1"));
+			Assert.Equal(user ? "75" : "10", GameRun.Text(Ui + "Panel_UI/UserInfoUI/wheat/Label_1"));
 			Assert.All(GlobalData.UserCottageList, c => Assert.Equal(buildings ? 0 : 40, c.res_1_total_num));
 			Assert.Single(run.Host.Server.Requests.FindAll(r => r.Command == Comands.resetValue));
 		}

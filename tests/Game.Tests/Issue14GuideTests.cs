@@ -5,7 +5,7 @@ using Xunit;
 // Issue 14: the tutorial (NewGuideMain.ControlEvents and the guides), tutorial by tutorial.
 public class Issue14GuideTests
 {
-	const string Page = "Main Camera/UI Root/mainPage/";
+	const string Page = "Main Camera/UI Root/Panel_contents/MainPage/";
 
 	static void Reply(GameRun run, string cmd, string json)
 	{
@@ -19,7 +19,7 @@ public class Issue14GuideTests
 
 	static bool Shown(string path)
 	{
-		return GameObject.Find(path).activeSelf;
+		return GameObject.Find(path) != null;
 	}
 
 	static string L(string key)
@@ -86,7 +86,7 @@ public class Issue14GuideTests
 			Assert.Equal(L("new_guide_0_2"), guide.mObjList[0].transform.Find("content").GetComponent<UILabel>().text);
 			UICamera.Click(guide.mObjList[0].transform.Find("Button").gameObject);
 			Assert.Equal(6, GlobalData.userInfo.complete_step);
-			Assert.Equal("pveItemUI/uigrid0/1/Button_fight", guide.mGuideData.path);
+			Assert.Equal("Panel_contents/PveItemUI/centre/1/uigrid1/1/Button_fight", guide.mGuideData.path);
 			Assert.Equal("Button_fight", guide.mBtnNext.name);
 			// Step 6: the wheel stage's copy spins the wheel; when it stops, step 7 points at its close button.
 			Reply(run, Comands.Turnplate, "{'sync_error':0,'result':1,'resultValue':0,'newUserLv':0}");

@@ -7,14 +7,14 @@ using Xunit;
 public class Issue14MainPageTests
 {
 	const string Ui = "Main Camera/UI Root/";
-	const string Page = Ui + "mainPage/";
+	const string Page = Ui + "Panel_contents/MainPage/";
 	const string Detail = Page + "buildings/build_1/";
-	const string Res1 = Page + "buildingDragablePanel/uigrid/2/res_1";
-	const string Silver = Ui + "UserInfoUI/silver/Label";
+	const string Res1 = Page + "buildings/scrollview/uigrid/2/res_1";
+	const string Silver = Ui + "Panel_UI/UserInfoUI/silver/Label";
 
 	static MainPageUI MainPage()
 	{
-		return GameObject.Find(Ui + "mainPage").GetComponent<MainPageUI>();
+		return (MainPageUI)BaseUI.cachedtagUITable[Tags.mainPage];
 	}
 
 	static void Reply(GameRun run, string cmd, string json)
@@ -45,7 +45,7 @@ public class Issue14MainPageTests
 
 	static bool Shown(string path)
 	{
-		return GameObject.Find(path).activeSelf;
+		return GameObject.Find(path) != null;
 	}
 
 	static string L(string key)
@@ -67,7 +67,7 @@ public class Issue14MainPageTests
 	// Drags the building view by whole page widths, as a finger swipes.
 	static void Swipe(GameRun run, int fromPage, int pages)
 	{
-		GameObject from = GameObject.Find(Page + "buildingDragablePanel/uigrid/" + fromPage);
+		GameObject from = GameObject.Find(Page + "buildings/scrollview/uigrid/" + fromPage);
 		UICamera.Press(from, true);
 		UICamera.Drag(from, new Vector2(-200f * pages, 0f));
 		UICamera.Press(from, false);
@@ -182,7 +182,7 @@ public class Issue14MainPageTests
 			Assert.True(run.Host.Click(Page + "mGame_Announcement/Button_close"));
 			Assert.False(Shown(Page + "mGame_Announcement"));
 			string wheel = Page + "TdTurntable/centre/";
-			Assert.True(run.Host.RunUntil(() => GameRun.Text(wheel + "label/name") != string.Empty, 300));
+			Assert.True(run.Host.RunUntil(() => Shown(wheel + "label/name") && GameRun.Text(wheel + "label/name") != string.Empty, 300));
 			Assert.True(Shown(wheel + "label"));
 			Assert.Equal("【" + ((Item)GlobalData.ItemList["3"]).name + "】", GameRun.Text(wheel + "label/name"));
 			Assert.Equal(180f, GameObject.Find(wheel + "Turntable").transform.localEulerAngles.z, 1);
@@ -291,7 +291,7 @@ public class Issue14MainPageTests
 			ISFSObject sent = Sent(run, "loadRobFrag");
 			Assert.Equal(3, sent.GetInt("frag_id"));
 			Assert.Equal(Tags.robFragsPage, BaseUI.GetLastPageTag());
-			string rob = Ui + "robFragsPage/uigrid/";
+			string rob = Ui + "Panel_contents/RobFragsPage/uigrid/";
 			Assert.Equal("Rival", GameRun.Text(rob + "0/title/name"));
 			Assert.Equal("12", GameRun.Text(rob + "0/rank"));
 			Assert.False(Shown(rob + "1"));
@@ -315,7 +315,7 @@ public class Issue14MainPageTests
 			Assert.Single(run.Host.Server.Requests, r => r.Command == Comands.Battle);
 
 			// Back to the building the fragment belongs to.
-			Assert.True(run.Host.Click(Ui + "robFragsPage/mbtnBack"));
+			Assert.True(run.Host.Click(Ui + "Panel_contents/RobFragsPage/mbtnBack"));
 			Frames(run, 2);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 			Assert.Equal(2, MainPage().curPageIndex);
@@ -332,7 +332,7 @@ public class Issue14MainPageTests
 			Assert.True(run.Host.Click(Detail + "Button_skill"));
 			Frames(run, 2);
 			Assert.Equal(Tags.szSkillUI, BaseUI.GetLastPageTag());
-			string ui = Ui + "szSkillUI/";
+			string ui = Ui + "Panel_contents/SzSkillUI/";
 			Assert.Equal(((CottageSkill)GlobalData.CottageSkillList["1"]).name, GameRun.Text(ui + "skill_1/skill_name/Label"));
 			Assert.Equal(string.Format(L("shanzhai_skill_label_1"), 2), GameRun.Text(ui + "skill_2/Label_2"));
 
@@ -385,17 +385,17 @@ public class Issue14MainPageTests
 		{
 			Helper.GetUserCottageById(301).res_1_total_num = 40;
 			Helper.GetUserCottageById(302).res_1_total_num = 60;
-			Assert.True(run.Host.Click(Ui + "UserInfoUI/Background"));
+			Assert.True(run.Host.Click(Ui + "Panel_UI/UserInfoUI/Background"));
 			Frames(run, 2);
 			Assert.Equal(Tags.playerInfoPage, BaseUI.GetLastPageTag());
-			string p = Ui + "playerInfoPage/labels";
+			string p = Ui + "Panel_contents/PlayerInfoPage/labels";
 			Assert.Equal("Tester", GameRun.Text(p + "0"));
 			Assert.Equal("120/" + ((Level)GlobalData.LevelList["6"]).require_exp, GameRun.Text(p + "3"));
 			Assert.Equal("12000", GameRun.Text(p + "4"));
 			Assert.Equal("2", GameRun.Text(p + "20"));
 			Assert.Equal("100", GameRun.Text(p + "21"));
 			Assert.Equal(L("no_activate"), GameRun.Text(p + "25"));
-			Assert.True(run.Host.Click(Ui + "playerInfoPage/Button_back"));
+			Assert.True(run.Host.Click(Ui + "Panel_contents/PlayerInfoPage/Button_back"));
 			Frames(run, 2);
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
@@ -406,7 +406,7 @@ public class Issue14MainPageTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			string bar = Ui + "BottomFunctionsUI/", grid = bar + "Functions/ScrollView/UIGrid/button_";
+			string bar = Ui + "Panel_UI/Functions/", grid = bar + "Functions/ScrollView/UIGrid/button_";
 			string[] pages = { Tags.heroBagPage, Tags.pvpUI, Tags.pveUI, Tags.friendsPage, Tags.missionPage, Tags.mainPage };
 			int[] buttons = { 2, 3, 4, 5, 6, 1 };
 			for (int i = 0; i < pages.Length; i++)

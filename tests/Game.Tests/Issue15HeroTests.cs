@@ -56,12 +56,12 @@ public class Issue15HeroTests
 
 	static T Page<T>(string tag) where T : Component
 	{
-		return GameObject.Find(UI + tag).GetComponent<T>();
+		return ((BaseUI)BaseUI.cachedtagUITable[tag]).GetComponent<T>();
 	}
 
 	static HeroBagUI OpenBag(GameRun run)
 	{
-		Assert.True(run.Host.Click(UI + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Host.Click(UI + "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Engine.Step(2);
 		On(Tags.heroBagPage);
 		return Page<HeroBagUI>(Tags.heroBagPage);
@@ -200,7 +200,7 @@ public class Issue15HeroTests
 		{
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Assert.Equal("Liu Bei", lineUp.labels[1].text);
-			string totalAp = UI + "heroLineUpUI/Contents/LineUp/TotalAp/Label";
+			string totalAp = UI + "Panel_contents/HeroLineUpUI/Contents/LineUp/TotalAp/Label";
 			Assert.Equal("510", GameRun.Text(totalAp));
 			Tap(lineUp.heroSpaces[3].Find("plus_button"));
 			Engine.Step(2);
@@ -482,7 +482,7 @@ public class Issue15HeroTests
 			Tap(Page<MainPageUI>(Tags.mainPage).buttons[5]);
 			Engine.Step(3);
 			On(Tags.hirePage);
-			HirePage hire = Page<HirePage>("Panel_contents/HirePage");
+			HirePage hire = Page<HirePage>(Tags.hirePage);
 			Assert.Equal("1", Text(hire.cards[3], "free/label"));
 			// The tavern's own tier (silver): the hired hero's card is shown at once.
 			GameObject card = UIManager.Instance.highGradeCardEffect;

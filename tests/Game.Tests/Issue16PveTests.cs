@@ -36,7 +36,7 @@ public class Issue16PveTests
 		{
 			loggedIn();
 		}
-		Assert.True(run.Host.Click(Root + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Host.Click(Root + "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
 		Engine.Step(10);
 		UICamera.Click(Map.m_Card[sectionIndex].gameObject);
 		Engine.Step(20);
@@ -45,7 +45,7 @@ public class Issue16PveTests
 
 	static PveMainPage Map
 	{
-		get { return GameObject.Find(Root + "pveUI").GetComponent<PveMainPage>(); }
+		get { return ((BaseUI)BaseUI.cachedtagUITable[Tags.pveUI]).GetComponent<PveMainPage>(); }
 	}
 
 	static string L(string key)
@@ -67,16 +67,16 @@ public class Issue16PveTests
 			Assert.True(Shown(open, "Nor") && !Shown(open, "Gray") && open.GetComponent<BoxCollider>().enabled);
 			Assert.True(Shown(locked, "Gray") && !Shown(locked, "Nor") && !locked.GetComponent<BoxCollider>().enabled);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			string card = Root + "pveItemUI/uigrid0/0/";
+			string card = Root + "Panel_contents/PveItemUI/centre/1/uigrid1/0/";
 			Assert.Equal(L("pve_item_name_1_1"), GameRun.Text(card + "title/Label_2"));
 			Assert.Equal(L("challenge_count") + ":3", GameRun.Text(card + "time/Label_1"));
 			Assert.Equal("100", GameRun.Text(card + "award/award_1/Label"));
 			Assert.True(GameObject.Find(card + "Button_fight").GetComponent<UIButton>().isEnabled);
-			PveItemUI stages = GameObject.Find(Root + "pveItemUI").GetComponent<PveItemUI>();
+			PveItemUI stages = GameObject.Find(Root + "Panel_contents/PveItemUI").GetComponent<PveItemUI>();
 			Assert.True(Shown(stages.mHead[1], "Gray"));
 			Assert.True(UIManager.Instance.userinfoUI.gameObject.activeSelf && UIManager.Instance.functionsUI.gameObject.activeSelf);
 			// The stage page opens as a function page: its back button leads to the main page.
-			Assert.True(run.Host.Click(Root + "pveItemUI/back"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/back"));
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -88,7 +88,7 @@ public class Issue16PveTests
 		{
 			run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
 			run.Host.Server.Replies["hasnewmsg"].PutInt("silvercount", 12340);
-			Assert.True(run.Host.Click(Root + "pveItemUI/uigrid1/0/Button_fight"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/Button_fight"));
 			ControlFight fight = ControlFight.mControlFight;
 			VictoryNew victory = fight.mVictoryNew;
 			Assert.True(run.Host.RunUntil(() => fight.mIndex == 1, 600), "the first round did not end");
@@ -128,16 +128,16 @@ public class Issue16PveTests
 			UICamera.Click(victory.m_Btn[1].gameObject);
 			Engine.Step(20);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf);
+			Assert.NotNull(GameObject.Find(Root + "Panel_contents/PveItemUI"));
 			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
 			Assert.Equal(6, GlobalData.userInfo.level);
 			Assert.True(UIManager.Instance.levelUpPage.gameObject.activeSelf);
-			Assert.Equal("Lv6", GameRun.Text(Root + "levelUp/box/lv/Label_1"));
-			Assert.True(run.Host.Click(Root + "levelUp/Background_black"));
+			Assert.Equal("Lv6", GameRun.Text(Root + "Panel_contents/LevelUp/box/lv/Label_1"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/LevelUp/Background_black"));
 			Assert.False(UIManager.Instance.levelUpPage.gameObject.activeSelf);
 			Assert.Equal(80, GlobalData.userInfo.wheat_count);
 			Assert.Equal(12340, GlobalData.userInfo.silver_count);
-			Assert.Equal(L("challenge_count") + ":2", GameRun.Text(Root + "pveItemUI/uigrid1/0/time/Label_1"));
+			Assert.Equal(L("challenge_count") + ":2", GameRun.Text(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/time/Label_1"));
 			Assert.Equal(2, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
 		}
 	}
@@ -153,7 +153,7 @@ public class Issue16PveTests
 	static ControlFight Lose(GameRun run)
 	{
 		run.Host.Server.Replies["Battle"] = Server.FromJson(Loss);
-		Assert.True(run.Host.Click(Root + "pveItemUI/uigrid1/0/Button_fight"));
+		Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/Button_fight"));
 		ControlFight fight = ControlFight.mControlFight;
 		Assert.True(run.Host.RunUntil(() => fight.mbtn.isEnabled && ControlFight.mTileAni.mCamera.activeSelf, 60));
 		// Skip: straight to the result, the revive offer of a first Pve defeat.
@@ -194,7 +194,7 @@ public class Issue16PveTests
 			UICamera.Click(fail.m_btn[1]);
 			Engine.Step(5);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf && !fail.gameObject.activeSelf);
+			Assert.True(GameObject.Find(Root + "Panel_contents/PveItemUI") != null && !fail.gameObject.activeSelf);
 			Assert.Equal(1, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
 		}
 	}
@@ -228,7 +228,7 @@ public class Issue16PveTests
 		}
 	}
 
-	const string Stage = Root + "pveItemUI/uigrid1/0/";
+	const string Stage = Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/";
 
 	[Fact]
 	public void NoAttemptsLeftOffersToBuyMore()
@@ -273,10 +273,10 @@ public class Issue16PveTests
 			Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == Comands.Turnplate).Params.GetUtfString("pve_uid"));
 			Assert.Equal(58, GlobalData.userInfo.wheat_count);
 			Assert.Equal(150, GlobalData.userInfo.exp);
-			Assert.Equal("Rival", GameRun.Text(Root + "meetOtherPlayers/Name"));
-			Assert.Equal("12", GameRun.Text(Root + "meetOtherPlayers/Ranking"));
+			Assert.Equal("Rival", GameRun.Text(Root + "Panel_contents/MeetOtherPlayers/Name"));
+			Assert.Equal("12", GameRun.Text(Root + "Panel_contents/MeetOtherPlayers/Ranking"));
 
-			Assert.True(run.Host.Click(Root + "meetOtherPlayers/1"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/MeetOtherPlayers/1"));
 			Engine.Step(5);
 			Assert.Equal(7, run.Host.Server.Requests.FindLast(r => r.Command == Comands.addfriend).Params.GetInt("uid"));
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
@@ -295,8 +295,8 @@ public class Issue16PveTests
 		{
 			Assert.True(run.Host.Click(Stage + "Button_fight"));
 			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
-			LackOfFoodUI lack = GameObject.Find(Root + "lackOfFoodUI").GetComponent<LackOfFoodUI>();
-			string item = Root + "lackOfFoodUI/food/scrollview/uigrid/0/";
+			LackOfFoodUI lack = ((BaseUI)BaseUI.cachedtagUITable[Tags.lackOfFoodUI]).GetComponent<LackOfFoodUI>();
+			string item = Root + "Panel_contents/LackOfFoodUI/food/scrollview/uigrid/0/";
 			Assert.Equal(string.Format(L("lack_of_wheat_titile"), L("Wheat")), lack.labels[0].text);
 			Assert.Equal("0", GameRun.Text(item + "num"));
 			Assert.Equal(L("buy"), lack.btn_name.text);

@@ -38,7 +38,9 @@ public class Issue17PvpTests
 	static GameRun OpenPvpMenu()
 	{
 		GameRun run = new GameRun().LogIn();
-		Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_3");
+		// The main page's own requests answered (hasnewmsg redraws its bars) before the player taps.
+		Engine.Step(3);
+		Click(run, "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_3");
 		Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
 		return run;
 	}
@@ -50,33 +52,33 @@ public class Issue17PvpTests
 		{
 			// The menu keeps the bottom bar and shows the PvP bar with the morale.
 			Assert.True(UIManager.Instance.functionsUI.gameObject.activeSelf);
-			Assert.StartsWith(GlobalData.userInfo.shiqi_count + "/", GameRun.Text(Root + "PvpUinfoFunctionsUI/shuxing/food/Label"));
+			Assert.StartsWith(GlobalData.userInfo.shiqi_count + "/", GameRun.Text(Root + "Panel_UI/PvpUinfoFunctionsUI/shuxing/food/Label"));
 			Reply(run, "load_attack_top", Opponents);
-			Click(run, "pvpUI/attack");
+			Click(run, "Panel_contents/PvpUI/attack");
 			Assert.Equal(Tags.pvpAttackItemUI, BaseUI.GetLastPageTag());
 			Assert.Equal(1, LastRequest(run, "load_attack_top").GetInt("refresh"));
-			PvpAttackItemUI page = GameObject.Find(Root + "pvpAttackItemUI").GetComponent<PvpAttackItemUI>();
+			PvpAttackItemUI page = ((BaseUI)BaseUI.cachedtagUITable[Tags.pvpAttackItemUI]).GetComponent<PvpAttackItemUI>();
 			Assert.Equal("15", page.ranking.text);
 			Assert.Equal("40", page.user_attack_top.text);
 			Assert.Equal(15, GlobalData.userInfo.attack_top);
 			Assert.Equal("500", page.mLabel_3.text);
 			// Sorted by rank: Foe (12) first; Foe has been attacked the maximum 5 times.
-			Assert.Equal("Foe", GameRun.Text(Root + "pvpAttackItemUI/uigrid/0/title/name"));
-			Assert.Equal("Rival", GameRun.Text(Root + "pvpAttackItemUI/uigrid/1/title/name"));
-			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid/0/Button").GetComponent<UIButton>().isEnabled);
-			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid/2").activeSelf);
+			Assert.Equal("Foe", GameRun.Text(Root + "Panel_contents/PvpAttackItemUI/uigrid/0/title/name"));
+			Assert.Equal("Rival", GameRun.Text(Root + "Panel_contents/PvpAttackItemUI/uigrid/1/title/name"));
+			Assert.False(GameObject.Find(Root + "Panel_contents/PvpAttackItemUI/uigrid/0/Button").GetComponent<UIButton>().isEnabled);
+			Assert.Null(GameObject.Find(Root + "Panel_contents/PvpAttackItemUI/uigrid/2"));
 			// The refresh cooldown counts down, then the button comes back.
 			Assert.Equal("3", page.mRefreshLabel.text);
 			Assert.False(page.mRefresh.isEnabled);
 			Assert.True(run.Host.RunUntil(() => page.mRefresh.isEnabled, 400));
 			Assert.Equal(Helper.GetLocalizationValue("refresh"), page.mRefreshLabel.text);
 			int sent = run.Host.Server.Requests.Count(r => r.Command == "load_attack_top");
-			Click(run, "pvpAttackItemUI/mRefresh");
+			Click(run, "Panel_contents/PvpAttackItemUI/mRefresh");
 			Assert.Equal(sent + 1, run.Host.Server.Requests.Count(r => r.Command == "load_attack_top"));
 
 			// Attack Rival: the battle request names the opponent; here the server refuses it (11) with its tip.
 			Reply(run, Comands.Battle, "{\"sync_error\":11}");
-			Click(run, "pvpAttackItemUI/uigrid/1/Button");
+			Click(run, "Panel_contents/PvpAttackItemUI/uigrid/1/Button");
 			ISFSObject battle = LastRequest(run, Comands.Battle);
 			Assert.Equal((int)ControlFight.BattleType.Pvp, battle.GetInt("attack_type"));
 			Assert.Equal(9, battle.GetInt("enemy_uid"));
@@ -91,13 +93,13 @@ public class Issue17PvpTests
 		using (GameRun run = OpenPvpMenu())
 		{
 			Reply(run, "load_attack_top", Opponents);
-			Click(run, "pvpUI/attack");
+			Click(run, "Panel_contents/PvpUI/attack");
 			GlobalData.userInfo.shiqi_count = 1;
 			// A morale item (property type 4) to offer.
 			GlobalData.ItemList["60"] = new Item { id = 60, property_type = 4, effect = 10, icon = "item_60" };
-			Click(run, "pvpAttackItemUI/uigrid/1/Button");
+			Click(run, "Panel_contents/PvpAttackItemUI/uigrid/1/Button");
 			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
-			Assert.Equal("+10", GameRun.Text(Root + "lackOfFoodUI/food/scrollview/uigrid/0/icons/info/Label"));
+			Assert.Equal("+10", GameRun.Text(Root + "Panel_contents/LackOfFoodUI/food/scrollview/uigrid/0/icons/info/Label"));
 			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == Comands.Battle);
 		}
 	}
@@ -109,27 +111,27 @@ public class Issue17PvpTests
 		{
 			Pvp plunder = (Pvp)GlobalData.PvpList["2"];
 			plunder.require_player_level = GlobalData.userInfo.level + 1;
-			Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_3");
-			Assert.True(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Gay").activeSelf);
-			Assert.False(GameObject.Find(Root + "pvpUI/Top/jiefujipin/Nor").activeSelf);
-			Click(run, "pvpUI/Top/jiefujipin");
+			Click(run, "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_3");
+			Assert.NotNull(GameObject.Find(Root + "Panel_contents/PvpUI/Top/jiefujipin/Gay"));
+			Assert.Null(GameObject.Find(Root + "Panel_contents/PvpUI/Top/jiefujipin/Nor"));
+			Click(run, "Panel_contents/PvpUI/Top/jiefujipin");
 			Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
 			Assert.Equal(string.Format(Helper.GetLocalizationValue("pvp_nolevel"), plunder.require_player_level), Toast());
 
 			plunder.require_player_level = GlobalData.userInfo.level;
 			Reply(run, "load_attack_top", Opponents);
-			Click(run, "pvpUI/Top/jiefujipin");
+			Click(run, "Panel_contents/PvpUI/Top/jiefujipin");
 			Assert.Equal(Tags.pvpPlunderItemUI, BaseUI.GetLastPageTag());
 			ISFSObject sent = LastRequest(run, "load_attack_top");
 			Assert.Equal((int)ControlFight.BattleType.JfPvp, sent.GetInt("type"));
 			Assert.False(sent.ContainsKey("refresh"));
-			PvpAttackItemUI page = GameObject.Find(Root + "pvpPlunderItemUI").GetComponent<PvpAttackItemUI>();
+			PvpAttackItemUI page = ((BaseUI)BaseUI.cachedtagUITable[Tags.pvpPlunderItemUI]).GetComponent<PvpAttackItemUI>();
 			Assert.Equal("900", page.user_attack_top.text);
 			Assert.Equal("250", page.ranking.text);
 			Assert.Equal(250, GlobalData.userInfo.plunder_silver);
 			Assert.Equal(7, GlobalData.userInfo.plunder_top);
 			// Rows by plunder rank; the notice is the silver band's reward text.
-			Assert.Equal(((PvpReward)GlobalData.pvpRewardList.Find(p => p.type == 3)).reward_str, GameRun.Text(Root + "pvpPlunderItemUI/uigrid/0/notice"));
+			Assert.Equal(((PvpReward)GlobalData.pvpRewardList.Find(p => p.type == 3)).reward_str, GameRun.Text(Root + "Panel_contents/PvpPlunderItemUI/uigrid/0/notice"));
 		}
 	}
 
@@ -139,21 +141,21 @@ public class Issue17PvpTests
 		using (GameRun run = OpenPvpMenu())
 		{
 			Reply(run, "load_attack_top", "{\"sync_error\":2}");
-			Click(run, "pvpUI/attack");
+			Click(run, "Panel_contents/PvpUI/attack");
 			Assert.Equal(Helper.GetLocalizationValue("pvp_nolevel"), Toast());
-			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
+			Assert.Null(GameObject.Find(Root + "Panel_contents/PvpAttackItemUI/uigrid"));
 			Reply(run, "load_attack_top", "{\"sync_error\":3}");
-			Click(run, "pvpAttackItemUI/mRefresh");
+			Click(run, "Panel_contents/PvpAttackItemUI/mRefresh");
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_27"), SmallUI.Instance.messageLabel.text);
-			Assert.False(GameObject.Find(Root + "pvpAttackItemUI/uigrid").activeSelf);
+			Assert.Null(GameObject.Find(Root + "Panel_contents/PvpAttackItemUI/uigrid"));
 		}
 	}
 
 	static PvpAttackItemUI OpenOpponentList(GameRun run)
 	{
 		Reply(run, "load_attack_top", Opponents);
-		Click(run, "pvpUI/attack");
-		return GameObject.Find(Root + "pvpAttackItemUI").GetComponent<PvpAttackItemUI>();
+		Click(run, "Panel_contents/PvpUI/attack");
+		return ((BaseUI)BaseUI.cachedtagUITable[Tags.pvpAttackItemUI]).GetComponent<PvpAttackItemUI>();
 	}
 
 	[Fact]
@@ -164,21 +166,21 @@ public class Issue17PvpTests
 			OpenOpponentList(run);
 			Reply(run, "load_top", "{\"sync_error\":0,\"attack_top\":12,\"item_list\":[{\"user_name\":\"Ace\",\"exploits\":99},"
 				+ "{\"user_name\":\"Duke\",\"exploits\":80},{\"user_name\":\"Earl\",\"exploits\":70},{\"user_name\":\"Tester\",\"exploits\":40}]}");
-			Click(run, "pvpAttackItemUI/2");
+			Click(run, "Panel_contents/PvpAttackItemUI/2");
 			Assert.Equal(0, LastRequest(run, "load_top").GetInt("type"));
-			string rank = "pvpAttackItemUI/mPvpRank/";
+			string rank = "Panel_contents/PvpAttackItemUI/mPvpRank/";
 			Assert.Equal("500", GameRun.Text(Root + rank + "hint"));
 			Assert.Equal("12", GameRun.Text(Root + rank + "user_num"));
 			Assert.Equal(12, GlobalData.userInfo.attack_top);
 			Assert.Equal("Ace", GameRun.Text(Root + rank + "uigrid/0/name"));
 			Assert.Equal("99", GameRun.Text(Root + rank + "uigrid/0/count"));
-			Assert.True(GameObject.Find(Root + rank + "uigrid/0/rank_icon").activeSelf);
+			Assert.NotNull(GameObject.Find(Root + rank + "uigrid/0/rank_icon"));
 			Assert.Equal("4", GameRun.Text(Root + rank + "uigrid/3/rank"));
-			Assert.False(GameObject.Find(Root + rank + "uigrid/4").activeSelf);
-			Assert.True(GameObject.Find(Root + "pvpAttackItemUI/TabGame2").activeSelf);
-			Click(run, "pvpAttackItemUI/mbtnBack");
+			Assert.Null(GameObject.Find(Root + rank + "uigrid/4"));
+			Assert.NotNull(GameObject.Find(Root + "Panel_contents/PvpAttackItemUI/TabGame2"));
+			Click(run, "Panel_contents/PvpAttackItemUI/mbtnBack");
 			Assert.Equal(Tags.pvpUI, BaseUI.GetLastPageTag());
-			Assert.Equal("12", GameRun.Text(Root + "pvpUI/attack_top"));
+			Assert.Equal("12", GameRun.Text(Root + "Panel_contents/PvpUI/attack_top"));
 		}
 	}
 
@@ -192,12 +194,12 @@ public class Issue17PvpTests
 			GlobalData.ItemList["62"] = new Item { id = 62, exploits_num = 1, exploits_rank = 20, icon = "item_62" };
 			OpenOpponentList(run);
 			Reply(run, "exchange_item_list", "{\"sync_error\":0,\"exploits\":40,\"item_list\":[{\"item_id\":61,\"type\":0,\"num\":2}]}");
-			Click(run, "pvpAttackItemUI/1");
+			Click(run, "Panel_contents/PvpAttackItemUI/1");
 			Assert.Equal(1, LastRequest(run, "exchange_item_list").GetInt("type"));
-			string rows = "pvpAttackItemUI/mPvpExchangeItemUI/uigrid/";
-			Assert.Equal("40", GameRun.Text(Root + "pvpAttackItemUI/mPvpExchangeItemUI/label_count"));
+			string rows = "Panel_contents/PvpAttackItemUI/mPvpExchangeItemUI/uigrid/";
+			Assert.Equal("40", GameRun.Text(Root + "Panel_contents/PvpAttackItemUI/mPvpExchangeItemUI/label_count"));
 			// Sorted by cost: the rank reward (claimable at rank 15), then the item with 3 of 5 left.
-			Assert.True(GameObject.Find(Root + rows + "0/Button/Nor").activeSelf);
+			Assert.NotNull(GameObject.Find(Root + rows + "0/Button/Nor"));
 			Assert.Equal(Helper.GetLocalizationValue("gongchengbazhai_convert_2"), GameRun.Text(Root + rows + "0/Condition_2"));
 			Assert.Equal("3/5", GameRun.Text(Root + rows + "1/Condition_2"));
 
@@ -220,7 +222,7 @@ public class Issue17PvpTests
 		}
 	}
 
-	const string Ycls = "eventPage/Centre/ycls/";
+	const string Ycls = "Panel_contents/EventPage/Centre/ycls/";
 
 	// The events page, then its expedition entry; the Ycls reply has the player at 5 stars, no mode chosen yet.
 	static YclsPage OpenExpedition(GameRun run)
@@ -230,9 +232,9 @@ public class Issue17PvpTests
 		user.PutInt("ycls_attack_count", 1);
 		reply.PutSFSObject("userinfo", user);
 		run.Host.Server.Replies[Comands.Ycls] = reply;
-		Click(run, "mainPage/buttons15");
-		Click(run, "eventPage/Centre/boxs/activity/scrollview/UIGrid/ycls");
-		return GameObject.Find(Root + Ycls).GetComponent<YclsPage>();
+		Click(run, "Panel_contents/MainPage/buttons15");
+		Click(run, "Panel_contents/EventPage/Centre/boxs/activity/scrollview/UIGrid/ycls");
+		return GameObject.Find(Root + "Panel_contents/EventPage/Centre/ycls").GetComponent<YclsPage>();
 	}
 
 	[Fact]
@@ -259,7 +261,7 @@ public class Issue17PvpTests
 			Assert.Equal("3vs3", GameRun.Text(Root + Ycls + "mHeroList2/vs"));
 			Assert.Equal("10%", page.mInfo[2].text);
 			Assert.True(page.mTab[2].gameObject.activeSelf);
-			Assert.True(GameObject.Find(Root + Ycls + "mTab2/boxs/3/buttons/disable").activeSelf);
+			Assert.NotNull(GameObject.Find(Root + Ycls + "mTab2/boxs/3/buttons/disable"));
 
 			// The other mode is refused; a privilege above the stars only toasts.
 			Click(run, Ycls + "1/f");
@@ -325,7 +327,7 @@ public class Issue17PvpTests
 			Assert.Equal("2", page.mYclsRank.mRank.text);
 			Assert.Equal("Ace", GameRun.Text(Root + rank + "uigrid/0/name"));
 			Assert.Equal("50", GameRun.Text(Root + rank + "uigrid/0/item_num"));
-			Assert.False(GameObject.Find(Root + rank + "uigrid/2").activeSelf);
+			Assert.Null(GameObject.Find(Root + rank + "uigrid/2"));
 			Assert.True(page.mYclsRank.Btn1[0].gameObject.activeSelf);
 
 			// Another division, where the player is not ranked.
@@ -344,7 +346,7 @@ public class Issue17PvpTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			zhenRongUI page = GameObject.Find(Root + "zhenRongUI").GetComponent<zhenRongUI>();
+			zhenRongUI page = ((BaseUI)BaseUI.cachedtagUITable["zhenRongUI"]).GetComponent<zhenRongUI>();
 			page.gameObject.SetActive(true);
 			Reply(run, Comands.zrlook, "{\"sync_error\":5}");
 			page.Initialize(9, 1);
@@ -361,7 +363,7 @@ public class Issue17PvpTests
 			Assert.True(page.Hero[1].gameObject.activeSelf);
 			Assert.Equal(((CsvData)GlobalData.csvTable["2"]).name, page.Hero[1].Find("name").GetComponent<UILabel>().text);
 			Assert.False(page.Hero[2].gameObject.activeSelf);
-			Click(run, "zhenRongUI/close");
+			Click(run, "Panel_contents/ZhenRongUI/close");
 			Assert.False(page.gameObject.activeSelf);
 		}
 	}

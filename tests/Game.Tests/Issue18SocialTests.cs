@@ -33,9 +33,9 @@ public class Issue18SocialTests
 		using (GameRun run = new GameRun().LogIn())
 		{
 			run.Host.Server.Replies["getfriend"] = Json("{'sync_error':0,'friends':[" + Friend + "]}");
-			Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_5");
+			Click(run, "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5");
 			Assert.Equal(Tags.friendsPage, BaseUI.GetLastPageTag());
-			FriendsPage page = GameObject.Find(Root + Tags.friendsPage).GetComponent<FriendsPage>();
+			FriendsPage page = ((BaseUI)BaseUI.cachedtagUITable[Tags.friendsPage]).GetComponent<FriendsPage>();
 			Transform row = page.friendsItemParent.Find("0");
 			Assert.Equal("Ally", row.Find("Label_name1").GetComponent<UILabel>().text);
 			Assert.Equal(1, GlobalData.friendsCount);
@@ -45,7 +45,7 @@ public class Issue18SocialTests
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 			run.Host.Server.Replies["getfriend"] = Json("{'sync_error':2}");
 			run.Host.Server.Replies["matchingfriend"] = Json("{'sync_error':2}");
-			Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_5");
+			Click(run, "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5");
 			Assert.True(page.friendsearchParent.gameObject.activeSelf && !page.friendsParent.gameObject.activeSelf);
 			Assert.Contains(run.Host.Server.Requests, r => r.Command == Comands.matchingfriend);
 			Assert.Contains(Helper.GetLocalizationValue("friend_ermsg_10"), Toasts());
@@ -55,8 +55,8 @@ public class Issue18SocialTests
 	static FriendsPage OpenFriends(GameRun run, string friends)
 	{
 		run.Host.Server.Replies["getfriend"] = Json("{'sync_error':0,'friends':[" + friends + "]}");
-		Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_5");
-		return GameObject.Find(Root + Tags.friendsPage).GetComponent<FriendsPage>();
+		Click(run, "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_5");
+		return ((BaseUI)BaseUI.cachedtagUITable[Tags.friendsPage]).GetComponent<FriendsPage>();
 	}
 
 	static string Sent(GameRun run, string cmd, string key)
@@ -104,19 +104,19 @@ public class Issue18SocialTests
 		{
 			FriendsPage page = OpenFriends(run, Friend);
 			run.Host.Server.Replies["matchingfriend"] = Json("{'sync_error':0,'findfriend_sfs':[{'id':8,'user_name':'Rand','level':3,'is_captured':0}]}");
-			Click(run, Tags.friendsPage + "/friendsParent/Button_searchfriend");
+			Click(run, "Panel_contents/FriendsPage/friendsParent/Button_searchfriend");
 			Assert.True(page.friendsearchParent.gameObject.activeSelf);
 			Assert.Equal("1/20", page.friendsearchParent.Find("Button_shuaxin/Label_renshunumber").GetComponent<UILabel>().text);
 			Transform row = page.findfriendsItemParent.Find("0");
 			Assert.Equal("Rand", row.Find("Label_name").GetComponent<UILabel>().text);
 			// An empty search is refused before anything is sent.
 			int sent = run.Host.Server.Requests.Count;
-			Click(run, Tags.friendsPage + "/friendsearchParent/Button_search");
+			Click(run, "Panel_contents/FriendsPage/friendsearchParent/Button_search");
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
 			Assert.Contains(Helper.GetLocalizationValue("friend_ermsg_9"), Toasts());
 			run.Host.Server.Replies["findfriend"] = Json("{'sync_error':0,'findfriend_sfs':[{'id':9,'user_name':'Found','level':12,'is_captured':1}]}");
 			page.searchInput.value = " 9 ";
-			Click(run, Tags.friendsPage + "/friendsearchParent/Button_search");
+			Click(run, "Panel_contents/FriendsPage/friendsearchParent/Button_search");
 			Assert.Equal("9", Sent(run, Comands.findfriend, "suid"));
 			Assert.Equal(("Found", "12"), (row.Find("Label_name").GetComponent<UILabel>().text, row.Find("Label_number").GetComponent<UILabel>().text));
 			Assert.True(row.Find("zhuangtai/Label_furu").gameObject.activeSelf);
@@ -129,7 +129,7 @@ public class Issue18SocialTests
 			// An id the server cannot take.
 			run.Host.Server.Replies["findfriend"] = Json("{'sync_error':3}");
 			page.searchInput.value = "x";
-			Click(run, Tags.friendsPage + "/friendsearchParent/Button_search");
+			Click(run, "Panel_contents/FriendsPage/friendsearchParent/Button_search");
 			Assert.Contains(Helper.GetLocalizationValue("friend_ermsg_11"), Toasts());
 		}
 	}
@@ -142,11 +142,11 @@ public class Issue18SocialTests
 			FriendsPage page = OpenFriends(run, Friend);
 			Transform box = page.transform.Find("TipBox");
 			Assert.False(box.gameObject.activeSelf);
-			Click(run, Tags.friendsPage + "/friendsParent/friendsItemParentView/friendsItemParent/0/Button_juejiao");
+			Click(run, "Panel_contents/FriendsPage/friendsParent/friendsItemParentView/friendsItemParent/0/Button_juejiao");
 			Assert.True(box.gameObject.activeSelf);
 			run.Host.Server.Replies["deletefriend"] = Json("{'sync_error':0}");
 			run.Host.Server.Replies["getfriend"] = Json("{'sync_error':0,'friends':[]}");
-			Click(run, Tags.friendsPage + "/TipBox/3/SureButton");
+			Click(run, "Panel_contents/FriendsPage/TipBox/3/SureButton");
 			Assert.Equal("7", Sent(run, Comands.deletefriend, "uid"));
 			Assert.False(box.gameObject.activeSelf);
 			Assert.Equal(0, GlobalData.friendsCount);
@@ -163,10 +163,10 @@ public class Issue18SocialTests
 	static UIMsgPage OpenMailbox(GameRun run)
 	{
 		run.Host.Server.Replies["getusermsg"] = Json(Mails);
-		UICamera.Click(GameObject.Find(Root + Tags.mainPage).GetComponent<MainPageUI>().buttons[13]);
+		UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.mainPage]).GetComponent<MainPageUI>().buttons[13]);
 		Engine.Step(5);
 		Assert.Equal(Tags.uiMsgPage, BaseUI.GetLastPageTag());
-		return GameObject.Find(Root + Tags.uiMsgPage).GetComponent<UIMsgPage>();
+		return ((BaseUI)BaseUI.cachedtagUITable[Tags.uiMsgPage]).GetComponent<UIMsgPage>();
 	}
 
 	static void LevelStoreFull(bool full)
@@ -265,9 +265,9 @@ public class Issue18SocialTests
 
 	static ChatWindow OpenChat(GameRun run)
 	{
-		UICamera.Click(GameObject.Find(Root + Tags.mainPage).GetComponent<MainPageUI>().buttons[17]);
+		UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.mainPage]).GetComponent<MainPageUI>().buttons[17]);
 		Engine.Step(2);
-		return GameObject.Find(Root + Tags.chatwindow).GetComponent<ChatWindow>();
+		return ((BaseUI)BaseUI.cachedtagUITable[Tags.chatwindow]).GetComponent<ChatWindow>();
 	}
 
 	[Fact]
@@ -306,9 +306,9 @@ public class Issue18SocialTests
 			UICamera.Click(chat.buttons[0]);
 			Assert.False(chat.gameObject.activeSelf);
 			GlobalData.userInfo.level = 25;
-			UICamera.Click(GameObject.Find(Root + Tags.mainPage).GetComponent<MainPageUI>().buttons[18]);
-			UICamera.Click(GameObject.Find(Root + Tags.factionPage).GetComponent<FactionPageUI>().buttons[14]);
-			ChatWindow guild = GameObject.Find(Root + Tags.factionchat).GetComponent<ChatWindow>();
+			UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.mainPage]).GetComponent<MainPageUI>().buttons[18]);
+			UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.factionPage]).GetComponent<FactionPageUI>().buttons[14]);
+			ChatWindow guild = ((BaseUI)BaseUI.cachedtagUITable[Tags.factionchat]).GetComponent<ChatWindow>();
 			Assert.Equal(Tags.factionchat, BaseUI.GetLastPageTag());
 			Assert.True(guild.mPages[1].activeSelf && !guild.mPages[0].activeSelf);
 			Assert.Equal(new[] { "Ally:Guild hi" }, Rows(guild.mPages[1]));
@@ -338,7 +338,7 @@ public class Issue18SocialTests
 			Engine.Step(3);
 			Assert.Equal("2", Sent(run, Comands.addfriend, "uid"));
 			Assert.Contains(Helper.GetLocalizationValue("friend_ermsg_3"), Toasts());
-			run.Host.Click(Root + Tags.chatwindow + "/mLookPlayerInfo/Close");
+			run.Host.Click(Root + "Panel_contents/Chatwindow/mLookPlayerInfo/Close");
 			Assert.False(look.gameObject.activeSelf);
 			// One who holds a post in a guild, seen by a player without one: the join button shows.
 			run.Host.Server.Replies["lookplayerinfo"] = Json(Profile.Replace("'faction_position':0}}", "'faction_position':1},"

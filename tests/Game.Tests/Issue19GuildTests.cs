@@ -125,7 +125,7 @@ public class Issue19GuildTests
 			Assert.Equal(7, LastSent(run, Comands.factionMsg).GetInt("fid"));
 			Assert.Equal(Helper.GetLocalizationValue("uf_msg_apply_join_success") + 100, Toast());
 			Assert.Equal(900, GlobalData.userInfo.silver_count);
-			Go(run, "factionPage/back");
+			Go(run, "Panel_contents/FactionPage/back");
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 
 			// The server has the player in a guild already (2): its user info is taken and the home page opens.
@@ -210,7 +210,7 @@ public class Issue19GuildTests
 
 			// The permit (item 44) is bought for gold; the page then counts it.
 			Give(run, "buy_item", "{'sync_error':0,'userbag':{'id':55,'item_id':44,'num':1}}");
-			Go(run, "factionPage/create_page/buy");
+			Go(run, "Panel_contents/FactionPage/create_page/buy");
 			Assert.Equal(44, LastSent(run, "buy_item").GetInt("item_id"));
 			Assert.Equal("1", page.labels[7].text);
 			Assert.Equal(100, GlobalData.userInfo.gold_count);
@@ -389,11 +389,11 @@ public class Issue19GuildTests
 			Assert.Equal("Bears", Label(page.uigrid, "1/content/name"));
 			Assert.False(page.uigrid.Find("2").gameObject.activeSelf);
 			Give(run, Comands.refreshfactionbattlelist, "{'sync_error':2}");
-			Go(run, "faction_fight_h/refresh");
+			Go(run, "Panel_contents/Faction_fight_h/refresh");
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_28"), Toast());
 
 			// Choose Bears and attack: a refusal, then the battle page with both sides.
-			run.Host.Click(Root + "faction_fight_h/uigrid/1");
+			run.Host.Click(Root + "Panel_contents/Faction_fight_h/uigrid/1");
 			Assert.Equal("Bears", page.enemyFactionName.text);
 			Give(run, Comands.targetfaction, "{'sync_error':3}");
 			Tap(run, page.TipBox.transform.Find("AttackButton").gameObject);
@@ -402,8 +402,8 @@ public class Issue19GuildTests
 			Give(run, Comands.targetfaction, "{'sync_error':0,'userinfo':{'id':1,'user_name':'Tester','level':25,'faction_id':7}," + Fighters + "}");
 			Tap(run, page.TipBox.transform.Find("AttackButton").gameObject);
 			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
-			Assert.Equal("Grim", GameRun.Text(Root + "faction_fight_g/mUIGrid2/1/name"));
-			Go(run, "faction_fight_g/button_return");
+			Assert.Equal("Grim", GameRun.Text(Root + "Panel_contents/Faction_fight_g/mUIGrid2/1/name"));
+			Go(run, "Panel_contents/Faction_fight_g/button_return");
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -414,18 +414,18 @@ public class Issue19GuildTests
 		using (GameRun run = InGame())
 		{
 			FactionPageUI guild = OpenMyGuild(run, 0);
-			Assert.Equal("Bears", GameRun.Text(Root + "factionPage/homepage/fight/object/label"));
+			Assert.Equal("Bears", GameRun.Text(Root + "Panel_contents/FactionPage/homepage/fight/object/label"));
 			Assert.Equal(Helper.TimeToString(14400), guild.battle_time.text);
 			Give(run, Comands.targetfactionplayer, "{'sync_error':0," + Fighters + "}");
-			Go(run, "factionPage/homepage/fight/button_battle");
+			Go(run, "Panel_contents/FactionPage/homepage/fight/button_battle");
 			Assert.Equal(Tags.faction_fight_g, BaseUI.GetLastPageTag());
-			string g = Root + "faction_fight_g/";
+			string g = Root + "Panel_contents/Faction_fight_g/";
 			Assert.Equal("1/1", GameRun.Text(g + "content/own_faction/info/fighters/numb"));
 			Assert.Equal("1/2", GameRun.Text(g + "content/enemy_faction/info/fighters/numb"));
 
 			// Attack Grim: the battle request goes through ControlFight; the server says the battle has moved on.
 			Give(run, Comands.battlefaction, "{'sync_error':23," + Fighters.Replace("'Grim',", "'Grim','msg':'hit once',") + "}");
-			Go(run, "faction_fight_g/mUIGrid2/1/attackButton");
+			Go(run, "Panel_contents/Faction_fight_g/mUIGrid2/1/attackButton");
 			ISFSObject sent = LastSent(run, Comands.battlefaction);
 			Assert.Equal((int)ControlFight.BattleType.BzPvp, sent.GetInt("attack_type"));
 			Assert.Equal(31, sent.GetInt("enemy_uid"));
@@ -435,7 +435,7 @@ public class Issue19GuildTests
 			// The battle is over (20): back to the guild page.
 			Give(run, Comands.battlefaction, "{'sync_error':20," + Fighters + "}");
 			Frames(run, 20);
-			Go(run, "faction_fight_g/mUIGrid2/1/attackButton");
+			Go(run, "Panel_contents/Faction_fight_g/mUIGrid2/1/attackButton");
 			Assert.Equal(Helper.GetLocalizationValue("event_auction_1"), Toast());
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
 		}

@@ -8,7 +8,7 @@ using Xunit;
 public class Issue20Tests
 {
 	const string R = "Main Camera/UI Root/";
-	const string Event = "eventPage/Centre/";
+	const string Event = "Panel_contents/EventPage/Centre/";
 	const string Tabs = Event + "boxs/activity/scrollview/UIGrid/";
 
 	static ISFSObject J(string json) => GameServer.Server.FromJson(json.Replace('\'', '"'));
@@ -16,10 +16,10 @@ public class Issue20Tests
 	static ISFSObject Last(GameRun run, string cmd) => run.Host.Server.Requests.Last(r => r.Command == cmd).Params;
 	static int Sent(GameRun run, string cmd) => run.Host.Server.Requests.Count(r => r.Command == cmd);
 	static string Text(string path) => GameRun.Text(R + path);
-	static bool On(string path) => GameObject.Find(R + path).activeSelf;
+	static bool On(string path) => GameObject.Find(R + path) != null;
 	static string Sprite(string path) => GameObject.Find(R + path).GetComponent<UISprite>().spriteName;
 	static string L(string key) => Helper.GetLocalizationValue(key);
-	static T Page<T>(string tag) where T : Component => GameObject.Find(R + tag).GetComponent<T>();
+	static T Page<T>(string tag) where T : Component => ((BaseUI)BaseUI.cachedtagUITable[tag]).GetComponent<T>();
 
 	static void Click(GameRun run, string path, int frames = 2)
 	{
@@ -54,20 +54,20 @@ public class Issue20Tests
 			Click(Page<MainPageUI>(Tags.mainPage).buttons[12]);
 			ShopScene shop = Page<ShopScene>(Tags.shop);
 			Assert.Equal(Tags.shop, BaseUI.GetLastPageTag());
-			Assert.Equal("Refining Stone", Text("shop/uigrid0/0/item_1/name"));
-			Assert.Equal(0.385f, GameObject.Find(R + "shop/uigrid0/0/discount/ProgressBar").GetComponent<UISlider>().value, 3);
+			Assert.Equal("Refining Stone", Text("Panel_contents/Shop/uigrid0/0/item_1/name"));
+			Assert.Equal(0.385f, GameObject.Find(R + "Panel_contents/Shop/uigrid0/0/discount/ProgressBar").GetComponent<UISlider>().value, 3);
 
 			// The shop tab (stones) and the consumables tab: the table's items for sale of those kinds, in ui_order.
-			Click(run, "shop/1");
-			Assert.Equal("Refining Stone", Text("shop/uigrid1/0/item_1/name"));
-			Click(run, "shop/2");
+			Click(run, "Panel_contents/Shop/1");
+			Assert.Equal("Refining Stone", Text("Panel_contents/Shop/uigrid1/0/item_1/name"));
+			Click(run, "Panel_contents/Shop/2");
 			Assert.True(shop.TabGame[2].activeSelf && !shop.TabGame[0].activeSelf);
-			Assert.Equal("Wheat Bag", Text("shop/uigrid2/0/item_1/name"));
+			Assert.Equal("Wheat Bag", Text("Panel_contents/Shop/uigrid2/0/item_1/name"));
 
 			// Two wheat bags (10 gold each) through the quantity box.
 			Reply(run, "buyitem", "{'sync_error':0}");
 			int bagged = Helper.GetUserBagByItemId(1).num;
-			Click(run, "shop/uigrid2/0/Button");
+			Click(run, "Panel_contents/Shop/uigrid2/0/Button");
 			BuyInputScene box = Page<BuyInputScene>(Tags.buyInput);
 			Click(box.buttons[2], 0);
 			Assert.Equal("20", box.labels[2].text);
@@ -76,11 +76,11 @@ public class Issue20Tests
 			Assert.Equal(Tags.shop, BaseUI.GetLastPageTag());
 			Assert.Equal(280, GlobalData.userInfo.gold_count);
 			Assert.Equal(bagged + 2, Helper.GetUserBagByItemId(1).num);
-			Assert.EndsWith("2/5", Text("shop/uigrid2/0/buy_time"));
+			Assert.EndsWith("2/5", Text("Panel_contents/Shop/uigrid2/0/buy_time"));
 
 			// Not enough gold: the box refuses with its tip and sends nothing.
 			GlobalData.userInfo.gold_count = 5;
-			Click(run, "shop/uigrid2/0/Button");
+			Click(run, "Panel_contents/Shop/uigrid2/0/Button");
 			Click(box.buttons[3]);
 			Assert.Equal(L("Tip_box_message_28"), Toast());
 			Assert.Equal(1, Sent(run, "buyitem"));
@@ -92,11 +92,11 @@ public class Issue20Tests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			const string Vip = "vipPage/Centre/";
+			const string Vip = "Panel_contents/VipPage/Centre/";
 			const string Bag1 = Vip + "tequan/scrollview/Table/1/";
 			GlobalData.userInfo.vip_lv = 1;
 			GlobalData.userInfo.expendamount = 300;
-			Click(run, "UserInfoUI/vip");
+			Click(run, "Panel_UI/UserInfoUI/vip");
 			Assert.Equal(Tags.vipPage, BaseUI.GetLastPageTag());
 			Assert.Equal("VIP1", Text(Vip + "boxs/vip/vip"));
 			Assert.Equal("300/500", Text(Vip + "boxs/vip/Progress Bar/Label"));
@@ -129,12 +129,12 @@ public class Issue20Tests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			const string Pay = "pay/Centre/boxs/";
+			const string Pay = "Panel_contents/Pay/Centre/boxs/";
 			SdkStandIn.Reset();
 			SystemConfig.SDKName = "UC";
 			int gold = GlobalData.userInfo.gold_count;
-			Click(run, "UserInfoUI/vip");
-			Click(run, "vipPage/Centre/PayButton");
+			Click(run, "Panel_UI/UserInfoUI/vip");
+			Click(run, "Panel_contents/VipPage/Centre/PayButton");
 			Assert.Equal(Tags.pay, BaseUI.GetLastPageTag());
 			Assert.Equal("0/100", Text(Pay + "vip/Progress Bar/Label"));
 			Assert.Equal("300", Text(Pay + "content/uigrid/1/0_Gold/Label"));
@@ -165,10 +165,10 @@ public class Issue20Tests
 			page.Initialize(1, 2);
 			bool closed = false;
 			page.OnPageClose = () => closed = true;
-			Assert.Equal("VIP1", Text("viplevelupPage/vip_ago"));
-			Assert.Equal("VIP2", Text("viplevelupPage/vip_later"));
-			Assert.Equal(L("vip_content_2").Split('-')[0], Text("viplevelupPage/boxs/uigrid/1/1"));
-			Click(run, "viplevelupPage/Button", 0);
+			Assert.Equal("VIP1", Text("Panel_contents/ViplevelupPage/vip_ago"));
+			Assert.Equal("VIP2", Text("Panel_contents/ViplevelupPage/vip_later"));
+			Assert.Equal(L("vip_content_2").Split('-')[0], Text("Panel_contents/ViplevelupPage/boxs/uigrid/1/1"));
+			Click(run, "Panel_contents/ViplevelupPage/Button", 0);
 			Assert.True(closed && !page.gameObject.activeSelf);
 		}
 	}
@@ -183,12 +183,12 @@ public class Issue20Tests
 	{
 		using (GameRun run = Open(14))
 		{
-			const string Level = "giftPage/lvGiftItemParent/";
-			const string SignIn = "giftPage/signInItemParentView/signInItemParent/";
+			const string Level = "Panel_contents/GiftPage/lvGiftItemParent/";
+			const string SignIn = "Panel_contents/GiftPage/signInItemParentView/signInItemParent/";
 			GiftPage page = Page<GiftPage>(Tags.giftPage);
 			// No recharge yet: the recharge button shows, not the claim button.
 			Assert.True(page.firstRechargePage.activeSelf && page.buttons[3].activeSelf && !page.buttons[4].activeSelf);
-			Assert.Equal("1", Text("giftPage/buttons1/Ani/Label"));
+			Assert.Equal("1", Text("Panel_contents/GiftPage/buttons1/Ani/Label"));
 
 			// Level gifts: level 5 may take the level-5 gift; the level-10 one stays locked.
 			Click(page.buttons[1], 0);
@@ -203,7 +203,7 @@ public class Issue20Tests
 			Assert.Equal(13000, GlobalData.userInfo.silver_count);
 			Assert.Equal(1, Helper.GetUserGiftByGiftId(6).is_get);
 			Assert.False(On(Level + "6"));
-			Assert.False(On("giftPage/buttons1/Ani"));
+			Assert.False(On("Panel_contents/GiftPage/buttons1/Ani"));
 
 			// Sign-in: with no sign-in yet only day 1 may be taken; after it, day 1 reads "taken".
 			Click(page.buttons[0], 0);
@@ -251,12 +251,12 @@ public class Issue20Tests
 			Assert.Equal("NEWCOMER1", Last(run, "cdkey").GetUtfString("key"));
 			Assert.Equal(4, Helper.GetUserBagById(7201).num);
 			Assert.Equal(310, GlobalData.userInfo.gold_count);
-			Assert.True(On(Tags.receiveItemUI));
+			Assert.True(On("Panel_contents/ReceiveItemUI"));
 		}
 	}
 
-	const string MainMissions = "missionPage/mainMissionPage/boxs/adjust1scrollview/uigrid/";
-	const string Daily = "missionPage/dailyMissionPage/";
+	const string MainMissions = "Panel_contents/MissionPage/mainMissionPage/boxs/adjust1scrollview/uigrid/";
+	const string Daily = "Panel_contents/MissionPage/dailyMissionPage/";
 
 	static string Missions(int mainGot)
 	{
@@ -270,7 +270,7 @@ public class Issue20Tests
 		{
 			GlobalData.userInfo.liveness_count = 40;
 			Reply(run, "missionList", Missions(0));
-			Click(run, "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_6");
+			Click(run, "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_6");
 			MissionPage page = Page<MissionPage>(Tags.missionPage);
 			Assert.Equal(L("mission_name_3"), Text(MainMissions + "1002/title/Label"));
 
@@ -297,7 +297,7 @@ public class Issue20Tests
 
 			// The first chest, taken through getGiftAward.
 			Click(page.buttons[3], 0);
-			Assert.True(On("missionPage/liBaoPage/scrollview/uigrid/1/Button/normal"));
+			Assert.True(On("Panel_contents/MissionPage/liBaoPage/scrollview/uigrid/1/Button/normal"));
 			Reply(run, "getGiftAward", "{'sync_error':3}");
 			Click(page.buttons[6]);
 			Assert.Equal(L("mission_page_12"), Toast());
@@ -307,7 +307,7 @@ public class Issue20Tests
 			Assert.Equal(1, Last(run, "getGiftAward").GetInt("id"));
 			Assert.Equal(14000, GlobalData.userInfo.silver_count);
 			Assert.Equal(1, Helper.GetUserGiftByGiftId(1).is_get);
-			Assert.Equal(L("mission_page_12"), Text("missionPage/liBaoPage/scrollview/uigrid/1/Button/disable/Label"));
+			Assert.Equal(L("mission_page_12"), Text("Panel_contents/MissionPage/liBaoPage/scrollview/uigrid/1/Button/disable/Label"));
 			Assert.Equal("box_3", page.buttons[8].transform.Find("Background").GetComponent<UISprite>().spriteName);
 		}
 	}
@@ -386,7 +386,7 @@ public class Issue20Tests
 		{
 			const string Slot = Event + "itemturntable/";
 			const string Reel2 = Slot + "center/content_2/";
-			Assert.True(On(Slot));
+			Assert.True(On(Event + "itemturntable"));
 			Assert.Equal("2", Text(Reel2 + "Button/bronze_key/Label_1"));
 
 			// Reel 1 without its key: the tip box, no request.
@@ -489,7 +489,7 @@ public class Issue20Tests
 				Assert.Equal(L("hero_bag_9") + L("hero_bag_10"), Toast());
 				// Once a day in the noon hours: the cup is closed again.
 				Assert.False(On(Wine + "Start"));
-				Click(run, "eventPage/Button_back");
+				Click(run, "Panel_contents/EventPage/Button_back");
 				Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 			}
 		}

@@ -10,7 +10,7 @@ public class StartTests
 		{
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 			Assert.Equal("Tester", GlobalData.userInfo.user_name);
-			string bar = "Main Camera/UI Root/UserInfoUI/";
+			string bar = "Main Camera/UI Root/Panel_UI/UserInfoUI/";
 			Assert.Equal("Tester", GameRun.Text(bar + "name/Label"));
 			Assert.Equal(GlobalData.userInfo.level.ToString(), GameRun.Text(bar + "lv_lbl"));
 			Assert.NotEmpty(GlobalData.UserHeroList);

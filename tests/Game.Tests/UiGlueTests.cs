@@ -64,10 +64,10 @@ public class UiGlueTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			Assert.True(run.Host.Click("Main Camera/UI Root/UserInfoUI/Background"));
+			Assert.True(run.Host.Click("Main Camera/UI Root/Panel_UI/UserInfoUI/Background"));
 			Engine.Step();
 			Assert.Equal(Tags.playerInfoPage, BaseUI.GetLastPageTag());
-			PlayerInfoPage page = GameObject.Find("Main Camera/UI Root/" + Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
+			PlayerInfoPage page = (PlayerInfoPage)BaseUI.cachedtagUITable[Tags.playerInfoPage];
 			Assert.True(page.gameObject.activeSelf);
 			Assert.Equal("Tester", page.labels[0].text);
 		}
