@@ -96,18 +96,44 @@ public class BuildingGuide : NewGuide
 		{
 			NewGuideMain.Instance.Complete_Step++;
 		}
+		// The fragment and activation buttons are the first building's.
+		if (NewGuideMain.Instance.Complete_Step == 2 || NewGuideMain.Instance.Complete_Step == 6)
+		{
+			ShowFirstBuilding();
+		}
 		MainControl();
 	}
 
 	/// <summary>
+	/// Turns the main page's swipe to the first building (page 2): centred in the scroll view, so
+	/// the page stays there when it is shown again, and drawn (the centring's own callback is
+	/// ignored in the frame the page is initialized).
+	/// </summary>
+	public static void ShowFirstBuilding()
+	{
+		MainPageUI main = (MainPageUI)BaseUI.cachedtagUITable[Tags.mainPage];
+		Transform grid = main.buildingDragablePanel.transform.Find("uigrid");
+		grid.GetComponent<UICenterOnChild>().CenterOn(grid.Find("2"));
+		main.OnDragFinishAction(2);
+	}
+
+	/// <summary>
 	/// The fragment page reloads its list after every fight too; only the first load, at step 2,
-	/// moves on.
+	/// moves on: this tutorial's, or the plunder tutorial's, which robs on the same page.
 	/// </summary>
 	public void BuildSz()
 	{
-		if (NewGuideMain.Instance.Complete_tutorial == 5 && NewGuideMain.Instance.Complete_Step == 2 && NewGuideMain.Instance.mBtnNext != null)
+		if (NewGuideMain.Instance.Complete_Step != 2 || NewGuideMain.Instance.mBtnNext == null)
+		{
+			return;
+		}
+		if (NewGuideMain.Instance.Complete_tutorial == 5)
 		{
 			NewStep(NewGuideMain.Instance.mBtnNext.gameObject);
+		}
+		else if (NewGuideMain.Instance.Complete_tutorial == 6)
+		{
+			GetComponent<PlunderGuide>().NewStep(NewGuideMain.Instance.mBtnNext.gameObject);
 		}
 	}
 

@@ -46,10 +46,22 @@ public class EquipAddGuide : NewGuide
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
+		// The picker's first tile shown: its sections run from five stars (star_level_1) down and hide when empty; it
+		// offers the first place's kind (0) less what the line-up wears.
+		int star = 5;
+		for (; star > 1; star--)
+		{
+			List<UserEquipment> equips = Helper.GetUserEquipListByStarLevelAndType(0, star);
+			Helper.DeleteBeEquipedUserEquipment(GlobalData.userInfo.cur_line_up, equips);
+			if (equips.Count > 0)
+			{
+				break;
+			}
+		}
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_contents/HeroBagEquipUI/box/equip/equip_box/box/uigrid/equip_0";
+		item.path = "Panel_contents/HeroBagEquipUI/box/equip/equip_box/box/uigrid/star_level_" + (6 - star) + "/equip_0";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);

@@ -37,10 +37,17 @@ public class HeroAddGuide : NewGuide
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
+		// The picker's first tile shown: its sections run from five stars (star_level_1) down and hide when empty, so it
+		// is the first of the best idle hero's section.
+		int grade = 1;
+		foreach (UserHero uh in Helper.GetUserHeroListByType(0))
+		{
+			grade = Mathf.Max(grade, uh.hero.grade);
+		}
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_contents/HeroBagLineUpUI/box/hero/hero_box/box/uigrid/hero_0";
+		item.path = "Panel_contents/HeroBagLineUpUI/box/hero/hero_box/box/uigrid/star_level_" + (6 - grade) + "/hero_0";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);

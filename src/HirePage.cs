@@ -4,7 +4,8 @@ using Sfs2X.Entities.Data;
 /// <summary>
 /// The tavern. cards[0..3] are the hire tiers of grade 1 to 4 (the guide points at "cards/1" to
 /// "cards/4"). A click on cards 1 to 3 hires one hero of that grade (Comands.hire with the grade)
-/// and shows it with the high-grade card reveal; card 4 opens the recruitment page (DhirePage).
+/// and shows it with the high-grade card reveal; card 4 draws a recruitment and opens its page (DhirePage) on the
+/// reply.
 /// buttons: 0 back.
 /// </summary>
 public class HirePage : BaseUI
@@ -117,7 +118,13 @@ public class HirePage : BaseUI
 		}
 		if (grade == 4)
 		{
-			OpenDhirePage();
+			// The recruitment's draw goes from here; the recruitment page opens on its reply (DhirePage.dt) and
+			// spins the reel. The hire guide's last card step goes on from that draw.
+			ISFSObject draw = SFSObject.NewInstance();
+			draw.PutBool("isfree", Helper.GetFreeDhire() > 0);
+			draw.PutBool("iscontinue", false);
+			draw.PutBool("isfirsthire", false);
+			NetworkManager.Instance.SendRequest(draw, Comands.dHire, true, OpenDhirePage);
 			return;
 		}
 		CanNotClick(true);
@@ -126,11 +133,13 @@ public class HirePage : BaseUI
 		NetworkManager.Instance.SendRequest(dt, Comands.hire, true, HandleHire);
 	}
 
-	private void OpenDhirePage()
+	// The reply is handed on once: a later Initialize of the page (back from a page above it) draws nothing.
+	private void OpenDhirePage(ISFSObject dt)
 	{
 		DhirePage page = (DhirePage)BaseUI.OpenPage(dHirePageTag, true);
-		page.dt = null;
+		page.dt = dt;
 		page.Initialize();
+		page.dt = null;
 	}
 
 	/// <summary>

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 /// <summary>
-/// Tutorial 6 (plunder): a plunder fight from the PVP page, then collecting the building's
-/// resource and rerolling a building skill on the main page. The fight step keeps its place
-/// (IsNext) until ControlFight calls NewStep(null) when the plunder fight ends; MainPageUI calls
+/// Tutorial 6 (plunder): a plunder fight (LdPvp) for a fragment of the first building, then
+/// collecting the building's resource and rerolling a building skill on the main page. The
+/// fragment step keeps its place (IsNext) until its rob list loads (BuildingGuide.BuildSz), the
+/// fight step until ControlFight calls NewStep(null) when the plunder fight ends; MainPageUI calls
 /// ResDel after a collection and SzSkillUI calls CallDel after a reroll.
 /// </summary>
 public class PlunderGuide : NewGuide
@@ -21,27 +22,30 @@ public class PlunderGuide : NewGuide
 		item.content = Helper.GetLocalizationValue("new_guide_6_0");
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
-		// Bottom bar button 3 opens the PVP page.
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_3";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
+		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
+		// A fragment of the first building; its rob list loads and BuildingGuide.BuildSz moves on.
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/PvpUI/Centre/Button_plunder";
-		item.x = 190;
-		item.y = 80;
+		item.path = "Panel_contents/MainPage/buildings/build_1/bottons/frag_1";
+		item.IsNext = true;
+		item.x = 100;
+		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
+		// The plunder fight (LdPvp); ControlFight moves on when it ends.
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "Panel_contents/PvpPlunderItemUI/uigrid/0/Button_fight";
+		item.path = "Panel_contents/RobFragsPage/uigrid/0/Button";
 		item.IsNext = true;
 		item.x = 150;
 		item.y = 70;
@@ -53,13 +57,13 @@ public class PlunderGuide : NewGuide
 		item.content = Helper.GetLocalizationValue("new_guide_6_1");
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
+		// Back to the building.
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
-		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
-		item.x = 95;
-		item.y = 95;
+		item.path = "Panel_contents/RobFragsPage/mbtnBack";
+		item.x = 100;
+		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
 		// Collecting the building's resource; ResDel moves on once the count-up is done.
@@ -107,15 +111,20 @@ public class PlunderGuide : NewGuide
 	public override void MainEvent()
 	{
 		Debug.Log("PlunderGuide");
+		// Step 1 only leads to the main page; it is skipped when that page is open.
+		if (NewGuideMain.Instance.Complete_Step == 1 && BaseUI.GetLastPageTag() == Tags.mainPage)
+		{
+			NewGuideMain.Instance.Complete_Step++;
+		}
 		// The fight step's highlight is left over when the fight moves the step on.
 		if (NewGuideMain.Instance.Complete_Step == 4)
 		{
 			DeleteObj();
 		}
-		// The step after the fight dialog leads to the main page; skipped when it is open.
-		if (NewGuideMain.Instance.Complete_Step == 5 && BaseUI.GetLastPageTag() == Tags.mainPage)
+		// The fragment, the collection and the skill button are the first building's.
+		if (NewGuideMain.Instance.Complete_Step == 2 || NewGuideMain.Instance.Complete_Step == 6)
 		{
-			NewGuideMain.Instance.Complete_Step++;
+			BuildingGuide.ShowFirstBuilding();
 		}
 		MainControl();
 	}

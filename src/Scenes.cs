@@ -180,7 +180,7 @@ public static class Scenes
 		// The hero pages' buttons that the tutorials highlight take touches through their colliders.
 		foreach (string button in new[] { "HeroBagLineUpUI/box/buttons/Button_replace", "HeroLineUpUI/equipTrans0/empty", "HeroLineUpUI/Centre/buttons/Button_qianghua",
 			"HeroLineUpUI/Centre/buttons/Button_chuancheng", "IntensifyByItemUI/buttons3", "HeroBagEquipUI/box/buttons/Button_replace", "InheritPage/Centre/Card_2",
-			"InheritPage/Centre/Button_chuancheng", "HeroBagInheritUI/box/buttons/Button_replace" })
+			"InheritPage/Centre/Button_chuancheng", "HeroBagInheritUI/box/buttons/Button_replace", "SzSkillUI/buttons1" })
 		{
 			contents.Find(button).gameObject.AddComponent<BoxCollider>();
 		}
@@ -302,7 +302,8 @@ public static class Scenes
 		page.mKeepTimeGiftPage.gameObject.SetActive(false);
 		GameObject close = page.mGame_Announcement.transform.Find("Button_close").gameObject;
 		EventDelegate.Add(close.AddComponent<UIButton>().onClick, page.OnClickMain);
-		// The four fragment buttons of the building shown.
+		// The building's upgrade (or activation) button; the four fragment buttons of the building shown.
+		page.transform.Find("buildings/build_1/resource/button").gameObject.AddComponent<BoxCollider>();
 		Transform frags = page.transform.Find("buildings/build_1/bottons");
 		for (int i = 1; i <= 4; i++)
 		{
@@ -411,8 +412,8 @@ public static class Scenes
 		HeroBagInheritUI inherit = At<HeroBagInheritUI>(Tags.heroBagInheritUI);
 		SkillBrowser(inherit, inherit.transform);
 		inherit.skillHeroParent.name = "uigrid";
-		inherit.skillHeroParent.parent.name = "box";
 		inherit.skillHeroParent.parent.parent = inherit.transform.Find("box/skill/skill_box");
+		inherit.skillHeroParent.parent.name = "box";
 		inherit.heroItemPrefab.AddComponent<BoxCollider>();
 		ReplaceButton(inherit, inherit.buttons[2]);
 		// The inheritance card's animator: its clip ends with InheritAnimation.EndAnimation (time taken as 1 s).
@@ -585,6 +586,8 @@ public static class Scenes
 			stages.uigrid[i].name = "uigrid" + (i + 1);
 			stages.uigrid[i].transform.parent = stages.mDraggablePanel[i].transform;
 		}
+		// A stage card's defence mark (D/obj), which the defence guide highlights, takes touches through its collider.
+		((GameObject)Resources.Load("Prefabs/UI/item/pve_item_1")).transform.Find("D/obj").gameObject.AddComponent<BoxCollider>();
 		Button(meet, "1", "OnAdd");
 		Button(meet, "0", "OnClose");
 		TileAnimation tile = fight.gameObject.AddComponent<TileAnimation>();

@@ -494,17 +494,17 @@ public class Issue15HeroTests
 			Assert.Equal("Guan Yu", Text(card.transform, "Info/name/Label_1"));
 			Assert.Equal(11000, GlobalData.userInfo.silver_count);
 			Tap(card.transform.Find("Background"));
+
+			// The recruitment card draws at once, free: its page opens with the costs of the next draws, the reel spins and
+			// stops on Zhuge Liang, whose card is shown.
+			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
+				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3}]}");
 			Tap(hire.cards[3]);
 			Engine.Step(2);
 			On("dHirePage");
 			DhirePage dHire = Page<DhirePage>("dHirePage");
 			Assert.True(dHire.buttons[0].transform.Find("vip").gameObject.activeSelf);
 			Assert.Equal("3600", dHire.labels[1].text);
-
-			// A free single draw: the reel spins and stops on Zhuge Liang, whose card is shown.
-			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
-				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3}]}");
-			Tap(dHire.buttons[0]);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 			Assert.True(Sent(run, "dHire").GetBool("isfree"));
 			Assert.Equal("Zhuge Liang", Text(card.transform, "Info/name/Label_1"));
