@@ -337,8 +337,8 @@ public class Issue15HeroTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			// Item 44 is a hero exp item; here each gives 200 exp. Liu Bei is level 5 and needs 300 for level 6.
-			((Item)GlobalData.ItemList["44"]).effect = 200;
+			// Item 44 is a hero exp item of 1 exp; Liu Bei is level 5 with 298 of the 300 exp for level 6.
+			Hero(101).exp = 298;
 			UserBag stack = Stack(405, 44, 3);
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Tap(lineUp.buttons[6]);
@@ -346,10 +346,10 @@ public class Issue15HeroTests
 			IntensifyByItemUI page = Page<IntensifyByItemUI>(Tags.intensifyByItemUI);
 			Assert.True(page.gameObject.activeSelf);
 			Assert.Equal("Lv5", page.labels[1].text);
-			Assert.Equal("0/300", page.labels[2].text);
+			Assert.Equal("298/300", page.labels[2].text);
 			Tap(page.buttons[2]);
 			Assert.Equal("2", page.labels[3].text);
-			Assert.Equal("+400", page.labels[4].text);
+			Assert.Equal("+2", page.labels[4].text);
 
 			Reply(run, "intensifyHero", "{\"sync_error\":2}");
 			Tap(page.buttons[3]);
@@ -363,7 +363,7 @@ public class Issue15HeroTests
 			SentWith(run, "intensifyHero", "exp_id", 44, "uh_id", 101);
 			UserHero hero = Hero(101);
 			Assert.Equal(6, hero.level);
-			Assert.Equal(100, hero.exp);
+			Assert.Equal(0, hero.exp);
 			Assert.Equal(1, stack.num);
 			Assert.Equal("Lv6", page.labels[1].text);
 			Tap(page.buttons[0]);
@@ -378,8 +378,8 @@ public class Issue15HeroTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			// Item 21 is an equipment exp item: one gives 150 exp; the level-2 sword needs 120 for level 3.
-			((Item)GlobalData.ItemList["21"]).effect = 150;
+			// Item 21 is an equipment exp item of 1 exp; the level-2 sword has 119 of the 120 exp for level 3.
+			Helper.GetUserEquipmentById(201).exp = 119;
 			Stack(406, 21, 1);
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Tap(lineUp.buttons[1]);

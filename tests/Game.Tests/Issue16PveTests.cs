@@ -260,19 +260,22 @@ public class Issue16PveTests
 		}
 	}
 
+	// The first section's second stage is a wheel stage (show_id 0), open.
+	const string Wheel = Root + "Panel_contents/PveItemUI/centre/1/uigrid1/1/";
+
 	[Fact]
 	public void StageWheelSpinsMeetsAnotherPlayerAndAddsThemAsFriend()
 	{
-		using (GameRun run = OpenSection(1, 2, null, () => GlobalData.PveTable.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).show_id = 0))
+		using (GameRun run = OpenSection(0, 2, load => load.GetSFSArray("userpve").GetSFSObject(1).PutInt("state", 1)))
 		{
 			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":0,""result"":0,""resultValue"":0,""newUserLv"":5,
 				""fuser"":{""id"":7,""user_name"":""Rival"",""level"":9,""attack_top"":12},""fusercottage"":[]}");
 			run.Host.Server.Replies[Comands.addfriend] = Server.FromJson(@"{""sync_error"":0}");
-			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			Assert.True(run.Host.Click(Wheel + "Button_fight"));
 			Assert.True(run.Host.RunUntil(() => BaseUI.GetLastPageTag() == Tags.meetOtherPlayers, 300), "the wheel did not stop on a meeting");
-			Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == Comands.Turnplate).Params.GetUtfString("pve_uid"));
+			Assert.Equal("1_1_2", run.Host.Server.Requests.FindLast(r => r.Command == Comands.Turnplate).Params.GetUtfString("pve_uid"));
 			Assert.Equal(58, GlobalData.userInfo.wheat_count);
-			Assert.Equal(150, GlobalData.userInfo.exp);
+			Assert.Equal(120 + GlobalData.PveTable.Find(p => p.pve_section_id == 1 && p.pve_item_id == 2).reward_exp, GlobalData.userInfo.exp);
 			Assert.Equal("Rival", GameRun.Text(Root + "Panel_contents/MeetOtherPlayers/Name"));
 			Assert.Equal("12", GameRun.Text(Root + "Panel_contents/MeetOtherPlayers/Ranking"));
 
@@ -280,7 +283,7 @@ public class Issue16PveTests
 			Engine.Step(5);
 			Assert.Equal(7, run.Host.Server.Requests.FindLast(r => r.Command == Comands.addfriend).Params.GetInt("uid"));
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.Equal(L("complete_count") + ":1/3", GameRun.Text(Stage + "time/Label_1"));
+			Assert.Equal(L("complete_count") + ":1/3", GameRun.Text(Wheel + "time/Label_1"));
 		}
 	}
 
@@ -390,10 +393,10 @@ public class Issue16PveTests
 	[InlineData(6)]
 	public void RefusedWheelAnswersTheReason(int error)
 	{
-		using (GameRun run = OpenSection(1, 2, null, () => GlobalData.PveTable.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).show_id = 0))
+		using (GameRun run = OpenSection(0, 2, load => load.GetSFSArray("userpve").GetSFSObject(1).PutInt("state", 1)))
 		{
 			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":" + error + @",""newUserLv"":5,""wheat_count"":0}");
-			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			Assert.True(run.Host.Click(Wheel + "Button_fight"));
 			Engine.Step(5);
 			if (error == 4)
 			{
@@ -401,8 +404,8 @@ public class Issue16PveTests
 			}
 			else if (error == 5)
 			{
-				Assert.Equal(L("complete_count") + ":3/3", GameRun.Text(Stage + "time/Label_1"));
-				Assert.False(GameObject.Find(Stage + "Button_fight").GetComponent<UIButton>().isEnabled);
+				Assert.Equal(L("complete_count") + ":3/3", GameRun.Text(Wheel + "time/Label_1"));
+				Assert.False(GameObject.Find(Wheel + "Button_fight").GetComponent<UIButton>().isEnabled);
 			}
 			else
 			{

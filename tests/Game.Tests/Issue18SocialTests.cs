@@ -169,9 +169,15 @@ public class Issue18SocialTests
 		return ((BaseUI)BaseUI.cachedtagUITable[Tags.uiMsgPage]).GetComponent<UIMsgPage>();
 	}
 
-	static void LevelStoreFull(bool full)
+	// The bag filled up to the level's item limit, or back to what the player had.
+	static void BagFull(bool full)
 	{
-		((Level)GlobalData.LevelList[GlobalData.userInfo.level.ToString()]).max_item_count = full ? GlobalData.userBagList.Count : 999;
+		int max = ((Level)GlobalData.LevelList[GlobalData.userInfo.level.ToString()]).max_item_count;
+		GlobalData.userBagList.RemoveAll(b => b.id >= 10000);
+		while (full && GlobalData.userBagList.Count < max)
+		{
+			GlobalData.userBagList.Add(new UserBag { id = 10000 + GlobalData.userBagList.Count, item_id = 1, num = 1 });
+		}
 	}
 
 	[Fact]
@@ -187,12 +193,12 @@ public class Issue18SocialTests
 			UICamera.Click(row.Find("succeed/Button").gameObject);
 			Assert.True(page.spoilsPage.activeSelf);
 			Assert.Equal("100", page.spoilsPage.transform.Find("box/silver/Label").GetComponent<UILabel>().text);
-			LevelStoreFull(true);
+			BagFull(true);
 			int sent = run.Host.Server.Requests.Count;
 			UICamera.Click(page.buttons[4]);
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
 			Assert.Equal(Helper.GetLocalizationValue("Tip_box_message_42"), SmallUI.Instance.messageLabel.text);
-			LevelStoreFull(false);
+			BagFull(false);
 			run.Host.Server.Replies["putintobag"] = Json("{'sync_error':0,'silver_count':12100,'gold_count':300,'exploits':4,'additems':[{'id':900,'item_id':1,'num':2}]}");
 			UICamera.Click(page.buttons[4]);
 			Engine.Step(5);
