@@ -71,8 +71,8 @@ public class GameHost
 		return RunUntil(() => BaseUI.GetLastPageTag() == Tags.mainPage, maxFrames);
 	}
 
-	// Clicks the object at a scene path ("Main Camera/UI Root/mainPage/…"), or the OnGUI button of that text drawn by
-	// the object before it ("Test/PayTest").
+	// Clicks the object at a scene path ("Main Camera/UI Root/Panel_contents/MainPage/…"), or the OnGUI button of that
+	// text drawn by the object before it ("Test/PayTest").
 	public bool Click(string path)
 	{
 		int slash = path.LastIndexOf('/');

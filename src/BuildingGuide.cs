@@ -25,7 +25,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -35,7 +35,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/buildings/build_1/bottons/frag_1";
+		item.path = "Panel_contents/MainPage/buildings/build_1/bottons/frag_1";
 		item.IsNext = true;
 		item.x = 100;
 		item.y = 100;
@@ -45,7 +45,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "robFragsPage/uigrid/0/Button";
+		item.path = "Panel_contents/RobFragsPage/uigrid/0/Button";
 		item.IsSuspended = true;
 		item.x = 150;
 		item.y = 70;
@@ -60,7 +60,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "robFragsPage/mbtnBack";
+		item.path = "Panel_contents/RobFragsPage/mbtnBack";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -69,7 +69,7 @@ public class BuildingGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/buildings/build_1/resource/button";
+		item.path = "Panel_contents/MainPage/buildings/build_1/resource/button";
 		item.IsNext = true;
 		item.x = 190;
 		item.y = 80;
@@ -96,18 +96,44 @@ public class BuildingGuide : NewGuide
 		{
 			NewGuideMain.Instance.Complete_Step++;
 		}
+		// The fragment and activation buttons are the first building's.
+		if (NewGuideMain.Instance.Complete_Step == 2 || NewGuideMain.Instance.Complete_Step == 6)
+		{
+			ShowFirstBuilding();
+		}
 		MainControl();
 	}
 
 	/// <summary>
+	/// Turns the main page's swipe to the first building (page 2): centred in the scroll view, so
+	/// the page stays there when it is shown again, and drawn (the centring's own callback is
+	/// ignored in the frame the page is initialized).
+	/// </summary>
+	public static void ShowFirstBuilding()
+	{
+		MainPageUI main = (MainPageUI)BaseUI.cachedtagUITable[Tags.mainPage];
+		Transform grid = main.buildingDragablePanel.transform.Find("uigrid");
+		grid.GetComponent<UICenterOnChild>().CenterOn(grid.Find("2"));
+		main.OnDragFinishAction(2);
+	}
+
+	/// <summary>
 	/// The fragment page reloads its list after every fight too; only the first load, at step 2,
-	/// moves on.
+	/// moves on: this tutorial's, or the plunder tutorial's, which robs on the same page.
 	/// </summary>
 	public void BuildSz()
 	{
-		if (NewGuideMain.Instance.Complete_tutorial == 5 && NewGuideMain.Instance.Complete_Step == 2 && NewGuideMain.Instance.mBtnNext != null)
+		if (NewGuideMain.Instance.Complete_Step != 2 || NewGuideMain.Instance.mBtnNext == null)
+		{
+			return;
+		}
+		if (NewGuideMain.Instance.Complete_tutorial == 5)
 		{
 			NewStep(NewGuideMain.Instance.mBtnNext.gameObject);
+		}
+		else if (NewGuideMain.Instance.Complete_tutorial == 6)
+		{
+			GetComponent<PlunderGuide>().NewStep(NewGuideMain.Instance.mBtnNext.gameObject);
 		}
 	}
 

@@ -23,7 +23,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -32,7 +32,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/heroSpaces0/info_button";
+		item.path = "Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_1/info_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -41,15 +41,27 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "heroLineUpUI/equipTrans0/empty";
+		item.path = "Panel_contents/HeroLineUpUI/equipTrans0/empty";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
+		// The picker's first tile shown: its sections run from five stars (star_level_1) down and hide when empty; it
+		// offers the first place's kind (0) less what the line-up wears.
+		int star = 5;
+		for (; star > 1; star--)
+		{
+			List<UserEquipment> equips = Helper.GetUserEquipListByStarLevelAndType(0, star);
+			Helper.DeleteBeEquipedUserEquipment(GlobalData.userInfo.cur_line_up, equips);
+			if (equips.Count > 0)
+			{
+				break;
+			}
+		}
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_contents/HeroBagEquipUI/box/equip/equip_box/box/uigrid/equip_0";
+		item.path = "Panel_contents/HeroBagEquipUI/box/equip/equip_box/box/uigrid/star_level_" + (6 - star) + "/equip_0";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -57,7 +69,7 @@ public class EquipAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "heroBagEquipUI/buttons11";
+		item.path = "Panel_contents/HeroBagEquipUI/box/buttons/Button_replace";
 		item.IsNext = true;
 		item.x = 192;
 		item.y = 74;

@@ -22,7 +22,7 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_1";
+		item.path = "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_1";
 		item.v3 = new Vector3(-251.0f, -432.0f, 0.0f);
 		item.x = 95;
 		item.y = 95;
@@ -32,15 +32,22 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "mainPage/heroSpaces1/plus_button";
+		item.path = "Panel_contents/MainPage/Contents/LineUp/LineUpHeros/UIGrid/hero_2/plus_button";
 		item.x = 120;
 		item.y = 120;
 		NewGuideMain.Instance.GuideDataList.Add(item);
 
+		// The picker's first tile shown: its sections run from five stars (star_level_1) down and hide when empty, so it
+		// is the first of the best idle hero's section.
+		int grade = 1;
+		foreach (UserHero uh in Helper.GetUserHeroListByType(0))
+		{
+			grade = Mathf.Max(grade, uh.hero.grade);
+		}
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Up;
-		item.path = "Panel_contents/HeroBagLineUpUI/box/hero/hero_box/box/uigrid/hero_0";
+		item.path = "Panel_contents/HeroBagLineUpUI/box/hero/hero_box/box/uigrid/star_level_" + (6 - grade) + "/hero_0";
 		item.x = 100;
 		item.y = 100;
 		NewGuideMain.Instance.GuideDataList.Add(item);
@@ -49,7 +56,7 @@ public class HeroAddGuide : NewGuide
 		item = new GuideData();
 		item.type = GuideData.Type.Depth;
 		item.direction = GuideData.Direction.Down;
-		item.path = "heroBagLineUpUI/buttons11";
+		item.path = "Panel_contents/HeroBagLineUpUI/box/buttons/Button_replace";
 		item.IsNext = true;
 		item.x = 192;
 		item.y = 74;

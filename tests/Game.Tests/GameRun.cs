@@ -61,6 +61,12 @@ public class GameRun : IDisposable
 		return this;
 	}
 
+	// SmallUI's parts ("TipBox", "TipBox/sure", "Activity"), shown or hidden.
+	public static GameObject Small(string path)
+	{
+		return SmallUI.Instance.transform.Find(path).gameObject;
+	}
+
 	public static string Text(string path)
 	{
 		return GameObject.Find(path).GetComponent<UILabel>().text;

@@ -56,12 +56,12 @@ public class Issue15HeroTests
 
 	static T Page<T>(string tag) where T : Component
 	{
-		return GameObject.Find(UI + tag).GetComponent<T>();
+		return ((BaseUI)BaseUI.cachedtagUITable[tag]).GetComponent<T>();
 	}
 
 	static HeroBagUI OpenBag(GameRun run)
 	{
-		Assert.True(run.Host.Click(UI + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_2"));
+		Assert.True(run.Host.Click(UI + "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_2"));
 		Engine.Step(2);
 		On(Tags.heroBagPage);
 		return Page<HeroBagUI>(Tags.heroBagPage);
@@ -200,7 +200,7 @@ public class Issue15HeroTests
 		{
 			HeroLineUpUI lineUp = OpenLineUp(run);
 			Assert.Equal("Liu Bei", lineUp.labels[1].text);
-			string totalAp = UI + "heroLineUpUI/Contents/LineUp/TotalAp/Label";
+			string totalAp = UI + "Panel_contents/HeroLineUpUI/Contents/LineUp/TotalAp/Label";
 			Assert.Equal("510", GameRun.Text(totalAp));
 			Tap(lineUp.heroSpaces[3].Find("plus_button"));
 			Engine.Step(2);
@@ -456,14 +456,14 @@ public class Issue15HeroTests
 			int cost = ((StarLevel)GlobalData.starLevelList["3_1"]).inherit_cost_silver;
 			Reply(run, "inherit", "{\"sync_error\":2}");
 			Tap(inherit.buttons[3]);
-			Tap(GameObject.Find("SmallUI/TipBox/sure"));
+			Tap(GameRun.Small("TipBox/sure"));
 			Engine.Step(3);
 			Assert.Equal(L("Tip_box_message_9"), Toast());
 			Engine.Step(30);
 			Reply(run, "inherit", "{\"sync_error\":0,\"del_id\":104,\"hero_2\":"
 				+ "{\"id\":101,\"hero_id\":1,\"type\":1,\"level\":5,\"wx_skill_id\":4,\"equitment_1\":201,\"battle_order_1\":1}}");
 			Tap(inherit.buttons[3]);
-			Tap(GameObject.Find("SmallUI/TipBox/sure"));
+			Tap(GameRun.Small("TipBox/sure"));
 			Engine.Step(3);
 			SentWith(run, "inherit", "id_1", 104, "id_2", 101);
 			Assert.Equal(silver - 2 * cost, GlobalData.userInfo.silver_count);
@@ -486,7 +486,7 @@ public class Issue15HeroTests
 			Tap(Page<MainPageUI>(Tags.mainPage).buttons[5]);
 			Engine.Step(3);
 			On(Tags.hirePage);
-			HirePage hire = Page<HirePage>("Panel_contents/HirePage");
+			HirePage hire = Page<HirePage>(Tags.hirePage);
 			Assert.Equal("1", Text(hire.cards[3], "free/label"));
 			// The tavern's own tier (silver): the hired hero's card is shown at once.
 			GameObject card = UIManager.Instance.highGradeCardEffect;
@@ -498,17 +498,17 @@ public class Issue15HeroTests
 			Assert.Equal("Guan Yu", Text(card.transform, "Info/name/Label_1"));
 			Assert.Equal(11000, GlobalData.userInfo.silver_count);
 			Tap(card.transform.Find("Background"));
+
+			// The recruitment card draws at once, free: its page opens with the costs of the next draws, the reel spins and
+			// stops on Zhuge Liang, whose card is shown.
+			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
+				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3}]}");
 			Tap(hire.cards[3]);
 			Engine.Step(2);
 			On("dHirePage");
 			DhirePage dHire = Page<DhirePage>("dHirePage");
 			Assert.True(dHire.buttons[0].transform.Find("vip").gameObject.activeSelf);
 			Assert.Equal("3600", dHire.labels[1].text);
-
-			// A free single draw: the reel spins and stops on Zhuge Liang, whose card is shown.
-			Reply(run, "dHire", "{\"sync_error\":0," + Reel + ",\"result_hero\":{\"id\":110,\"hero_id\":5,\"level\":1},"
-				+ DrawnUserInfo + ",\"userhire\":[{\"id\":504,\"grade\":4,\"luck_value\":3}]}");
-			Tap(dHire.buttons[0]);
 			Assert.True(run.Host.RunUntil(() => card.activeSelf, 600));
 			Assert.True(Sent(run, "dHire").GetBool("isfree"));
 			Assert.Equal("Zhuge Liang", Text(card.transform, "Info/name/Label_1"));

@@ -36,7 +36,7 @@ public class Issue16PveTests
 		{
 			loggedIn();
 		}
-		Assert.True(run.Host.Click(Root + "BottomFunctionsUI/Functions/ScrollView/UIGrid/button_4"));
+		Assert.True(run.Host.Click(Root + "Panel_UI/Functions/Functions/ScrollView/UIGrid/button_4"));
 		Engine.Step(10);
 		UICamera.Click(Map.m_Card[sectionIndex].gameObject);
 		Engine.Step(20);
@@ -45,7 +45,7 @@ public class Issue16PveTests
 
 	static PveMainPage Map
 	{
-		get { return GameObject.Find(Root + "pveUI").GetComponent<PveMainPage>(); }
+		get { return ((BaseUI)BaseUI.cachedtagUITable[Tags.pveUI]).GetComponent<PveMainPage>(); }
 	}
 
 	static string L(string key)
@@ -67,16 +67,16 @@ public class Issue16PveTests
 			Assert.True(Shown(open, "Nor") && !Shown(open, "Gray") && open.GetComponent<BoxCollider>().enabled);
 			Assert.True(Shown(locked, "Gray") && !Shown(locked, "Nor") && !locked.GetComponent<BoxCollider>().enabled);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			string card = Root + "pveItemUI/uigrid0/0/";
+			string card = Root + "Panel_contents/PveItemUI/centre/1/uigrid1/0/";
 			Assert.Equal(L("pve_item_name_1_1"), GameRun.Text(card + "title/Label_2"));
 			Assert.Equal(L("challenge_count") + ":3", GameRun.Text(card + "time/Label_1"));
 			Assert.Equal("100", GameRun.Text(card + "award/award_1/Label"));
 			Assert.True(GameObject.Find(card + "Button_fight").GetComponent<UIButton>().isEnabled);
-			PveItemUI stages = GameObject.Find(Root + "pveItemUI").GetComponent<PveItemUI>();
+			PveItemUI stages = GameObject.Find(Root + "Panel_contents/PveItemUI").GetComponent<PveItemUI>();
 			Assert.True(Shown(stages.mHead[1], "Gray"));
 			Assert.True(UIManager.Instance.userinfoUI.gameObject.activeSelf && UIManager.Instance.functionsUI.gameObject.activeSelf);
 			// The stage page opens as a function page: its back button leads to the main page.
-			Assert.True(run.Host.Click(Root + "pveItemUI/back"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/back"));
 			Assert.Equal(Tags.mainPage, BaseUI.GetLastPageTag());
 		}
 	}
@@ -88,7 +88,7 @@ public class Issue16PveTests
 		{
 			run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
 			run.Host.Server.Replies["hasnewmsg"].PutInt("silvercount", 12340);
-			Assert.True(run.Host.Click(Root + "pveItemUI/uigrid1/0/Button_fight"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/Button_fight"));
 			ControlFight fight = ControlFight.mControlFight;
 			VictoryNew victory = fight.mVictoryNew;
 			Assert.True(run.Host.RunUntil(() => fight.mIndex == 1, 600), "the first round did not end");
@@ -109,7 +109,7 @@ public class Issue16PveTests
 			// Not enough gold: a tip, the cover lifted, nothing given.
 			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":10}");
 			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
-			UICamera.Click(GameObject.Find("SmallUI/TipBox/sure"));
+			UICamera.Click(GameRun.Small("TipBox/sure"));
 			Engine.Step(5);
 			Assert.Equal(L("Tip_box_message_28"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.False(flip.mBack.activeSelf);
@@ -119,7 +119,7 @@ public class Issue16PveTests
 				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":280,""silver_count"":12340,""exp"":150,""vip_lv"":0}}");
 			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
 			Assert.Equal(string.Format(L("Tip_box_pve_callcard"), 20), GameRun.Text("SmallUI/TipBox/message"));
-			UICamera.Click(GameObject.Find("SmallUI/TipBox/sure"));
+			UICamera.Click(GameRun.Small("TipBox/sure"));
 			Assert.True(run.Host.RunUntil(() => GlobalData.userInfo.gold_count == 280, 100));
 			Assert.Contains(GlobalData.userBagList, b => b.id == 900);
 
@@ -128,16 +128,16 @@ public class Issue16PveTests
 			UICamera.Click(victory.m_Btn[1].gameObject);
 			Engine.Step(20);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf);
+			Assert.NotNull(GameObject.Find(Root + "Panel_contents/PveItemUI"));
 			Assert.False(ControlFight.mTileAni.mCamera.activeSelf);
 			Assert.Equal(6, GlobalData.userInfo.level);
 			Assert.True(UIManager.Instance.levelUpPage.gameObject.activeSelf);
-			Assert.Equal("Lv6", GameRun.Text(Root + "levelUp/box/lv/Label_1"));
-			Assert.True(run.Host.Click(Root + "levelUp/Background_black"));
+			Assert.Equal("Lv6", GameRun.Text(Root + "Panel_contents/LevelUp/box/lv/Label_1"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/LevelUp/Background_black"));
 			Assert.False(UIManager.Instance.levelUpPage.gameObject.activeSelf);
 			Assert.Equal(80, GlobalData.userInfo.wheat_count);
 			Assert.Equal(12340, GlobalData.userInfo.silver_count);
-			Assert.Equal(L("challenge_count") + ":2", GameRun.Text(Root + "pveItemUI/uigrid1/0/time/Label_1"));
+			Assert.Equal(L("challenge_count") + ":2", GameRun.Text(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/time/Label_1"));
 			Assert.Equal(2, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
 		}
 	}
@@ -153,7 +153,7 @@ public class Issue16PveTests
 	static ControlFight Lose(GameRun run)
 	{
 		run.Host.Server.Replies["Battle"] = Server.FromJson(Loss);
-		Assert.True(run.Host.Click(Root + "pveItemUI/uigrid1/0/Button_fight"));
+		Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/Button_fight"));
 		ControlFight fight = ControlFight.mControlFight;
 		Assert.True(run.Host.RunUntil(() => fight.mbtn.isEnabled && ControlFight.mTileAni.mCamera.activeSelf, 60));
 		// Skip: straight to the result, the revive offer of a first Pve defeat.
@@ -194,7 +194,7 @@ public class Issue16PveTests
 			UICamera.Click(fail.m_btn[1]);
 			Engine.Step(5);
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.True(GameObject.Find(Root + "pveItemUI").activeSelf && !fail.gameObject.activeSelf);
+			Assert.True(GameObject.Find(Root + "Panel_contents/PveItemUI") != null && !fail.gameObject.activeSelf);
 			Assert.Equal(1, GlobalData.userPveList.Find(p => p.pve_section_id == 2 && p.pve_item_id == 1).state);
 		}
 	}
@@ -246,7 +246,7 @@ public class Issue16PveTests
 		}
 	}
 
-	const string Stage = Root + "pveItemUI/uigrid1/0/";
+	const string Stage = Root + "Panel_contents/PveItemUI/centre/2/uigrid2/0/";
 
 	[Fact]
 	public void NoAttemptsLeftOffersToBuyMore()
@@ -260,7 +260,7 @@ public class Issue16PveTests
 					+ @",""userinfo"":{""wheat_count"":1,""shiqi_count"":1,""gold_count"":290,""silver_count"":12000,""level"":5}}");
 				Assert.True(run.Host.Click(Stage + "Button_fight"));
 				Assert.Equal(L("Tip_box_message_14"), GameRun.Text("SmallUI/TipBox/message"));
-				UICamera.Click(GameObject.Find("SmallUI/TipBox/sure"));
+				UICamera.Click(GameRun.Small("TipBox/sure"));
 				Engine.Step(5);
 				Assert.Equal("1_2_1", run.Host.Server.Requests.FindLast(r => r.Command == "buy_pve_num").Params.GetUtfString("pve_uid"));
 				if (error == 2)
@@ -278,38 +278,30 @@ public class Issue16PveTests
 		}
 	}
 
-	// The shipped wheel stage 1-1-2 (the first section's second card), not yet complete.
-	static void WheelStageOpen(ISFSObject load)
-	{
-		load.GetSFSArray("userpve").GetSFSObject(1).PutInt("state", 1);
-	}
-
-	static Transform WheelStage()
-	{
-		return ((BaseUI)BaseUI.cachedtagUITable[Tags.pveItemUI]).transform.Find("uigrid0/1");
-	}
+	// The first section's second stage is a wheel stage (show_id 0), open.
+	const string Wheel = Root + "Panel_contents/PveItemUI/centre/1/uigrid1/1/";
 
 	[Fact]
 	public void StageWheelSpinsMeetsAnotherPlayerAndAddsThemAsFriend()
 	{
-		using (GameRun run = OpenSection(0, 2, WheelStageOpen))
+		using (GameRun run = OpenSection(0, 2, load => load.GetSFSArray("userpve").GetSFSObject(1).PutInt("state", 1)))
 		{
 			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":0,""result"":0,""resultValue"":0,""newUserLv"":5,
 				""fuser"":{""id"":7,""user_name"":""Rival"",""level"":9,""attack_top"":12},""fusercottage"":[]}");
 			run.Host.Server.Replies[Comands.addfriend] = Server.FromJson(@"{""sync_error"":0}");
-			UICamera.Click(WheelStage().Find("Button_fight").gameObject);
+			Assert.True(run.Host.Click(Wheel + "Button_fight"));
 			Assert.True(run.Host.RunUntil(() => BaseUI.GetLastPageTag() == Tags.meetOtherPlayers, 300), "the wheel did not stop on a meeting");
 			Assert.Equal("1_1_2", run.Host.Server.Requests.FindLast(r => r.Command == Comands.Turnplate).Params.GetUtfString("pve_uid"));
 			Assert.Equal(58, GlobalData.userInfo.wheat_count);
-			Assert.Equal(140, GlobalData.userInfo.exp);
-			Assert.Equal("Rival", GameRun.Text(Root + "meetOtherPlayers/Name"));
-			Assert.Equal("12", GameRun.Text(Root + "meetOtherPlayers/Ranking"));
+			Assert.Equal(120 + GlobalData.PveTable.Find(p => p.pve_section_id == 1 && p.pve_item_id == 2).reward_exp, GlobalData.userInfo.exp);
+			Assert.Equal("Rival", GameRun.Text(Root + "Panel_contents/MeetOtherPlayers/Name"));
+			Assert.Equal("12", GameRun.Text(Root + "Panel_contents/MeetOtherPlayers/Ranking"));
 
-			Assert.True(run.Host.Click(Root + "meetOtherPlayers/1"));
+			Assert.True(run.Host.Click(Root + "Panel_contents/MeetOtherPlayers/1"));
 			Engine.Step(5);
 			Assert.Equal(7, run.Host.Server.Requests.FindLast(r => r.Command == Comands.addfriend).Params.GetInt("uid"));
 			Assert.Equal(Tags.pveItemUI, BaseUI.GetLastPageTag());
-			Assert.Equal(L("complete_count") + ":1/3", WheelStage().Find("time/Label_1").GetComponent<UILabel>().text);
+			Assert.Equal(L("complete_count") + ":1/3", GameRun.Text(Wheel + "time/Label_1"));
 		}
 	}
 
@@ -324,8 +316,8 @@ public class Issue16PveTests
 		{
 			Assert.True(run.Host.Click(Stage + "Button_fight"));
 			Assert.Equal(Tags.lackOfFoodUI, BaseUI.GetLastPageTag());
-			LackOfFoodUI lack = GameObject.Find(Root + "lackOfFoodUI").GetComponent<LackOfFoodUI>();
-			string item = Root + "lackOfFoodUI/food/scrollview/uigrid/0/";
+			LackOfFoodUI lack = ((BaseUI)BaseUI.cachedtagUITable[Tags.lackOfFoodUI]).GetComponent<LackOfFoodUI>();
+			string item = Root + "Panel_contents/LackOfFoodUI/food/scrollview/uigrid/0/";
 			Assert.Equal(string.Format(L("lack_of_wheat_titile"), L("Wheat")), lack.labels[0].text);
 			Assert.Equal("0", GameRun.Text(item + "num"));
 			Assert.Equal(L("buy"), lack.btn_name.text);
@@ -364,7 +356,7 @@ public class Issue16PveTests
 			if (error == 5)
 			{
 				Assert.Equal(L(shown), GameRun.Text("SmallUI/TipBox/message"));
-				Assert.True(GameObject.Find("SmallUI/TipBox").activeSelf);
+				Assert.True(GameRun.Small("TipBox").activeSelf);
 			}
 			else
 			{
@@ -423,7 +415,7 @@ public class Issue16PveTests
 				""a_potency"":[500],""d_potency"":[230],
 				""BattleList"":[{""type"":0,""attack_potency"":500,""defend_potency"":230,""attack_skillid1"":1,""attack_skill_defend_dps1"":-130,
 					""attack_hit_dps"":0,""defend_hit_dps"":-100}]}");
-			UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.pveItemUI]).transform.Find("uigrid1/0/Button_fight").gameObject);
+			UICamera.Click(((BaseUI)BaseUI.cachedtagUITable[Tags.pveItemUI]).transform.Find("centre/2/uigrid2/0/Button_fight").gameObject);
 			BoundUI defend = ControlFight.mTileAni.mDefendUI;
 			Assert.True(run.Host.RunUntil(() => defend.Hp.text == "100", 600), "the skill did no damage");
 			Assert.Equal(((WxSkill)GlobalData.WxSkilList["1"]).name_key, ControlFight.mTileAni.mSkillAni.mSkillShow.mSprite.spriteName);
@@ -440,11 +432,10 @@ public class Issue16PveTests
 	[InlineData(6)]
 	public void RefusedWheelAnswersTheReason(int error)
 	{
-		using (GameRun run = OpenSection(0, 2, WheelStageOpen))
+		using (GameRun run = OpenSection(0, 2, load => load.GetSFSArray("userpve").GetSFSObject(1).PutInt("state", 1)))
 		{
 			run.Host.Server.Replies[Comands.Turnplate] = Server.FromJson(@"{""sync_error"":" + error + @",""newUserLv"":5,""wheat_count"":0}");
-			Transform stage = WheelStage();
-			UICamera.Click(stage.Find("Button_fight").gameObject);
+			Assert.True(run.Host.Click(Wheel + "Button_fight"));
 			Engine.Step(5);
 			if (error == 4)
 			{
@@ -452,8 +443,8 @@ public class Issue16PveTests
 			}
 			else if (error == 5)
 			{
-				Assert.Equal(L("complete_count") + ":3/3", stage.Find("time/Label_1").GetComponent<UILabel>().text);
-				Assert.False(stage.Find("Button_fight").GetComponent<UIButton>().isEnabled);
+				Assert.Equal(L("complete_count") + ":3/3", GameRun.Text(Wheel + "time/Label_1"));
+				Assert.False(GameObject.Find(Wheel + "Button_fight").GetComponent<UIButton>().isEnabled);
 			}
 			else
 			{

@@ -20,12 +20,12 @@ public class UiGlueTests
 		{
 			ui.PopUpTipBox(content, "hero 7", o => got.Add("sure:" + o), o => got.Add("cancel:" + o), 3);
 			Assert.Equal(("Sell", "Sell this hero?"), (GameRun.Text("SmallUI/TipBox/title"), GameRun.Text("SmallUI/TipBox/message")));
-			UICamera.Click(GameObject.Find("SmallUI/TipBox/" + button));
-			Assert.False(GameObject.Find("SmallUI/TipBox").activeSelf);
+			UICamera.Click(GameRun.Small("TipBox/" + button));
+			Assert.False(GameRun.Small("TipBox").activeSelf);
 		}
 		ISFSObject data = new SFSObject();
 		ui.PopUpTipBox("Tip_box_title_1", "Tip_box_network_1", data, d => got.Add("sure data:" + (d == data)), d => got.Add("cancel data:" + (d == data)), 3);
-		UICamera.Click(GameObject.Find("SmallUI/TipBox/cancel"));
+		UICamera.Click(GameRun.Small("TipBox/cancel"));
 		Assert.Equal(new[] { "sure:hero 7", "cancel:hero 7", "cancel data:True" }, got);
 		Engine.Reset();
 	}
@@ -64,10 +64,10 @@ public class UiGlueTests
 	{
 		using (GameRun run = new GameRun().LogIn())
 		{
-			Assert.True(run.Host.Click("Main Camera/UI Root/UserInfoUI/Background"));
+			Assert.True(run.Host.Click("Main Camera/UI Root/Panel_UI/UserInfoUI/Background"));
 			Engine.Step();
 			Assert.Equal(Tags.playerInfoPage, BaseUI.GetLastPageTag());
-			PlayerInfoPage page = GameObject.Find("Main Camera/UI Root/" + Tags.playerInfoPage).GetComponent<PlayerInfoPage>();
+			PlayerInfoPage page = (PlayerInfoPage)BaseUI.cachedtagUITable[Tags.playerInfoPage];
 			Assert.True(page.gameObject.activeSelf);
 			Assert.Equal("Tester", page.labels[0].text);
 		}
