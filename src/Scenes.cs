@@ -79,6 +79,14 @@ public static class Scenes
 		"Victory_Fanpai.mbtn=mbtn0,3", // the card-flip page's close (its own OnClose, by no name) and leave (OnEnd's 3)
 	};
 
+	// Class.field or Class/path of the lists that the code fills with the items it makes (named by their index), which
+	// hold no item until the code makes it (Engine.Lists).
+	static readonly string[] Lists = {
+		"PveItemUI.uigrid", "ShopScene.uigrid", "FactionExchangeUI.uigrid", "IntensifyByItemUI.itemGrid", "PvpExchangeItemUI.uigrid",
+		"PvpRank.uigrid", "FriendsPage.friendsItemParent", "FriendsPage.findfriendsItemParent", "MeetOtherPlayers.Uigrid", "YclsPage.m5uigrid",
+		"YclsRankPage.uigrid", "GameAnnouncement/box/scrollview/uigrid", "PayScene/Centre/boxs/content/uigrid", "VipPage/Centre/tequan/scrollview/Table",
+	};
+
 	static Transform contents;
 
 	// A page's object is named as the guides name it, its tag with a capital (MainPage, HeroLineUpUI); the recruitment
@@ -128,6 +136,8 @@ public static class Scenes
 		GameObject root = NewChild(camera, "UI Root");
 		root.tag = Tags.mainUIPanel;
 		root.AddComponent<UIPanel>();
+		// A page that the scene lacks is made by the code under the root when it opens (BaseUI.OpenPage).
+		Engine.Lists.Add(root.transform);
 		Add<SmallUI>("SmallUI");
 		Add<NetworkManager>("NetworkManager");
 		return root;
@@ -884,6 +894,22 @@ public static class Scenes
 				for (int i = 0; a != null && i < names.Length && i < a.Length; i++)
 				{
 					((UnityEngine.Object)a.GetValue(i)).name = names[i];
+				}
+			}
+			foreach (string entry in Lists)
+			{
+				if (entry.StartsWith(t.Name + "/"))
+				{
+					Engine.Lists.Add(c.transform.Find(entry.Substring(t.Name.Length + 1)));
+				}
+				FieldInfo f = entry.StartsWith(t.Name + ".") ? t.GetField(entry.Substring(t.Name.Length + 1)) : null;
+				object v = f == null ? null : f.GetValue(c);
+				foreach (object list in v is Array ? (Array)v : new object[] { v })
+				{
+					if (list != null)
+					{
+						Engine.Lists.Add(list is GameObject ? ((GameObject)list).transform : ((Component)list).transform);
+					}
 				}
 			}
 		}

@@ -14,6 +14,8 @@ namespace UnityEngine
 		public static bool QuitRequested;
 		/// <summary>Scene name -> builder that makes the scene's objects (Application.LoadLevel).</summary>
 		public static Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+		/// <summary>The lists whose items the game makes itself: Transform.Find makes up no missing child there.</summary>
+		public static readonly HashSet<Transform> Lists = new HashSet<Transform>();
 
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -129,6 +131,7 @@ namespace UnityEngine
 			pendingSyncLoad = null;
 			timers.Clear();
 			placeholderAssets.Clear();
+			Lists.Clear();
 			Time.Reset();
 			PlayerPrefs.Reset();
 			Application.Reset();

@@ -390,7 +390,8 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
-		/// <summary>Finds a child by name or path "a/b/c"; a missing part is made as a blank placeholder.</summary>
+		/// <summary>Finds a child by name or path "a/b/c"; a missing part is made as a blank placeholder, but in one of
+		/// Engine.Lists, whose items the game makes itself, a missing child is null (as in the engine).</summary>
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -418,6 +419,10 @@ namespace UnityEngine
 				}
 				if (next == null)
 				{
+					if (Engine.Lists.Contains(t))
+					{
+						return null;
+					}
 					next = Engine.Placeholder(part, t).transform;
 				}
 				t = next;

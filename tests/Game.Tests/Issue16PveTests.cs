@@ -142,6 +142,30 @@ public class Issue16PveTests
 		}
 	}
 
+	[Fact]
+	public void WinThatOpensTheNextSectionMovesToItsFirstStage()
+	{
+		// Section 2 locked, its first stage not open; both stages of section 1 cleared.
+		using (GameRun run = OpenSection(0, 1, load => load.GetSFSArray("userpve").GetSFSObject(2).PutInt("state", 0)))
+		{
+			run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
+			Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/centre/1/uigrid1/0/Button_fight"));
+			VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
+			Assert.True(run.Host.RunUntil(() => victory.m_Btn[1].gameObject.activeInHierarchy, 600), "no victory");
+			UICamera.Click(victory.m_Btn[1].gameObject);
+			Victory_Fanpai flip = victory.mVictory_Fanpai;
+			Assert.True(run.Host.RunUntil(() => flip.mbtn[1].gameObject.activeSelf, 300), "the free card was not turned");
+			UICamera.Click(flip.mbtn[1].gameObject);
+			Engine.Step(20);
+			PveItemUI stages = (PveItemUI)BaseUI.cachedtagUITable[Tags.pveItemUI];
+			Assert.Equal(2, GlobalData.userInfo.max_pve_section_id);
+			Assert.Equal(1, stages.m_index);
+			UIButton first = GameObject.Find(Stage + "Button_fight").GetComponent<UIButton>();
+			Assert.Equal(1, ((Pve)first.Data).user_pve.state);
+			Assert.True(first.isEnabled);
+		}
+	}
+
 	// The player's hero falls to the first of two defenders.
 	const string Loss = @"{""sync_error"":0,""Result"":2,
 		""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],
