@@ -263,8 +263,8 @@ public class AddReplaceHero : BaseUI {
 
             // Page 2 with 11 heroes gives startIndex 8 and endIndex 8 + 3 = 11.
             int startIndex = (curPage - 1) * 8;
-            // The clamp's lower bound is 1, so a curPage past the data reads beyond the list.
-            int endIndex = startIndex + Mathf.Clamp(curHeroList.Count - startIndex, 1, 8);
+            // The clamp's lower bound is 0, so a curPage past the data shows no tiles.
+            int endIndex = startIndex + Mathf.Clamp(curHeroList.Count - startIndex, 0, 8);
             for (int j = startIndex; j < endIndex; j++)
             {
                 Transform heroTransform = heroTransforms[j - startIndex];
