@@ -327,6 +327,7 @@ public class BaseHeroDetail : BaseUI
                 // Names and descriptions are drawn in the same dark grey.
                 setskill_lbls[i].color = new Color(0.0941f, 0.0941f, 0.0941f, 1f);
                 setskill_lbls[i + 4].color = new Color(0.0941f, 0.0941f, 0.0941f, 1f);
+                isBlue = isAll;
                 if (isBlue)
                 {
                     activateSetSkilList.Add(setskill);
