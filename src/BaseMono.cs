@@ -56,13 +56,13 @@ public class BaseMono : MonoBehaviour
         {
             yield return StartCoroutine(AssetBundleManager.downloadAssetBundle(url, version));
             bundle = AssetBundleManager.getAssetBundle(url, version);
-            // The CSV load is not awaited, so code yielding on this coroutine can resume before
+            // The CSV load is awaited, so code yielding on this coroutine resumes after
             // hashTable is filled.
-            StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
+            yield return StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
         }
         else
         {
-            StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
+            yield return StartCoroutine(LoadTextAssetAsync<T>(bundle, assetName, typeof(TextAsset), hashTable, keyType));
         }
     }
 
