@@ -36,6 +36,8 @@ public class ControlFight : BaseUI
 	bool IsRebirth = false;
     // IsReplay表示是否重播
     bool IsReplay = false;
+    // 本场战斗的失败结算是否已经完成
+    bool mFailResDone = false;
 
     public delegate void VoidDelegate(object go);
 
@@ -350,6 +352,8 @@ public class ControlFight : BaseUI
 
             InitSkill(true);
             IsReplay = false;
+            ListRebirth.Clear();
+            mFailResDone = false;
 
             StstemAudio.SetMusic(StstemAudio.Music.battle);
 
@@ -1082,9 +1086,11 @@ public class ControlFight : BaseUI
     {
 
         mMissionFailNew.gameObject.SetActive(true);
-        // IsRebirth is never set to true in this class, so here the result is always settled.
-        if (IsRebirth == false)
+        // IsRebirth is never set to true in this class, so here the result is settled once per
+        // battle; a replay's defeat only shows the screen again.
+        if (IsRebirth == false && mFailResDone == false)
         {
+            mFailResDone = true;
 
             Settlement();
 
