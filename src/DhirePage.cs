@@ -187,8 +187,8 @@ public class DhirePage : BaseUI
                 targetPoses[i] = hero.localPosition + new Vector3(0f, dis, 0f);
             }
         }
-        // Exact float equality; landing depends on the Lerp branch below reaching the target,
-        // which it does only when a step covers the remaining gap.
+        // Exact float equality; landing depends on the branch below placing the cards on their
+        // targets, which it does once a step covers the remaining gap.
         if (heros[resultIndex].localPosition.y == targetPoses[resultIndex].y)
         {
             startSlowMove = false;
@@ -231,7 +231,7 @@ public class DhirePage : BaseUI
             {
                 Transform hero = heros[i];
                 targetPoses[i] = hero.localPosition + new Vector3(0f, centerYpos - heros[resultIndex].localPosition.y, 0f);
-                hero.localPosition = Vector3.Lerp(hero.localPosition, targetPoses[i], c_speed * Time.deltaTime);
+                hero.localPosition = targetPoses[i];
             }
         }
         else
