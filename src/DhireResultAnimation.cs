@@ -162,14 +162,14 @@ public class DhireResultAnimation : MonoBehaviour
 
         starsObj.SetActive(true);
         int star = 1;
-        // Page names here differ from those in OnBannerFallUpFinish; with neither matching, the
+        // Page names here match those in OnBannerFallUpFinish; with neither matching, the
         // one-star group is shown.
-        if (hireUI.name == "Hire")
+        if (hireUI.name == "HirePage")
         {
             HirePage Page = (HirePage)hireUI;
             star = Page.HireResult.hero.grade;
         }
-        else if (hireUI.name == "choujiang")
+        else if (hireUI.name == "dHirePage")
         {
             DhirePage Page = (DhirePage)hireUI;
             star = Page.HireResultHero.hero.grade;
