@@ -684,7 +684,10 @@ public class Pve : BaseEntity
             userpve = GlobalData.userPveList.Find(u => u.pve_principal_id == this.pve_principal_id && u.pve_section_id == this.pve_section_id && u.pve_item_id == this.pve_item_id);
             if (userpve != null)
             {
+                int index = GlobalData.userPveList.IndexOf(userpve);
                 userpve = value;
+                if (userpve != null)
+                    GlobalData.userPveList[index] = userpve;
             }
             else
             {
