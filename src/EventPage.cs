@@ -471,9 +471,9 @@ public class EventPage : BaseUI
                 targetPoses[i] = cylinderItem.localPosition + new Vector3(0, z, 0);
             }
         }
-        // Stops only when the result item's y equals its target exactly, which is reached through
+        // Stops once the result item's y is approximately at its target, which is reached through
         // the Lerp branch below.
-        if (uigrid[n].transform.Find("" + (resultIndex[n] + 1) + "").localPosition.y == targetPoses[resultIndex[n]].y)
+        if (Mathf.Approximately(uigrid[n].transform.Find("" + (resultIndex[n] + 1) + "").localPosition.y, targetPoses[resultIndex[n]].y))
         {
             startSlowMove[n] = false;
             isFirst[n] = true;
