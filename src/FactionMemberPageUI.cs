@@ -358,11 +358,11 @@ public class FactionMemberPageUI : BaseUI
             //获取加入公会的条件
             UIToggle toggle1 = UIToggle.GetActiveToggle(1);
             UIToggle toggle2 = UIToggle.GetActiveToggle(2);
-            int lv = 0;
-            int silver = 0;
+            int lv = toggle1 == null ? cur_uf.join_faction_require_level : 0;
+            int silver = toggle2 == null ? cur_uf.join_faction_require_silver : 0;
             foreach (UIToggle t in joinRequireLvToggles)
             {
-                if (t.name == toggle1.name)
+                if (toggle1 != null && t.name == toggle1.name)
                 {
                     // The level value is read from the toggle's name after its first 11
                     // characters, and the silver value after 9, so the toggle names must end in
@@ -374,7 +374,7 @@ public class FactionMemberPageUI : BaseUI
 
             foreach (UIToggle t in joinRequireSilverToggles)
             {
-                if (t.name == toggle2.name)
+                if (toggle2 != null && t.name == toggle2.name)
                 {
                     silver = int.Parse(t.name.Substring(9));
                     break;
