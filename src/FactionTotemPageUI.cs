@@ -22,6 +22,8 @@ public class FactionTotemPageUI : BaseUI
 
     // 英雄列表
     private List<UserHero> beFuLingHeroList = new List<UserHero>(3);
+    // Totem id to the boost start time whose expiry has already been requested
+    private Dictionary<int, int> expiredTotemRequests = new Dictionary<int, int>();
     public string fuLingResultStr = string.Empty;
 
     public int BeFuLingHeroCount
@@ -271,10 +273,14 @@ public class FactionTotemPageUI : BaseUI
             {
                 time_label.text = "00:00:00";
 
-                ISFSObject data = SFSObject.NewInstance();
-                // Once the timer runs out the list is fetched again, and this repeats for each
-                // draw that finds an expired totem.
-                NetworkManager.Instance.SendRequest(data, Comands.totemList, true, HandleGetTotemList);
+                // Once the timer runs out the list is fetched again, once for each expired boost.
+                int requested_time;
+                if (!expiredTotemRequests.TryGetValue(ufTotem.id, out requested_time) || requested_time != ufTotem.f_start_time)
+                {
+                    expiredTotemRequests[ufTotem.id] = ufTotem.f_start_time;
+                    ISFSObject data = SFSObject.NewInstance();
+                    NetworkManager.Instance.SendRequest(data, Comands.totemList, true, HandleGetTotemList);
+                }
             }
         }
         else
