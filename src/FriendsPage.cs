@@ -195,6 +195,7 @@ public class FriendsPage : BaseUI {
         // The button color is reset for every row, because a reused row may still carry the stolen
         // state from an earlier friend.
         ControlFight.mControlFight.SetColor(Button_yingjiu.gameObject, true);
+        UIEventListener.Get(Button_yingjiu.gameObject).onClick = null;
 
         //绝交按钮
         Transform Button_juejiao = prefab.transform.Find("Button_juejiao");
