@@ -751,6 +751,7 @@ public class HeroBagIntensifyEquipUI : BaseUI
                 //------------
                 if (!isMaxLevel)
                 {
+                    halo.SetActive(true);
 
                     if (!selectedEquipList.Contains(ue))
                     {
@@ -1045,6 +1046,7 @@ public class HeroBagIntensifyEquipUI : BaseUI
 
         selectedEquipsExps = exp;
         selectedEquipsSilverCount = silver;
+        isMaxLevel = selectedEquipsExps > beIntensifyEquipMaxExp;
 
         //=================
         labels[12].text = string.Format(Helper.GetLocalizationValue("intensify_equip_page_1"), count, exp);
