@@ -756,6 +756,7 @@ public class HeroBagIntensifyUI : BaseUI
                 if (!isMaxLevel)
                 {
                     isMaxLevel = true;
+                    halo.SetActive(true);
                     if (!selectedHeroList.Contains(mTempHero))
                     {
                         selectedHeroList.Add(mTempHero);
@@ -988,6 +989,7 @@ public class HeroBagIntensifyUI : BaseUI
         // they must be refreshed after every selection change.
         selectedHerosExps = exp;
         selectedHerosSilverCount = needSilver;
+        isMaxLevel = selectedHerosExps > beIntensifyHeroMaxExp;
 
         labels[12].text = string.Format(Helper.GetLocalizationValue("intensify_page_1"), count, exp);
         labels[13].text = needSilver.ToString();
