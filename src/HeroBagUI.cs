@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
@@ -2079,9 +2080,8 @@ public class HeroBagUI : BaseUI
                     }
                     if (cb.gameObject.activeInHierarchy)
                     {
-                        // Checkbox handlers are bound through the ii/cc fields rather than a
-                        // closure, so a delayed Invoke binds whichever star row was displayed
-                        // last, not necessarily this one.
+                        // Checkbox handlers are bound through the ii/cc fields; the delayed
+                        // bind sets them again to this row and checkbox when it runs.
                         ii = j;
                         cc = cb;
                         if (isAllSelect)
@@ -2099,7 +2099,7 @@ public class HeroBagUI : BaseUI
                             // For a partly selected page the checkbox handler is bound 0.02
                             // seconds later rather than immediately, so it is attached only after
                             // this frame's display work has finished.
-                            Invoke("DelayBindCheckBoxEvent", 0.02f);
+                            StartCoroutine(DelayBindCheckBox(j, cb));
                         }
                     }
                 }
@@ -2124,6 +2124,13 @@ public class HeroBagUI : BaseUI
 	
 	private int ii;
 	private UIToggle cc;
+	private IEnumerator DelayBindCheckBox(int row, UIToggle cb)
+	{
+		yield return new WaitForSeconds(0.02f);
+		ii = row;
+		cc = cb;
+		DelayBindCheckBoxEvent();
+	}
 	private void DelayBindCheckBoxEvent()
 	{
 		int kk = ii;
@@ -2203,6 +2210,12 @@ public class HeroBagUI : BaseUI
         if (curBagStoreType == BagStoreType.Hero)
         {
             GetHeroData();
+            if (isSell)
+            {
+                selectedHeroList.RemoveAll(h => !starFiveHeroList.Contains(h) && !starFourHeroList.Contains(h)
+                    && !starThreeHeroList.Contains(h) && !starTwoHeroList.Contains(h) && !starOneHeroList.Contains(h));
+                UpdateSellInfo();
+            }
             this.DisplayItems<UserHero>((int)BagStoreType.Hero);
         }
     }
