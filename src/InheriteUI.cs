@@ -102,11 +102,10 @@ public class InheriteUI : BaseUI {
         {
             if (inheritHero != null && beInheritHero != null)
             {
-                // Cost is read from the "<grade>_1" star row of inheritHero, while Initialize
-                // shows the cost of beInheritHero's grade and level, so the shown and charged
-                // values can differ.
-                StarLevel starLevel = (StarLevel)GlobalData.starLevelList[inheritHero.hero.grade + "_1"];
-                int cost = starLevel.inherit_cost_silver;
+                // Cost is read from the same star row that Initialize shows, from beInheritHero's
+                // grade and level; the tutorial shows and charges 0.
+                StarLevel starLevel = (StarLevel)GlobalData.starLevelList[beInheritHero.hero.grade + "_" + beInheritHero.level];
+                int cost = NewGuideMain.Instance.IsGuideEnd ? starLevel.inherit_cost_silver : 0;
                 // During the tutorial the transfer goes ahead even without enough silver.
                 if (Helper.CheckResourceIsEnough(1, cost) || !NewGuideMain.Instance.IsGuideEnd)
                 {

@@ -453,7 +453,7 @@ public class Issue15HeroTests
 			Assert.Equal(L("Tip_box_message_12"), Toast());
 			Assert.Equal(sent, run.Host.Server.Requests.Count);
 			GlobalData.userInfo.silver_count = silver;
-			int cost = ((StarLevel)GlobalData.starLevelList["3_1"]).inherit_cost_silver;
+			int cost = int.Parse(inherit.labels[0].text);
 			Reply(run, "inherit", "{\"sync_error\":2}");
 			Tap(inherit.buttons[3]);
 			Tap(GameRun.Small("TipBox/sure"));
