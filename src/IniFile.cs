@@ -267,8 +267,15 @@ public class IniFile
 
     public static string GetAppDirPath()
     {
-        string appDir = Application.dataPath + "/StreamingAssets";
-        appDir = "jar:file://" + Application.dataPath + "!/assets";
+        string appDir = "file://" + Application.dataPath + "/StreamingAssets";
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            appDir = "jar:file://" + Application.dataPath + "!/assets";
+        }
+        else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            appDir = "file://" + Application.dataPath + "/Raw";
+        }
 
         return appDir;
     }
