@@ -48,6 +48,7 @@ public class LevelUpPage : BaseUI {
     protected override void OnDisable()
     {
         base.OnDisable();
+        UIEventListener.Get(thisTrans.Find("Background_black").gameObject).onClick -= this.OnClosePageAction;
     }
 
 	public void Initialize(int preLv, int curLv)
