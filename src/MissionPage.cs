@@ -1323,10 +1323,11 @@ public class MissionPage : BaseUI
     /// Each call fills one award slot with the first currency still flagged, in the order gold,
     /// silver, wheat, shiqi, and clears that flag. Repeated calls therefore show distinct
     /// currencies. Example: silver and wheat flagged puts silver in award_1 and wheat in award_2.
-    /// With no flag left, the slot keeps whatever icon and text it already had.
+    /// With no flag left, the slot is hidden.
     /// </summary>
     private void SetMoneyAward(ref bool has_gold, ref bool has_silver, ref bool has_wheat, ref bool has_shiqi, Transform awardTrans, UserMission um)
     {
+        awardTrans.gameObject.SetActive(has_gold || has_silver || has_wheat || has_shiqi);
         UISprite money_icon = awardTrans.Find("icon").GetComponent<UISprite>();
 
         UILabel money_num = awardTrans.Find("Label").GetComponent<UILabel>();
@@ -1367,6 +1368,7 @@ public class MissionPage : BaseUI
     /// </summary>
     private void SetMoneyAward(ref bool has_gold, ref bool has_silver, ref bool has_wheat, ref bool has_shiqi, Transform awardTrans, Gift bagItem)
     {
+        awardTrans.gameObject.SetActive(has_gold || has_silver || has_wheat || has_shiqi);
         UISprite money_icon = awardTrans.Find("icon").GetComponent<UISprite>();
 
         UILabel money_num = awardTrans.Find("Label").GetComponent<UILabel>();
