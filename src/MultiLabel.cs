@@ -115,10 +115,13 @@ public class MultiLabel
                 string[] lines = info.strText.Split(new char[] {'\n'});
                 for (int j = 0; j < lines.Length; j++)
                 {
-                    if (lines[j].Length == 0)
+                    if (j > 0)
                     {
                         hHeight -= curY;
                         curX = 0;
+                    }
+                    if (lines[j].Length == 0)
+                    {
                         continue;
                     }
                     string strAddText = lines[j];
@@ -129,6 +132,7 @@ public class MultiLabel
                         // the fifth char and nRow is 3. "abcd" is placed, and the rest starts at
                         // index 4.
                         int nRow = SplitString(strAddText, info.fontSize, width - curX);
+                        if (nRow == -1 && curX == 0) { nRow = strAddText.Length > 1 ? 0 : 1; }
                         if (nRow == -1)
                         {
                             hHeight -= curY;
