@@ -185,10 +185,10 @@ public class NewGuide:MonoBehaviour
 
         int depth = 0;
         // 设置克隆框的层级为父亲的层级
-        Transform fun = delet.transform;
+        Transform fun = b.transform;
 
       
-          // Walks up from the clone to the first UIPanel, which gives the depth for the highlight
+          // Walks up from the original collider to the first UIPanel, which gives the depth for the highlight
           // panel. If no panel is found, depth 2 is used.
           while (true)
         {
