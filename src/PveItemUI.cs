@@ -456,7 +456,7 @@ public class PveItemUI : BaseUI
             {
                 for (int i = 0; i < mPvePlot[m_index].List.Count; i++)
                 {
-                    if (mPvePlot[m_index].List[i].pve_item_id != csv.pve_item_id && isBool)
+                    if (mPvePlot[m_index].List[i].pve_item_id != csv.pve_item_id && isBool && mPvePlot[m_index].List[i].show_id == 0)
                     {
                         Transform cardGo = uigrid[m_index].transform.Find(i + string.Empty);
                         UIButton fight = cardGo.transform.Find("Button_fight").GetComponent<UIButton>();
