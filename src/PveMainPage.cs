@@ -288,7 +288,7 @@ public class PveMainPage : BaseUI
             }
             //给物体重新命名
             ip.name = new_index + string.Empty;
-            if (new_index <= GlobalData.userInfo.max_pve_principal_id)
+            if (GetPveList[new_index].id <= GlobalData.userInfo.max_pve_principal_id)
             {
                 UpdateListItem(ip, new_index, new_x, true);
             }
