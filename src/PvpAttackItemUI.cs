@@ -384,7 +384,7 @@ public class PvpAttackItemUI : BaseUI {
                 }
                 else
                 {
-                    rank.text = data.attack_top.ToString();
+                    rank.text = data.plunder_top.ToString();
                     // The type 3 bounds are applied in reverse order: silver_count must lie
                     // between ranking_bottom and ranking_top.
                     PvpReward reward = GlobalData.pvpRewardList.Find(p => p.type == 3 && data.silver_count >= p.ranking_bottom&&data.silver_count <= p.ranking_top);
