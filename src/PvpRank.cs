@@ -123,9 +123,10 @@ public class PvpRank : BaseUI
 			child = uigrid.Find(i+"");
 			if(child == null)
 			{
-				// A newly created row past the end of the list is only deactivated, never parented
-				// or named, so it is created again on every refresh.
+				// A newly created row is named and parented at once, so later refreshes find and reuse it.
 				child =((GameObject)Instantiate(Resources.Load(path))).transform;
+				child.name = i+"";
+				child.parent = uigrid;
 			}
 			
 			if( i < ItemList.Size())
