@@ -20,6 +20,7 @@ public class ReceiveItem : BaseUI
 			mPanel.depth = Depth;
 			mBoxCollider.center = new Vector3(mBoxCollider.center.x,mBoxCollider.center.y,Depth);
 		}
+		mDel = null;
 		if(Del != null)
 		{
 			mDel = Del;
