@@ -216,7 +216,7 @@ public class ResUpdate : BaseMono
         {
             retrycount = 0;
             string content = w.text;
-            if (content[content.Length - 1] == '\n')
+            if (content.Length > 0 && content[content.Length - 1] == '\n')
             {
                 content = content.Substring(0, content.Length - 1);
                 Debug.Log("You");
