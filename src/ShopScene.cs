@@ -170,6 +170,7 @@ public class ShopScene : BaseUI
         // Clicking the already-open tab does nothing; -1 means no tab was open.
         if (m_index == index)
         {
+            InitData(index);
             return;
         }
         if (m_index != -1)
@@ -441,9 +442,8 @@ public class ShopScene : BaseUI
         UISlider mProSlider = dis.transform.Find("ProgressBar").GetComponent<UISlider>();
         Debug.Log(list.Count);
         Transform discount0 = mProSlider.transform.Find("1");
-        // Reads three tiers, so the list must hold at least three non-zero tiers or list[j]
-        // throws.
-        for (int j = 0; j < discount_.Length; j++)
+        // Reads up to three tiers, as many as the list holds.
+        for (int j = 0; j < discount_.Length && j < list.Count; j++)
         {
             discount_[j] = dis.transform.Find("discount_" + (j + 1)).GetComponent<UISprite>();
             discount_[j].spriteName = "discount_" + list[j].discount;
@@ -465,14 +465,14 @@ public class ShopScene : BaseUI
 
         float speed = 0;
         //没有达到第一个位置
-        if (cur_pos_num == -1)
+        if (cur_pos_num == -1 && list.Count > 0)
         {
             int preNum = data.preferitem.num;
             // Before the first tier: e.g. 5 buyers of a 10-buyer tier give 0.5 × 0.23 = 0.115.
             speed = 0 + (preNum / ((list[0].num) * 1.0f)) * speedArray[0];
         }
         //达到第一个之后
-        else if (cur_pos_num == 0)
+        else if (cur_pos_num == 0 && list.Count > 1)
         {
             int preNum = data.preferitem.num - list[0].num;
             // Between tiers 1 and 2: e.g. 15 buyers with thresholds 10 and 20 give 0.23 + 0.5 ×
@@ -480,7 +480,7 @@ public class ShopScene : BaseUI
             float spNum = (preNum / ((list[1].num - list[0].num) * 1.0f)) * (speedArray[1] - speedArray[0]);
             speed = speedArray[0] + spNum;
         }
-        else if (cur_pos_num == 1)
+        else if (cur_pos_num == 1 && list.Count > 2)
         {
             int preNum = data.preferitem.num - list[1].num;
             float spNum = ((preNum / ((list[2].num - list[1].num) * 1.0f)) * (speedArray[2] - speedArray[1]));
@@ -488,7 +488,7 @@ public class ShopScene : BaseUI
         }
         else
         {
-            // Any tier past the second shows a full bar.
+            // Any tier past the second, or the last offered tier, shows a full bar.
             speed = 1;
         }
         Debug.Log(speed);
