@@ -393,7 +393,7 @@ public class SkillAnimation : SkillPath  {
                                 int frames = 20, int combo = 1, bool IsReversePlay = false,float timed = 0)
     {
         //0动画播放哪边
-        bool Isbool = d.IsAttack;
+        bool Isbool = d == null ? true : d.IsAttack;
 
         //0.1初始化
         UISprite Skill = (Instantiate(Resources.Load(path)) as GameObject).GetComponent<UISprite>();
@@ -490,13 +490,16 @@ public class SkillAnimation : SkillPath  {
             yield return CommAnimation.WaitForSeconds(time);
             Debug.Log("attack" + attack);
             //主角色后退与静止2
-            StartCoroutine(ControlFight.mTileAni.HeroJoggle(obj.gameObject, !Isbool));
+            if (obj != null)
+                StartCoroutine(ControlFight.mTileAni.HeroJoggle(obj.gameObject, !Isbool));
 
             //伤害显示
-            StartCoroutine(ControlFight.mTileAni.HeroSj(obj,0.47f));//再这里抖动
+            if (obj != null)
+                StartCoroutine(ControlFight.mTileAni.HeroSj(obj,0.47f));//再这里抖动
             if (attack != 0)
             {
-                StartCoroutine(ControlFight.mTileAni.ShowHP(obj, attack, -10, true));
+                if (obj != null)
+                    StartCoroutine(ControlFight.mTileAni.ShowHP(obj, attack, -10, true));
                 if (ControlFight.mControlFight.mAttackList[0].fc < 0 )
                 {
                     ControlFight.mControlFight.mAttackList[0].fc = 0;
@@ -508,7 +511,8 @@ public class SkillAnimation : SkillPath  {
             //显示防守方血量受打击
             if (defend != 0)
             {
-                StartCoroutine(ControlFight.mTileAni.ShowHP(obj, defend, -10, true));
+                if (obj != null)
+                    StartCoroutine(ControlFight.mTileAni.ShowHP(obj, defend, -10, true));
                 if (ControlFight.mControlFight.mDefendList[0].fc < 0)
                 {
                     ControlFight.mControlFight.mDefendList[0].fc = 0;
