@@ -125,6 +125,8 @@ public class TestManager {
 		int sync_error = sfso.GetInt("sync_error");
 		EndTime = "OnLogin_sync_error:"+sync_error+"_"+DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
 		if (sync_error == 0) {
+			OnLoGin=true;
+			End=true;
 			if(mSocketPackage!=null)
 			{
 				End=true;
