@@ -619,6 +619,10 @@ public class TileAnimation : CommAnimation
                     HeroData s = List[i];
                     s.fc = 100;
                     List.Remove(s);
+                    if (i <= AttackHeroIndex)
+                    {
+                        AttackHeroIndex--;
+                    }
                     // The list changes during the inner loop, and later positions shift. The
                     // defend side plays the rebirth effect at the old index i rather than the new
                     // insert position.
@@ -643,6 +647,7 @@ public class TileAnimation : CommAnimation
                         mRDefendIndex--;
                     }
                     AttackHeroIndex++;
+                    break;
                 }
             }
         }
