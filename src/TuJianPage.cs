@@ -290,8 +290,8 @@ public class TuJianPage : BaseUI
     }
 
     /// <summary>
-    /// Only heroes of this grade whose five_element equals the selected toggle's value are shown. A
-    /// grade with no such hero adds no header.
+    /// Only heroes of this grade whose five_element equals the selected toggle's value are shown, or
+    /// all heroes of this grade for the "all" toggle. A grade with no such hero adds no header.
     /// </summary>
     private void FillHeroByGrade(int grade)
     {
@@ -302,9 +302,8 @@ public class TuJianPage : BaseUI
         List<UserHero> res = new List<UserHero>();
         foreach (UserHero hero in list)
         {
-            // This is an exact match. The "all" toggle gives 6, so it only keeps heroes whose
-            // five_element is 6.
-            if (hero.hero.five_element == fiveElement)
+            // This is an exact match, except that the "all" toggle gives 6 and keeps every hero.
+            if (fiveElement == 6 || hero.hero.five_element == fiveElement)
             {
                 res.Add(hero);
             }
@@ -502,7 +501,7 @@ public class TuJianPage : BaseUI
             }
             // The handler goes on whichever of the two children is visible. The detail handler
             // reads the id from that child's parent.
-            UIEventListener.Get(active.gameObject).onClick += OnHeroDetailAction;
+            UIEventListener.Get(active.gameObject).onClick = OnHeroDetailAction;
 
             UISprite headPortrait = active.Find("portrait").GetComponent<UISprite>();
             headPortrait.spriteName = hero.hero.portrait;
@@ -578,7 +577,7 @@ public class TuJianPage : BaseUI
                 active = empty;
             }
 
-            UIEventListener.Get(active.gameObject).onClick += OnEquipDetailAction;
+            UIEventListener.Get(active.gameObject).onClick = OnEquipDetailAction;
 
             UISprite headPortrait = active.Find("portrait").GetComponent<UISprite>();
             headPortrait.spriteName = equip.equipment.icon;
