@@ -119,6 +119,7 @@ public class UinfoBattleFunctionsUI : BaseUI
 			int addStartIndex = index;
 			for(int i = addStartIndex ; i < addStartIndex + needAdd ; i++)
 			{
+				heroSpaces[index].gameObject.SetActive(true);
 				UpdateHeroItemInfo(null, ref index, 1);
 			}
 		}
