@@ -304,5 +304,6 @@ public class Victory_Fanpai : BaseUI
     }
     public void MsgUiCancel(object obj)
     {
+        mBack.gameObject.SetActive(false);
     }
 }
