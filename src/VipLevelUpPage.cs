@@ -32,8 +32,8 @@ public class VipLevelUpPage : BaseUI
     protected override void OnEnable()
     {
         base.OnEnable();
-        // Handlers are added with += on every enable and never removed in OnDisable, so each
-        // reopen adds one more call per click.
+        // Handlers are added with += on every enable and removed in OnDisable, so each
+        // reopen keeps one call per click.
         UIEventListener.Get(thisTrans.Find("Background_black").gameObject).onClick += OnClosePageAction;
         UIEventListener.Get(thisTrans.Find("Button").gameObject).onClick += OnClosePageAction;
     }
@@ -41,7 +41,8 @@ public class VipLevelUpPage : BaseUI
     protected override void OnDisable()
     {
         base.OnDisable();
-
+        UIEventListener.Get(thisTrans.Find("Background_black").gameObject).onClick -= OnClosePageAction;
+        UIEventListener.Get(thisTrans.Find("Button").gameObject).onClick -= OnClosePageAction;
     }
 
     public void Initialize(int preLv,int curLv)
