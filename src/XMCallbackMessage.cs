@@ -42,7 +42,7 @@ public class XMCallbackMessage : MonoBehaviour
         JsonData jd = JsonMapper.ToObject(jsonstr);
         // The switch compares this exactly and case-sensitively with the XMConstants strings.
         string Callbackkind = (string)jd["callbackType"];
-        JsonData data = jd["data"];
+        JsonData data = ((System.Collections.IDictionary)jd).Contains("data") ? jd["data"] : null;
 
         log("callbackType=" + Callbackkind);
 
