@@ -183,12 +183,16 @@ public class Issue14GuideTests
 			Assert.Equal(3, Helper.GetUserCottageById(301).cottage_skill_1);
 
 			// 7: the idle hero's skill passes to the first hero; after the card's animation the last dialogs end the tutorials.
+			// The tutorial shows the transfer as free, and it is free even with no silver.
+			run.Host.Server.Replies["hasnewmsg"].PutInt("silvercount", 0);
+			GlobalData.userInfo.silver_count = 0;
 			Reply(run, Comands.inherit, "{'sync_error':0,'del_id':102,'hero_2':{'id':101,'hero_id':1,'type':1,'level':5,'wx_skill_id':"
 				+ Helper.GetUserHeroById(102, GlobalData.UserHeroList).wx_skill_id + ",'equitment_1':201,'battle_order_1':1}}");
 			TapTo(run, int.MaxValue);
 			Assert.Equal(8, GlobalData.userInfo.complete_tutorial);
 			Assert.True(guide.IsGuideEnd);
 			Assert.Null(Helper.GetUserHeroById(102, GlobalData.UserHeroList));
+			Assert.Equal(0, GlobalData.userInfo.silver_count);
 			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == "crashlog");
 		}
 	}

@@ -133,6 +133,27 @@ public class Issue15HeroTests
 	}
 
 	[Fact]
+	public void HeroesHiddenByTheSkillFilterLeaveTheSale()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			HeroBagUI bag = OpenBag(run);
+			Tap(bag.buttons[0]);
+			Tap(bag.buttons[7]);
+			Engine.Step(2);
+			Tap(Tile(bag.otherParent, 104));
+			// Only heroes with a skill: the idle hero has none, so he is hidden and not sold.
+			Tap(bag.hasSkillHeroToggle);
+			Engine.Step(2);
+			Assert.Empty(bag.otherParent.GetComponentsInChildren<UIButton>());
+			Tap(bag.buttons[6]);
+			Engine.Step(3);
+			Assert.NotNull(Hero(104));
+			Assert.DoesNotContain(run.Host.Server.Requests, r => r.Command == "sell");
+		}
+	}
+
+	[Fact]
 	public void UsingAnItemAppliesTheRepliedTotalsAndItsErrorsAreShown()
 	{
 		using (GameRun run = new GameRun().LogIn())
@@ -573,6 +594,9 @@ public class Issue15HeroTests
 			Assert.True(tuJian.heroItemParent.Find("4/Items/1/not_empty").gameObject.activeSelf);
 			Tap(tuJian.woodToggle);
 			Assert.Equal(new[] { "64", "2" }, Shown(tuJian.heroItemParent));
+			// The "all" toggle: every hero of the table.
+			Tap(tuJian.allToggle);
+			Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "63", "64", "65" }, Shown(tuJian.heroItemParent).OrderBy(n => n));
 
 			Tap(tuJian.goldToggle);
 			Tap(tuJian.buttons[(int)UIButtons.FilterButton]);

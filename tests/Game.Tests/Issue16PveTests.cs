@@ -114,6 +114,10 @@ public class Issue16PveTests
 			Assert.Equal(L("Tip_box_message_28"), GameRun.Text("SmallUI/TipBox/message"));
 			Assert.False(flip.mBack.activeSelf);
 			Assert.Equal(300, GlobalData.userInfo.gold_count);
+			// Cancelling the gold prompt lifts the cover too.
+			UICamera.Click(flip.m_Pai[(flip.List[0] + 1) % 4].gameObject);
+			UICamera.Click(GameRun.Small("TipBox/cancel"));
+			Assert.False(flip.mBack.activeSelf);
 			run.Host.Server.Replies["buy_pve_reward"] = Server.FromJson(@"{""sync_error"":0,""Result"":1,
 				""bonus_drop"":{""id"":900,""num"":1,""object_id"":2,""object_type"":1},
 				""userinfo"":{""wheat_count"":58,""shiqi_count"":25,""gold_count"":280,""silver_count"":12340,""exp"":150,""vip_lv"":0}}");
@@ -166,6 +170,28 @@ public class Issue16PveTests
 		}
 	}
 
+	[Fact]
+	public void WinWithTheOtherStagesClearedKeepsTheOtherBattleStageOpen()
+	{
+		// Section 2's two stages are both battles; the second is already cleared.
+		using (GameRun run = OpenSection(1, 2, load => load.GetSFSArray("userpve").AddSFSObject(Server.FromJson(@"{""id"":604,""user_id"":1,
+			""pve_principal_id"":1,""pve_section_id"":2,""pve_item_id"":2,""remain_attack_count"":3,""state"":2,""turnplate_times"":0}"))))
+		{
+			run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
+			Assert.True(run.Host.Click(Stage + "Button_fight"));
+			VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
+			Assert.True(run.Host.RunUntil(() => victory.m_Btn[1].gameObject.activeInHierarchy, 600), "no victory");
+			UICamera.Click(victory.m_Btn[1].gameObject);
+			Victory_Fanpai flip = victory.mVictory_Fanpai;
+			Assert.True(run.Host.RunUntil(() => flip.mbtn[1].gameObject.activeSelf, 300), "the free card was not turned");
+			UICamera.Click(flip.mbtn[1].gameObject);
+			Engine.Step(20);
+			UIButton second = GameObject.Find(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/1/Button_fight").GetComponent<UIButton>();
+			Assert.Equal(2, ((Pve)second.Data).user_pve.state);
+			Assert.True(second.isEnabled);
+		}
+	}
+
 	// The player's hero falls to the first of two defenders.
 	const string Loss = @"{""sync_error"":0,""Result"":2,
 		""Attack_List"":[{""id"":101,""hero_id"":1,""level"":5}],
@@ -214,6 +240,14 @@ public class Issue16PveTests
 			Assert.Equal(L("hero_name_1"), rows.Find("0/attack/info/Label_name").GetComponent<UILabel>().text);
 			UICamera.Click(fight.mArrayCompare.mBtn[2].gameObject);
 			Assert.True(fail.gameObject.activeSelf && !fight.mArrayCompare.gameObject.activeSelf);
+
+			// A replay, skipped to its defeat, changes neither exp nor wheat again.
+			UICamera.Click(fail.m_btn[0]);
+			Assert.True(run.Host.RunUntil(() => fight.mbtn.isEnabled && !fail.gameObject.activeSelf, 60));
+			UICamera.Click(fight.mbtn.gameObject);
+			Assert.True(run.Host.RunUntil(() => fail.gameObject.activeSelf, 60));
+			Assert.Equal(58, GlobalData.userInfo.wheat_count);
+			Assert.Equal(150, GlobalData.userInfo.exp);
 
 			UICamera.Click(fail.m_btn[1]);
 			Engine.Step(5);

@@ -333,6 +333,21 @@ public class Issue19GuildTests
 	}
 
 	[Fact]
+	public void ReturnFromRequestsKeepsConditionsNoToggleShows()
+	{
+		using (GameRun run = InGame())
+		{
+			// Wolves asks level 20 and 100 silver, which no toggle offers: back to the members, nothing sent.
+			FactionMemberPageUI page = OpenMembers(run);
+			Give(run, Comands.factionMsgList, "{'sync_error':0,'mlist':[]}");
+			Tap(run, page.buttons[8]);
+			Tap(run, page.buttons[0]);
+			Assert.True(page.memberListObj.activeSelf && !page.applyListObj.activeSelf);
+			Assert.Null(LastSent(run, Comands.factionJoinCondition));
+		}
+	}
+
+	[Fact]
 	public void MembersGuildSilverAndLeave()
 	{
 		using (GameRun run = InGame())
@@ -549,6 +564,20 @@ public class Issue19GuildTests
 			Assert.Equal("+0", page.labels[2].text);
 			Tap(run, page.buttons[1]);
 			Assert.Equal(Tags.factionPage, BaseUI.GetLastPageTag());
+		}
+	}
+
+	[Fact]
+	public void ExpiredTotemBoostAsksForTheListOnce()
+	{
+		using (GameRun run = InGame())
+		{
+			// A boost that ended an hour ago: the page asks for the list again once, not on every reply.
+			FactionPageUI guild = OpenMyGuild(run);
+			Give(run, Comands.totemList, "{'sync_error':0,'totems':[{'id':1,'totem_type':1,'totem_level':1,'f_start_time':" + (Helper.GetCurrentTime() - 7200) + "}]}");
+			Tap(run, guild.buttons[12]);
+			Frames(run, 60);
+			Assert.Equal(2, run.Host.Server.Requests.Count(r => r.Command == Comands.totemList));
 		}
 	}
 }

@@ -88,6 +88,18 @@ public class Issue20Tests
 	}
 
 	[Fact]
+	public void ShopOfferWithTwoTiersFillsItsBar()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			// Only two tiers offered (9 at 10 buyers, 8 at 20): 15 buyers lie half-way between them.
+			Reply(run, "preferential_item", "{'sync_error':0,'gold_count':300,'silver_count':12000,'preferitem':[{'id':3,'end_time':'2026/12/20','discount_9':10,'discount_8':20,'discount':9,'num':15}]}");
+			Click(Page<MainPageUI>(Tags.mainPage).buttons[12]);
+			Assert.Equal(0.385f, GameObject.Find(R + "Panel_contents/Shop/uigrid0/0/discount/ProgressBar").GetComponent<UISlider>().value, 3);
+		}
+	}
+
+	[Fact]
 	public void VipPageShowsProgressGivesTheFreeBagAndSellsAVipBag()
 	{
 		using (GameRun run = new GameRun().LogIn())
