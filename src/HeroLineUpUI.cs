@@ -200,6 +200,7 @@ public class HeroLineUpUI : BaseUI
             int start = confIndex;
             for (int i = start; i < start + openHeroSpace; i++)
             {
+                heroSpaces[i].gameObject.SetActive(true);
                 UpdateHeroItem(null, ref confIndex, 1);
             }
         }
