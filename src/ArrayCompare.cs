@@ -100,9 +100,9 @@ public class ArrayCompare : BaseUI
         List<HeroData> attack = null;
         bool is_atk = false;
         bool is_def = false;
-        // Despite the names, "def" always holds the local player's own side and "attack" the
-        // opponent. When defending, the own list is IntDefendList. The "attack" half of each row
-        // prefab therefore shows the player's heroes.
+        // Despite the names, "def" fills the "attack" half of each row prefab and "attack" the
+        // "defend" half. IntAttackList always holds the local player's heroes, so when defending
+        // "def" gets the opponent's IntDefendList, whose levels are hidden below.
         if (ControlFight.mControlFight.is_def)
         {
             def = ControlFight.mBattleData.IntDefendList;
