@@ -3,8 +3,8 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
-// Issue 17: PvP, plunder, the leaderboard and exchange, the expedition, another player's line-up.
-public class Issue17PvpTests
+// PvP, plunder, the leaderboard and exchange, the expedition, another player's line-up.
+public class PvpTests
 {
 	const string Root = "Main Camera/UI Root/";
 	const string Opponents = "{\"sync_error\":0,\"time\":3,\"exploits\":40,\"attack_top\":15,\"silver_count\":900,\"plunder_top\":7,"

@@ -7,8 +7,8 @@ using Sfs2X.Requests;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: account, settings and the game's own background work.
-public class Issue13AccountTests
+// Account, settings and the game's own background work.
+public class AccountTests
 {
 	static GameRun AtLogin()
 	{

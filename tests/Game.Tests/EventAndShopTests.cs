@@ -4,8 +4,8 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
-// Issue 20: events, missions, gifts, shop, VIP and recharge, run from the main page by clicks.
-public class Issue20Tests
+// Events, missions, gifts, shop, VIP and recharge, run from the main page by clicks.
+public class EventAndShopTests
 {
 	const string R = "Main Camera/UI Root/";
 	const string Event = "Panel_contents/EventPage/Centre/";

@@ -4,7 +4,7 @@ using Xunit;
 
 // The first commit's own test and debug tools, started from the debug scene as the host starts them (--scene Debug:
 // the sample player logs in, then the scene loads) and driven through the buttons the scene gives them.
-public class Issue21ToolTests
+public class DebugToolTests
 {
 	static GameRun DebugScene()
 	{

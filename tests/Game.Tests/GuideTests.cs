@@ -4,10 +4,10 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
-// Issues 14 and 24: the tutorials (NewGuideMain.ControlEvents and the guides), run by a new player from the first to the
+// The tutorials (NewGuideMain.ControlEvents and the guides), run by a new player from the first to the
 // last by tapping only what each step shows: its highlighted copy, its dialog's button, or the backdrop a suspended step
 // leaves; the server answers each step's request.
-public class Issue14GuideTests
+public class GuideTests
 {
 	static ISFSObject J(string json)
 	{

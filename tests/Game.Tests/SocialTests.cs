@@ -3,8 +3,8 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
-// Issue 18: friends, another player's profile, the mailbox and chat, each from its click in the started game.
-public class Issue18SocialTests
+// Friends, another player's profile, the mailbox and chat, each from its click in the started game.
+public class SocialTests
 {
 	const string Root = "Main Camera/UI Root/";
 

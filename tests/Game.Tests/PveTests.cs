@@ -4,9 +4,9 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
-// Issue 16: the campaign map and a chapter's stages, a stage fight (rounds, skip, victory with the card flip, defeat
+// The campaign map and a chapter's stages, a stage fight (rounds, skip, victory with the card flip, defeat
 // with the revive, level-up, leaving), buying attempts, the stage wheel, lack of wheat or morale.
-public class Issue16PveTests
+public class PveTests
 {
 	const string Root = "Main Camera/UI Root/";
 

@@ -5,8 +5,8 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
-// Issue 19: the guild pages.
-public class Issue19GuildTests
+// The guild pages.
+public class GuildTests
 {
 	const string Root = "Main Camera/UI Root/";
 

@@ -3,8 +3,8 @@ using Sfs2X.Entities.Data;
 using UnityEngine;
 using Xunit;
 
-// Issue 14: the main page's buildings, gifts and badge, rob fragments, cottage skills, profile, bottom bar, tutorial.
-public class Issue14MainPageTests
+// The main page's buildings, gifts and badge, rob fragments, cottage skills, profile, bottom bar, tutorial.
+public class MainPageTests
 {
 	const string Ui = "Main Camera/UI Root/";
 	const string Page = Ui + "Panel_contents/MainPage/";

@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: heroes and equipment (hero bag, line-up, equipment, upgrades, inheritance, recruit, handbook).
-public class Issue15HeroTests
+// Heroes and equipment (hero bag, line-up, equipment, upgrades, inheritance, recruit, handbook).
+public class HeroTests
 {
 	const string UI = "Main Camera/UI Root/";
 
