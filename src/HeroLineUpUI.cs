@@ -237,7 +237,7 @@ public class HeroLineUpUI : BaseUI
         {
             int ap = 0;
             int dp = 0;
-            Helper.GetUserHeroProperties(ref ap, ref dp, heroData, 2);
+            Helper.GetUserHeroProperties(ref ap, ref dp, heroData, Skill_System_SetStatus.Battle_Power);
             this.totalAP += ap;
             this.totalDP += dp;
         }
@@ -956,7 +956,7 @@ public class HeroLineUpUI : BaseUI
             // Opened without closing this page, so it is explicitly activated on top.
             IntensifyByItemUI ui = (IntensifyByItemUI)BaseUI.OpenPage(Tags.intensifyByItemUI, false);
             ui.gameObject.SetActive(true);
-            ui.Initialize(0, this.selectedHero, null);
+            ui.Initialize(IntensifyByItemUI.IntensifyType.HERO, this.selectedHero, null);
         }
         else
         {
