@@ -789,7 +789,7 @@ public class BaseUI : BaseMono
 
         int basic_ap = 0;
         int basic_dp = 0;
-        Helper.GetUserHeroProperties(ref basic_ap, ref basic_dp, uh, 2);
+        Helper.GetUserHeroProperties(ref basic_ap, ref basic_dp, uh, Skill_System_SetStatus.Battle_Power);
         labels[2].text = basic_ap+"";
         labels[3].text = basic_dp+"";
         SetHeroStarLevel(hero.grade, stars);
