@@ -232,7 +232,7 @@ public class HeroAdjustLineUpUI : BaseUI
 		UILabel onMarkAtk=heroTrans.Find("ap/Label").GetComponent<UILabel>();
 		UILabel onMarkDef=heroTrans.Find("dp/Label").GetComponent<UILabel>();
 		int atk=0;int def=0;
-		Helper.GetUserHeroProperties (ref atk, ref def, uh,2);
+		Helper.GetUserHeroProperties (ref atk, ref def, uh,Skill_System_SetStatus.Battle_Power);
 		onMarkAtk.text=atk+"";
 		onMarkDef.text=def+"";
 		
@@ -315,7 +315,7 @@ public class HeroAdjustLineUpUI : BaseUI
 		foreach (UserHero uh in heroList)
 		{
 			int oneAtk=0;int oneDef=0;
-			Helper.GetUserHeroProperties(ref oneAtk,ref oneDef,uh,2);
+			Helper.GetUserHeroProperties(ref oneAtk,ref oneDef,uh,Skill_System_SetStatus.Battle_Power);
 			atk+=oneAtk;
 			def+=oneDef;
 		}
