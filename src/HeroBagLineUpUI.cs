@@ -123,7 +123,7 @@ public class HeroBagLineUpUI : AddReplaceHero
         {
             int TAP = 0;
             int TDP = 0;
-            Helper.GetUserHeroProperties(ref TAP, ref TDP, hero, 2);
+            Helper.GetUserHeroProperties(ref TAP, ref TDP, hero, Skill_System_SetStatus.Battle_Power);
             totalAP += TAP;
             totalDP += TDP;
         }
@@ -462,7 +462,7 @@ public class HeroBagLineUpUI : AddReplaceHero
             {
                     int TAP = 0;
                     int TDP = 0;
-                    Helper.GetUserHeroProperties(ref TAP, ref TDP, hero, 2);
+                    Helper.GetUserHeroProperties(ref TAP, ref TDP, hero, Skill_System_SetStatus.Battle_Power);
                     totalAP += TAP;
                     totalDP += TDP;
             }
@@ -480,7 +480,7 @@ public class HeroBagLineUpUI : AddReplaceHero
             {
                     int TAP = 0;
                     int TDP = 0;
-                    Helper.GetUserHeroProperties(ref TAP, ref TDP, hero, 2);
+                    Helper.GetUserHeroProperties(ref TAP, ref TDP, hero, Skill_System_SetStatus.Battle_Power);
                     totalAP += TAP;
                     totalDP += TDP;
 
