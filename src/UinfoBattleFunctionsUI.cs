@@ -166,7 +166,7 @@ public class UinfoBattleFunctionsUI : BaseUI
 		{
 			int ap = 0;
 			int dp = 0;
-			Helper.GetUserHeroProperties(ref ap, ref dp, uh, 2);
+			Helper.GetUserHeroProperties(ref ap, ref dp, uh, Skill_System_SetStatus.Battle_Power);
 			totalAP += ap;
 			totalDP += dp;
 		}
