@@ -460,7 +460,7 @@ public class UserInfo : BaseEntity {
                 int temp_ap = 0, temp_dp = 0;
                 // The final argument 2 is passed through unchanged to the helper; what it selects
                 // is decided there.
-                Helper.GetUserHeroProperties(ref temp_ap, ref temp_dp, water, 2);
+                Helper.GetUserHeroProperties(ref temp_ap, ref temp_dp, water, Skill_System_SetStatus.Battle_Power);
                 ap += temp_ap;
                 dp += temp_dp;
             }
