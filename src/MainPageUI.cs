@@ -1307,7 +1307,7 @@ public class MainPageUI : UinfoBattleFunctionsUI
 		{
 			// Level 5 is the cap. Below it, progress is experience over the next level's
 			// upgrade_exp. At the cap the bar is full.
-			if(uc.level<5)
+			if(uc.level<UserCottage.maxLevel)
 			{
 				levelLabel.text = uc.level.ToString();
 				Building buildData = (Building)GlobalData.BuildingList[uc.type+"_"+(uc.level+1)];
@@ -1421,7 +1421,7 @@ public class MainPageUI : UinfoBattleFunctionsUI
 		}
 
 		if (GlobalData.userInfo.level>=5) {
-			if(uc.level<5)
+			if(uc.level<UserCottage.maxLevel)
 			{
 				
 				if(CheckCanPlusSzExp(uc))
