@@ -161,7 +161,7 @@ public class TuJianPage : BaseUI
         List<UserEquipment> equipList = null;
         string totalKey = string.Empty;
         Transform itemParent = null;
-        if (type == 0)
+        if (type == (int)EquipType.Weapon)
         {
             equipList = weaponList;
             totalKey = "total_weapon_num";
@@ -169,7 +169,7 @@ public class TuJianPage : BaseUI
             weaponScrollView.SetActive(true);
             armorScrollView.SetActive(false);
         }
-        else if (type == 1)
+        else if (type == (int)EquipType.Armor)
         {
             equipList = armorLIst;
             totalKey = "total_armor_num";
@@ -372,13 +372,13 @@ public class TuJianPage : BaseUI
         List<UserEquipment> equipList = null;
         Transform itemParent = null;
         List<Transform> starObjList = null;
-        if (type == 0)
+        if (type == (int)EquipType.Weapon)
         {
             equipList = this.weaponList;
             itemParent = weaponItemParent;
             starObjList = weaponStarObjList;
         }
-        else if (type == 1)
+        else if (type == (int)EquipType.Armor)
         {
             equipList = this.armorLIst;
             itemParent = armorItemParent;
@@ -547,11 +547,11 @@ public class TuJianPage : BaseUI
             // The pool is chosen by each item's own type, so weapons and armor never share pooled
             // objects.
             List<Transform> tmp = null;
-            if (equip.equipment.type == 0)
+            if (equip.equipment.type == (int)EquipType.Weapon)
             {
                 tmp = weaponItemList;
             }
-            else if (equip.equipment.type == 1)
+            else if (equip.equipment.type == (int)EquipType.Armor)
             {
                 tmp = armorItemList;
             }
@@ -731,11 +731,11 @@ public class TuJianPage : BaseUI
         }
         else if (curTab == Tab.Weapon)
         {
-            DisplayEquip(0);
+            DisplayEquip((int)EquipType.Weapon);
         }
         else if (curTab == Tab.Armor)
         {
-            DisplayEquip(1);
+            DisplayEquip((int)EquipType.Armor);
         }
     }
 
