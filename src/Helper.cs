@@ -765,7 +765,7 @@ public static partial class Helper
 
 	private static int GetHeroLineUp(UserHero uh)
 	{
-		if (uh.type == 1 || uh.type == 2)
+		if (uh.type == (int)SpaceType.FIRST_LINE_UP || uh.type == (int)SpaceType.SECOND_LINE_UP)
 		{
 			return uh.type;
 		}
