@@ -547,11 +547,10 @@ public class HeroBagIntensifyUI : BaseUI
 
     void BeginIntensify(ISFSObject dt = null)
     {
-        // The ids are narrowed to int for the request, as is the target hero's id.
         int[] mTempData = new int[selectedHeroList.Count];
         for (int i = 0; i < selectedHeroList.Count; i++)
         {
-            mTempData[i] = (int)selectedHeroList[i].id;
+            mTempData[i] = selectedHeroList[i].id;
         }
         ISFSObject sendData = SFSObject.NewInstance();
         // The exp item fields are sent as zeros, so the request covers only the hero fodder.
@@ -559,7 +558,7 @@ public class HeroBagIntensifyUI : BaseUI
         sendData.PutInt("exp_num", 0);
         sendData.PutInt("exp_silver", 0);
         sendData.PutIntArray("ids", mTempData);
-        sendData.PutInt("uh_id", (int)beIntensifyHero.id);
+        sendData.PutInt("uh_id", beIntensifyHero.id);
 
         NetworkManager.Instance.SendRequest(sendData, Comands.intensifyHero, true, HeroUpgrade);
     }
@@ -583,7 +582,7 @@ public class HeroBagIntensifyUI : BaseUI
         int[] mDestoryHeros = new int[selectedHeroList.Count];
         for (int i = 0; i < selectedHeroList.Count; i++)
         {
-            mDestoryHeros[i] = (int)selectedHeroList[i].id;
+            mDestoryHeros[i] = selectedHeroList[i].id;
             // The consumed heroes are removed from the global hero list so that they disappear
             // from every view.
             Helper.DeleteUserHeroById(mDestoryHeros[i], GlobalData.UserHeroList);
