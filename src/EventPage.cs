@@ -2310,9 +2310,9 @@ public class EventPage : BaseUI
         }
 
 
-        int wheat = (int)dt.GetInt("wheat");
-        int shiqi = (int)dt.GetInt("shiqi");
-        int time = (int)dt.GetInt("dtime");
+        int wheat = dt.GetInt("wheat");
+        int shiqi = dt.GetInt("shiqi");
+        int time = dt.GetInt("dtime");
         GlobalData.userInfo.wheat_count = wheat;
         GlobalData.userInfo.shiqi_count = shiqi;
         // Storing the drink time closes the current window in IsOpenDouJiuActivity.
