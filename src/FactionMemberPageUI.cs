@@ -262,7 +262,7 @@ public class FactionMemberPageUI : BaseUI
             UnSelectApplyJoinMember();
             for (int i = 0; i < lt.Count; i++)
             {
-                UserFactionMsg ufm = lt[i] as UserFactionMsg;
+                UserFactionMsg ufm = lt[i];
                 Transform t = applyMemberTransList[i];
                 // The row name carries the absolute list index, not the slot index; the select
                 // handlers parse it back to index into ufmList.
@@ -291,8 +291,8 @@ public class FactionMemberPageUI : BaseUI
         }
 		for(int i = 0; i < lt.Count; i++)
 		{
-			FactionMember fm = lt[i] as FactionMember;
-			Transform t = factionMemberTransList[i] as Transform;
+			FactionMember fm = lt[i];
+			Transform t = factionMemberTransList[i];
 			// Absolute index stored in the row name so OnSelectMemberAction can look up fmList
 			// after paging.
 			t.name = (i + start).ToString();
