@@ -168,7 +168,7 @@ public class HeroIntensifyAnimation : MonoBehaviour
         }
 
         // Example: 30 of 120 required experience starts the bar at 0.25.
-        expSlider.value = (float)beforeIntensifyExp / (float)starLevel.require_exp * 1f;
+        expSlider.value = (float)beforeIntensifyExp / starLevel.require_exp;
         plusExpLabel.text = "+" + plusExp;
 
         UptateAfterPlusExpCardInfo(nextLevel, curExp, beforeIntensifyExp);
@@ -232,7 +232,7 @@ public class HeroIntensifyAnimation : MonoBehaviour
         {
             // Example: beforeExp 20 plus 30 over 100 required stops the bar at 0.5; plusExp
             // becomes 0, which ends the animation.
-            endValue = (float)(beforeExp + plusExp) / (float)starLevel.require_exp * 1f;
+            endValue = (float)(beforeExp + plusExp) / starLevel.require_exp;
             afterLv.text = (nextLevel - 1).ToString();
 
             Helper.GetUserHeroProperties(ref ap, ref dp, beIntensifyHero, type);
