@@ -42,10 +42,10 @@ public class UpdateHeroInfo : MonoBehaviour
                 HeroUIList[i].mSpriteBg.spriteName = "card_frame_" + mList[i].hero.grade;
                 HeroUIList[i].mStarBg.spriteName = "battle_7_" + mList[i].hero.grade;
 
-                // For the defending side in battle type 0, WgPve and Ycls, the level and its
+                // For the defending side in Pve, WgPve and Ycls, the level and its
                 // background are hidden.
                 if (!isAttack
-                    && ((int)ControlFight.mControlFight.mType == 0 
+                    && (ControlFight.mControlFight.mType == ControlFight.BattleType.Pve 
                     || ControlFight.mControlFight.mType == ControlFight.BattleType.WgPve
                     || ControlFight.mControlFight.mType == ControlFight.BattleType.Ycls))
                 {
