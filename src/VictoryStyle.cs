@@ -109,7 +109,7 @@ public class VictoryStyle : MonoBehaviour
 
         Debug.Log("mType" + ControlFight.mControlFight.mType);
 
-        if ((int)ControlFight.mControlFight.mType == 0 
+        if (ControlFight.mControlFight.mType == ControlFight.BattleType.Pve 
             || ControlFight.mControlFight.mType == ControlFight.BattleType.Ycls
             || ControlFight.mControlFight.mType == ControlFight.BattleType.BzPvp)
         {
