@@ -148,7 +148,7 @@ public class PvpTests
 			Assert.Equal(250, GlobalData.userInfo.plunder_silver);
 			Assert.Equal(7, GlobalData.userInfo.plunder_top);
 			// Rows by plunder rank; the notice is the silver band's reward text.
-			Assert.Equal(((PvpReward)GlobalData.pvpRewardList.Find(p => p.type == 3)).reward_str, GameRun.Text(Root + "Panel_contents/PvpPlunderItemUI/uigrid/0/notice"));
+			Assert.Equal(GlobalData.pvpRewardList.Find(p => p.type == 3).reward_str, GameRun.Text(Root + "Panel_contents/PvpPlunderItemUI/uigrid/0/notice"));
 		}
 	}
 
