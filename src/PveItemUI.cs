@@ -589,7 +589,6 @@ public class PveItemUI : BaseUI
         }
         else if (csv.user_pve.state == 1)//代表关卡开放，正在进行中
         {
-            string text = Helper.GetLocalizationValue("perform");
             Nor.gameObject.SetActive(true);
             Gray.gameObject.SetActive(false);
             Label = Nor.Find("Label").GetComponent<UILabel>();
@@ -599,7 +598,6 @@ public class PveItemUI : BaseUI
         }
         else if (csv.user_pve.state == 2)
         {
-            string text = Helper.GetLocalizationValue("perform");
             Nor.gameObject.SetActive(true);
             Gray.gameObject.SetActive(false);
             Label = Nor.Find("Label").GetComponent<UILabel>();
@@ -827,11 +825,9 @@ public class PveItemUI : BaseUI
         ISFSObject dt = obj as ISFSObject;
         if (dt.ContainsKey("userpve"))
         {
-            int index = 0;
-            index = m_principal_id;
+            int index = m_principal_id;
             m_principal_id = -1;
-            int index1 = 0;
-            index1 = m_index;
+            int index1 = m_index;
             m_index = -1;
             Helper.UpdateList<UserPve>(dt, "userpve", GlobalData.userPveList);
             Initialize(index,index1,mPvePlot);
