@@ -162,7 +162,7 @@ public class BottomFunctionsUI : BaseUI
 	protected virtual void OnHighLadderAction(GameObject sender)
 	{
 		if(BaseUI.GetLastPageTag() != Tags.pvpUI) {
-			BaseUI pvpUI = BaseUI.OpenFunctionPage(Tags.pvpUI);
+			BaseUI.OpenFunctionPage(Tags.pvpUI);
 		}
 	}
 	
