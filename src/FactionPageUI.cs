@@ -651,7 +651,7 @@ public class FactionPageUI : BaseUI
 
     private void OnFactionChatAction(GameObject sender)
     {
-        BaseUI factionPage = BaseUI.OpenPage(Tags.factionchat, true);
+        BaseUI.OpenPage(Tags.factionchat, true);
     }
 
     private void OnFactionManorAction(GameObject sender)
