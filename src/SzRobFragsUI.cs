@@ -71,7 +71,7 @@ public class SzRobFragsUI : BaseUI
 	{
 		CloseCurrentPage (false, Config.IsDestroy);
 
-		BaseUI msgUI = BaseUI.OpenPage (Tags.uiMsgPage, true);
+		BaseUI.OpenPage (Tags.uiMsgPage, true);
 	}
 	
 	protected void OnClickBack (GameObject sender)
