@@ -133,7 +133,7 @@ public class LackOfFoodUI : BaseUI
 
 	private void OnGotoPvp(object obj)
 	{
-		var pvp_ui = OpenFunctionPage(Tags.pvpUI) as PvpUI;
+		OpenFunctionPage(Tags.pvpUI);
 		// The pvp page is opened before this one closes, and the attack item page is then stacked
 		// on top of it.
 		CloseCurrentPage(false, Config.IsDestroy);
