@@ -872,7 +872,7 @@ public class MainPageUI : UinfoBattleFunctionsUI
 	private void OnMsgAction(GameObject sender)
 	{
 		BaseUI.CloseCurrentPage(false,Config.IsDestroy);
-		BaseUI tmpUI = BaseUI.OpenPage(Tags.uiMsgPage,true);
+		BaseUI.OpenPage(Tags.uiMsgPage,true);
 	}
 	
 	private void OnGiftAction(GameObject sender)
@@ -1284,8 +1284,7 @@ public class MainPageUI : UinfoBattleFunctionsUI
 		int szIndex = curPageIndex-2;
 		int buildType = szIndex+1;
 		
-		UserCottage uc = Helper.GetUserCottageByBuildOrder(buildType);
-		return uc;
+		return Helper.GetUserCottageByBuildOrder(buildType);
 	}
 	
 	private void UpdateBuildingProperties(UserCottage uc,Transform pTrans)
