@@ -1071,7 +1071,6 @@ public class BaseUI : BaseMono
     /// </summary>
     public static BaseUI OpenFunctionPage(string t)
     {
-        BaseUI baseui = null;
         int count = pageTagList.Count;
         for (int i = 0; i < count;i++)
         {
@@ -1079,8 +1078,7 @@ public class BaseUI : BaseMono
             CloseCurrentPage(true, Config.IsDestroy);
         }
         
-        baseui = OpenPage( t ,true);
-        return baseui;
+        return OpenPage( t ,true);
     }
 
 	protected virtual void UnRegisterEvent()
