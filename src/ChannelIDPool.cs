@@ -49,8 +49,7 @@ class ChannelIDPool
     {
         // The current channel is chosen by SystemConfig.SDKName, so a name missing from the table
         // makes all the queries below use their defaults.
-        CIDInfo tempInfo = GetInfo(SystemConfig.SDKName);
-        return tempInfo;
+        return GetInfo(SystemConfig.SDKName);
     }
     /// <summary>
     /// 这个接口用来通知底层是不是需要调用SDK的登录接口
@@ -59,8 +58,7 @@ class ChannelIDPool
     public bool IsThirsdSDKLogin()
     {
         CIDInfo tempInfo = GetCurInfo();
-        bool bResult = (null != tempInfo) ? tempInfo.bNeedLogin : false;
-        return bResult;
+        return (null != tempInfo) ? tempInfo.bNeedLogin : false;
     }
     /// <summary>
     /// 这个接口用来通知底层是不是需要弹出SDK的切换账户的按钮
@@ -70,8 +68,7 @@ class ChannelIDPool
     {
         CIDInfo tempInfo = GetCurInfo();
         // Unlike the other queries, an unknown channel defaults to true here.
-        bool bResult = (null != tempInfo) ? tempInfo.bUseSDKChangeAccount : true;
-        return bResult;
+        return (null != tempInfo) ? tempInfo.bUseSDKChangeAccount : true;
     }
     /// <summary>
     /// 这个接口用来通知底层是不是需要使用第三方的个人中心
@@ -80,8 +77,7 @@ class ChannelIDPool
     public bool IsUseThirsdPersonalCenter()
     {
         CIDInfo tempInfo = GetCurInfo();
-        bool bResult = (null != tempInfo) ? tempInfo.bUseSDKPersonalCenter : false;
-        return bResult;
+        return (null != tempInfo) ? tempInfo.bUseSDKPersonalCenter : false;
     }
     /// <summary>
     /// 这个接口用来通知底层是否使用第三方的充值UI界面
@@ -90,8 +86,7 @@ class ChannelIDPool
     public bool IsUseThirsdChooseMoneyUI()
     {
         CIDInfo tempInfo = GetCurInfo();
-        bool bResult = (null != tempInfo) ? tempInfo.bUseSDKChooseMoneyUI : false;
-        return bResult;
+        return (null != tempInfo) ? tempInfo.bUseSDKChooseMoneyUI : false;
     }
     //调用这个表示使用了第三方的支付界面了，那么用户充值之前需要获取充值金额等数据的
     public bool IsUseThirdPayUI()
