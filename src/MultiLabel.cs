@@ -37,29 +37,25 @@ public class MultiLabel
     /// </summary>
     public static string ToXmlText(string str, string color,int FontSise)
     {
-        string xml = "<label color='" + color + "' userdata='aaaa' tag='11' click='false' fontsize='"+FontSise+"'>" + str + "</label>";
-        return xml;
+        return "<label color='" + color + "' userdata='aaaa' tag='11' click='false' fontsize='"+FontSise+"'>" + str + "</label>";
     }
     public static string ToXmlImg(int index)
     {
-        string xml = "<image src='temp/001.png' size='20,20' userdata = '" + index + "'/>";
-        return xml;
+        return "<image src='temp/001.png' size='20,20' userdata = '" + index + "'/>";
     }
     /// <summary>
     /// click='true' makes Create build an underlined link button whose Btn.Data is the parsed item.
     /// </summary>
     public static string ToXmlLinkBtn(string color, string userdata,int tag, string content,int FontSise)
     {
-        string xml = "<label color='" + color + "' userdata='" + userdata + "' tag='"+tag+"' click='true' fontsize='" + FontSise + "'>"+content+"</label> ";
-        return xml;
+        return "<label color='" + color + "' userdata='" + userdata + "' tag='"+tag+"' click='true' fontsize='" + FontSise + "'>"+content+"</label> ";
     }
     /// <summary>
     /// DecodeXml reads only the direct children of this items root.
     /// </summary>
     public static string ToXml(string str)
     {
-        string xml = "<?xml version='1.0' encoding='utf-8'?><items>" + str + "</items>";
-        return xml;
+        return "<?xml version='1.0' encoding='utf-8'?><items>" + str + "</items>";
     }
     public delegate GameObject AnimateDelegate(ItemInfo info);
     /// <summary>
