@@ -157,8 +157,7 @@ public class TileAnimation : CommAnimation
         {
             ControlFight.mControlFight.mDefendList[0].fc = 0;
         }
-        int[] index = { attack, defend };
-        return index;
+        return new int[] { attack, defend };
     }
     public void ShowDps(Dpstype type, bool ISbool, float attacktime = 0, float defendtime = 0, bool IsAttackbool = true, bool IsDefendbool = true)
     {
