@@ -296,9 +296,7 @@ public class WxSkillHeroSelectionUI : BaseUI
 
     protected virtual List<UserHero> GetHeroData(string lv)
     {
-        List<UserHero> tempAL = new List<UserHero>();
-        tempAL = Helper.GetUserHeroListBySkillNameAndLevel(selecteWxSkill.wxskill.name, Helper.GetLocalizationValue("grade_" + lv));
-        return tempAL;
+        return Helper.GetUserHeroListBySkillNameAndLevel(selecteWxSkill.wxskill.name, Helper.GetLocalizationValue("grade_" + lv));
     }
 
     /// <summary>
