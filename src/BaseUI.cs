@@ -865,17 +865,17 @@ public class BaseUI : BaseMono
     /// </summary>
     protected bool CheckCanWxSkillInherit(ref int five_id_1, ref int five_lv_1, ref int five_id_2, ref int five_lv_2, UserHero hero_1, UserHero hero_2)
     {
-        bool flag = true;
+        bool canInherit = true;
  
-        flag = flag && (hero_1!=null && hero_2!=null);
-        if (!flag)
+        canInherit = canInherit && (hero_1!=null && hero_2!=null);
+        if (!canInherit)
         {
-            return flag;
+            return canInherit;
         }
         five_id_1 = hero_1.wx_skill_id;
-        flag = flag && (five_id_1 > 0);
+        canInherit = canInherit && (five_id_1 > 0);
 
-        if (flag)
+        if (canInherit)
         {
 
             // Throws if the id has no entry in WxSkilList, because the cast yields null and .level
@@ -889,11 +889,11 @@ public class BaseUI : BaseMono
                 five_lv_2 = wx_Skill_2.level;
                 if (wx_Skill_1.name == wx_Skill_2.name)
                 {
-                    flag = flag && (five_lv_1 >= five_lv_2 && five_lv_2!=5);
+                    canInherit = canInherit && (five_lv_1 >= five_lv_2 && five_lv_2!=5);
                 }
             }
         }
-        return flag;
+        return canInherit;
     }
 
     public static string GetLastPageTag()
