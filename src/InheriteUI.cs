@@ -111,7 +111,7 @@ public class InheriteUI : BaseUI {
                 {
                     Sfs2X.Entities.Data.ISFSObject toast = Sfs2X.Entities.Data.SFSObject.NewInstance();
                     toast.PutInt("c", cost);
-                    bool flag = true;
+                    bool inheritNow = true;
                     // When both heroes hold skills with different names, asks for confirmation
                     // first; StartInherit then runs only from the tip box.
                     if (beInheritHero.wx_skill_id > 0 && inheritHero.wx_skill_id > 0)
@@ -120,12 +120,12 @@ public class InheriteUI : BaseUI {
                         WxSkill s2 = (WxSkill)GlobalData.WxSkilList[inheritHero.wx_skill_id.ToString()];
                         if (s1.name_key != s2.name_key)
                         {
-                            flag = false;
+                            inheritNow = false;
                             SmallUI.Instance.PopUpTipBox("Tip_box_title_2", string.Format(Helper.GetLocalizationValue("inherit_protect_hint"), s1.name, s1.level, s2.name, s2.level), toast, 
                                                          StartInherit, null, 1, null);
                         }
                     }
-                    if (flag)
+                    if (inheritNow)
                     {
                         StartInherit(toast);
                     }
