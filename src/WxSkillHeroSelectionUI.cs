@@ -88,16 +88,16 @@ public class WxSkillHeroSelectionUI : BaseUI
         foreach (DictionaryEntry item in GlobalData.WxSkilList)
         {
             WxSkill wxs = (WxSkill)item.Value;
-            bool flag = false;
-            foreach (WxSkill item2 in tempArr)
+            bool listed = false;
+            foreach (WxSkill listedSkill in tempArr)
             {
-                if (item2.name_key == wxs.name_key)
+                if (listedSkill.name_key == wxs.name_key)
                 {
-                    flag = true;
+                    listed = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!listed)
             {
                 tempArr.Add(wxs);
             }
@@ -230,7 +230,7 @@ public class WxSkillHeroSelectionUI : BaseUI
             {
                 Destroy(item.gameObject);//destroy the old items.
             }
-            bool flag = true;
+            bool selectFirst = true;
             foreach (var item in wxSkillTransArr)
             {
                 Transform normalTrans = item.Find("normal");
@@ -244,9 +244,9 @@ public class WxSkillHeroSelectionUI : BaseUI
                     disableTrans.gameObject.SetActive(false);
                     // Auto-selects only the lowest level that has heroes; if no level has any, the
                     // hero list stays empty.
-                    if (flag)
+                    if (selectFirst)
                     {
-                        flag = false;
+                        selectFirst = false;
                         OnSelectSkillLevelAction(normalTrans.gameObject);
                     }
                 }
