@@ -48,24 +48,24 @@ public class LackOfFoodUI : BaseUI
 		Debug.Log("sender"+sender.name);
 		// Entry names are the list index as text, so the name parses straight back to the index; a
 		// non-numeric name would throw here.
-		int num = int.Parse(sender.name);
-		if(m_index == num)
+		int index = int.Parse(sender.name);
+		if(m_index == index)
 		{
 			return;
 		}
-		var tmp="halo";
+		var haloName="halo";
 		// The halo of the old selection must be found before m_index changes, because m_index is
 		// what points at it.
-		Transform haloLast = uigrid.transform.Find(m_index+"/"+tmp);
+		Transform haloLast = uigrid.transform.Find(m_index+"/"+haloName);
 		mbtn = uigrid.transform.Find(sender.name).GetComponent<UIButton>();
 		var item = (Item)mbtn.Data;
-		Transform halo = mbtn.transform.Find(tmp);
+		Transform halo = mbtn.transform.Find(haloName);
 		
 		haloLast.gameObject.SetActive(false);
 		halo.gameObject.SetActive(true);
 		SetBtnName(item);
 		
-		m_index = num;
+		m_index = index;
 	}
 
 	private UserBag GetItemUserBag(int itemid)
