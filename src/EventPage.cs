@@ -2329,15 +2329,15 @@ public class EventPage : BaseUI
         if (douJiuPage.gameObject.activeInHierarchy)
         {
             UITexture startButtonTexture = douJiuPage.Find("start").GetComponent<UITexture>();
-            GameObject text = douJiuPage.Find("Start").gameObject;
+            GameObject startText = douJiuPage.Find("Start").gameObject;
             if (IsOpenDouJiuActivity())
             {
-                text.SetActive(true);
+                startText.SetActive(true);
                 startButtonTexture.GetComponent<BoxCollider>().enabled = true;
             }
             else
             {
-                text.SetActive(false);
+                startText.SetActive(false);
                 startButtonTexture.GetComponent<BoxCollider>().enabled = false;
             }
         }
