@@ -286,24 +286,24 @@ public class ResUpdate : BaseMono
     {
         foreach (DictionaryEntry de in ServerResVersion)
         {
-            string obj = (string) de.Key;
+            string bagName = (string) de.Key;
             Bag b = (Bag) de.Value;
-            if (!IsInConfigDir(GetLocal_Res_Url(obj)))
+            if (!IsInConfigDir(GetLocal_Res_Url(bagName)))
             {
-                Debug.LogWarning("Skipping bag with invalid name: " + obj);
+                Debug.LogWarning("Skipping bag with invalid name: " + bagName);
                 continue;
             }
-            bool isExist = File.Exists(GetLocal_Res_Url(obj));
-            if (!LocalResVersion.ContainsKey(obj) || !isExist)
+            bool isExist = File.Exists(GetLocal_Res_Url(bagName));
+            if (!LocalResVersion.ContainsKey(bagName) || !isExist)
             {
-                NeedDownFiles.Add(obj);
+                NeedDownFiles.Add(bagName);
             }
             else
             {
-                Bag b1 = (Bag) LocalResVersion[obj];
+                Bag b1 = (Bag) LocalResVersion[bagName];
                 if (b1.version != b.version)
                 {
-                    NeedDownFiles.Add(obj);
+                    NeedDownFiles.Add(bagName);
                 }
             }
         }
