@@ -151,16 +151,16 @@ public class PayScene : BaseUI
         // rewards from an earlier call do not show.
         for (int i = 0; i < 3; i++)
         {
-            Transform transform = Pay.Find(i + string.Empty);
+            Transform rewardSlot = Pay.Find(i + string.Empty);
 
             if (i < rewards.Count)
             {
-                transform.gameObject.SetActive(true);
-                VictoryNew.SetItemInfo(transform, rewards[i].bonus, rewards[i].type);
+                rewardSlot.gameObject.SetActive(true);
+                VictoryNew.SetItemInfo(rewardSlot, rewards[i].bonus, rewards[i].type);
             }
             else
             {
-                transform.gameObject.SetActive(false);
+                rewardSlot.gameObject.SetActive(false);
             }
 
         }
