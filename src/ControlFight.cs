@@ -1474,10 +1474,10 @@ public class ControlFight : BaseUI
         mLabel3.spriteName = "five_element_" + RestrainUI.RestrainType(msd.five_element);
 
         // Stars 1 to 5 are shown up to the hero's grade. Example: grade 3 shows star_1 to star_3.
-        for (int num = 1; num < 6; num++)
+        for (int star = 1; star < 6; star++)
         {
-            UISprite mLabel4 = item.transform.Find("stars/star_" + num).GetComponent<UISprite>();
-            if (num <= msd.grade)
+            UISprite mLabel4 = item.transform.Find("stars/star_" + star).GetComponent<UISprite>();
+            if (star <= msd.grade)
             {
                 mLabel4.gameObject.SetActive(true);
             }
@@ -1512,15 +1512,15 @@ public class ControlFight : BaseUI
         mHeand[1] = item.transform.Find("Item");
         mHeand[2] = item.transform.Find("Equip");
         // Shows only the child that matches the show type: 0 hero, 1 item, 2 equipment.
-        for (int num = 0; num < 3; num++)
+        for (int kind = 0; kind < 3; kind++)
         {
-            if (num == point)
+            if (kind == point)
             {
-                mHeand[num].gameObject.SetActive(true);
+                mHeand[kind].gameObject.SetActive(true);
             }
             else
             {
-                mHeand[num].gameObject.SetActive(false);
+                mHeand[kind].gameObject.SetActive(false);
             }
         }
 
@@ -1596,22 +1596,22 @@ public class ControlFight : BaseUI
 			return;
 		}
         Level mLevel = (Level)GlobalData.LevelList[mUserInfo.level.ToString()];
-        int temp = _level > mLevel.max_level ? mLevel.max_level : _level;
-        Level mdataLevel = (Level)GlobalData.LevelList[temp.ToString()];
-        for (int i = temp; i > mUserInfo.level; i--)
+        int targetLevel = _level > mLevel.max_level ? mLevel.max_level : _level;
+        Level mdataLevel = (Level)GlobalData.LevelList[targetLevel.ToString()];
+        for (int i = targetLevel; i > mUserInfo.level; i--)
         {
             Level mDataLevel = (Level)GlobalData.LevelList[i.ToString()];
             Log("exp" + mUserInfo.exp + "Data.require_exp" + mDataLevel.require_exp);
             mUserInfo.exp -= mDataLevel.require_exp;
         }
 
-        if (temp > GlobalData.userInfo.level)
+        if (targetLevel > GlobalData.userInfo.level)
         {
             // Must run before level is updated below, because the page reads the old level from
             // GlobalData.
-            StartCoroutine(UpLevel(temp));
+            StartCoroutine(UpLevel(targetLevel));
         }
-        Log(temp);
+        Log(targetLevel);
 
         if (mUserInfo.wheat_count < mdataLevel.max_wheat_count)
         {
@@ -1622,7 +1622,7 @@ public class ControlFight : BaseUI
         {
             mUserInfo.shiqi_count = mdataLevel.max_shiqi_count;
         }
-        mUserInfo.level = temp;
+        mUserInfo.level = targetLevel;
     }
 
     public IEnumerator UpLevel(int newlevel)
