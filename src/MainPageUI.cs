@@ -433,16 +433,16 @@ public class MainPageUI : UinfoBattleFunctionsUI
 
 	//首页对应ui的动画
 	void IniteffectAni(){
-		int num = Helper.IsLevelGif ();
-		Debug.Log ("IsLevelGif:"+num);
+		int levelGifts = Helper.IsLevelGif ();
+		Debug.Log ("IsLevelGif:"+levelGifts);
 		bool CheckIn = Helper.IsSignInGif ();
 		Debug.Log ("isbool:"+CheckIn);
 		Transform ListViewTrans = buttons [14].transform.parent.Find ("Ani/button_gift");
 
-		if (num > 0) {
+		if (levelGifts > 0) {
 			UILabel label = ListViewTrans.Find ("Label").GetComponent<UILabel> ();
 			ListViewTrans.gameObject.SetActive (true);
-			label.text = num+"";
+			label.text = levelGifts+"";
 		} else {
 			ListViewTrans.gameObject.SetActive (false);
 		}
