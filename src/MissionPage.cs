@@ -1581,10 +1581,10 @@ public class MissionPage : BaseUI
     /// </summary>
     private IEnumerator HintText(ArrayList list)
     {
-        string str = (string)list[0];
-        float t = (float)list[1];
-        yield return new WaitForSeconds(t);
-        UIToast.Create(str);
+        string message = (string)list[0];
+        float delay = (float)list[1];
+        yield return new WaitForSeconds(delay);
+        UIToast.Create(message);
     }
 
     private void OnSelectLivenessGiftBagAction(GameObject sender)
