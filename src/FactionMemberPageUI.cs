@@ -902,25 +902,25 @@ public class FactionMemberPageUI : BaseUI
 
 	private void OnDepositSilverAction(GameObject sender)
 	{
-		string str = depositSilverInput.value.Trim();
-		if(str != string.Empty)
+		string input = depositSilverInput.value.Trim();
+		if(input != string.Empty)
 		{
-			int num = 0;
-			// Non-numeric or overflowing text leaves num at 0, which then shows the
+			int amount = 0;
+			// Non-numeric or overflowing text leaves amount at 0, which then shows the
 			// greater-than-zero message.
-			int.TryParse(str, out num);
-			if(num > 0)
+			int.TryParse(input, out amount);
+			if(amount > 0)
 			{
 				// Client-side check only against the user's own silver; the server reply can still
 				// reject the amount.
-				if(num > GlobalData.userInfo.silver_count)
+				if(amount > GlobalData.userInfo.silver_count)
 				{
 					UIToast.Create(Helper.GetLocalizationValue("has_no_so_many_silver"));
 					return;
 				}
 				ISFSObject dt = SFSObject.NewInstance();
 				dt.PutBool("isdeposit", true);
-				dt.PutInt("num", num);
+				dt.PutInt("num", amount);
 				NetworkManager.Instance.SendRequest(dt, Comands.accessSilver, true, HandleAccessSilver);
 			}
 			else
@@ -936,23 +936,23 @@ public class FactionMemberPageUI : BaseUI
 
 	private void OnGetoutSilverAction(GameObject sender)
 	{
-		string str = getoutSilverInput.value.Trim();
-		if(str != string.Empty)
+		string input = getoutSilverInput.value.Trim();
+		if(input != string.Empty)
 		{
-			int num = 0;
-			int.TryParse(str, out num);
-			if(num > 0)
+			int amount = 0;
+			int.TryParse(input, out amount);
+			if(amount > 0)
 			{
 				// Withdrawal is checked against the user's own store amount, not the amount shown
 				// after the lock.
-				if(num > GlobalData.userInfo.faction_store_silver)
+				if(amount > GlobalData.userInfo.faction_store_silver)
 				{
 					UIToast.Create(Helper.GetLocalizationValue("has_no_so_many_silver"));
 					return;
 				}
 				ISFSObject dt = SFSObject.NewInstance();
 				dt.PutBool("isdeposit", false);
-				dt.PutInt("num", num);
+				dt.PutInt("num", amount);
 				NetworkManager.Instance.SendRequest(dt, Comands.accessSilver, true, HandleAccessSilver);
 			}
 			else
@@ -992,15 +992,15 @@ public class FactionMemberPageUI : BaseUI
 		{
 			UpdateAccessSilverPage();
 		}
-		int num = dt.GetInt("num");
+		int amount = dt.GetInt("num");
 		bool isDeposit = dt.GetBool("isdeposit");
 		if(isDeposit)
 		{
-			UIToast.Create(string.Format(Helper.GetLocalizationValue("deposit_silver"), num));
+			UIToast.Create(string.Format(Helper.GetLocalizationValue("deposit_silver"), amount));
 		}
 		else
 		{
-			UIToast.Create(string.Format(Helper.GetLocalizationValue("getout_silver"), num));
+			UIToast.Create(string.Format(Helper.GetLocalizationValue("getout_silver"), amount));
 		}
 	}
 
