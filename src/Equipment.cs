@@ -324,14 +324,14 @@ public class Item : BaseEntity
                     buynum.today_buynum = 0;
                 }
 
-                int num = buynum.today_buynum;
+                int bought = buynum.today_buynum;
                 // Capped at the VIP-adjusted limit, so a lowered VIP bonus never shows more bought
                 // than allowed. For example, today_buynum 7 with a limit of 5 reads 5.
-                if (num > Buy_Max_Num)
+                if (bought > Buy_Max_Num)
                 {
-                    num = Buy_Max_Num;
+                    bought = Buy_Max_Num;
                 }
-                return num;
+                return bought;
             }
 
             return 0;
@@ -409,16 +409,16 @@ public class Item : BaseEntity
             }
             else
             {
-                int num = IsGoldSell ? this.gold : this.silver_num;
+                int fullPrice = IsGoldSell ? this.gold : this.silver_num;
 
                 // The item discount is used when no VIP discount exists, or when it is set and no
                 // higher than the VIP one. Integer division rounds down: a price of 15 at discount
                 // 7 gives 105 / 10 = 10.
                 if (Helper.GetVipDiscount() == 0 || discount != 0 && discount <= Helper.GetVipDiscount())
                 {
-                    return (num * this.discount) / 10;
+                    return (fullPrice * this.discount) / 10;
                 }
-                return (num * Helper.GetVipDiscount()) / 10;
+                return (fullPrice * Helper.GetVipDiscount()) / 10;
             }
         }
     }
