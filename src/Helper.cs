@@ -793,8 +793,8 @@ public static partial class Helper
 		{
 			return 0;
 		}
-		float num = building.max_store_res_num;
-		return (int)Math.Round(num * (1 + (double)GetCottageSkillPlus(skills, 2, resIndex)), 4);
+		float baseStore = building.max_store_res_num;
+		return (int)Math.Round(baseStore * (1 + (double)GetCottageSkillPlus(skills, 2, resIndex)), 4);
 	}
 
 	/// <summary>
@@ -807,8 +807,8 @@ public static partial class Helper
 		{
 			return 0;
 		}
-		float num = resIndex == 2 ? building.produce_resource_2_num : building.produce_resource_1_num;
-		return (int)Math.Round(num * (1 + (double)GetCottageSkillPlus(skills, 1, resIndex)), 4);
+		float baseRate = resIndex == 2 ? building.produce_resource_2_num : building.produce_resource_1_num;
+		return (int)Math.Round(baseRate * (1 + (double)GetCottageSkillPlus(skills, 1, resIndex)), 4);
 	}
 
 	/// <summary>
