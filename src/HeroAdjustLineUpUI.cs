@@ -423,20 +423,20 @@ public class HeroAdjustLineUpUI : BaseUI
 		// is shown only while another hero is selected, so selectedUserHero is set when this runs.
 		if (GlobalData.userInfo.cur_line_up == 1)
 		{
-			int temp1 = user2.battle_order_1;
+			int order = user2.battle_order_1;
 
 			user2.battle_order_1 = selectedUserHero.battle_order_1;
 			
-			selectedUserHero.battle_order_1 = temp1;
+			selectedUserHero.battle_order_1 = order;
 		
 		}
 		else
 		{
-			int temp1 = user2.battle_order_2;
+			int order = user2.battle_order_2;
 			
 			user2.battle_order_2 = selectedUserHero.battle_order_2;
 			
-			selectedUserHero.battle_order_2 = temp1;
+			selectedUserHero.battle_order_2 = order;
 			
 		}
 
