@@ -825,12 +825,12 @@ public class PveItemUI : BaseUI
         ISFSObject dt = obj as ISFSObject;
         if (dt.ContainsKey("userpve"))
         {
-            int index = m_principal_id;
+            int principalId = m_principal_id;
             m_principal_id = -1;
-            int index1 = m_index;
+            int index = m_index;
             m_index = -1;
             Helper.UpdateList<UserPve>(dt, "userpve", GlobalData.userPveList);
-            Initialize(index,index1,mPvePlot);
+            Initialize(principalId,index,mPvePlot);
         }
     }
 
@@ -919,11 +919,11 @@ public class PveItemUI : BaseUI
             {
                 // The server's user info replaces the local copy, but the local wheat and shiqi
                 // counts are kept as they were.
-                int temp = GlobalData.userInfo.wheat_count;
+                int wheat = GlobalData.userInfo.wheat_count;
                 int wshi = GlobalData.userInfo.shiqi_count;
                 ISFSObject sfsdt = dt.GetSFSObject("userinfo");
                 GlobalData.userInfo = new UserInfo(sfsdt);
-                GlobalData.userInfo.wheat_count = temp;
+                GlobalData.userInfo.wheat_count = wheat;
                 GlobalData.userInfo.shiqi_count = wshi;
             }
             Initialize();
