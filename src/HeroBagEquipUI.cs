@@ -19,14 +19,14 @@ public class HeroBagEquipUI : BaseUI
 		this.lastSelectedEquip = null;
 		this.GetEquipData();
 		this.DisplayEquips(true);
-		UILabel component = this.buttons[11].transform.Find("Label").GetComponent<UILabel>();
+		UILabel buttonLabel = this.buttons[11].transform.Find("Label").GetComponent<UILabel>();
 		if (type == 1)
 		{
-			component.text = Helper.GetLocalizationValue("add");
+			buttonLabel.text = Helper.GetLocalizationValue("add");
 		}
 		else
 		{
-			component.text = Helper.GetLocalizationValue("Replace");
+			buttonLabel.text = Helper.GetLocalizationValue("Replace");
 		}
 	}
 
@@ -34,22 +34,22 @@ public class HeroBagEquipUI : BaseUI
 	{
 		// A cur_line_up of 0 is treated as line-up 1. Line-up 1 uses equitment_1/2 and line-up 2
 		// uses equitment_3/4. Any other value leaves both ids at 0.
-		int num = GlobalData.userInfo.cur_line_up;
-		if (num == 0)
+		int lineUp = GlobalData.userInfo.cur_line_up;
+		if (lineUp == 0)
 		{
-			num = 1;
+			lineUp = 1;
 		}
-		int num2 = 0;
-		int num3 = 0;
-		if (num == 1)
+		int weaponId = 0;
+		int armorId = 0;
+		if (lineUp == 1)
 		{
-			num2 = this.cur_uh.equitment_1;
-			num3 = this.cur_uh.equitment_2;
+			weaponId = this.cur_uh.equitment_1;
+			armorId = this.cur_uh.equitment_2;
 		}
-		else if (num == 2)
+		else if (lineUp == 2)
 		{
-			num2 = this.cur_uh.equitment_3;
-			num3 = this.cur_uh.equitment_4;
+			weaponId = this.cur_uh.equitment_3;
+			armorId = this.cur_uh.equitment_4;
 		}
 		this.totalAP = 0;
 		this.totalDP = 0;
@@ -60,11 +60,11 @@ public class HeroBagEquipUI : BaseUI
 			UserEquipment userEquipment = null;
 			if (this.cur_equip_type == 0)
 			{
-				userEquipment = Helper.GetUserEquipmentById(num2);
+				userEquipment = Helper.GetUserEquipmentById(weaponId);
 			}
 			else if (this.cur_equip_type == 1)
 			{
-				userEquipment = Helper.GetUserEquipmentById(num3);
+				userEquipment = Helper.GetUserEquipmentById(armorId);
 			}
 			// Stats grow linearly from level 1. With base_ap 100, upgrade_plus_ap 12.5 and level
 			// 5, the result is 100+4*12.5=150. The cast truncates toward zero. This needs a hero
@@ -99,35 +99,35 @@ public class HeroBagEquipUI : BaseUI
 		UIEventListener.Get(this.buttons[10]).onClick += new UIEventListener.VoidDelegate(this.OnDetailAction);
 		UIEventListener.Get(this.buttons[11]).onClick += new UIEventListener.VoidDelegate(this.OnAddOrReplaceAction);
 		UIEventListener.Get(this.buttons[12]).onClick += new UIEventListener.VoidDelegate(this.OnReturnAction);
-		Transform[] array = this.equipTransforms_1;
-		for (int i = 0; i < array.Length; i++)
+		Transform[] slots1 = this.equipTransforms_1;
+		for (int i = 0; i < slots1.Length; i++)
 		{
-			Transform transform = array[i];
-			UIEventListener.Get(transform.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
+			Transform slot = slots1[i];
+			UIEventListener.Get(slot.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
 		}
-		Transform[] array2 = this.equipTransforms_2;
-		for (int j = 0; j < array2.Length; j++)
+		Transform[] slots2 = this.equipTransforms_2;
+		for (int i = 0; i < slots2.Length; i++)
 		{
-			Transform transform2 = array2[j];
-			UIEventListener.Get(transform2.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
+			Transform slot = slots2[i];
+			UIEventListener.Get(slot.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
 		}
-		Transform[] array3 = this.equipTransforms_3;
-		for (int k = 0; k < array3.Length; k++)
+		Transform[] slots3 = this.equipTransforms_3;
+		for (int i = 0; i < slots3.Length; i++)
 		{
-			Transform transform3 = array3[k];
-			UIEventListener.Get(transform3.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
+			Transform slot = slots3[i];
+			UIEventListener.Get(slot.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
 		}
-		Transform[] array4 = this.equipTransforms_4;
-		for (int l = 0; l < array4.Length; l++)
+		Transform[] slots4 = this.equipTransforms_4;
+		for (int i = 0; i < slots4.Length; i++)
 		{
-			Transform transform4 = array4[l];
-			UIEventListener.Get(transform4.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
+			Transform slot = slots4[i];
+			UIEventListener.Get(slot.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
 		}
-		Transform[] array5 = this.equipTransforms_5;
-		for (int m = 0; m < array5.Length; m++)
+		Transform[] slots5 = this.equipTransforms_5;
+		for (int i = 0; i < slots5.Length; i++)
 		{
-			Transform transform5 = array5[m];
-			UIEventListener.Get(transform5.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
+			Transform slot = slots5[i];
+			UIEventListener.Get(slot.gameObject).onClick += new UIEventListener.VoidDelegate(this.OnSelectAction);
 		}
 	}
 
@@ -139,37 +139,37 @@ public class HeroBagEquipUI : BaseUI
 	protected override void UnRegisterEvent()
 	{
 		base.UnRegisterEvent();
-		Transform[] array = this.equipTransforms_1;
-		for (int i = 0; i < array.Length; i++)
+		Transform[] slots1 = this.equipTransforms_1;
+		for (int i = 0; i < slots1.Length; i++)
 		{
-			Transform transform = array[i];
+			Transform slot = slots1[i];
 			// Item click handlers are cleared outright rather than removed one by one, which drops
 			// any other listener on these slots too.
-			UIEventListener.Get(transform.gameObject).onClick = null;
+			UIEventListener.Get(slot.gameObject).onClick = null;
 		}
-		Transform[] array2 = this.equipTransforms_2;
-		for (int j = 0; j < array2.Length; j++)
+		Transform[] slots2 = this.equipTransforms_2;
+		for (int i = 0; i < slots2.Length; i++)
 		{
-			Transform transform2 = array2[j];
-			UIEventListener.Get(transform2.gameObject).onClick = null;
+			Transform slot = slots2[i];
+			UIEventListener.Get(slot.gameObject).onClick = null;
 		}
-		Transform[] array3 = this.equipTransforms_3;
-		for (int k = 0; k < array3.Length; k++)
+		Transform[] slots3 = this.equipTransforms_3;
+		for (int i = 0; i < slots3.Length; i++)
 		{
-			Transform transform3 = array3[k];
-			UIEventListener.Get(transform3.gameObject).onClick = null;
+			Transform slot = slots3[i];
+			UIEventListener.Get(slot.gameObject).onClick = null;
 		}
-		Transform[] array4 = this.equipTransforms_4;
-		for (int l = 0; l < array4.Length; l++)
+		Transform[] slots4 = this.equipTransforms_4;
+		for (int i = 0; i < slots4.Length; i++)
 		{
-			Transform transform4 = array4[l];
-			UIEventListener.Get(transform4.gameObject).onClick = null;
+			Transform slot = slots4[i];
+			UIEventListener.Get(slot.gameObject).onClick = null;
 		}
-		Transform[] array5 = this.equipTransforms_5;
-		for (int m = 0; m < array5.Length; m++)
+		Transform[] slots5 = this.equipTransforms_5;
+		for (int i = 0; i < slots5.Length; i++)
 		{
-			Transform transform5 = array5[m];
-			UIEventListener.Get(transform5.gameObject).onClick = null;
+			Transform slot = slots5[i];
+			UIEventListener.Get(slot.gameObject).onClick = null;
 		}
 	}
 
@@ -183,49 +183,49 @@ public class HeroBagEquipUI : BaseUI
 	{
 		// The sender's grandparent name identifies which star section's pager was clicked. Buttons
 		// 0–9 form five prev/next pairs that share these two handlers.
-		string text = sender.transform.parent.parent.name;
-		bool flag = false;
-		if (text == "star_level_1")
+		string section = sender.transform.parent.parent.name;
+		bool pageChanged = false;
+		if (section == "star_level_1")
 		{
 			if (this.curPage_1 > 1)
 			{
 				this.curPage_1 = Mathf.Clamp(this.curPage_1 - 1, 1, this.maxPage_1);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_2")
+		else if (section == "star_level_2")
 		{
 			if (this.curPage_2 > 1)
 			{
 				this.curPage_2 = Mathf.Clamp(this.curPage_2 - 1, 1, this.maxPage_2);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_3")
+		else if (section == "star_level_3")
 		{
 			if (this.curPage_3 > 1)
 			{
 				this.curPage_3 = Mathf.Clamp(this.curPage_3 - 1, 1, this.maxPage_3);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_4")
+		else if (section == "star_level_4")
 		{
 			if (this.curPage_4 > 1)
 			{
 				this.curPage_4 = Mathf.Clamp(this.curPage_4 - 1, 1, this.maxPage_4);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_5")
+		else if (section == "star_level_5")
 		{
 			if (this.curPage_5 > 1)
 			{
 				this.curPage_5 = Mathf.Clamp(this.curPage_5 - 1, 1, this.maxPage_5);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		if (!flag)
+		if (!pageChanged)
 		{
 			return;
 		}
@@ -238,49 +238,49 @@ public class HeroBagEquipUI : BaseUI
 
 	private void OnNextPageAction(GameObject sender)
 	{
-		string text = sender.transform.parent.parent.name;
-		bool flag = false;
-		if (text == "star_level_1")
+		string section = sender.transform.parent.parent.name;
+		bool pageChanged = false;
+		if (section == "star_level_1")
 		{
 			if (this.curPage_1 < this.maxPage_1)
 			{
 				this.curPage_1 = Mathf.Clamp(this.curPage_1 + 1, 1, this.maxPage_1);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_2")
+		else if (section == "star_level_2")
 		{
 			if (this.curPage_2 < this.maxPage_2)
 			{
 				this.curPage_2 = Mathf.Clamp(this.curPage_2 + 1, 1, this.maxPage_2);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_3")
+		else if (section == "star_level_3")
 		{
 			if (this.curPage_3 < this.maxPage_3)
 			{
 				this.curPage_3 = Mathf.Clamp(this.curPage_3 + 1, 1, this.maxPage_3);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_4")
+		else if (section == "star_level_4")
 		{
 			if (this.curPage_4 < this.maxPage_4)
 			{
 				this.curPage_4 = Mathf.Clamp(this.curPage_4 + 1, 1, this.maxPage_4);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		else if (text == "star_level_5")
+		else if (section == "star_level_5")
 		{
 			if (this.curPage_5 < this.maxPage_5)
 			{
 				this.curPage_5 = Mathf.Clamp(this.curPage_5 + 1, 1, this.maxPage_5);
-				flag = true;
+				pageChanged = true;
 			}
 		}
-		if (!flag)
+		if (!pageChanged)
 		{
 			return;
 		}
@@ -303,50 +303,50 @@ public class HeroBagEquipUI : BaseUI
 	{
 		if (this.lastSelectedEquip != null)
 		{
-			int num = 0;
+			int replacedId = 0;
 			if (this.cur_type == 2)
 			{
 				// The same line-up and slot resolution as UpdateTotalProperties is repeated here,
 				// so the id sent as id_2 matches the piece the baseline stats came from. For add,
 				// id_2 stays 0.
-				int num2 = GlobalData.userInfo.cur_line_up;
-				if (num2 == 0)
+				int lineUp = GlobalData.userInfo.cur_line_up;
+				if (lineUp == 0)
 				{
-					num2 = 1;
+					lineUp = 1;
 				}
-				int id = 0;
-				int id2 = 0;
-				if (num2 == 1)
+				int weaponId = 0;
+				int armorId = 0;
+				if (lineUp == 1)
 				{
-					id = this.cur_uh.equitment_1;
-					id2 = this.cur_uh.equitment_2;
+					weaponId = this.cur_uh.equitment_1;
+					armorId = this.cur_uh.equitment_2;
 				}
-				else if (num2 == 2)
+				else if (lineUp == 2)
 				{
-					id = this.cur_uh.equitment_3;
-					id2 = this.cur_uh.equitment_4;
+					weaponId = this.cur_uh.equitment_3;
+					armorId = this.cur_uh.equitment_4;
 				}
 				UserEquipment userEquipment = null;
 				if (this.cur_equip_type == 0)
 				{
-					userEquipment = Helper.GetUserEquipmentById(id);
+					userEquipment = Helper.GetUserEquipmentById(weaponId);
 				}
 				else if (this.cur_equip_type == 1)
 				{
-					userEquipment = Helper.GetUserEquipmentById(id2);
+					userEquipment = Helper.GetUserEquipmentById(armorId);
 				}
-				num = userEquipment.id;
+				replacedId = userEquipment.id;
 			}
-			ISFSObject iSFSObject = SFSObject.NewInstance();
-			iSFSObject.PutInt("uh_id", this.cur_uh.id);
-			iSFSObject.PutInt("curlu", (int)GlobalData.userInfo.cur_line_up);
-			iSFSObject.PutInt("equip_type", this.cur_equip_type);
-			iSFSObject.PutInt("id_1", this.lastSelectedEquip.id);
-			iSFSObject.PutInt("id_2", num);
+			ISFSObject request = SFSObject.NewInstance();
+			request.PutInt("uh_id", this.cur_uh.id);
+			request.PutInt("curlu", (int)GlobalData.userInfo.cur_line_up);
+			request.PutInt("equip_type", this.cur_equip_type);
+			request.PutInt("id_1", this.lastSelectedEquip.id);
+			request.PutInt("id_2", replacedId);
 			// The request carries the hero, the raw cur_line_up (not the 0→1 default), the slot,
 			// the new piece as id_1 and the piece being replaced as id_2. AddEquip runs when the
 			// reply arrives.
-			NetworkManager.Instance.SendRequest(iSFSObject, Comands.updateEquip, true, new NetworkManager.OnLoadDataFinish(this.AddEquip));
+			NetworkManager.Instance.SendRequest(request, Comands.updateEquip, true, new NetworkManager.OnLoadDataFinish(this.AddEquip));
 		}
 	}
 
@@ -357,8 +357,8 @@ public class HeroBagEquipUI : BaseUI
 		// missing from the local cache is ignored.
 		if (dt.ContainsKey("hero"))
 		{
-			ISFSObject sFSObject = dt.GetSFSObject("hero");
-			UserHero userHero = new UserHero(sFSObject);
+			ISFSObject heroData = dt.GetSFSObject("hero");
+			UserHero userHero = new UserHero(heroData);
 			if (this.cur_uh != null && userHero != null)
 			{
 				this.cur_uh.CopyFrom(userHero);
@@ -366,17 +366,17 @@ public class HeroBagEquipUI : BaseUI
 		}
 		if (dt.ContainsKey("equips"))
 		{
-			ISFSArray sFSArray = dt.GetSFSArray("equips");
-			for (int i = 0; i < sFSArray.Size(); i++)
+			ISFSArray equips = dt.GetSFSArray("equips");
+			for (int i = 0; i < equips.Size(); i++)
 			{
-				ISFSObject sFSObject2 = sFSArray.GetSFSObject(i);
-				UserEquipment userEquipment = new UserEquipment(sFSObject2);
+				ISFSObject equipData = equips.GetSFSObject(i);
+				UserEquipment userEquipment = new UserEquipment(equipData);
 				if (userEquipment != null)
 				{
-					UserEquipment userEquipmentById = Helper.GetUserEquipmentById(userEquipment.id);
-					if (userEquipmentById != null)
+					UserEquipment cached = Helper.GetUserEquipmentById(userEquipment.id);
+					if (cached != null)
 					{
-						userEquipmentById.CopyFrom(userEquipment);
+						cached.CopyFrom(userEquipment);
 					}
 				}
 			}
@@ -400,38 +400,38 @@ public class HeroBagEquipUI : BaseUI
 
 	private void OnSelectAction(GameObject sender)
 	{
-		UIButton component = sender.GetComponent<UIButton>();
-		int num = (int)component.Data;
+		UIButton button = sender.GetComponent<UIButton>();
+		int equipId = (int)button.Data;
 		// Clicking the already selected item does nothing, which keeps the halo and the arrows
 		// unchanged.
-		if (this.lastSelectedEquip != null && this.lastSelectedEquip == Helper.GetUserEquipmentById(num))
+		if (this.lastSelectedEquip != null && this.lastSelectedEquip == Helper.GetUserEquipmentById(equipId))
 		{
 			return;
 		}
 		if (this.lastSelectedItem != null)
 		{
-			GameObject gameObject = this.lastSelectedItem.Find("halo").gameObject;
-			gameObject.SetActive(false);
+			GameObject lastHalo = this.lastSelectedItem.Find("halo").gameObject;
+			lastHalo.SetActive(false);
 			this.lastSelectedEquip = null;
 		}
-		GameObject gameObject2 = sender.transform.Find("halo").gameObject;
-		gameObject2.SetActive(true);
+		GameObject halo = sender.transform.Find("halo").gameObject;
+		halo.SetActive(true);
 		this.lastSelectedItem = sender.transform;
-		this.lastSelectedEquip = Helper.GetUserEquipmentById(num);
-		int num2 = 0;
-		int num3 = 0;
-		num2 = (int)(this.lastSelectedEquip.equipment.base_ap + (float)(this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_ap);
-		num3 = (int)(this.lastSelectedEquip.equipment.base_dp + (float)(this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_dp);
-		this.labels[10].text = num2.ToString();
-		this.labels[11].text = num3.ToString();
+		this.lastSelectedEquip = Helper.GetUserEquipmentById(equipId);
+		int ap = 0;
+		int dp = 0;
+		ap = (int)(this.lastSelectedEquip.equipment.base_ap + (float)(this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_ap);
+		dp = (int)(this.lastSelectedEquip.equipment.base_dp + (float)(this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_dp);
+		this.labels[10].text = ap.ToString();
+		this.labels[11].text = dp.ToString();
 		// Each arrow is compared with the baseline from UpdateTotalProperties: "inherit_4" when
 		// higher, "inherit_8" when lower, and hidden when equal.
-		if (num2 > this.totalAP)
+		if (ap > this.totalAP)
 		{
 			this.sprites[0].gameObject.SetActive(true);
 			this.sprites[0].spriteName = "inherit_4";
 		}
-		else if (num2 == this.totalAP)
+		else if (ap == this.totalAP)
 		{
 			this.sprites[0].gameObject.SetActive(false);
 		}
@@ -440,12 +440,12 @@ public class HeroBagEquipUI : BaseUI
 			this.sprites[0].gameObject.SetActive(true);
 			this.sprites[0].spriteName = "inherit_8";
 		}
-		if (num3 > this.totalDP)
+		if (dp > this.totalDP)
 		{
 			this.sprites[1].gameObject.SetActive(true);
 			this.sprites[1].spriteName = "inherit_4";
 		}
-		else if (num3 == this.totalDP)
+		else if (dp == this.totalDP)
 		{
 			this.sprites[1].gameObject.SetActive(false);
 		}
@@ -485,10 +485,10 @@ public class HeroBagEquipUI : BaseUI
 		// obtain gear.
 		if (this.starFiveEquipList.Count == 0 && this.starFourEquipList.Count == 0 && this.starThreeEquipList.Count == 0 && this.starTwoEquipList.Count == 0 && this.starOneEquipList.Count == 0)
 		{
-			ISFSObject iSFSObject = SFSObject.NewInstance();
-			iSFSObject.PutUtfString("sure_btn_lbl_key", "go_to_jianghu");
-			iSFSObject.PutUtfString("cancel_btn_lbl_key", "go_to_battle");
-			SmallUI.Instance.PopUpTipBox("Tip_box_title_2", "Tip_box_message_49", iSFSObject, new SmallUI.OnSure(this.OpenJiangHuPage), new SmallUI.OnSure(this.OpenBattlePage), 4, null);
+			ISFSObject tipData = SFSObject.NewInstance();
+			tipData.PutUtfString("sure_btn_lbl_key", "go_to_jianghu");
+			tipData.PutUtfString("cancel_btn_lbl_key", "go_to_battle");
+			SmallUI.Instance.PopUpTipBox("Tip_box_title_2", "Tip_box_message_49", tipData, new SmallUI.OnSure(this.OpenJiangHuPage), new SmallUI.OnSure(this.OpenBattlePage), 4, null);
 		}
 	}
 
@@ -512,10 +512,10 @@ public class HeroBagEquipUI : BaseUI
 	private void DisplayEquips(bool isResetPos = true)
 	{
 		List<UserEquipment> list = new List<UserEquipment>();
-		Transform[] array = null;
+		Transform[] slots = null;
 		int page = 1;
-		UILabel uilabel = null;
-		UILabel uilabel2 = null;
+		UILabel pageLabel = null;
+		UILabel countLabel = null;
 		for (int i = 0; i < this.otherParent.childCount; i++)
 		{
 			Transform child = this.otherParent.GetChild(i);
@@ -525,42 +525,42 @@ public class HeroBagEquipUI : BaseUI
 			if (child.name == "star_level_1")
 			{
 				list = this.starFiveEquipList;
-				array = this.equipTransforms_1;
+				slots = this.equipTransforms_1;
 				page = this.curPage_1;
-				uilabel = this.labels[0];
-				uilabel2 = this.labels[1];
+				pageLabel = this.labels[0];
+				countLabel = this.labels[1];
 			}
 			else if (child.name == "star_level_2")
 			{
 				list = this.starFourEquipList;
-				array = this.equipTransforms_2;
+				slots = this.equipTransforms_2;
 				page = this.curPage_2;
-				uilabel = this.labels[2];
-				uilabel2 = this.labels[3];
+				pageLabel = this.labels[2];
+				countLabel = this.labels[3];
 			}
 			else if (child.name == "star_level_3")
 			{
 				list = this.starThreeEquipList;
-				array = this.equipTransforms_3;
+				slots = this.equipTransforms_3;
 				page = this.curPage_3;
-				uilabel = this.labels[4];
-				uilabel2 = this.labels[5];
+				pageLabel = this.labels[4];
+				countLabel = this.labels[5];
 			}
 			else if (child.name == "star_level_4")
 			{
 				list = this.starTwoEquipList;
-				array = this.equipTransforms_4;
+				slots = this.equipTransforms_4;
 				page = this.curPage_4;
-				uilabel = this.labels[6];
-				uilabel2 = this.labels[7];
+				pageLabel = this.labels[6];
+				countLabel = this.labels[7];
 			}
 			else if (child.name == "star_level_5")
 			{
 				list = this.starOneEquipList;
-				array = this.equipTransforms_5;
+				slots = this.equipTransforms_5;
 				page = this.curPage_5;
-				uilabel = this.labels[8];
-				uilabel2 = this.labels[9];
+				pageLabel = this.labels[8];
+				countLabel = this.labels[9];
 			}
 			if (list.Count == 0)
 			{
@@ -569,19 +569,19 @@ public class HeroBagEquipUI : BaseUI
 			else
 			{
 				child.gameObject.SetActive(true);
-				foreach (Transform transform in array)
+				foreach (Transform slot in slots)
 				{
-					transform.gameObject.SetActive(false);
+					slot.gameObject.SetActive(false);
 				}
 				// Each star section shows up to 8 slots per page, and page is 1-based. With 19
 				// items on page 3: start 16, count clamp(3,1,8)=3, so items 16..18 fill slots
 				// 0..2. The lower clamp bound of 1 is safe only because an empty list hides the
 				// section above.
-				int num = (page - 1) * 8;
-				int num2 = num + Mathf.Clamp(list.Count - num, 1, 8);
-				for (int k = num; k < num2; k++)
+				int start = (page - 1) * 8;
+				int end = start + Mathf.Clamp(list.Count - start, 1, 8);
+				for (int k = start; k < end; k++)
 				{
-					Transform target = array[k - num];
+					Transform target = slots[k - start];
 					bool sel = false;
 					UserEquipment userEquipment = list[k];
 					if (this.lastSelectedEquip != null && this.lastSelectedEquip == userEquipment)
@@ -592,37 +592,37 @@ public class HeroBagEquipUI : BaseUI
 				}
 				if (list.Count > 8)
 				{
-					uilabel.transform.parent.gameObject.SetActive(true);
+					pageLabel.transform.parent.gameObject.SetActive(true);
 					// Page count rounds up. 19 items give ceil(2.375)=3 pages. maxPage is only
 					// updated when a list holds more than 8 items, so otherwise it keeps its
 					// previous value.
-					int num3 = Mathf.Clamp(Mathf.CeilToInt((float)list.Count / 8f), 1, 999);
-					uilabel.text = page + "/" + num3;
+					int pageCount = Mathf.Clamp(Mathf.CeilToInt((float)list.Count / 8f), 1, 999);
+					pageLabel.text = page + "/" + pageCount;
 					if (child.name == "star_level_1")
 					{
-						this.maxPage_1 = num3;
+						this.maxPage_1 = pageCount;
 					}
 					else if (child.name == "star_level_2")
 					{
-						this.maxPage_2 = num3;
+						this.maxPage_2 = pageCount;
 					}
 					else if (child.name == "star_level_3")
 					{
-						this.maxPage_3 = num3;
+						this.maxPage_3 = pageCount;
 					}
 					else if (child.name == "star_level_4")
 					{
-						this.maxPage_4 = num3;
+						this.maxPage_4 = pageCount;
 					}
 					else if (child.name == "star_level_5")
 					{
-						this.maxPage_5 = num3;
+						this.maxPage_5 = pageCount;
 					}
-					uilabel2.text = string.Format(Helper.GetLocalizationValue("own_card"), list.Count);
+					countLabel.text = string.Format(Helper.GetLocalizationValue("own_card"), list.Count);
 				}
 				else
 				{
-					uilabel.transform.parent.gameObject.SetActive(false);
+					pageLabel.transform.parent.gameObject.SetActive(false);
 				}
 				if (isResetPos)
 				{
