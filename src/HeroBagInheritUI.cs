@@ -16,16 +16,16 @@ public class HeroBagInheritUI : WxSkillHeroSelectionUI
 		this.inheritType = type;
 		this.lastSelectedItem = null;
 		this.lastSelectedHero = null;
-		UILabel component = this.buttons[2].transform.Find("Label").GetComponent<UILabel>();
+		UILabel buttonLabel = this.buttons[2].transform.Find("Label").GetComponent<UILabel>();
 		// "add" appears only for type 1 when no inheriting hero is chosen yet; every other case
 		// shows "Replace".
 		if (type == 1 && this.inheritHero == null)
 		{
-			component.text = Helper.GetLocalizationValue("add");
+			buttonLabel.text = Helper.GetLocalizationValue("add");
 		}
 		else
 		{
-			component.text = Helper.GetLocalizationValue("Replace");
+			buttonLabel.text = Helper.GetLocalizationValue("Replace");
 		}
 		base.UpdateSkillSelectionPage();
 	}
@@ -50,77 +50,77 @@ public class HeroBagInheritUI : WxSkillHeroSelectionUI
 
 	protected override void InstantiateAllSkillItems(ArrayList wxskillList)
 	{
-		int num = -1;
-		Vector3 vector = Vector3.zero;
-		WxSkill wxSkill = (WxSkill)wxskillList[0];
+		int index = -1;
+		Vector3 origin = Vector3.zero;
+		WxSkill firstSkill = (WxSkill)wxskillList[0];
 		// The static Id is set from the first skill, so this expects a non-empty list, otherwise
 		// index 0 throws.
-		WxSkillHeroSelectionUI.Id = wxSkill.id;
-		bool flag = true;
+		WxSkillHeroSelectionUI.Id = firstSkill.id;
+		bool seekingTabWithHeroes = true;
 		foreach (object obj in wxskillList)
 		{
-			WxSkill wxSkill2 = (WxSkill)obj;
-			num++;
-			GameObject gameObject = Helper.Instantiate(this.skillNameItemPrefab, this.skillNameParent, this.itemTargetTrans, this.skillNameItemPrefab.name);
+			WxSkill skill = (WxSkill)obj;
+			index++;
+			GameObject tab = Helper.Instantiate(this.skillNameItemPrefab, this.skillNameParent, this.itemTargetTrans, this.skillNameItemPrefab.name);
 			// Skill tabs are laid out 105 units apart along x, starting from the origin.
-			gameObject.transform.localPosition = vector + (float)num * new Vector3(105f, 0f, 0f);
-			gameObject.GetComponent<UIButton>().Data = wxSkill2.id.ToString();
-			gameObject.SetActive(true);
-			if (num == 0)
+			tab.transform.localPosition = origin + (float)index * new Vector3(105f, 0f, 0f);
+			tab.GetComponent<UIButton>().Data = skill.id.ToString();
+			tab.SetActive(true);
+			if (index == 0)
 			{
-				this.firstItem = gameObject.transform;
+				this.firstItem = tab.transform;
 			}
 			// This records the first skill tab that has at least one owned hero. It is used as the
 			// fallback focus in FirstAlign.
-			List<UserHero> userHeroListBySkillNameAndLevel = Helper.GetUserHeroListBySkillNameAndLevel(wxSkill2.name, "全部");
-			if (flag && userHeroListBySkillNameAndLevel.Count > 0)
+			List<UserHero> heroes = Helper.GetUserHeroListBySkillNameAndLevel(skill.name, "全部");
+			if (seekingTabWithHeroes && heroes.Count > 0)
 			{
-				flag = false;
-				this.isFirstHasItem = gameObject.transform;
+				seekingTabWithHeroes = false;
+				this.isFirstHasItem = tab.transform;
 			}
 			// For type 1 the tab matching the other hero's skill name gets focus. Type 2 does the
 			// same with the inheriting hero.
 			if (this.inheritType == 1)
 			{
-				WxSkill wxSkill3 = null;
+				WxSkill beInheritSkill = null;
 				if (this.beInheritHero != null)
 				{
-					wxSkill3 = (WxSkill)GlobalData.WxSkilList[this.beInheritHero.wx_skill_id.ToString()];
+					beInheritSkill = (WxSkill)GlobalData.WxSkilList[this.beInheritHero.wx_skill_id.ToString()];
 				}
-				if (wxSkill3 != null && wxSkill3.name == wxSkill2.name)
+				if (beInheritSkill != null && beInheritSkill.name == skill.name)
 				{
-					this.sameNameItem = gameObject.transform;
+					this.sameNameItem = tab.transform;
 				}
 			}
 			else if (this.inheritType == 2)
 			{
-				WxSkill wxSkill4 = null;
+				WxSkill inheritSkill = null;
 				if (this.inheritHero != null)
 				{
-					wxSkill4 = (WxSkill)GlobalData.WxSkilList[this.inheritHero.wx_skill_id.ToString()];
+					inheritSkill = (WxSkill)GlobalData.WxSkilList[this.inheritHero.wx_skill_id.ToString()];
 				}
-				if (wxSkill4 != null && wxSkill4.name == wxSkill2.name)
+				if (inheritSkill != null && inheritSkill.name == skill.name)
 				{
-					this.sameNameItem = gameObject.transform;
+					this.sameNameItem = tab.transform;
 				}
 			}
-			Transform transform = gameObject.transform.Find("on");
-			Transform transform2 = gameObject.transform.Find("off");
-			UILabel component = gameObject.transform.Find("SkillName/name").GetComponent<UILabel>();
-			component.text = wxSkill2.name;
-			UISprite component2 = transform.Find("SkillIcon/Icon").GetComponent<UISprite>();
-			component2.spriteName = wxSkill2.icon;
-			UISprite component3 = transform2.Find("SkillIcon/Icon").GetComponent<UISprite>();
-			component3.spriteName = wxSkill2.icon;
-			if (this.selecteWxSkill.wxskill.id != wxSkill2.id)
+			Transform onState = tab.transform.Find("on");
+			Transform offState = tab.transform.Find("off");
+			UILabel nameLabel = tab.transform.Find("SkillName/name").GetComponent<UILabel>();
+			nameLabel.text = skill.name;
+			UISprite onIcon = onState.Find("SkillIcon/Icon").GetComponent<UISprite>();
+			onIcon.spriteName = skill.icon;
+			UISprite offIcon = offState.Find("SkillIcon/Icon").GetComponent<UISprite>();
+			offIcon.spriteName = skill.icon;
+			if (this.selecteWxSkill.wxskill.id != skill.id)
 			{
-				transform.gameObject.SetActive(false);
-				transform2.gameObject.SetActive(true);
+				onState.gameObject.SetActive(false);
+				offState.gameObject.SetActive(true);
 			}
 			else
 			{
-				transform.gameObject.SetActive(true);
-				transform2.gameObject.SetActive(false);
+				onState.gameObject.SetActive(true);
+				offState.gameObject.SetActive(false);
 			}
 		}
 		this.firstAlign = true;
@@ -194,22 +194,22 @@ public class HeroBagInheritUI : WxSkillHeroSelectionUI
 
 	private void OnSelectAction(GameObject sender)
 	{
-		UIButton component = sender.GetComponent<UIButton>();
-		int num = (int)component.Data;
-		if (this.lastSelectedHero != null && this.lastSelectedHero == Helper.GetUserHeroById(num, GlobalData.UserHeroList))
+		UIButton button = sender.GetComponent<UIButton>();
+		int heroId = (int)button.Data;
+		if (this.lastSelectedHero != null && this.lastSelectedHero == Helper.GetUserHeroById(heroId, GlobalData.UserHeroList))
 		{
 			return;
 		}
 		if (this.lastSelectedItem != null)
 		{
-			GameObject gameObject = this.lastSelectedItem.Find("halo").gameObject;
-			gameObject.SetActive(false);
+			GameObject lastHalo = this.lastSelectedItem.Find("halo").gameObject;
+			lastHalo.SetActive(false);
 			this.lastSelectedHero = null;
 		}
-		GameObject gameObject2 = sender.transform.Find("halo").gameObject;
-		gameObject2.SetActive(true);
+		GameObject halo = sender.transform.Find("halo").gameObject;
+		halo.SetActive(true);
 		this.lastSelectedItem = sender.transform;
-		this.lastSelectedHero = Helper.GetUserHeroById(num, GlobalData.UserHeroList);
+		this.lastSelectedHero = Helper.GetUserHeroById(heroId, GlobalData.UserHeroList);
 	}
 
 	protected override List<UserHero> GetHeroData(string lv)
@@ -227,13 +227,13 @@ public class HeroBagInheritUI : WxSkillHeroSelectionUI
 		{
 			list.Remove(this.inheritHero);
 		}
-		List<UserHero> list2 = new List<UserHero>();
+		List<UserHero> excluded = new List<UserHero>();
 		foreach (UserHero userHero in list)
 		{
 			// Heroes of type 1, 2 or 4 are always excluded.
 			if (userHero.type == 1 || userHero.type == 2 || userHero.type == 4)
 			{
-				list2.Add(userHero);
+				excluded.Add(userHero);
 			}
 			else if (this.inheritType == 1)
 			{
@@ -243,31 +243,31 @@ public class HeroBagInheritUI : WxSkillHeroSelectionUI
 				// candidates with a skill all stay.
 				if (userHero.wx_skill_id <= 0)
 				{
-					list2.Add(userHero);
+					excluded.Add(userHero);
 				}
 				else if (this.beInheritHero != null && this.beInheritHero.wx_skill_id > 0)
 				{
-					WxSkill wxSkill = (WxSkill)GlobalData.WxSkilList[userHero.wx_skill_id.ToString()];
-					WxSkill wxSkill2 = (WxSkill)GlobalData.WxSkilList[this.beInheritHero.wx_skill_id.ToString()];
-					if (wxSkill.name == wxSkill2.name && (wxSkill.level < wxSkill2.level || wxSkill2.level == 5))
+					WxSkill candidateSkill = (WxSkill)GlobalData.WxSkilList[userHero.wx_skill_id.ToString()];
+					WxSkill beInheritSkill = (WxSkill)GlobalData.WxSkilList[this.beInheritHero.wx_skill_id.ToString()];
+					if (candidateSkill.name == beInheritSkill.name && (candidateSkill.level < beInheritSkill.level || beInheritSkill.level == 5))
 					{
-						list2.Add(userHero);
+						excluded.Add(userHero);
 					}
 				}
 			}
 			else if (this.inheritType == 2 && this.inheritHero != null && this.inheritHero.wx_skill_id > 0 && userHero.wx_skill_id > 0)
 			{
-				WxSkill wxSkill3 = (WxSkill)GlobalData.WxSkilList[this.inheritHero.wx_skill_id.ToString()];
-				WxSkill wxSkill4 = (WxSkill)GlobalData.WxSkilList[userHero.wx_skill_id.ToString()];
-				if (wxSkill3.name == wxSkill4.name && (wxSkill3.level < wxSkill4.level || wxSkill4.level == 5))
+				WxSkill inheritSkill = (WxSkill)GlobalData.WxSkilList[this.inheritHero.wx_skill_id.ToString()];
+				WxSkill candidateSkill = (WxSkill)GlobalData.WxSkilList[userHero.wx_skill_id.ToString()];
+				if (inheritSkill.name == candidateSkill.name && (inheritSkill.level < candidateSkill.level || candidateSkill.level == 5))
 				{
-					list2.Add(userHero);
+					excluded.Add(userHero);
 				}
 			}
 		}
 		// Removal happens after the scan because the list cannot be changed while it is being
 		// enumerated.
-		foreach (UserHero item in list2)
+		foreach (UserHero item in excluded)
 		{
 			list.Remove(item);
 		}
