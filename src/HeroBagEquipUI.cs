@@ -70,8 +70,8 @@ public class HeroBagEquipUI : BaseUI
 			// 5, the result is 100+4*12.5=150. The cast truncates toward zero. This needs a hero
 			// in slot cur_equip_type (0 or 1) of the active line-up, otherwise userEquipment stays
 			// null.
-			this.totalAP = (int)(userEquipment.equipment.base_ap + (float)(userEquipment.level - 1) * userEquipment.equipment.upgrade_plus_ap);
-			this.totalDP = (int)(userEquipment.equipment.base_dp + (float)(userEquipment.level - 1) * userEquipment.equipment.upgrade_plus_dp);
+			this.totalAP = (int)(userEquipment.equipment.base_ap + (userEquipment.level - 1) * userEquipment.equipment.upgrade_plus_ap);
+			this.totalDP = (int)(userEquipment.equipment.base_dp + (userEquipment.level - 1) * userEquipment.equipment.upgrade_plus_dp);
 		}
 		this.labels[10].text = this.totalAP.ToString();
 		this.labels[11].text = this.totalDP.ToString();
@@ -339,7 +339,7 @@ public class HeroBagEquipUI : BaseUI
 			}
 			ISFSObject request = SFSObject.NewInstance();
 			request.PutInt("uh_id", this.cur_uh.id);
-			request.PutInt("curlu", (int)GlobalData.userInfo.cur_line_up);
+			request.PutInt("curlu", GlobalData.userInfo.cur_line_up);
 			request.PutInt("equip_type", this.cur_equip_type);
 			request.PutInt("id_1", this.lastSelectedEquip.id);
 			request.PutInt("id_2", replacedId);
@@ -418,10 +418,8 @@ public class HeroBagEquipUI : BaseUI
 		halo.SetActive(true);
 		this.lastSelectedItem = sender.transform;
 		this.lastSelectedEquip = Helper.GetUserEquipmentById(equipId);
-		int ap = 0;
-		int dp = 0;
-		ap = (int)(this.lastSelectedEquip.equipment.base_ap + (float)(this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_ap);
-		dp = (int)(this.lastSelectedEquip.equipment.base_dp + (float)(this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_dp);
+		int ap = (int)(this.lastSelectedEquip.equipment.base_ap + (this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_ap);
+		int dp = (int)(this.lastSelectedEquip.equipment.base_dp + (this.lastSelectedEquip.level - 1) * this.lastSelectedEquip.equipment.upgrade_plus_dp);
 		this.labels[10].text = ap.ToString();
 		this.labels[11].text = dp.ToString();
 		// Each arrow is compared with the baseline from UpdateTotalProperties: "inherit_4" when
@@ -471,11 +469,11 @@ public class HeroBagEquipUI : BaseUI
 		this.starOneEquipList.Sort(comparer);
 		// Items already worn in the current line-up are removed after sorting, so the order of
 		// what remains is kept.
-		Helper.DeleteBeEquipedUserEquipment((int)GlobalData.userInfo.cur_line_up, this.starFiveEquipList);
-		Helper.DeleteBeEquipedUserEquipment((int)GlobalData.userInfo.cur_line_up, this.starFourEquipList);
-		Helper.DeleteBeEquipedUserEquipment((int)GlobalData.userInfo.cur_line_up, this.starThreeEquipList);
-		Helper.DeleteBeEquipedUserEquipment((int)GlobalData.userInfo.cur_line_up, this.starTwoEquipList);
-		Helper.DeleteBeEquipedUserEquipment((int)GlobalData.userInfo.cur_line_up, this.starOneEquipList);
+		Helper.DeleteBeEquipedUserEquipment(GlobalData.userInfo.cur_line_up, this.starFiveEquipList);
+		Helper.DeleteBeEquipedUserEquipment(GlobalData.userInfo.cur_line_up, this.starFourEquipList);
+		Helper.DeleteBeEquipedUserEquipment(GlobalData.userInfo.cur_line_up, this.starThreeEquipList);
+		Helper.DeleteBeEquipedUserEquipment(GlobalData.userInfo.cur_line_up, this.starTwoEquipList);
+		Helper.DeleteBeEquipedUserEquipment(GlobalData.userInfo.cur_line_up, this.starOneEquipList);
 		this.curPage_1 = 1;
 		this.curPage_2 = 1;
 		this.curPage_3 = 1;
@@ -505,7 +503,7 @@ public class HeroBagEquipUI : BaseUI
 	{
 		if (BaseUI.GetLastPageTag() != Tags.pvpUI)
 		{
-			BaseUI baseUI = BaseUI.OpenFunctionPage(Tags.pvpUI);
+			BaseUI.OpenFunctionPage(Tags.pvpUI);
 		}
 	}
 
@@ -596,7 +594,7 @@ public class HeroBagEquipUI : BaseUI
 					// Page count rounds up. 19 items give ceil(2.375)=3 pages. maxPage is only
 					// updated when a list holds more than 8 items, so otherwise it keeps its
 					// previous value.
-					int pageCount = Mathf.Clamp(Mathf.CeilToInt((float)list.Count / 8f), 1, 999);
+					int pageCount = Mathf.Clamp(Mathf.CeilToInt(list.Count / 8f), 1, 999);
 					pageLabel.text = page + "/" + pageCount;
 					if (child.name == "star_level_1")
 					{
