@@ -63,7 +63,7 @@ public class HeroBagInheritUI : WxSkillHeroSelectionUI
 			index++;
 			GameObject tab = Helper.Instantiate(this.skillNameItemPrefab, this.skillNameParent, this.itemTargetTrans, this.skillNameItemPrefab.name);
 			// Skill tabs are laid out 105 units apart along x, starting from the origin.
-			tab.transform.localPosition = origin + (float)index * new Vector3(105f, 0f, 0f);
+			tab.transform.localPosition = origin + index * new Vector3(105f, 0f, 0f);
 			tab.GetComponent<UIButton>().Data = skill.id.ToString();
 			tab.SetActive(true);
 			if (index == 0)
