@@ -129,7 +129,6 @@ public class TestManager {
 			End=true;
 			if(mSocketPackage!=null)
 			{
-				End=true;
 				Debug.Log("mSocketPackage"+mSocketPackage.cmd);
 				SendRequest(mSocketPackage.data,mSocketPackage.cmd,true,mSocketPackage.onSuccess);
 				
