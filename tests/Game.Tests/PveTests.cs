@@ -146,21 +146,27 @@ public class PveTests
 		}
 	}
 
+	// Wins the fight that the button starts, then leaves through the free card of the card-flip page.
+	static void WinAndTakeTheFreeCard(GameRun run, string fightButton)
+	{
+		run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
+		Assert.True(run.Host.Click(fightButton));
+		VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
+		Assert.True(run.Host.RunUntil(() => victory.m_Btn[1].gameObject.activeInHierarchy, 600), "no victory");
+		UICamera.Click(victory.m_Btn[1].gameObject);
+		Victory_Fanpai flip = victory.mVictory_Fanpai;
+		Assert.True(run.Host.RunUntil(() => flip.mbtn[1].gameObject.activeSelf, 300), "the free card was not turned");
+		UICamera.Click(flip.mbtn[1].gameObject);
+		Engine.Step(20);
+	}
+
 	[Fact]
 	public void WinThatOpensTheNextSectionMovesToItsFirstStage()
 	{
 		// Section 2 locked, its first stage not open; both stages of section 1 cleared.
 		using (GameRun run = OpenSection(0, 1, load => load.GetSFSArray("userpve").GetSFSObject(2).PutInt("state", 0)))
 		{
-			run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
-			Assert.True(run.Host.Click(Root + "Panel_contents/PveItemUI/centre/1/uigrid1/0/Button_fight"));
-			VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
-			Assert.True(run.Host.RunUntil(() => victory.m_Btn[1].gameObject.activeInHierarchy, 600), "no victory");
-			UICamera.Click(victory.m_Btn[1].gameObject);
-			Victory_Fanpai flip = victory.mVictory_Fanpai;
-			Assert.True(run.Host.RunUntil(() => flip.mbtn[1].gameObject.activeSelf, 300), "the free card was not turned");
-			UICamera.Click(flip.mbtn[1].gameObject);
-			Engine.Step(20);
+			WinAndTakeTheFreeCard(run, Root + "Panel_contents/PveItemUI/centre/1/uigrid1/0/Button_fight");
 			PveItemUI stages = (PveItemUI)BaseUI.cachedtagUITable[Tags.pveItemUI];
 			Assert.Equal(2, GlobalData.userInfo.max_pve_section_id);
 			Assert.Equal(1, stages.m_index);
@@ -177,15 +183,7 @@ public class PveTests
 		using (GameRun run = OpenSection(1, 2, load => load.GetSFSArray("userpve").AddSFSObject(Server.FromJson(@"{""id"":604,""user_id"":1,
 			""pve_principal_id"":1,""pve_section_id"":2,""pve_item_id"":2,""remain_attack_count"":3,""state"":2,""turnplate_times"":0}"))))
 		{
-			run.Host.Server.Replies["Battle"] = Server.FromJson(Win);
-			Assert.True(run.Host.Click(Stage + "Button_fight"));
-			VictoryNew victory = ControlFight.mControlFight.mVictoryNew;
-			Assert.True(run.Host.RunUntil(() => victory.m_Btn[1].gameObject.activeInHierarchy, 600), "no victory");
-			UICamera.Click(victory.m_Btn[1].gameObject);
-			Victory_Fanpai flip = victory.mVictory_Fanpai;
-			Assert.True(run.Host.RunUntil(() => flip.mbtn[1].gameObject.activeSelf, 300), "the free card was not turned");
-			UICamera.Click(flip.mbtn[1].gameObject);
-			Engine.Step(20);
+			WinAndTakeTheFreeCard(run, Stage + "Button_fight");
 			UIButton second = GameObject.Find(Root + "Panel_contents/PveItemUI/centre/2/uigrid2/1/Button_fight").GetComponent<UIButton>();
 			Assert.Equal(2, ((Pve)second.Data).user_pve.state);
 			Assert.True(second.isEnabled);
