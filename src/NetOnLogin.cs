@@ -226,7 +226,7 @@ public class NetOnLogin : BaseMono
     IEnumerator DetectNetwork()
     {
         Debug.Log("DetectNetwork_1");
-        WWW w = new WWW("http://login.example/serverip.txt");
+        WWW w = new WWW("https://login.example/serverip.txt");
         yield return w;
         if (w.error == null)
         {
