@@ -16,10 +16,7 @@ public class UserFriends:BaseEntity {
 	{
 	}
 	
-	/// <summary>
-	/// dt is not read here; only InitData runs.
-	/// </summary>
-	public UserFriends(ISFSObject dt)
+	public UserFriends(ISFSObject dt) : base(dt)
 	{
 		InitData ();
 	}
