@@ -460,11 +460,11 @@ public class YclsPage : BaseUI
         {
             // The lists are sorted by pve_item_id in Initialize, so Find returns the nearest
             // qualifying stage.
-            data = ListAtk.Find(p => p.pve_item_id > max && p.pve_item_id >= id && p.is_specific_reward == 1);
+            data = ListDef.Find(p => p.pve_item_id > max && p.pve_item_id >= id && p.is_specific_reward == 1);
         }
         else
         {
-            data = ListDef.Find(p => p.pve_item_id > max && p.pve_item_id >= id && p.is_specific_reward == 1);
+            data = ListAtk.Find(p => p.pve_item_id > max && p.pve_item_id >= id && p.is_specific_reward == 1);
         }
         if (data != null)
         {
