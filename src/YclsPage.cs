@@ -674,6 +674,7 @@ public class YclsPage : BaseUI
             if (data[i] != null)
             {
                 UpdateItem(mHeroList[i], data[i]);
+                mHeroList[i].gameObject.SetActive(true);
             }
             else
             {

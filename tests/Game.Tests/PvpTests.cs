@@ -326,6 +326,25 @@ public class PvpTests
 		}
 	}
 
+	// Stage 3 of the attack has no rows, so its slots hide; the next round's defence stage 1 has all three.
+	[Fact]
+	public void ExpeditionSlotsHiddenForAStageWithoutRowsShowForTheNextStage()
+	{
+		using (GameRun run = new GameRun().LogIn())
+		{
+			YclsPage page = OpenExpedition(run);
+			Reply(run, Comands.YclsBuff, "{\"sync_error\":0,\"ycls\":{\"ycls_type\":0,\"ycls_attack_id\":3,\"ycls_star\":5}}");
+			Click(run, Ycls + "1/g");
+			Assert.False(page.mHeroList[0].gameObject.activeSelf);
+
+			Click(run, "Panel_contents/EventPage/Centre/boxs/activity/scrollview/UIGrid/ycls");
+			Reply(run, Comands.YclsBuff, "{\"sync_error\":0,\"ycls\":{\"ycls_type\":1,\"ycls_defense_id\":1,\"ycls_star\":5}}");
+			Click(run, Ycls + "1/f");
+			Assert.True(page.mHeroList[0].gameObject.activeSelf);
+			Assert.True(page.mHeroList[2].gameObject.activeSelf);
+		}
+	}
+
 	[Fact]
 	public void ExpeditionRankShowsDivisionAndOwnRank()
 	{
